@@ -1,0 +1,32 @@
+// Stand-in for the Parse SDK's ParseException (the backend is not here): an error with its code.
+using System;
+
+namespace Parse
+{
+	public class ParseException : Exception
+	{
+		public enum ErrorCode
+		{
+			OtherCause = -1,
+			ConnectionFailed = 100,
+			ObjectNotFound = 101,
+			InvalidQuery = 102,
+			InvalidClassName = 103,
+			MissingObjectId = 104,
+			InvalidKeyName = 105,
+			IncorrectType = 111,
+			ScriptFailed = 141
+		}
+
+		public ErrorCode Code { get; private set; }
+
+		public ParseException(ErrorCode code, string message) : this(code, message, null)
+		{
+		}
+
+		public ParseException(ErrorCode code, string message, Exception cause) : base(message, cause)
+		{
+			Code = code;
+		}
+	}
+}

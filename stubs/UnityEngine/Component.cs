@@ -1,0 +1,224 @@
+// Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (the engine is not here): the script base classes, coroutines and Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public partial class Component : Object
+	{
+		GameObject m_game_object;
+		internal bool m_awoken;
+
+		internal void Attach(GameObject go)
+		{
+			m_game_object = go;
+		}
+
+		public GameObject gameObject
+		{
+			get { return m_game_object; }
+		}
+
+		public Transform transform
+		{
+			get { return (object)m_game_object == null ? null : m_game_object.transform; }
+		}
+
+		public override string name
+		{
+			get { return (object)m_game_object == null ? string.Empty : m_game_object.name; }
+			set { if ((object)m_game_object != null) m_game_object.name = value; }
+		}
+
+		public string tag
+		{
+			get { return m_game_object.tag; }
+			set { m_game_object.tag = value; }
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return m_game_object.tag == tag;
+		}
+
+		public Component GetComponent(Type type) { return m_game_object.GetComponent(type); }
+		public T GetComponent<T>() { return m_game_object.GetComponent<T>(); }
+		public Component GetComponent(string type) { return m_game_object.GetComponent(type); }
+		public Component[] GetComponents(Type type) { return m_game_object.GetComponents(type); }
+		public T[] GetComponents<T>() { return m_game_object.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return m_game_object.GetComponentInChildren(type); }
+		public Component GetComponentInChildren(Type type, bool includeInactive) { return m_game_object.GetComponentInChildren(type, includeInactive); }
+		public T GetComponentInChildren<T>() { return m_game_object.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return m_game_object.GetComponentInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return m_game_object.GetComponentsInChildren(type); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_game_object.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return m_game_object.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_game_object.GetComponentsInChildren<T>(includeInactive); }
+		public Component GetComponentInParent(Type type) { return m_game_object.GetComponentInParent(type); }
+		public T GetComponentInParent<T>() { return m_game_object.GetComponentInParent<T>(); }
+		public Component[] GetComponentsInParent(Type type) { return m_game_object.GetComponentsInParent(type); }
+		public T[] GetComponentsInParent<T>() { return m_game_object.GetComponentsInParent<T>(); }
+
+		public void SendMessage(string methodName) { m_game_object.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { m_game_object.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_game_object.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_game_object.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { m_game_object.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { m_game_object.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_game_object.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_game_object.BroadcastMessage(methodName, parameter, options); }
+		public void SendMessageUpwards(string methodName) { m_game_object.SendMessageUpwards(methodName); }
+		public void SendMessageUpwards(string methodName, object value) { m_game_object.SendMessageUpwards(methodName, value); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_game_object.SendMessageUpwards(methodName, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_game_object.SendMessageUpwards(methodName, value, options); }
+	}
+
+	public partial class Behaviour : Component
+	{
+		bool m_enabled = true;
+
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set
+			{
+				if (m_enabled == value)
+					return;
+				m_enabled = value;
+				if ((object)gameObject != null && gameObject.activeInHierarchy && m_awoken && this is MonoBehaviour)
+					Engine.Call((MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null, false);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return m_enabled && (object)gameObject != null && gameObject.activeInHierarchy; }
+		}
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float m_seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			m_seconds = seconds;
+		}
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	public sealed class WaitForFixedUpdate : YieldInstruction
+	{
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour m_owner;
+		internal string m_method;
+		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+		internal object m_wait;
+		internal float m_resume_at;
+		internal bool m_done;
+	}
+
+	public partial class MonoBehaviour : Behaviour
+	{
+		internal List<Coroutine> m_coroutines = new List<Coroutine>();
+		public bool useGUILayout = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return Engine.StartCoroutine(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine_Auto(IEnumerator routine)
+		{
+			return StartCoroutine(routine);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			IEnumerator routine = Engine.Invoke(this, methodName, value) as IEnumerator;
+			if (routine == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			return Engine.StartCoroutine(this, routine, methodName);
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in m_coroutines.ToArray())
+				if (c.m_method == methodName)
+					Engine.StopCoroutine(c);
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in m_coroutines.ToArray())
+				if (c.m_stack.Contains(routine))
+					Engine.StopCoroutine(c);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				Engine.StopCoroutine(routine);
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in m_coroutines.ToArray())
+				Engine.StopCoroutine(c);
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			Engine.AddInvoke(this, methodName, time, -1f);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			Engine.AddInvoke(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			Engine.CancelInvoke(this, null);
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Engine.CancelInvoke(this, methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return Engine.IsInvoking(this, null);
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return Engine.IsInvoking(this, methodName);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}

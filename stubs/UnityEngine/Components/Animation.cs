@@ -1,0 +1,500 @@
+// Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip and AnimationEvent (the engine is not here):
+// clips by name, states whose time advances with Time when they are looked at; no pose is applied.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+
+	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
+
+	public sealed class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public string stringParameter;
+		public float floatParameter;
+		public int intParameter;
+		public Object objectReferenceParameter;
+		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
+		public AnimationState animationState;
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		float m_length;
+		readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+		public float frameRate = 60f;
+		public WrapMode wrapMode = WrapMode.Default;
+		public Bounds localBounds;
+		public bool legacy = true;
+
+		public AnimationClip()
+		{
+		}
+
+		// A clip of a given length, for the start's builders and tests.
+		public AnimationClip(string name, float length)
+		{
+			this.name = name;
+			m_length = Math.Max(0f, length);
+		}
+
+		public float length
+		{
+			get { return m_length; }
+		}
+
+		// The curve is not applied to anything; it makes the clip as long as its last key.
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			if (curve != null && curve.length > 0)
+				m_length = Math.Max(m_length, curve[curve.length - 1].time);
+		}
+
+		public void ClearCurves()
+		{
+			m_length = 0f;
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_events.Add(evt);
+			m_events.Sort((a, b) => a.time.CompareTo(b.time));
+		}
+
+		public AnimationEvent[] events
+		{
+			get { return m_events.ToArray(); }
+			set
+			{
+				m_events.Clear();
+				if (value != null)
+					foreach (AnimationEvent e in value)
+						AddEvent(e);
+			}
+		}
+	}
+
+	public sealed class AnimationState
+	{
+		internal Animation m_animation;
+		AnimationClip m_clip;
+		string m_name;
+		float m_time;
+		float m_last;
+		bool m_enabled;
+		public float speed = 1f;
+		public float weight;
+		public int layer;
+		public WrapMode wrapMode = WrapMode.Default;
+		public AnimationBlendMode blendMode = AnimationBlendMode.Blend;
+
+		internal AnimationState(Animation animation, AnimationClip clip, string name)
+		{
+			m_animation = animation;
+			m_clip = clip;
+			m_name = name;
+			m_last = Time.time;
+		}
+
+		public string name
+		{
+			get { return m_name; }
+			set { m_name = value; }
+		}
+
+		public AnimationClip clip
+		{
+			get { return m_clip; }
+		}
+
+		public float length
+		{
+			get { return m_clip == null ? 0f : m_clip.length; }
+		}
+
+		WrapMode EffectiveWrap
+		{
+			get
+			{
+				if (wrapMode != WrapMode.Default)
+					return wrapMode;
+				if ((object)m_animation != null && m_animation.wrapMode != WrapMode.Default)
+					return m_animation.wrapMode;
+				if (m_clip != null && m_clip.wrapMode != WrapMode.Default)
+					return m_clip.wrapMode;
+				return WrapMode.Once;
+			}
+		}
+
+		// Moves the time by the game time passed since the state was last looked at; fires the clip's events crossed on the way.
+		internal void Advance()
+		{
+			float now = Time.time;
+			float dt = now - m_last;
+			if (dt <= 0f)
+				return;
+			m_last = now;
+			if (!m_enabled || speed == 0f)
+				return;
+			float before = m_time;
+			m_time += dt * speed;
+			FireEvents(before, m_time);
+			float len = length;
+			WrapMode w = EffectiveWrap;
+			if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever)
+				return;
+			if ((speed > 0f && m_time >= len) || (speed < 0f && m_time <= 0f))
+			{
+				m_enabled = false;
+				m_time = 0f;
+			}
+		}
+
+		void FireEvents(float from, float to)
+		{
+			if (m_clip == null || (object)m_animation == null || IsNullGo())
+				return;
+			AnimationEvent[] evts = m_clip.events;
+			if (evts.Length == 0)
+				return;
+			float len = length;
+			bool loops = EffectiveWrap == WrapMode.Loop && len > 0f;
+			foreach (AnimationEvent e in evts)
+			{
+				bool hit;
+				if (loops)
+				{
+					float k = Mathf.Ceil((from - e.time) / len);
+					float t = e.time + k * len;
+					hit = t > from && t <= to || (from == 0f && e.time == 0f);
+				}
+				else
+					hit = e.time > from && e.time <= to || (from == 0f && e.time == 0f && to > 0f);
+				if (hit)
+				{
+					e.animationState = this;
+					m_animation.gameObject.SendMessage(e.functionName, e, e.messageOptions);
+				}
+			}
+		}
+
+		bool IsNullGo()
+		{
+			return m_animation.gameObject == null;
+		}
+
+		public float time
+		{
+			get { Advance(); return m_time; }
+			set { Advance(); m_time = value; }
+		}
+
+		public float normalizedTime
+		{
+			get { float len = length; return len > 0f ? time / len : 0f; }
+			set { time = value * length; }
+		}
+
+		public float normalizedSpeed
+		{
+			get { float len = length; return len > 0f ? speed / len : 0f; }
+			set { speed = value * length; }
+		}
+
+		public bool enabled
+		{
+			get { Advance(); return m_enabled; }
+			set { Advance(); m_enabled = value; }
+		}
+
+		public void AddMixingTransform(Transform mix)
+		{
+		}
+
+		public void AddMixingTransform(Transform mix, bool recursive)
+		{
+		}
+
+		public void RemoveMixingTransform(Transform mix)
+		{
+		}
+	}
+
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		AnimationClip m_clip;
+		List<AnimationState> m_states = new List<AnimationState>();
+		int m_states_owner;
+		public bool playAutomatically = true;
+		public bool animatePhysics;
+		public WrapMode wrapMode = WrapMode.Default;
+		public AnimationCullingType cullingType = AnimationCullingType.AlwaysAnimate;
+		public Bounds localBounds;
+
+		// States belong to one component (known by its id, which a copy made by Instantiate does not share): a copy gets fresh states of the same clips.
+		List<AnimationState> States
+		{
+			get
+			{
+				if (m_states_owner != GetInstanceID())
+				{
+					List<AnimationState> fresh = new List<AnimationState>();
+					foreach (AnimationState s in m_states)
+					{
+						AnimationState n = new AnimationState(this, s.clip, s.name);
+						n.speed = s.speed;
+						n.wrapMode = s.wrapMode;
+						n.layer = s.layer;
+						n.blendMode = s.blendMode;
+						fresh.Add(n);
+					}
+					m_states = fresh;
+					m_states_owner = GetInstanceID();
+				}
+				return m_states;
+			}
+		}
+
+		public AnimationClip clip
+		{
+			get { return m_clip; }
+			set { m_clip = value; }
+		}
+
+		// playAutomatically, for the player loop to call when the component wakes up (the engine's Awake reaches only scripts).
+		internal void OnEngineAwake()
+		{
+			if (playAutomatically && m_clip != null && enabled)
+				Play();
+		}
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				foreach (AnimationState s in States)
+					if (s.name == name)
+						return s;
+				return null;
+			}
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null)
+				throw new NullReferenceException("AddClip: clip is null");
+			RemoveClip(newName);
+			States.Add(new AnimationState(this, clip, newName));
+		}
+
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
+		{
+			AddClip(clip, newName);
+		}
+
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
+		{
+			AddClip(clip, newName);
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			States.RemoveAll(s => s.name == clipName);
+		}
+
+		public void RemoveClip(AnimationClip clip)
+		{
+			States.RemoveAll(s => s.clip == clip);
+		}
+
+		public int GetClipCount()
+		{
+			return States.Count;
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState s = this[name];
+			return s == null ? null : s.clip;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return States.ToArray().GetEnumerator();
+		}
+
+		AnimationState DefaultState()
+		{
+			if (m_clip == null)
+				return null;
+			foreach (AnimationState s in States)
+				if (s.clip == m_clip)
+					return s;
+			AnimationState n = new AnimationState(this, m_clip, m_clip.name);
+			States.Add(n);
+			return n;
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (AnimationState s in States)
+					if (s.enabled)
+						return true;
+				return false;
+			}
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = this[name];
+			return s != null && s.enabled;
+		}
+
+		bool Start(AnimationState state, PlayMode mode, float targetWeight)
+		{
+			if (state == null)
+				return false;
+			foreach (AnimationState s in States)
+				if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer) && s.enabled)
+				{
+					s.enabled = false;
+					s.time = 0f;
+				}
+			if (!state.enabled)
+			{
+				state.time = 0f;
+				state.enabled = true;
+			}
+			state.weight = targetWeight;
+			return true;
+		}
+
+		public bool Play()
+		{
+			return Start(DefaultState(), PlayMode.StopSameLayer, 1f);
+		}
+
+		public bool Play(PlayMode mode)
+		{
+			return Start(DefaultState(), mode, 1f);
+		}
+
+		public bool Play(string animation)
+		{
+			return Start(this[animation], PlayMode.StopSameLayer, 1f);
+		}
+
+		public bool Play(string animation, PlayMode mode)
+		{
+			return Start(this[animation], mode, 1f);
+		}
+
+		// No blending is seen here: a cross-fade plays at once.
+		public void CrossFade(string animation)
+		{
+			Play(animation);
+		}
+
+		public void CrossFade(string animation, float fadeLength)
+		{
+			Play(animation);
+		}
+
+		public void CrossFade(string animation, float fadeLength, PlayMode mode)
+		{
+			Play(animation, mode);
+		}
+
+		public void Blend(string animation)
+		{
+			Blend(animation, 1f, 0.3f);
+		}
+
+		public void Blend(string animation, float targetWeight)
+		{
+			Blend(animation, targetWeight, 0.3f);
+		}
+
+		public void Blend(string animation, float targetWeight, float fadeLength)
+		{
+			AnimationState s = this[animation];
+			if (s == null)
+				return;
+			if (!s.enabled)
+			{
+				s.time = 0f;
+				s.enabled = true;
+			}
+			s.weight = targetWeight;
+		}
+
+		// A queued clip plays now when nothing else does; otherwise it replaces what plays (no queue is kept).
+		public AnimationState PlayQueued(string animation)
+		{
+			return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
+		}
+
+		public AnimationState PlayQueued(string animation, QueueMode queue)
+		{
+			return PlayQueued(animation, queue, PlayMode.StopSameLayer);
+		}
+
+		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
+		{
+			AnimationState s = this[animation];
+			Start(s, mode, 1f);
+			return s;
+		}
+
+		public void Stop()
+		{
+			foreach (AnimationState s in States)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = this[name];
+			if (s != null)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Rewind()
+		{
+			foreach (AnimationState s in States)
+				s.time = 0f;
+		}
+
+		public void Rewind(string name)
+		{
+			AnimationState s = this[name];
+			if (s != null)
+				s.time = 0f;
+		}
+
+		// Would apply the current pose; there is no pose here.
+		public void Sample()
+		{
+		}
+
+		public void SyncLayer(int layer)
+		{
+		}
+	}
+}

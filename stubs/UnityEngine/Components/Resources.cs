@@ -1,0 +1,191 @@
+// Stand-in for UnityEngine's Resources, TextAsset and ScriptableObject (the engine is not here): the repo holds no Resources art,
+// so a load gives a blank placeholder of the asked type, the same one for the same path.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		string m_text = string.Empty;
+		byte[] m_bytes = new byte[0];
+
+		public TextAsset()
+		{
+		}
+
+		public TextAsset(string text)
+		{
+			m_text = text ?? string.Empty;
+			m_bytes = System.Text.Encoding.UTF8.GetBytes(m_text);
+		}
+
+		public string text { get { return m_text; } }
+		public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
+
+		public override string ToString()
+		{
+			return m_text;
+		}
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			return (ScriptableObject)Activator.CreateInstance(type, true);
+		}
+
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)CreateInstance(typeof(T));
+		}
+	}
+
+	public sealed class Resources
+	{
+		static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
+		static readonly List<Object> s_assets = new List<Object>();
+
+		internal static void RegisterAsset(Object asset)
+		{
+			s_assets.Add(asset);
+		}
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null)
+				return null;
+			Type type = systemTypeInstance ?? typeof(Object);
+			string key = type.FullName + ":" + path;
+			Object res;
+			if (s_loaded.TryGetValue(key, out res) && !IsGone(res))
+				return res;
+			res = Placeholder(path, type);
+			if ((object)res != null)
+			{
+				s_loaded[key] = res;
+				RegisterAsset(res);
+			}
+			return res;
+		}
+
+		static bool IsGone(Object o)
+		{
+			return o == null;
+		}
+
+		// A blank asset of the asked type; a prefab (no type, GameObject or a component) is an inactive empty object kept across levels.
+		static Object Placeholder(string path, Type type)
+		{
+			string name = path;
+			int slash = name.LastIndexOf('/');
+			if (slash >= 0)
+				name = name.Substring(slash + 1);
+			int dot = name.LastIndexOf('.');
+			if (dot > 0)
+				name = name.Substring(0, dot);
+			Object res;
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = new GameObject(name);
+				go.SetActive(false);
+				go.m_keep_on_load = true;
+				if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && type != typeof(Component) && !type.IsAbstract)
+					return go.AddComponent(type);
+				if (typeof(Component).IsAssignableFrom(type))
+					return go.GetComponent(type);
+				return go;
+			}
+			if (type == typeof(Texture) || type == typeof(Texture2D))
+				res = new Texture2D(2, 2);
+			else if (type == typeof(AudioClip))
+				res = AudioClip.Create(name, 0, 1, 44100, false);
+			else if (type == typeof(Material))
+				res = new Material(Shader.Find("Diffuse"));
+			else if (type == typeof(Shader))
+				return Shader.Find(name);
+			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+				res = ScriptableObject.CreateInstance(type);
+			else if (!type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+				res = (Object)Activator.CreateInstance(type);
+			else
+				return null;
+			res.name = name;
+			return res;
+		}
+
+		// Every file under a Resources folder at the path: there are none here.
+		public static Object[] LoadAll(string path)
+		{
+			return LoadAll(path, typeof(Object));
+		}
+
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			return (Object[])Array.CreateInstance(systemTypeInstance ?? typeof(Object), 0);
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			return new T[0];
+		}
+
+		// Loaded assets and scene objects, inactive ones too; the array is of the asked type.
+		public static Object[] FindObjectsOfTypeAll(Type type)
+		{
+			List<Object> res = new List<Object>();
+			foreach (Object a in s_assets)
+				if (a != null && type.IsInstanceOfType(a) && !res.Contains(a))
+					res.Add(a);
+			foreach (GameObject go in Engine.AllGameObjects())
+			{
+				if (type.IsInstanceOfType(go))
+					res.Add(go);
+				foreach (Component c in go.GetComponents(typeof(Component)))
+					if (type.IsInstanceOfType(c))
+						res.Add(c);
+			}
+			Object[] arr = (Object[])Array.CreateInstance(type, res.Count);
+			for (int i = 0; i < res.Count; i++)
+				arr.SetValue(res[i], i);
+			return arr;
+		}
+
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			return (T[])FindObjectsOfTypeAll(typeof(T));
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			s_assets.RemoveAll(a => a == null);
+			return new AsyncOperation();
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+	}
+
+	// An operation that is finished at once (loading here is immediate).
+	public class AsyncOperation : CustomYield
+	{
+		public bool allowSceneActivation = true;
+		public int priority;
+
+		internal override bool IsDone { get { return isDone; } }
+		public virtual bool isDone { get { return true; } }
+		public virtual float progress { get { return 1f; } }
+	}
+}
