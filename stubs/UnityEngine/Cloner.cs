@@ -29,6 +29,7 @@ namespace UnityEngine
 			try
 			{
 				clone = CloneObjects(src, map);
+				clone.m_active_self |= src.m_asset;
 				foreach (KeyValuePair<object, object> kv in map)
 					if (kv.Key is Component && !(kv.Key is Transform))
 						CopyFields(kv.Key, kv.Value, map, kv.Key.GetType(), 0);

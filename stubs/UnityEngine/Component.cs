@@ -10,6 +10,11 @@ namespace UnityEngine
 		GameObject m_game_object;
 		internal bool m_awoken;
 
+		// What a built-in component does when it wakes (an AudioSource's playOnAwake).
+		internal virtual void OnEngineAwake()
+		{
+		}
+
 		internal void Attach(GameObject go)
 		{
 			m_game_object = go;

@@ -40,7 +40,7 @@ namespace UnityEngine
 		public static List<GameObject> AllGameObjects()
 		{
 			s_objects.RemoveAll(g => g.m_destroyed);
-			return new List<GameObject>(s_objects);
+			return s_objects.FindAll(g => !g.transform.root.gameObject.m_asset);
 		}
 
 		public static List<GameObject> RootGameObjects()
@@ -149,7 +149,10 @@ namespace UnityEngine
 			c.m_awoken = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb == null)
+			{
+				c.OnEngineAwake();
 				return;
+			}
 			Call(mb, "Awake", null, false);
 			if (mb.enabled && mb.gameObject.activeInHierarchy && !mb.m_destroyed)
 				Call(mb, "OnEnable", null, false);

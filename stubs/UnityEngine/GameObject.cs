@@ -12,6 +12,9 @@ namespace UnityEngine
 		internal List<Component> m_components = new List<Component>();
 		internal bool m_active_self = true;
 		internal bool m_keep_on_load;
+		// A prefab loaded from Resources: not in the scene, its copies are.
+		internal bool m_asset;
+		public bool isStatic;
 		Transform m_transform;
 		public string tag = "Untagged";
 		public int layer;

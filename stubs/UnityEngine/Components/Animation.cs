@@ -270,7 +270,7 @@ namespace UnityEngine
 		}
 
 		// playAutomatically, for the player loop to call when the component wakes up (the engine's Awake reaches only scripts).
-		internal void OnEngineAwake()
+		internal override void OnEngineAwake()
 		{
 			if (playAutomatically && m_clip != null && enabled)
 				Play();

@@ -112,7 +112,7 @@ namespace UnityEngine
 		}
 
 		// playOnAwake, for the player loop to call when the source wakes up (the engine's Awake reaches only scripts).
-		internal void OnEngineAwake()
+		internal override void OnEngineAwake()
 		{
 			if (playOnAwake && clip != null && enabled)
 				Play();

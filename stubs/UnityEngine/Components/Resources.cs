@@ -100,7 +100,7 @@ namespace UnityEngine
 			{
 				GameObject go = new GameObject(name);
 				go.SetActive(false);
-				go.m_keep_on_load = true;
+				go.m_asset = true;
 				if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && type != typeof(Component) && !type.IsAbstract)
 					return go.AddComponent(type);
 				if (typeof(Component).IsAssignableFrom(type))
