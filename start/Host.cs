@@ -42,6 +42,16 @@ public static class Host
 				Input.QueueKey(Input.KeyOf(parts[1]));
 				RunFrames(3);
 				break;
+			case "click":
+				if (!UICamera.Click(FindPath(parts[1])))
+					return "nothing to click at " + parts[1];
+				RunFrames(3);
+				break;
+			case "type":
+				if (!UICamera.Type(FindPath(parts[1]), parts.Length > 2 ? parts[2] : string.Empty))
+					return "no input at " + parts[1];
+				RunFrames(3);
+				break;
 			case "screen":
 				break;
 			default:
@@ -50,13 +60,41 @@ public static class Host
 		return Screen();
 	}
 
-	// What a player sees: the level, and the IMGUI texts and buttons drawn in the last frame.
+	// The active object at a path of names from a root ("root/child/button").
+	public static GameObject FindPath(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		return go != null && go.activeInHierarchy ? go : null;
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	// What a player sees: the active NGUI labels, buttons, toggles and inputs by path, and the IMGUI texts and buttons
+	// drawn in the last frame.
 	public static string Screen()
 	{
 		StringBuilder sb = new StringBuilder();
 		sb.AppendLine("level " + Application.loadedLevel + " frame " + Time.frameCount);
+		foreach (GameObject root in Engine.RootGameObjects())
+			foreach (Component c in root.GetComponentsInChildren<Component>())
+			{
+				string line = null;
+				if (c is UILabel && ((UILabel)c).enabled)
+					line = "label \"" + ((UILabel)c).text + "\"";
+				else if (c is UIButton)
+					line = ((UIButton)c).isEnabled ? "button" : "button (disabled)";
+				else if (c is UIToggle)
+					line = "toggle " + (((UIToggle)c).value ? "on" : "off");
+				else if (c is UIInput)
+					line = "input \"" + ((UIInput)c).value + "\"";
+				if (line != null)
+					sb.AppendLine("  " + PathOf(c.transform) + ": " + line);
+			}
 		foreach (string s in GUI.s_last_frame)
-			sb.AppendLine("  " + s);
+			sb.AppendLine("  gui " + s);
 		return sb.ToString().TrimEnd();
 	}
 }

@@ -7,7 +7,7 @@ using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 #endif
 
-public class PlatformUtils : MonoBehaviour
+public partial class PlatformUtils : MonoBehaviour
 {
 	private const int NAVIGATIONHIDDEN_UNDEFINED = 0; //android.content.res.Configuration.NAVIGATIONHIDDEN_UNDEFINED
 	private const int NAVIGATIONHIDDEN_NO = 1; //android.content.res.Configuration.NAVIGATIONHIDDEN_NO

@@ -2831,7 +2831,7 @@ namespace VelvoNia
             {
                 if (device_tokens.Count > 0)
                 {
-                    ParseWrapper.PushNotifications(device_tokens, challenge_text, FenlaVia.Challenge.ToString());
+                    ParseWrapper.PushNotifications(device_tokens, challenge_text, LANVORARemoteNotifyTypes.Challenge.ToString());
                 }
             });
             

@@ -466,7 +466,7 @@ namespace VelvoNia.Objects
 
             // The list JSON is set every time, but it is committed to disk only when something
             // changed.
-            ObscuredPrefs.SetString(ItemListPrefsLabel, MinoZo.jsonEncode(convItemList));
+            ObscuredPrefs.SetString(ItemListPrefsLabel, LanvoraJSON.jsonEncode(convItemList));
             if (saved || listChanged)
                 ObscuredPrefs.Save();
         }
@@ -480,7 +480,7 @@ namespace VelvoNia.Objects
                 string playerPrefsItemList = ObscuredPrefs.GetString(ItemListPrefsLabel, String.Empty);
                 if(!String.IsNullOrEmpty(playerPrefsItemList))
                 {
-                    Dictionary<string, object> jsonItemList = MinoZo.dictionaryFromJson(playerPrefsItemList);
+                    Dictionary<string, object> jsonItemList = LanvoraJSON.dictionaryFromJson(playerPrefsItemList);
                     foreach(string key in jsonItemList.Keys)
                     {
                         // Keys that CloudItem.ShouldKeyBeDeleted flags are not read back into

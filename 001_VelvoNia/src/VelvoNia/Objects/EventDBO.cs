@@ -132,7 +132,7 @@ namespace VelvoNia.Objects
         public static EventDBO Deserialize(string eventString)
         {
             //deserializing event from string
-            Dictionary<string, object> resultDictionary = MinoZo.dictionaryFromJson(eventString);
+            Dictionary<string, object> resultDictionary = LanvoraJSON.dictionaryFromJson(eventString);
             EventDBO result = new EventDBO(new DBObject(resultDictionary));
             return result;
         }
@@ -162,7 +162,7 @@ namespace VelvoNia.Objects
             eventDictionary["minVersion"] = MinVersion;
             eventDictionary["isNew"] = IsNew;
 
-            string eventString = MinoZo.jsonEncode(eventDictionary);
+            string eventString = LanvoraJSON.jsonEncode(eventDictionary);
             return eventString;
         }
 

@@ -233,7 +233,7 @@ namespace VelvoNia.Objects
                     if (!lb.Downloading && lb.Download && SocialEx.Instance != null)
                     {
                         bool download = true;
-                        if (lb.leaderboard_type == LeaderboardTypes.friends)
+                        if (lb.leaderboard_type == LeaderboardTypes.Friends)
                         {
                             download = SocialEx.Instance.FriendsDataPrepared;
                         }
@@ -841,7 +841,7 @@ namespace VelvoNia.Objects
             // serialize
             if (objList.Count > 0)
             {
-                string json = MinoZo.jsonEncode(objList);
+                string json = LanvoraJSON.jsonEncode(objList);
                 eventsString = json;
             }
 
@@ -864,7 +864,7 @@ namespace VelvoNia.Objects
                 }
 
                 // serialize
-                string json = MinoZo.jsonEncode(objList);
+                string json = LanvoraJSON.jsonEncode(objList);
                 return json;
             }
 			
@@ -881,7 +881,7 @@ namespace VelvoNia.Objects
             //Deserialize
             if (!string.IsNullOrEmpty(eventsString))
             {
-                List<object> objList = MinoZo.jsonDecode(eventsString) as List<object>;
+                List<object> objList = LanvoraJSON.jsonDecode(eventsString) as List<object>;
                 foreach (var obj in objList)
                 {
                     events.Add(EventDBO.Deserialize(obj.ToString()));
@@ -895,7 +895,7 @@ namespace VelvoNia.Objects
 			
 			if (!string.IsNullOrEmpty(eventsString))
             {
-				List<object> objList = MinoZo.jsonDecode(eventsString) as List<object>;
+				List<object> objList = LanvoraJSON.jsonDecode(eventsString) as List<object>;
                 foreach (var obj in objList)
                 {
                     _old_events.Add(EventDBO.Deserialize(obj.ToString()));

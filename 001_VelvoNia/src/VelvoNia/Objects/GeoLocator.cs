@@ -5,8 +5,15 @@ using UnityEngine;
 using VelvoNia.Objects;
 
 namespace VelvoNia.Objects {
-	public class GeoLocator : MonoBehaviour
+	public class CountryDetection : MonoBehaviour
 	{
+		public static CountryDetection Instance;
+
+		public virtual void Awake()
+		{
+			Instance = this;
+		}
+
 		/// <summary>
 		/// this is what you want
 		/// </summary>

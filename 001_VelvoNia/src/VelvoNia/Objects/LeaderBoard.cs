@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace VelvoNia.Objects
 {
-    public class LeaderBoard
+    public partial class LeaderBoard
     {
 
         public string player_id { get; set; }

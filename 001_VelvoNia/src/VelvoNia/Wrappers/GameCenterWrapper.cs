@@ -53,8 +53,8 @@ namespace VelvoNia.Wrappers
         }
 
         /// <summary>
-        /// Unlike the Facebook version, this never invokes callback. Completion is signalled only
-        /// through login_waiting, which is cleared on every path.
+        /// Like the Facebook version, this invokes callback when the attempt ends, and
+        /// login_waiting is cleared on every path.
         /// </summary>
         public override void LogIn(Action callback)
         {
@@ -66,17 +66,20 @@ namespace VelvoNia.Wrappers
                 {
                     Social.localUser.Authenticate(delegate (bool ok) {
                         login_waiting = false;
+                        callback();
                     });
                 }
                 else
                 {
                     login_waiting = false;
+                    callback();
                 }
             }
             catch (Exception exception)
             {
                 Logger.LogException(exception);
                 login_waiting = false;
+                callback();
             }
         }
 

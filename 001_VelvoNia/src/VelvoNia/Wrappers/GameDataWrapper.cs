@@ -240,7 +240,7 @@ namespace VelvoNia.Wrappers
                 Dictionary<string, object> list = new Dictionary<string, object>();
                 foreach (GameDataItem item in _items)
                     list[item.Key] = item.Values;
-                string serializedList = MinoZo.jsonEncode(list);
+                string serializedList = LanvoraJSON.jsonEncode(list);
                 ObscuredPrefs.SetString(s_GameDataLocalData, serializedList);
             }
         }
@@ -257,7 +257,7 @@ namespace VelvoNia.Wrappers
             }
             // A non-empty cached string that is not a JSON object throws here, and Items is left
             // unchanged.
-            Dictionary<string, object> list = (Dictionary<string, object>)MinoZo.jsonDecode(serializedList.ToString());
+            Dictionary<string, object> list = (Dictionary<string, object>)LanvoraJSON.jsonDecode(serializedList.ToString());
             List<GameDataItem> result = new List<GameDataItem>();
             foreach (string key in list.Keys)
             {
@@ -278,7 +278,7 @@ namespace VelvoNia.Wrappers
             // Order and Value on the row that was found.
             ParseDBAdapter.GetDBObject(query, (result) =>
             {
-                string encodedValues = MinoZo.jsonEncode(item.Values);
+                string encodedValues = LanvoraJSON.jsonEncode(item.Values);
                 if (result == null)
                 {
                     DBObject dbItem = new DBObject();
@@ -327,7 +327,7 @@ namespace VelvoNia.Wrappers
                     // object or the cast throws inside the callback. Duplicate keys across the
                     // four tables are kept as separate items, and GetItem returns the first one
                     // added.
-                    item.Values = (Dictionary<string, object>)MinoZo.jsonDecode(obj["Value"].ToString());
+                    item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode(obj["Value"].ToString());
                     items.Add(item);
                 }
 
@@ -343,7 +343,7 @@ namespace VelvoNia.Wrappers
                 {
                     GameDataItem item = new GameDataItem();
                     item.Key = obj["Key"].ToString();
-                    item.Values = (Dictionary<string, object>)MinoZo.jsonDecode(obj["Value"].ToString());
+                    item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode(obj["Value"].ToString());
                     items.Add(item);
                 }
 
@@ -359,7 +359,7 @@ namespace VelvoNia.Wrappers
                 {
                     GameDataItem item = new GameDataItem();
                     item.Key = obj["Key"].ToString();
-                    item.Values = (Dictionary<string, object>)MinoZo.jsonDecode(obj["Value"].ToString());
+                    item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode(obj["Value"].ToString());
                     items.Add(item);
                 }
 
@@ -375,7 +375,7 @@ namespace VelvoNia.Wrappers
                 {
                     GameDataItem item = new GameDataItem();
                     item.Key = obj["Key"].ToString();
-                    item.Values = (Dictionary<string, object>)MinoZo.jsonDecode(obj["Value"].ToString());
+                    item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode(obj["Value"].ToString());
                     items.Add(item);
                 }
 

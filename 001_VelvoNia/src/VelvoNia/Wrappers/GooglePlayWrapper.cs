@@ -75,15 +75,20 @@ namespace VelvoNia.Wrappers
                     Social.localUser.Authenticate((ok) =>
                         {
                             login_waiting = false;
+                            callback();
                         });
                 }
                 else
+                {
                     login_waiting = false;
+                    callback();
+                }
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
                 login_waiting = false;
+                callback();
             }
         }
 

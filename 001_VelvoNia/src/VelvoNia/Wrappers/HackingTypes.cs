@@ -1,0 +1,12 @@
+namespace VelvoNia.Wrappers
+{
+	/// <summary>
+	/// The cheat kinds CryptoSettings reports.
+	/// </summary>
+	public enum HackingTypes
+	{
+		SpeedHack,
+		Injection,
+		ObscuredTypeCheater
+	}
+}
