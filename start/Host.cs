@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 
@@ -17,6 +19,37 @@ public static class Host
 		Debug.s_log = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
 		Levels.Register();
 		Engine.LoadLevelNow(0);
+	}
+
+	static HttpListener s_net;
+
+	// The device's network: the hosts the connection check pings point at a responder on this machine, so the game,
+	// whose server is the Parse stand-in, counts as online.
+	public static void GoOnline()
+	{
+		if (s_net == null)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			s_net = new HttpListener();
+			s_net.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			s_net.Start();
+			s_net.BeginGetContext(Answer, null);
+			foreach (string host in new[] { "www.google-analytics.com", "www.game-studio.example" })
+				WWW.s_hosts[host] = "http://127.0.0.1:" + port;
+		}
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+	}
+
+	static void Answer(IAsyncResult ar)
+	{
+		HttpListenerContext ctx = s_net.EndGetContext(ar);
+		s_net.BeginGetContext(Answer, null);
+		byte[] body = Encoding.ASCII.GetBytes("ok");
+		ctx.Response.OutputStream.Write(body, 0, body.Length);
+		ctx.Response.Close();
 	}
 
 	public static void RunFrames(int n)

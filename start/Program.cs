@@ -11,6 +11,7 @@ public static class Program
 	{
 		string data = Path.Combine(Directory.GetCurrentDirectory(), "data");
 		string server = null;
+		bool online = true;
 		for (int i = 0; i + 1 < args.Length; i++)
 		{
 			if (args[i] == "--data")
@@ -18,6 +19,10 @@ public static class Program
 			else if (args[i] == "--server")
 				server = args[++i];
 		}
+		if (Array.IndexOf(args, "--offline") >= 0)
+			online = false;
+		if (online)
+			Host.GoOnline();
 		Host.Boot(data, server);
 		Host.RunFrames(10);
 		Console.WriteLine(Host.Screen());

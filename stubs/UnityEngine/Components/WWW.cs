@@ -63,6 +63,8 @@ namespace UnityEngine
 	public sealed class WWW : CustomYield, IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		// The device's hosts file: a host the code names, pointed at another address ("http://127.0.0.1:8080") by the start.
+		public static readonly Dictionary<string, string> s_hosts = new Dictionary<string, string>();
 		readonly string m_url;
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
@@ -85,6 +87,10 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_url = url;
+			Uri uri;
+			string to;
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && s_hosts.TryGetValue(uri.Host, out to))
+				url = to.TrimEnd('/') + uri.PathAndQuery;
 			m_task = Run(url, postData, headers);
 		}
 
