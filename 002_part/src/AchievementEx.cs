@@ -132,7 +132,7 @@ public class AchievementEx : Achievement
 			_achievement.short_name = _event_dbo.Name;
 			_achievement.text_1 = _event_dbo.Description;
 			_achievement.achievement_type = eAchievementType.AT_EVENT;
-			_achievement.game_mode = !_event_dbo.survival ? eGameMode.GM_ARCADE : eGameMode.GM_SURVIVAL;
+			_achievement.game_mode = !_event_dbo.survival ? eGameMode.GM_ARCADE : eGameMode.GM_SURVIVE;
 			_achievement.duration = _event_dbo.Duration;
 			_achievement.participating = _event_dbo.Participate;
 			_achievement.rewards.rewards_list = Reward.DeserializeRewards(_event_dbo.Goals).ToArray();

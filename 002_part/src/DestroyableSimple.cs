@@ -114,7 +114,7 @@ public class DestroyableSimple : MonoBehaviour {
 		FallingBuildingRoot falling_root = destroyed_object.GetComponent(typeof(FallingBuildingRoot)) as FallingBuildingRoot;
 		if (falling_root) {
 			if (falling_root.enemy_type == eEnemyType.NONE) {
-				if (falling_root.gameObject.layer == 16) return eEnemyType.BUILDING;
+				if (falling_root.gameObject.layer == 16) return eEnemyType.HOUSE;
             } else return falling_root.enemy_type;
 		}
 		

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 [System.Serializable]
 public class 	ExplosionBase	: MonoBehaviour
@@ -36,6 +37,15 @@ public class 	ExplosionBase	: MonoBehaviour
 	public		virtual void StopAllCoroutinesMy() {}
 	
 	public		virtual bool IsInstanced() { return false; }
+
+	// Unity messages and steps that explosion.cs overrides; the base explosion does nothing.
+	public		virtual void Awake() {}
+	public		virtual void OnDisable() {}
+	public		virtual IEnumerator SelfDeactivateCR() { yield break; }
+	public		virtual IEnumerator ExplosionParticle(Vector3 pos, Quaternion rot, bool use_rot, Transform _attach_to) { yield break; }
+	public		virtual IEnumerator DeactivateLightCR(Light _deactivate_light) { yield break; }
+	public		virtual IEnumerator ExplosionSound(Vector3 _pos) { yield break; }
+	public		virtual IEnumerator ExplosionWindZone(Vector3 _pos) { yield break; }
 	
 	static public ExplosionBase	 CreatePrefabInstance(ExplosionBase _explosion_instance)
 	{

@@ -42,7 +42,7 @@ public class GameplaySurvival : MonoBehaviour
 		// earlier survival run.
 		DamageManager.s_survival_health_mp = 1;
 
-		if ( globals.s_game_mode != GAME_MODE.SURVIVAL )
+		if ( globals.s_game_mode != (int)eGameMode.GM_SURVIVE )
 		{
 			s_instance = null;
 			gameObject.SetActive( false );

@@ -156,7 +156,7 @@ public class GuiPauseMenu : MonoBehaviour
 	
 	public void OnTimeShiftSliderChanged()
 	{
-		if(globals.s_debug && time_shift_slider != null && !m_debug_pos_changing && globals.s_gameplay_type != globals.Gameplay.EG_SURVIVE)
+		if(globals.s_debug && time_shift_slider != null && !m_debug_pos_changing && globals.s_game_mode != (int)eGameMode.GM_SURVIVE)
 		{
 			float elder_pos = m_debug_pos;
 			
@@ -205,7 +205,7 @@ public class GuiPauseMenu : MonoBehaviour
 		else if(m_frames_cnt == 2)
 		{
 			m_frames_cnt++;
-			AdsUtils.ShowAds();
+			AdsUtils.ShowInterstitial();
 		}
 	}
 	

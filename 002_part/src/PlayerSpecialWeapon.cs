@@ -720,6 +720,29 @@ public class PlayerSpecialWeapon : MonoBehaviour
 		return -1;
 	}
 
+	// Steps the weapon kinds override; a weapon without them does nothing.
+	public virtual IEnumerator ActivateWeaponTimed() { yield break; }
+	public virtual void DeactivateWeaponParticles() {}
+	public virtual void DeactivateWeaponGameObjects() {}
+	public virtual IEnumerator Attack2() { yield break; }
+	public virtual IEnumerator ActivateLightning() { yield break; }
+	public virtual IEnumerator ActivateShield() { yield break; }
+	public virtual IEnumerator ActivateTimeWarp() { yield break; }
+	public virtual IEnumerator PlayTimeWarpSoundEffects() { yield break; }
+	public virtual IEnumerator ActivateTailGunnerTimed() { yield break; }
+	public virtual void ActivateTailGunnerScreenFade() {}
+	public virtual IEnumerator DeactivateTailGunnerScreenFade() { yield break; }
+	public virtual void ActivateTailGunner() {}
+	public virtual void DeactivateTailGunner() {}
+	public virtual void CollectUgradesFromSideWeapon(PlayerSpecialWeapon _side_weapon) {}
+	public virtual void ActivateSideWeapon1(bool _activate) {}
+	public virtual void ActivateSideWeapon2(bool _activate) {}
+	public virtual void DeactivateSideWeapons() {}
+	public virtual void UpdateSidePlanesPos(Vector3 _side_plane_left_pos, Vector3 _side_plane_right_pos) {}
+	public virtual void UpdateSidePlanesRot(Quaternion _side_plane_left_rot, Quaternion _side_plane_right_rot) {}
+	public virtual void SetSidePlanesAnimatedTransform(Transform _animated_transform, bool _left_side) {}
+	public virtual void ActivateFormation() {}
+
 	/// <summary>
 	/// True while any active weapon grants invulnerability.
 	/// </summary>

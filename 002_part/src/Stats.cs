@@ -24,7 +24,7 @@ public class Stats : MonoBehaviour
     [System.NonSerialized]
     public static Stats s_global_stats_instance;
     [System.NonSerialized]
-    public static int[] s_stats_bomb_cnt = new int[(int)eEnemyType.MAX];
+    public static int[] s_stats_bomb_cnt = new int[(int)eEnemyType.COUNT];
 
     public ObscuredInt[] stats_killed;
     public ObscuredInt[] stats_spawned;
@@ -86,17 +86,17 @@ public class Stats : MonoBehaviour
     {
         // Arrays are sized by the enum MAX values. This must run before any counter call, or
         // indexing hits null arrays.
-        this.stats_killed = new ObscuredInt[(int)eEnemyType.MAX];
-        this.stats_spawned = new ObscuredInt[(int)eEnemyType.MAX];
-        this.stats_killing_weapon = new ObscuredInt[(int)eSpecialWeaponType.SW_MAX];
-        this.stats_enemy_type = new int[(int)eEnemyType.MAX];
+        this.stats_killed = new ObscuredInt[(int)eEnemyType.COUNT];
+        this.stats_spawned = new ObscuredInt[(int)eEnemyType.COUNT];
+        this.stats_killing_weapon = new ObscuredInt[(int)eSpecialWeaponType.SW_COUNT];
+        this.stats_enemy_type = new int[(int)eEnemyType.COUNT];
 
         this.ClearStats();
     }
 
     public virtual void ClearStats()
     {
-        for (int i = 0; i < (int)eEnemyType.MAX; i++)
+        for (int i = 0; i < (int)eEnemyType.COUNT; i++)
         {
             this.stats_killed[i] = 0;
             this.stats_spawned[i] = 0;
@@ -107,22 +107,22 @@ public class Stats : MonoBehaviour
 
         this.stats_enemy_type[(int)eEnemyType.ENEMY] = Stats.SE_ENEMY;
 
-        this.stats_enemy_type[(int)eEnemyType.LR_ENEMY] = Stats.SE_MINIBOSS;
-        this.stats_enemy_type[(int)eEnemyType.UD_ENEMY] = Stats.SE_MINIBOSS;
-        this.stats_enemy_type[(int)eEnemyType.FB_ENEMY] = Stats.SE_MINIBOSS;
-        this.stats_enemy_type[(int)eEnemyType.DIAG1_ENEMY] = Stats.SE_MINIBOSS;
-        this.stats_enemy_type[(int)eEnemyType.DIAG2_ENEMY] = Stats.SE_MINIBOSS;
-        this.stats_enemy_type[(int)eEnemyType.SURVIVAL_ENEMY] = Stats.SE_MINIBOSS;
+        this.stats_enemy_type[(int)eEnemyType.BOSS] = Stats.SE_MINIBOSS;
+        this.stats_enemy_type[(int)eEnemyType.BOSS_ITEM_1] = Stats.SE_MINIBOSS;
+        this.stats_enemy_type[(int)eEnemyType.BOSS_ITEM_2] = Stats.SE_MINIBOSS;
+        this.stats_enemy_type[(int)eEnemyType.BOSS_ITEM_3] = Stats.SE_MINIBOSS;
+        this.stats_enemy_type[(int)eEnemyType.BOSS_ITEM_4] = Stats.SE_MINIBOSS;
+        this.stats_enemy_type[(int)eEnemyType.BOSS_ITEM_5] = Stats.SE_MINIBOSS;
 
-        this.stats_enemy_type[(int)eEnemyType.DIVER] = Stats.SE_ENEMY;
-        this.stats_enemy_type[(int)eEnemyType.DIVER_LR] = Stats.SE_ENEMY;
-        this.stats_enemy_type[(int)eEnemyType.DIVER_RL] = Stats.SE_ENEMY;
-        this.stats_enemy_type[(int)eEnemyType.CARGO] = Stats.SE_ENEMY;
+        this.stats_enemy_type[(int)eEnemyType.AIRPLANE] = Stats.SE_ENEMY;
+        this.stats_enemy_type[(int)eEnemyType.AIRSHIP] = Stats.SE_ENEMY;
+        this.stats_enemy_type[(int)eEnemyType.UFO] = Stats.SE_ENEMY;
+        this.stats_enemy_type[(int)eEnemyType.MISSION_AIRPLANE_1] = Stats.SE_ENEMY;
 
         this.stats_enemy_type[(int)eEnemyType.BOMBER] = Stats.SE_ENEMY;
-        this.stats_enemy_type[(int)eEnemyType.EVENT_KING] = Stats.SE_ENEMY;
+        this.stats_enemy_type[(int)eEnemyType.BOMBER] = Stats.SE_ENEMY;
 
-        for (int i = 0; i < (int)eSpecialWeaponType.SW_MAX; i++)
+        for (int i = 0; i < (int)eSpecialWeaponType.SW_COUNT; i++)
             this.stats_killing_weapon[i] = 0;
 
         this.bombs_count = 0;
@@ -173,14 +173,14 @@ public class Stats : MonoBehaviour
             if (this.stats_enemy_type[(int)_enemy_type] == Stats.SE_MINIBOSS)
                 this.stats_killed[(int)eEnemyType.MINIBOSS]++;
             else
-                this.stats_killed[(int)eEnemyType.BASE_ENEMY]++;
+                this.stats_killed[(int)eEnemyType.AIR_ENEMY]++;
 
             // A timewarp kill is counted whenever the timewarp flag is set, independent of
             // s_weapon_type.
             if ((PlayerSpecialWeapon.s_special_weapons_flags & PlayerSpecialWeapon.SW_FLAG_TIMEWARP) != 0)
                 this.stats_killing_weapon[(int)eSpecialWeaponType.SW_TIMEWARP]++;
 
-            this.stats_killed[(int)eEnemyType.ANY]++;
+            this.stats_killed[(int)eEnemyType.ENEMY]++;
 
             if (Stats.s_weapon_type != eSpecialWeaponType.SW_NONE)
                 this.stats_killing_weapon[(int)Stats.s_weapon_type]++;
@@ -202,9 +202,9 @@ public class Stats : MonoBehaviour
             if (this.stats_enemy_type[(int)_enemy_type] == Stats.SE_MINIBOSS)
                 this.stats_spawned[(int)eEnemyType.MINIBOSS]++;
             else
-                this.stats_spawned[(int)eEnemyType.BASE_ENEMY]++;
+                this.stats_spawned[(int)eEnemyType.AIR_ENEMY]++;
 
-            this.stats_spawned[(int)eEnemyType.ANY]++;
+            this.stats_spawned[(int)eEnemyType.ENEMY]++;
         }
     }
 
@@ -235,13 +235,13 @@ public class Stats : MonoBehaviour
     {
         // Keys are "stats_killed" + suffix + enum index. Reordering eEnemyType remaps saved values
         // to other kinds.
-        for (int i = 0; i < (int)eEnemyType.MAX - Stats.MAX_NOT_SAVED_ENEMIES; i++)
+        for (int i = 0; i < (int)eEnemyType.COUNT - Stats.MAX_NOT_SAVED_ENEMIES; i++)
         {
             VelvoNia.Wrappers.CloudPrefsWrapper.SetInt("stats_killed" + this.m_save_state_sufix + i.ToString(), (int)this.stats_killed[i]);
             VelvoNia.Wrappers.CloudPrefsWrapper.SetInt("stats_spawned" + this.m_save_state_sufix + i.ToString(), (int)this.stats_spawned[i]);
         }
 
-        for (int i = 0; i < (int)eSpecialWeaponType.SW_MAX - Stats.MAX_NOT_SAVED_WEAPONS; i++)
+        for (int i = 0; i < (int)eSpecialWeaponType.SW_COUNT - Stats.MAX_NOT_SAVED_WEAPONS; i++)
             VelvoNia.Wrappers.CloudPrefsWrapper.SetInt("stats_weapon" + this.m_save_state_sufix + i.ToString(), (int)this.stats_killing_weapon[i]);
 
         VelvoNia.Wrappers.CloudPrefsWrapper.SetInt("stats_bombs" + this.m_save_state_sufix, this.bombs_count);
@@ -249,13 +249,13 @@ public class Stats : MonoBehaviour
 
     public virtual void LoadStats()
     {
-        for (int i = 0; i < (int)eEnemyType.MAX - Stats.MAX_NOT_SAVED_ENEMIES; i++)
+        for (int i = 0; i < (int)eEnemyType.COUNT - Stats.MAX_NOT_SAVED_ENEMIES; i++)
         {
             this.stats_killed[i] = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt("stats_killed" + this.m_save_state_sufix + i.ToString(), 0);
             this.stats_spawned[i] = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt("stats_spawned" + this.m_save_state_sufix + i.ToString(), 0);
         }
 
-        for (int i = 0; i < (int)eSpecialWeaponType.SW_MAX - Stats.MAX_NOT_SAVED_WEAPONS; i++)
+        for (int i = 0; i < (int)eSpecialWeaponType.SW_COUNT - Stats.MAX_NOT_SAVED_WEAPONS; i++)
             this.stats_killing_weapon[i] = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt("stats_weapon" + this.m_save_state_sufix + i.ToString(), 0);
 
         this.bombs_count = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt("stats_bombs" + this.m_save_state_sufix, 0);
@@ -269,16 +269,16 @@ public class Stats : MonoBehaviour
     {
         // The totals are zeroed before summing, so calling this again does not double them.
         this.stats_killed[(int)eEnemyType.MINIBOSS] = 0;
-        this.stats_killed[(int)eEnemyType.BASE_ENEMY] = 0;
+        this.stats_killed[(int)eEnemyType.AIR_ENEMY] = 0;
 
         this.stats_spawned[(int)eEnemyType.MINIBOSS] = 0;
-        this.stats_spawned[(int)eEnemyType.BASE_ENEMY] = 0;
-        for (int i = 0; i < (int)eEnemyType.MAX - Stats.MAX_NOT_SAVED_ENEMIES; i++)
+        this.stats_spawned[(int)eEnemyType.AIR_ENEMY] = 0;
+        for (int i = 0; i < (int)eEnemyType.COUNT - Stats.MAX_NOT_SAVED_ENEMIES; i++)
         {
             if (this.stats_enemy_type[i] == Stats.SE_ENEMY)
             {
-                this.stats_killed[(int)eEnemyType.BASE_ENEMY] += (int)this.stats_killed[i];
-                this.stats_spawned[(int)eEnemyType.BASE_ENEMY] += (int)this.stats_spawned[i];
+                this.stats_killed[(int)eEnemyType.AIR_ENEMY] += (int)this.stats_killed[i];
+                this.stats_spawned[(int)eEnemyType.AIR_ENEMY] += (int)this.stats_spawned[i];
             }
             else if (this.stats_enemy_type[i] == Stats.SE_MINIBOSS)
             {
@@ -288,8 +288,8 @@ public class Stats : MonoBehaviour
         }
 
         // SE_NORMAL kinds are excluded. For example, 3 minibosses plus 40 enemies gives ANY = 43.
-        this.stats_killed[(int)eEnemyType.ANY] = this.stats_killed[(int)eEnemyType.MINIBOSS] + this.stats_killed[(int)eEnemyType.BASE_ENEMY];
-        this.stats_spawned[(int)eEnemyType.ANY] = this.stats_spawned[(int)eEnemyType.MINIBOSS] + this.stats_spawned[(int)eEnemyType.BASE_ENEMY];
+        this.stats_killed[(int)eEnemyType.ENEMY] = this.stats_killed[(int)eEnemyType.MINIBOSS] + this.stats_killed[(int)eEnemyType.AIR_ENEMY];
+        this.stats_spawned[(int)eEnemyType.ENEMY] = this.stats_spawned[(int)eEnemyType.MINIBOSS] + this.stats_spawned[(int)eEnemyType.AIR_ENEMY];
     }
 
     public virtual void CheckAchievement(Achievement ach, bool _calc_percentage)
@@ -297,7 +297,7 @@ public class Stats : MonoBehaviour
        // Weapon achievements compare that weapon's kills against all spawned enemies, not one
        // kind.
        if (ach.weapon_type != eSpecialWeaponType.SW_NONE)
-            ach.CheckAchievement(this.stats_killing_weapon[(int)ach.weapon_type], this.stats_spawned[(int)eEnemyType.ANY]);
+            ach.CheckAchievement(this.stats_killing_weapon[(int)ach.weapon_type], this.stats_spawned[(int)eEnemyType.ENEMY]);
        else
             ach.CheckAchievement(this.stats_killed[(int)ach.enemy_type], this.stats_spawned[(int)ach.enemy_type]);
     }
@@ -323,8 +323,8 @@ public class Stats : MonoBehaviour
             // types, or zero spawned, give 0.
             if (ach.calc_type == eAchievementCalcType.AC_NORMAL || ach.calc_type == eAchievementCalcType.AC_MAX)
                 progress = (int)this.stats_killing_weapon[(int)ach.weapon_type];
-            else if (ach.calc_type == eAchievementCalcType.AC_PERCENTAGE && this.stats_spawned[(int)eEnemyType.ANY] != 0)
-                progress = Mathf.Clamp(((100 * this.stats_killing_weapon[(int)ach.weapon_type]) / (int)this.stats_spawned[(int)eEnemyType.ANY]), 0, 100);
+            else if (ach.calc_type == eAchievementCalcType.AC_PERCENTAGE && this.stats_spawned[(int)eEnemyType.ENEMY] != 0)
+                progress = Mathf.Clamp(((100 * this.stats_killing_weapon[(int)ach.weapon_type]) / (int)this.stats_spawned[(int)eEnemyType.ENEMY]), 0, 100);
         }
         else
         {
@@ -339,12 +339,12 @@ public class Stats : MonoBehaviour
 
     public static void ClearSavedData()
     {
-        for (int i = 1; i < (int)eEnemyType.MAX - Stats.MAX_NOT_SAVED_ENEMIES; i++)
+        for (int i = 1; i < (int)eEnemyType.COUNT - Stats.MAX_NOT_SAVED_ENEMIES; i++)
         {
             VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("sta" + i.ToString());
         }
 
-        for (int i = 0; i < (int)eSpecialWeaponType.SW_MAX - Stats.MAX_NOT_SAVED_WEAPONS; i++)
+        for (int i = 0; i < (int)eSpecialWeaponType.SW_COUNT - Stats.MAX_NOT_SAVED_WEAPONS; i++)
             VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("stwa" + i.ToString());
     }
 }

@@ -116,7 +116,7 @@ public class TailGunnerController : MonoBehaviour {
 		// The mode switch happens only after the fade-out, while the screen is covered.
 		yield return new WaitForSeconds(this.screen_fade.fade_out_len);
 		if (_activate) {
-			globals.s_gameplay_type = eGameplayType.GT_TAIL_GUNNER;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			this.cabine_model_root.gameObject.SetActive(true);
 			PlayerInventory.s_instance.DeactivateAllWeaponsExcept(eSpecialWeaponType.SW_TAIL_GUNNER);
 			Stats.s_weapon_type = eSpecialWeaponType.SW_TAIL_GUNNER;
@@ -125,7 +125,7 @@ public class TailGunnerController : MonoBehaviour {
 			this.canon2_trans.SendMessage("OnDisableShooting", null, SendMessageOptions.DontRequireReceiver);
 			this.m_is_starting = false;
 		} else {
-			globals.s_gameplay_type = eGameplayType.GT_RUN;
+			globals.s_gameplay_type = (int)eGameplayType.GT_AIRPLANE;
 			this.cabine_model_root.gameObject.SetActive(false);
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(true);
 			Stats.s_weapon_type = eSpecialWeaponType.SW_NONE;
@@ -159,7 +159,7 @@ public class TailGunnerController : MonoBehaviour {
 		}
 		TailGunnerController.s_inside_activation = true;
 		if (_activate) {
-			globals.s_gameplay_type = eGameplayType.GT_TAIL_GUNNER;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			this.cabine_model_root.gameObject.SetActive(true);
 			PlayerInventory.s_instance.DeactivateAllWeaponsExcept(eSpecialWeaponType.SW_TAIL_GUNNER);
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(false);
@@ -167,7 +167,7 @@ public class TailGunnerController : MonoBehaviour {
 			this.canon2_trans.SendMessage("OnDisableShooting", null, SendMessageOptions.DontRequireReceiver);
 			this.m_is_starting = false;
 		} else {
-			globals.s_gameplay_type = eGameplayType.GT_RUN;
+			globals.s_gameplay_type = (int)eGameplayType.GT_AIRPLANE;
 			this.cabine_model_root.gameObject.SetActive(false);
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(true);
 			this.canon_trans.SendMessage("OnDisableShooting", null, SendMessageOptions.DontRequireReceiver);
@@ -198,7 +198,7 @@ public class TailGunnerController : MonoBehaviour {
 		// Only this plane index plays in tail-gunner mode. Any other plane switches the controller
 		// off.
 		if (player_controller.s_plane_model_ix == TailGunnerController.s_tail_gunner_plane_ix) {
-			globals.s_gameplay_type = eGameplayType.GT_TAIL_GUNNER;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			TailGunnerController.s_plane_visible = this.plane_visible;
 		} else {
 			this.gameObject.SetActive(false);
@@ -214,7 +214,7 @@ public class TailGunnerController : MonoBehaviour {
 		if (Time.timeScale == 0 || player_controller.s_paused || this.m_is_starting) {
 			return;
 		}
-		if (globals.s_gameplay_type != eGameplayType.GT_TAIL_GUNNER) {
+		if (globals.s_gameplay_type != (int)eGameplayType.GT_TAIL_GUNNER) {
 			return;
 		}
 		m_screen_pos = player_controller.s_instance.GetScreenPos();

@@ -85,7 +85,7 @@ public class VehicleGunnerController : MonoBehaviour
 			if(s_plane_visible)
 				player_controller.s_instance.EnableShooting(false);
 			else
-				player_controller.s_instance.ActivatePlaneModel(false);
+				player_controller.s_instance.ActivatePlaneModelForTailGunner(false);
 			
 			TailGunnerActivate(true);
 		}
@@ -114,7 +114,7 @@ public class VehicleGunnerController : MonoBehaviour
 		{
 			globals.s_gameplay_type = 1;
 			
-			player_controller.s_instance.ActivatePlaneModel(false);
+			player_controller.s_instance.ActivatePlaneModelForTailGunner(false);
 			
 			canon_trans.SendMessage("OnEnableShooting");
 			canon2_trans.SendMessage("OnDisableShooting");
@@ -123,7 +123,7 @@ public class VehicleGunnerController : MonoBehaviour
 		{
 			globals.s_gameplay_type = 0;
 			
-			player_controller.s_instance.ActivatePlaneModel(true);
+			player_controller.s_instance.ActivatePlaneModelForTailGunner(true);
 			
 			canon_trans.SendMessage("OnDisableShooting");
 			canon2_trans.SendMessage("OnDisableShooting");

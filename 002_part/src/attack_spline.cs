@@ -234,12 +234,12 @@ public class attack_spline  : MonoBehaviour
 
         // In survival, arcade-flagged attacks run only if survival is also set and the attacker is
         // neither an airplane nor an airship.
-        if (globals.s_game_mode == GameplayManager.MODE.SURVIVAL && arcade)
+        if (globals.s_game_mode == (int)eGameMode.GM_SURVIVE && arcade)
         {
             if (!survival || (m_enemy_info && (m_enemy_info.IsAirplane() || m_enemy_info.GetEnemyType() == eEnemyType.AIRSHIP)))
                 return;
         }
-        if (globals.s_game_mode == GameplayManager.MODE.ARCADE && !arcade)
+        if (globals.s_game_mode == (int)eGameMode.GM_ARCADE && !arcade)
             return;
 
         // Each difficulty flag can exclude the attack at that difficulty.
@@ -380,7 +380,7 @@ public class attack_spline  : MonoBehaviour
                 // In survival, multi-attacker waves with no per-spawn delay step wait at least 1 s
                 // and fire 0.5 s apart. For example, shoot_delay 0.2 with shoot_ix 3 gives 1.0 +
                 // 1.5 = 2.5 s.
-                if (globals.s_game_mode == GameplayManager.MODE.SURVIVAL && attacker_count > 1 && shoot_delay_add == 0)
+                if (globals.s_game_mode == (int)eGameMode.GM_SURVIVE && attacker_count > 1 && shoot_delay_add == 0)
                     s_weapon_attack_params.SetParams(shoot_firerate, shoot_direction, shoot_rotation, shoot_rotation_spread,
                         Mathf.Max(1.0f, shoot_delay) + shoot_ix * 0.5f,
                         shoot_time, shoot_count);
@@ -786,9 +786,9 @@ public class attack_spline  : MonoBehaviour
 
         // The kill is counted against the destroyed enemy's own info when it has one, otherwise
         // against this spawner's attacker. Friends are never counted.
-        if (_ai_ctrl && _ai_ctrl.GetEnemyInfo() && !_ai_ctrl.GetEnemyInfo().IsFriend())
+        if (_ai_ctrl && _ai_ctrl.GetEnemyInfo() && !true.Equals(_ai_ctrl.GetEnemyInfo().IsFriend()))
             _ai_ctrl.GetEnemyInfo().IncrementKilledCounter();
-        else if (m_enemy_info && !m_enemy_info.IsFriend())
+        else if (m_enemy_info && !true.Equals(m_enemy_info.IsFriend()))
             m_enemy_info.IncrementKilledCounter();
 
         if (dynamic_attach)
@@ -809,8 +809,8 @@ public class attack_spline  : MonoBehaviour
         m_alive_cnt--;
         if (m_alive_cnt == 0)
         {
-            if(!m_enemy_info || !m_enemy_info.IsFriend())
-                bonus.SpawnBonus(bonus_type, _sender.transform.position);
+            if(!m_enemy_info || !true.Equals(m_enemy_info.IsFriend()))
+                BonusManager.s_instance.SpawnBonus(bonus_type, _sender.transform.position, false, false);
             if (attacker_count > 1 && m_enemy_info && m_enemy_info.IsAirplane())
                 Stats.StatsEnemyKilled(eEnemyType.FORMATION);
 

@@ -152,7 +152,7 @@ public class BonusParticler : MonoBehaviour
 	    for (int i = 0; i < m_bonus_cnt; i++)
 		{
 			//check for distance
-			if( globals.s_gameplay_type == eGameplayType.eGPT_story )
+			if( globals.s_gameplay_type == (int)eGameplayType.GT_AIRPLANE )
 			{
 				if ( !player_controller.s_instance.IsAlive() )
 					continue;

@@ -180,7 +180,7 @@ public class bullet : MonoBehaviour {
 
 		if(gravity != 0){
 			if(gameObject.layer == 10){
-				if(globals.s_gameplay_type == GameType.GT_TAIL_GUNNER){
+				if(globals.s_gameplay_type == (int)eGameplayType.GT_TAIL_GUNNER){
 					var last_cannon_dir = TailGunnerController.s_last_cannon_dir;
 
 					// The ray starts 10 units ahead so it does not hit the launcher.
@@ -683,5 +683,9 @@ public class bullet : MonoBehaviour {
 
 	public virtual void SetSpeed (float _speed){
 		m_speed = _speed;
+	}
+
+	// Plain bullets take no damage; BulletEx has health.
+	public virtual void OnDamage (float _damage){
 	}
 }

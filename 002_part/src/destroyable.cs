@@ -645,7 +645,7 @@ public class destroyable : MonoBehaviour
         }
         
         if( bonus_type != eBonusType.BONUS_NONE )
-            bonus.SpawnBonus( bonus_type, m_transform.position );
+            BonusManager.s_instance.SpawnBonus( bonus_type, m_transform.position, false, false );
         
         if( on_spawned_destroyed && m_spawner )
             m_spawner.SpawnedDestroyed(gameObject, m_ai_controller_spline);

@@ -104,7 +104,7 @@ public class globals : MonoBehaviour
     [NonSerialized]
 	public static int s_last_mission_level_ix = 1;
     [NonSerialized]
-	public static int s_gameplay_type = (int)GameplayType.GPT_AIR_DOMINANCE;
+	public static int s_gameplay_type = (int)eGameplayType.GT_AIRPLANE;
     [NonSerialized]
     public static GameObject s_shadow_camera;
     [NonSerialized]
@@ -299,7 +299,7 @@ public class globals : MonoBehaviour
         LoadSurvivalScore();
         LoadSurvivalDistance();
 
-        s_gameplay_type = (int)GameplayType.GPT_AIR_DOMINANCE;
+        s_gameplay_type = (int)eGameplayType.GT_AIRPLANE;
 
 		if (Missions.IsMainMenuLoaded())
 		{
@@ -511,7 +511,7 @@ public class globals : MonoBehaviour
                 {
                     m_enemies_count[(int)eActiveEnemyType.AET_ENEMY_ALL]++;
                 }
-                m_enemies_count[(int)eActiveEnemyType.AET_ALL_ALL]++;
+                m_enemies_count[(int)eActiveEnemyType.AET_ALL]++;
 
                 return i;
             }
@@ -536,7 +536,7 @@ public class globals : MonoBehaviour
             {
                 m_enemies_count[(int)eActiveEnemyType.AET_ENEMY_ALL]--;
             }
-            m_enemies_count[(int)eActiveEnemyType.AET_ALL_ALL]--;
+            m_enemies_count[(int)eActiveEnemyType.AET_ALL]--;
         }
     }
     //---------------------------------------------------------------------
@@ -1098,7 +1098,7 @@ public class globals : MonoBehaviour
         GameplaySurvival.ClearStaticData();
 		CoronaParticler.ClearStaticData();
 		RenderSettingsMy.ClearStaticData(_level_reload);
-        gui_shop.ClearStaticData();
+        GuiShop.ClearStaticData();
         BonusManager.ClearStaticData();
         GuiAchievements.ClearStaticData();
         GuiShop.ClearStaticData();

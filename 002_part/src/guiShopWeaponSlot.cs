@@ -77,7 +77,7 @@ public class GuiShopWeaponSlot : MonoBehaviour
 			{
 				m_upgrade_info = m_special_weapon.GetNextUpgradeInfo();
 				
-				GuiShopWeapon gui_weapon = GuiShopWeapon.GetGuiShopWeapon(m_special_weapon.weapon_type);
+				GuiShopWeapon gui_weapon = GuiShop.GetInstance() ? GuiShop.GetInstance().GetGuiWeapon(m_special_weapon.weapon_type) : null;
 				if(weapon_sprite)
 				{
 					if(gui_weapon && gui_weapon.weapon_sprite)

@@ -193,7 +193,7 @@ public class gui_settings : MonoBehaviour
 	public virtual void GUICalibration(){
 		float zero_pos = 0;
 		Vector3 acc_value = Vector3.zero;
-		if( PlatformUtils.GetAccelerationInput( out acc_value ) ){
+		if( PlatformUtils.GetAccelerationInput( ref acc_value ) ){
 			zero_pos = acc_value.y;
 		} else {
 			// When there is no accelerometer, the mouse height stands in for tilt, mapped from

@@ -216,7 +216,7 @@ public class gui_victory_level : UnityEngine.MonoBehaviour
 		}
 		// With control type 3 the iCade state is polled here, so any of its buttons also counts as
 		// Continue.
-		if (player_controller.s_controlls_type == 3)
+		if (player_controller.s_controlls_type == player_controller.eControlls.iCade)
 		{
 			iCadeBinding.updateState();
 		}

@@ -81,7 +81,7 @@ public class shop_trigger : UnityEngine.MonoBehaviour
                 m_state = 2;
                 if (globals.IsSurvival() && GameplaySurvival.s_instance != null) GameplaySurvival.s_instance.SetSpawningEnabled(true);
                 // In frenzy mode the shop opens by itself once the hold ends.
-                if (globals.s_gameplay_type == globals.eGame_Type.FRENZY) OnPlayerTriggerEnter();
+                if (globals.IsSurvival()) OnPlayerTriggerEnter();
             }
         }
         if (m_state == 2 || m_state == 3)

@@ -36,6 +36,13 @@ namespace UnityEngine
 			set { if ((object)m_game_object != null) m_game_object.name = value; }
 		}
 
+		// Unity 4's old shortcut for the GameObject's active state.
+		public bool active
+		{
+			get { return m_game_object.active; }
+			set { m_game_object.active = value; }
+		}
+
 		public string tag
 		{
 			get { return m_game_object.tag; }

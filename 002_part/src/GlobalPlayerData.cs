@@ -1,0 +1,74 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Holder of the player's data objects that live through every level: the player (its plane,
+/// inventory and achievements under static_player) and the shared weapons object with the bullet,
+/// explosion and weapon sets. Loaded once by the first globals; later levels reuse it.
+/// </summary>
+[Serializable]
+public class GlobalPlayerData : MonoBehaviour
+{
+	[NonSerialized]
+	public static GlobalPlayerData s_instance = null;
+
+	public GameObject static_player;
+	public GameObject safe_weapons;
+
+	public virtual void Awake()
+	{
+		// A level built with its own copy keeps the one already loaded.
+		if (s_instance && s_instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		Init();
+	}
+
+	void Init()
+	{
+		if (s_instance == this)
+			return;
+		s_instance = this;
+		DontDestroyOnLoad(gameObject);
+		Missions.LoadLastPlayedMissionPart();
+	}
+
+	/// <summary>
+	/// Takes the GlobalPlayerData of the level, or makes an empty one when the level has none.
+	/// </summary>
+	public static void LoadGlobalPlayerData()
+	{
+		if (s_instance)
+			return;
+		GlobalPlayerData data = (GlobalPlayerData)FindObjectOfType(typeof(GlobalPlayerData));
+		if (!data)
+			data = (GlobalPlayerData)new GameObject("GlobalPlayerData").AddComponent(typeof(GlobalPlayerData));
+		data.Init();
+	}
+
+	/// <summary>
+	/// A mission level entered with the data already loaded: the player, put away when the last
+	/// level was left, is active again.
+	/// </summary>
+	public virtual void InitAlreadyLoaded()
+	{
+		if (static_player)
+			static_player.SetActive(true);
+	}
+
+	/// <summary>
+	/// Puts the player away while levels change.
+	/// </summary>
+	public virtual void DeactivateStaticPlayer()
+	{
+		if (static_player)
+			static_player.SetActive(false);
+	}
+
+	public static GameObject GetSafeWeaponsInstance()
+	{
+		return s_instance ? s_instance.safe_weapons : null;
+	}
+}

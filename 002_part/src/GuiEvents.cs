@@ -1,0 +1,116 @@
+using UnityEngine;
+using System;
+using VelvoNia.Wrappers;
+
+/// <summary>
+/// The events page: icons for events, planes, flags and rewards, the count of new events, and the
+/// event or survival mission chosen on the map.
+/// </summary>
+[Serializable]
+public class GuiEvents : MonoBehaviour
+{
+	[NonSerialized]
+	public static GuiEvents s_instance = null;
+
+	/// <summary>
+	/// Indexed by (int)eEnemyType.
+	/// </summary>
+	public Texture[] event_icons;
+	/// <summary>
+	/// Indexed by (int)PlayerPlaneType.
+	/// </summary>
+	public Texture[] airplane_icons;
+	/// <summary>
+	/// Indexed by (int)EventFlag; only the flags shown as icons need an entry.
+	/// </summary>
+	public Texture[] event_flag_icons;
+	/// <summary>
+	/// Indexed by (int)RewardType.
+	/// </summary>
+	public Texture[] reward_icons;
+
+	GuiEventDetails m_selected_item;
+	AchievementEx m_selected_event;
+	MissionId m_selected_survival_mission = MissionId.NONE;
+
+	public virtual void Awake()
+	{
+		s_instance = this;
+	}
+
+	public virtual void OnDestroy()
+	{
+		if (s_instance == this)
+			s_instance = null;
+	}
+
+	public static void ClearStaticData()
+	{
+		s_instance = null;
+	}
+
+	static Texture GetIcon(Texture[] _icons, int _ix)
+	{
+		return (_icons != null && _ix >= 0 && _ix < _icons.Length) ? _icons[_ix] : null;
+	}
+
+	public virtual Texture GetEventIcon(eEnemyType _enemy_type) { return GetIcon(event_icons, (int)_enemy_type); }
+	public virtual Texture GetAirplaneIcon(PlayerPlaneType _plane_type) { return GetIcon(airplane_icons, (int)_plane_type); }
+	public virtual Texture GetEventFlagIcon(EventFlag _event_flag) { return GetIcon(event_flag_icons, (int)_event_flag); }
+	public virtual Texture GetRewardIcon(int _reward_type) { return GetIcon(reward_icons, _reward_type); }
+
+	/// <summary>
+	/// True once the events have been made from the service's list.
+	/// </summary>
+	public virtual bool EventsLoaded()
+	{
+		return Achievements.s_events_achievements != null;
+	}
+
+	/// <summary>
+	/// Reports the number of events not yet opened.
+	/// </summary>
+	public virtual void UpdateNotifyNumber()
+	{
+		if (NotificationsWrapper.Instance == null)
+			return;
+		int count = 0;
+		if (Achievements.s_events_achievements != null)
+			for (int i = 0; i < Achievements.s_events_achievements.Length; i++)
+			{
+				AchievementEx ev = Achievements.s_events_achievements[i] as AchievementEx;
+				if (ev && ev.isNew)
+					count++;
+			}
+		NotificationsWrapper.Instance.SetNotificationsCount(GameNotificationType.Events, count);
+	}
+
+	/// <summary>
+	/// An event chosen in the list opens its details.
+	/// </summary>
+	public virtual void OnSelectItem(GuiEventDetails _item)
+	{
+		m_selected_item = _item;
+		if (_item)
+			_item.OnShowDetails();
+	}
+
+	/// <summary>
+	/// The event chosen on the map becomes the mission to play; null means a plain mission.
+	/// </summary>
+	public virtual void OnSelectMissionItemEvent(AchievementEx _event)
+	{
+		m_selected_event = _event;
+		m_selected_survival_mission = MissionId.NONE;
+		if (_event)
+			GuiMainMenu.PrepareMissionFromEvent(_event);
+		else
+			Achievements.s_event_playing = null;
+	}
+
+	public virtual void OnSelectedSurvivalMission(MissionId _mission_id)
+	{
+		m_selected_survival_mission = _mission_id;
+		globals.s_game_mode = (int)eGameMode.GM_SURVIVE;
+	}
+}
