@@ -7,7 +7,7 @@ using VelvoNia.Helpers;
 using VelvoNia.Objects;
 using VelvoNia.Wrappers;
 
-public static class Levels
+public static partial class Levels
 {
 	public static void Register()
 	{
@@ -15,7 +15,15 @@ public static class Levels
 		Engine.s_level_names.Clear();
 		Engine.s_level_builders[0] = BuildBoot;
 		Engine.s_level_builders[1] = BuildMainMenu;
+		RegisterScreens();
+		RegisterMainMenu();
+		RegisterMissions();
 	}
+
+	// Each registers its levels' builders (boot, loading and result screens; the main menu; the missions).
+	static partial void RegisterScreens();
+	static partial void RegisterMainMenu();
+	static partial void RegisterMissions();
 
 	static GameObject Child(GameObject parent, string name)
 	{
