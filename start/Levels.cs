@@ -13,7 +13,6 @@ public static partial class Levels
 	{
 		Engine.s_level_builders.Clear();
 		Engine.s_level_names.Clear();
-		Engine.s_level_builders[0] = BuildBoot;
 		Engine.s_level_builders[1] = BuildMainMenu;
 		RegisterScreens();
 		RegisterMainMenu();
@@ -30,11 +29,6 @@ public static partial class Levels
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
-	}
-
-	static void BuildBoot()
-	{
-		new GameObject("Boot");
 	}
 
 	static void BuildMainMenu()

@@ -157,7 +157,24 @@ namespace UnityEngine
 		public static int width = 1280;
 		public static int height = 720;
 		public static float dpi = 160f;
-		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
+		static ScreenOrientation s_orientation = ScreenOrientation.LandscapeLeft;
+
+		// The device turns to the orientation asked for: a portrait screen is taller than wide.
+		public static ScreenOrientation orientation
+		{
+			get { return s_orientation; }
+			set
+			{
+				s_orientation = value;
+				bool portrait = value == ScreenOrientation.Portrait || value == ScreenOrientation.PortraitUpsideDown;
+				if (value != ScreenOrientation.AutoRotation && portrait != height > width)
+				{
+					int w = width;
+					width = height;
+					height = w;
+				}
+			}
+		}
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
 		public static int sleepTimeout;
 		public static bool fullScreen = true;
