@@ -13,39 +13,23 @@ public static partial class Levels
 	{
 		Engine.s_level_builders.Clear();
 		Engine.s_level_names.Clear();
-		Engine.s_level_builders[1] = BuildMainMenu;
 		RegisterScreens();
 		RegisterMainMenu();
 		RegisterMissions();
+		RegisterLegacyMenu();
 	}
 
 	// Each registers its levels' builders (boot, loading and result screens; the main menu; the missions).
 	static partial void RegisterScreens();
 	static partial void RegisterMainMenu();
 	static partial void RegisterMissions();
+	// Last: may replace level 1's builder (the start's --legacy-menu).
+	static partial void RegisterLegacyMenu();
 
 	static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
-	}
-
-	static void BuildMainMenu()
-	{
-		BuildSocial();
-	}
-
-	// The social layer's objects of the main menu: SocialEx and what its Start waits for.
-	public static SocialEx BuildSocial()
-	{
-		GameObject social = new GameObject("Social");
-		SocialEx ex = social.AddComponent<SocialEx>();
-		ex.waitingPanel = Child(social, "WaitingPanel").AddComponent<UIPanel>();
-		social.AddComponent<ConnectionChecker>();
-		social.AddComponent<ParseWrapper>();
-		social.AddComponent<CountryDetection>();
-		social.AddComponent<NotificationsWrapper>();
-		return ex;
 	}
 }

@@ -19,6 +19,8 @@ public static class Program
 			else if (args[i] == "--server")
 				server = args[++i];
 		}
+		if (Array.IndexOf(args, "--legacy-menu") >= 0)
+			Levels.s_legacy_menu = true;
 		if (Array.IndexOf(args, "--offline") >= 0)
 			online = false;
 		if (online)

@@ -13,6 +13,7 @@ public static class Fresh
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(dir);
 		Engine.Reset();
+		Screen.orientation = ScreenOrientation.LandscapeLeft;
 		Application.persistentDataPath = Path.Combine(dir, "data");
 		Parse.ParseClient.ServerFolder = Path.Combine(dir, "server");
 		return dir;

@@ -770,6 +770,7 @@ public class gui_main_menu : MonoBehaviour
 				{
 					Screen.orientation = ScreenOrientation.Portrait;
 					PlayerPrefs.SetInt("xperia_screen_orientation", 1);
+					CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("orientation_landscape", 0);
 					StartCoroutine_Auto(OnOrientationChangedCR());
 				}
 			}
@@ -777,6 +778,7 @@ public class gui_main_menu : MonoBehaviour
 			{
 				Screen.orientation = ScreenOrientation.LandscapeLeft;
 				PlayerPrefs.SetInt("xperia_screen_orientation", 0);
+				CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("orientation_landscape", 1);
 				StartCoroutine_Auto(OnOrientationChangedCR());
 			}
 			num2 += num3 + num4;
@@ -1573,6 +1575,7 @@ public class gui_main_menu : MonoBehaviour
 			// next visit. The level loads on the next GUI pass, or after the tutorial if
 			// InitTutorial switches to it.
 			m_load_level_ix = missionData.level_ix;
+			Missions.s_mission_id = Missions.s_mission_list[s_mission_selected_ix].mission_id;
 			PlayerPrefs.SetInt("MissionSelectDifficulty", globals.s_difficulty);
 			PlayerPrefs.SetInt("MissionSelectGameMode", globals.s_game_mode);
 			globals.ClearCheckpoint((eGameMode)globals.s_game_mode);
@@ -1694,6 +1697,7 @@ public class gui_main_menu : MonoBehaviour
 		if (m_gui_keys_main.ButtonAccept(PlatformUtils.GuiRect(163f, 430f, 152f, 50f), "Continue") && missionData != null)
 		{
 			m_load_level_ix = missionData.level_ix;
+			Missions.s_mission_id = Missions.s_mission_list[num4].mission_id;
 			// The level starts from its checkpoint with the difficulty saved for this mode, not
 			// the one chosen in mission selection.
 			globals.s_load_check_point = true;

@@ -147,7 +147,10 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c))
 						res.Add(c);
 			}
-			return res.ToArray();
+			// Typed as asked, as Unity's array is: callers cast it to GameObject[] or a component array.
+			Object[] arr = (Object[])Array.CreateInstance(type, res.Count);
+			res.CopyTo(arr);
+			return arr;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -1,0 +1,126 @@
+// The main menu's player and shop parts: the player's data kept through the levels (BuildPlayer, which a mission uses
+// too), plane selection, the weapon shop and the store pages.
+using System;
+using System.Reflection;
+using UnityEngine;
+using VelvoNia;
+using VelvoNia.Helpers;
+using VelvoNia.Objects;
+using VelvoNia.UIParts;
+using VelvoNia.Wrappers;
+
+public static partial class Levels
+{
+	// The player's data kept through every level (DontDestroyOnLoad by GlobalPlayerData), as a mission needs it too:
+	// root "GlobalPlayerData" (GlobalPlayerData) with
+	//   "player" (static_player: player_controller, PlayerInventory) and its plane models "1_Corsair", "2_Mustang" (PlayerPlaneModel,
+	//     each with its main cannon "cannon" (PlayerSpecialWeaponCannon) and its upgrades),
+	//   "Achievements" (Achievements, with its "Global" achievements),
+	//   "safe_weapons" (the shared weapons object).
+	public static GameObject BuildPlayer()
+	{
+		GameObject root = new GameObject("GlobalPlayerData");
+		GlobalPlayerData data = root.AddComponent<GlobalPlayerData>();
+		GameObject player = Child(root, "player");
+		data.static_player = player;
+		data.safe_weapons = Child(root, "safe_weapons");
+		player_controller controller = player.AddComponent<player_controller>();
+		player.AddComponent<PlayerInventory>();
+		controller.plane_models_list = new PlayerPlaneModel[] {
+			PlaneModel(player, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE),
+			PlaneModel(player, "2_Mustang", PlayerPlaneType.PPT_MUSTANG, BillingItemType.BIT_PLANE_MUSTANG),
+		};
+		GameObject achievements = Child(root, "Achievements");
+		achievements.AddComponent<Achievements>();
+		GameObject global = Child(achievements, "Global");
+		GlobalAchievement(global, "ACH_PLANES", eEnemyType.AIRPLANE, 100);
+		GlobalAchievement(global, "ACH_TANKS", eEnemyType.TANK, 50);
+		return root;
+	}
+
+	static PlayerPlaneModel PlaneModel(GameObject player, string name, PlayerPlaneType type, BillingItemType billing)
+	{
+		GameObject go = Child(player, name);
+		PlayerPlaneModel model = go.AddComponent<PlayerPlaneModel>();
+		model.plane_type = type;
+		model.plane_name = name.Substring(2);
+		model.billing_item_type = billing;
+		model.plane_renderer = go.AddComponent<MeshRenderer>();
+		GameObject cannon_go = Child(go, "cannon");
+		PlayerSpecialWeaponCannon cannon = cannon_go.AddComponent<PlayerSpecialWeaponCannon>();
+		cannon.weapon_type = eSpecialWeaponType.SW_MAIN_CANNON;
+		cannon.slot_type = eWeaponSlotType.WST_MAIN;
+		cannon.upgrade = 0;
+		// Each child is a firing stage with its upgrade (the cannon reads them in its Awake).
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject stage = Child(cannon_go, "stage_" + i);
+			stage.AddComponent<weapons>();
+			PlayerWeaponUpgradeInfo info = stage.AddComponent<PlayerWeaponUpgradeInfo>();
+			info.item_name = "Cannon " + (i + 1);
+			info.price = 500 * i;
+			info.currency_type = CurrencyType.CT_COINS;
+		}
+		model.weapons_main = new PlayerSpecialWeapon[] { cannon };
+		return model;
+	}
+
+	// Plane selection: previous/next plane, buy (the page's BuyItem through the store) and the weapon upgrade.
+	static void BuildPlaneSelection(GameObject root)
+	{
+		GameObject page = Page(root, "PlaneSelectionPage", eGuiMenuPageType.GMP_PLANE_SELECTION, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
+		GuiPlaneSelection sel = page.AddComponent<GuiPlaneSelection>();
+		sel.prev_button = MenuButton(page, "PrevPlane", sel, "OnSelectPrevPlane").gameObject;
+		sel.next_button = MenuButton(page, "NextPlane", sel, "OnSelectNextPlane").gameObject;
+		sel.buy_button_root = MenuButton(page, "Buy", eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, "");
+		sel.upgrade_button_root = MenuButton(page, "Upgrade", eGuiMenuPageType.GMP_SHOP_WEAPONS, "");
+		sel.label_price = MenuLabel(page, "Price", "");
+	}
+
+	// The weapon shop: the main weapon's slot with its buy button (the slot's BuyItem through GuiShop.OnBuyItem).
+	static void BuildWeaponShop(GameObject root)
+	{
+		GameObject page = Page(root, "WeaponShopPage", eGuiMenuPageType.GMP_SHOP_WEAPONS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
+		GuiShopWeaponSlot slot = Child(page, "MainWeaponSlot").AddComponent<GuiShopWeaponSlot>();
+		slot.weapon_slot_type = eWeaponSlotType.WST_MAIN;
+		slot.ui_toggle = slot.gameObject.AddComponent<UIToggle>();
+		slot.upgrade_label = MenuLabel(slot.gameObject, "Upgrade", "");
+		slot.item_name_1 = MenuLabel(slot.gameObject, "Name", "");
+		slot.price_1 = MenuLabel(slot.gameObject, "Price", "");
+		MenuButton(slot.gameObject, "Select", slot, "OnWeaponSlotEnter");
+		slot.buy_button_root = MenuButton(page, "Buy", root.GetComponent<GuiShop>(), "OnBuyItem").gameObject;
+	}
+
+	// The store: coins, gems, event points and the daily rewards, each a page of its items.
+	static void BuildStore(GameObject root)
+	{
+		GameObject coins = Page(root, "StorePage", eGuiMenuPageType.GMP_SHOP_COINS, eGuiMenuPageType.GMP_NONE);
+		MenuButton(coins, "Gems", eGuiMenuPageType.GMP_SHOP_GEMS, "");
+		MenuButton(coins, "EventPoints", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, "");
+		MenuButton(coins, "DailyReward", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, "");
+		GuiShopCoins pack = Child(coins, "Coins_1").AddComponent<GuiShopCoins>();
+		pack.coins = 1000;
+		pack.price = 0.99f;
+		pack.coins_label = MenuLabel(pack.gameObject, "Amount", "");
+		pack.price_label = MenuLabel(pack.gameObject, "Price", "");
+		pack.buy_button_root = MenuButton(pack.gameObject, "Buy", pack, "OnBuyCoins").gameObject;
+		StoreItems(Page(root, "GemsPage", eGuiMenuPageType.GMP_SHOP_GEMS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopGeneric>(), BillingItemType.BIT_GEMS_1, 1);
+		GuiShopEventPoints points = Page(root, "EventPointsPage", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopEventPoints>();
+		Refs(points, "waitingPanel");
+		StoreItems(points, BillingItemType.BIT_EVENT_POINTS_GEMS, 2);
+		StoreItems(Page(root, "DailyRewardPage", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopDailyRewards>(), BillingItemType.BIT_DAILY_REWARD_1, 7);
+	}
+
+	// A store page and its items (a daily reward page has one item a day of the week).
+	static void StoreItems(GuiShopGeneric shop, BillingItemType first, int count)
+	{
+		shop.buy_button = MenuButton(shop.gameObject, "Buy", eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, "").GetComponent<UIButton>();
+		for (int i = 0; i < count; i++)
+		{
+			GuiShopGenericItem item = Child(shop.gameObject, (first + i).ToString()).AddComponent<GuiShopGenericItem>();
+			item.billing_item_type = first + i;
+			item.reward_amount_label = MenuLabel(item.gameObject, "Amount", "");
+			item.price_label = MenuLabel(item.gameObject, "Price", "");
+		}
+	}
+}
