@@ -13,6 +13,8 @@ public static class Host
 	public static void Boot(string dataFolder, string serverFolder)
 	{
 		Engine.Reset();
+		// The device is an Android phone, as the build is (PlatformUtils.IsAndroid): touches steer the plane.
+		Application.platform = RuntimePlatform.Android;
 		Directory.CreateDirectory(dataFolder);
 		Application.persistentDataPath = Path.GetFullPath(dataFolder);
 		Parse.ParseClient.ServerFolder = Path.GetFullPath(serverFolder ?? Path.Combine(dataFolder, "..", "server"));

@@ -20,12 +20,13 @@ public static partial class Levels
 
 	static void BuildMainMenuLevel()
 	{
-		new GameObject("globals").AddComponent<globals>();
+		// Objects wake in the order they are made: globals.Awake reads the settings and the player's data, so it comes after them.
 		new GameObject("gui_settings").AddComponent<gui_settings>();
 		new GameObject("Music").AddComponent<AudioSource>();
 		BuildSocial();
 		if (!GlobalPlayerData.s_instance)
 			BuildPlayer();
+		new GameObject("globals").AddComponent<globals>();
 		new GameObject("BillingSystem").AddComponent<BillingSystem>();
 		GameObject airplane = new GameObject("gui_airplane");
 		airplane.AddComponent<gui_airplane>().airplane_camera = Child(airplane, "airplane_camera").AddComponent<Camera>();
@@ -80,33 +81,43 @@ public static partial class Levels
 		MenuButton(settings, "CalibrateTilt", eGuiMenuPageType.GMP_CALIBRATE_TILT, "");
 		GameObject calibrate = Page(root, "CalibrateTiltPage", eGuiMenuPageType.GMP_CALIBRATE_TILT, eGuiMenuPageType.GMP_NONE);
 		Refs(calibrate.AddComponent<GuiSettingsCalibrateTilt>(), "calibrate_tilt_slider");
+		// The message dialog (GuiMessagePage, awake from the start) fills its labels on the message page and opens it.
 		GameObject message = Page(root, "MessagePage", eGuiMenuPageType.GMP_LEVEL_LOCKED, eGuiMenuPageType.GMP_NONE);
-		Refs(message.AddComponent<GuiMessagePage>(), "message_label", "caption_label");
+		GuiMessagePage dialog = Child(root, "MessageDialog").AddComponent<GuiMessagePage>();
+		dialog.caption_label = MenuLabel(message, "Caption", "");
+		dialog.message_label = MenuLabel(message, "Message", "");
 		GuiMessageBox box = Child(root, "MessageBox").AddComponent<GuiMessageBox>();
 		box.message_box = Child(box.gameObject, "Box");
 		box.message_label = MenuLabel(box.message_box, "Message", "");
 		Page(root, "NotEnoughCoinsPage", eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, eGuiMenuPageType.GMP_NONE);
 		Page(root, "RankUpPage", eGuiMenuPageType.GMP_RANK_LEVEL_UP, eGuiMenuPageType.GMP_NONE);
+		BuildShopLinks(root);
+		BuildRankUpPage(root);
 	}
 
-	// The campaign map: one GuiMissionItem per campaign mission (part 1, easy); a click selects it, Next goes on to the
-	// plane selection, whose Next starts the mission.
+	// The campaign map: one GuiMissionItem per mission (part 1, easy; the survival mission too); a click selects it, a
+	// click on a locked one (its lock) says so; the selected one's energy cost shows beside it; Next goes on to the plane
+	// selection, whose Next starts the mission. The mission's result pages open on the way back.
 	static void BuildMissionMap(GameObject root)
 	{
 		GameObject map = Page(root, "MapPage", eGuiMenuPageType.GMP_ARCADE_MAP, eGuiMenuPageType.GMP_PLANE_SELECTION);
 		for (int i = 0; i < Missions.s_mission_list.Length; i++)
 		{
-			MissionId id = Missions.s_mission_list[i].mission_id;
-			if (Missions.IsSurvivalMission(id))
-				continue;
 			GameObject go = Child(map, Missions.s_mission_list[i].mission_name.Replace(' ', '_'));
 			go.AddComponent<UIButton>();
 			GuiMissionItem item = go.AddComponent<GuiMissionItem>();
-			item.mission_id = id;
+			item.mission_id = Missions.s_mission_list[i].mission_id;
 			item.mission_part = 1;
 			item.difficulty = eDifficulty.EASY;
 			item.mission_name_ui_label = MenuLabel(go, "Name", "");
-			item.mission_locked_ui_root = Child(go, "Locked");
+			item.mission_locked_ui_root = MenuButton(go, "Locked", item, "OnClick").gameObject;
+		}
+		GuiMissionEnergyInfo energy = Child(map, "EnergyCost").AddComponent<GuiMissionEnergyInfo>();
+		energy.energy_label = MenuLabel(energy.gameObject, "Label", "");
+		foreach (eGuiMenuPageType result in new[] { eGuiMenuPageType.GMP_ARCADE_VICTORY, eGuiMenuPageType.GMP_GAME_OVER })
+		{
+			GuiVictory page = Page(root, result == eGuiMenuPageType.GMP_GAME_OVER ? "GameOverPage" : "VictoryPage", result, eGuiMenuPageType.GMP_ARCADE_MAP).AddComponent<GuiVictory>();
+			page.score_label = MenuLabel(page.gameObject, "Score", "");
 		}
 	}
 

@@ -2,7 +2,8 @@
 // player kept by GlobalPlayerData, the "Cell" WorldClipper, the MainCamera with camera_movement, the level-part triggers
 // (layer 19) and one attack_spline wave of an enemy plane (EnemyInfo, destroyable, ai_controller_spline, its weapon and
 // camera_collider), the bonus, explosion and survival objects, and the HUD with its pause menu. The level ends in
-// victory (globals.MissionVictory) when the wave is destroyed, or when the camera reaches the end marker.
+// victory (globals.MissionVictory, with the bonus shower ahead of the player) when the wave is destroyed, or when the
+// camera reaches the end marker.
 using UnityEngine;
 
 public static partial class Levels
@@ -59,7 +60,7 @@ public static partial class Levels
 			bonus_particler.particle_color[i] = Color.white;
 
 		// The enemy: a template the wave spawns copies of, and its weapon's bullets.
-		BulletsManager enemy_bullets = Bullets(new GameObject("enemy_bullets"), "enemy_bullet", 0, 1 << PLAYER_LAYER, 60f, 5f);
+		BulletsManager enemy_bullets = Bullets(new GameObject("enemy_bullets"), "enemy_bullet", 0, 1 << PLAYER_LAYER, 60f, 100f);
 		EnemyInfo enemy = EnemyPlane(enemy_bullets, Explosion("explosion_plane"));
 
 		// The level: its start marker, the wave and, at the end, the end marker that holds the victory.
@@ -179,13 +180,16 @@ public static partial class Levels
 		wave.attacker = enemy.child_obj.GetComponent<SplineControllerEx>();
 		wave.attacker_count = count;
 		wave.spawn_delay = 0.5f;
+		// The path: the plane swings across the player's way and slowly flies ahead, the camera catching up with it.
 		wave.anim_clip = new AnimationClip("attack_01_path", 12f);
+		wave.anim_clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0f, -10f), new Keyframe(6f, 10f), new Keyframe(12f, -10f)));
+		wave.anim_clip.SetCurve("", typeof(Transform), "localPosition.z", AnimationCurve.Linear(0f, 0f, 12f, 200f));
 		wave.pos_shift = new Vector3(0f, 0f, 20f);
 		wave.shoot_direction = ShootDirectionType.SHOOT_TO_PLAYER;
 		wave.shoot_delay = 1f;
 		wave.childs_attacks = new attack_spline[0];
 		Transform start = Child(go, "path_start").transform;
-		start.position = new Vector3(0f, 33f, pos.z + 100f);
+		start.position = new Vector3(0f, 0f, pos.z + 100f);
 		return wave;
 	}
 
@@ -204,12 +208,15 @@ public static partial class Levels
 	{
 		Camera camera;
 		GameObject root = ScreenRoot(out camera);
+		// A name the start's click command can take (one word).
+		root.name = "HUD";
 		GameObject hud_go = Child(root, "Hud");
 		GuiHud hud = hud_go.AddComponent<GuiHud>();
 		hud.score_label = ScreenLabel(hud_go, "Score", "0");
 		hud.coins_label = ScreenLabel(hud_go, "Coins", "0");
 		hud.loading_root = Child(hud_go, "Loading");
 		ScreenLabel(hud.loading_root, "Label", "Loading...");
+		HudAchievement(hud);
 		GameObject pause_go = Child(root, "PauseMenu");
 		GuiPauseMenu pause = pause_go.AddComponent<GuiPauseMenu>();
 		pause.use_ngui = true;
@@ -248,6 +255,6 @@ public class LevelEndEvent : EventBase
 	void Victory()
 	{
 		if (globals.s_instance)
-			globals.s_instance.MissionVictory(1f, null, false, 2f);
+			globals.s_instance.MissionVictory(1f, null, true, 3f);
 	}
 }

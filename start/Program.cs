@@ -26,6 +26,9 @@ public static class Program
 		if (online)
 			Host.GoOnline();
 		Host.Boot(data, server);
+		// The admin tool that uploads and downloads events and mission data, as its own scene object.
+		if (Array.IndexOf(args, "--events-admin") >= 0)
+			Levels.BuildEventsAdmin();
 		Host.RunFrames(10);
 		Console.WriteLine(Host.Screen());
 		string line;

@@ -15,7 +15,9 @@ public static partial class Levels
 	// root "GlobalPlayerData" (GlobalPlayerData) with
 	//   "player" (static_player: player_controller, PlayerInventory) and its plane models "1_Corsair", "2_Mustang" (PlayerPlaneModel,
 	//     each with its main cannon "cannon" (PlayerSpecialWeaponCannon) and its upgrades),
-	//   "Achievements" (Achievements, with its "Global" achievements),
+	//     and the shield "weapon_shield" (PlayerSpecialWeaponShield, not owned until bought), which each plane's one active
+	//     slot may hold,
+	//   "Achievements" (Achievements, with its "Global" and "Missions" achievements: EventPages' AchievementsData),
 	//   "safe_weapons" (the shared weapons object).
 	public static GameObject BuildPlayer()
 	{
@@ -27,18 +29,26 @@ public static partial class Levels
 		player_controller controller = player.AddComponent<player_controller>();
 		player.AddComponent<PlayerInventory>();
 		controller.plane_models_list = new PlayerPlaneModel[] {
-			PlaneModel(player, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE),
-			PlaneModel(player, "2_Mustang", PlayerPlaneType.PPT_MUSTANG, BillingItemType.BIT_PLANE_MUSTANG),
+			PlaneModel(player, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE, eSpecialWeaponType.SW_CANNON_CORSAIR),
+			PlaneModel(player, "2_Mustang", PlayerPlaneType.PPT_MUSTANG, BillingItemType.BIT_PLANE_MUSTANG, eSpecialWeaponType.SW_MAIN_CANNON),
 		};
+		PlayerSpecialWeapon shield = Child(player, "weapon_shield").AddComponent<PlayerSpecialWeaponShield>();
+		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
+		shield.slot_type = eWeaponSlotType.WST_ACTIVE;
+		shield.max_upgrade = 2;
+		shield.upgrade_info = new PlayerWeaponUpgradeInfo[3];
+		for (int i = 0; i < 3; i++)
+			shield.upgrade_info[i] = UpgradeInfo(Child(shield.gameObject, "upgrade_" + i), "Shield " + (i + 1), 300 * (i + 1));
+		foreach (PlayerPlaneModel model in controller.plane_models_list)
+			model.weapons_active = new PlayerSpecialWeapon[1];
 		GameObject achievements = Child(root, "Achievements");
 		achievements.AddComponent<Achievements>();
-		GameObject global = Child(achievements, "Global");
-		GlobalAchievement(global, "ACH_PLANES", eEnemyType.AIRPLANE, 100);
-		GlobalAchievement(global, "ACH_TANKS", eEnemyType.TANK, 50);
+		AchievementsData(achievements);
 		return root;
 	}
 
-	static PlayerPlaneModel PlaneModel(GameObject player, string name, PlayerPlaneType type, BillingItemType billing)
+	// Each plane's cannon has its own weapon type: a weapon's upgrade is saved under its type.
+	static PlayerPlaneModel PlaneModel(GameObject player, string name, PlayerPlaneType type, BillingItemType billing, eSpecialWeaponType cannon_type)
 	{
 		GameObject go = Child(player, name);
 		PlayerPlaneModel model = go.AddComponent<PlayerPlaneModel>();
@@ -48,7 +58,7 @@ public static partial class Levels
 		model.plane_renderer = go.AddComponent<MeshRenderer>();
 		GameObject cannon_go = Child(go, "cannon");
 		PlayerSpecialWeaponCannon cannon = cannon_go.AddComponent<PlayerSpecialWeaponCannon>();
-		cannon.weapon_type = eSpecialWeaponType.SW_MAIN_CANNON;
+		cannon.weapon_type = cannon_type;
 		cannon.slot_type = eWeaponSlotType.WST_MAIN;
 		cannon.upgrade = 0;
 		// Each child is a firing stage with its upgrade (the cannon reads them in its Awake).
@@ -56,13 +66,25 @@ public static partial class Levels
 		{
 			GameObject stage = Child(cannon_go, "stage_" + i);
 			stage.AddComponent<weapons>();
-			PlayerWeaponUpgradeInfo info = stage.AddComponent<PlayerWeaponUpgradeInfo>();
-			info.item_name = "Cannon " + (i + 1);
-			info.price = 500 * i;
-			info.currency_type = CurrencyType.CT_COINS;
+			UpgradeInfo(stage, "Cannon " + (i + 1), 500 * i);
 		}
 		model.weapons_main = new PlayerSpecialWeapon[] { cannon };
 		return model;
+	}
+
+	static PlayerWeaponUpgradeInfo UpgradeInfo(GameObject go, string name, int price)
+	{
+		PlayerWeaponUpgradeInfo info = go.AddComponent<PlayerWeaponUpgradeInfo>();
+		info.item_name = name;
+		info.price = price;
+		info.currency_type = CurrencyType.CT_COINS;
+		return info;
+	}
+
+	// The shop's message box (made with the menu, after the pages): GuiShop starts it.
+	static void BuildShopLinks(GameObject root)
+	{
+		root.GetComponent<GuiShop>().message_box = root.GetComponentInChildren<GuiMessageBox>(true);
 	}
 
 	// Plane selection: previous/next plane, buy (the page's BuyItem through the store) and the weapon upgrade.
@@ -89,6 +111,17 @@ public static partial class Levels
 		slot.price_1 = MenuLabel(slot.gameObject, "Price", "");
 		MenuButton(slot.gameObject, "Select", slot, "OnWeaponSlotEnter");
 		slot.buy_button_root = MenuButton(page, "Buy", root.GetComponent<GuiShop>(), "OnBuyItem").gameObject;
+		// The active slot and the shield: Select picks the weapon (again: equips or unequips it), Buy buys its next upgrade.
+		GuiShopWeaponSlot active = Child(page, "ActiveWeaponSlot").AddComponent<GuiShopWeaponSlot>();
+		active.weapon_slot_type = eWeaponSlotType.WST_ACTIVE;
+		active.upgrade_label = MenuLabel(active.gameObject, "Upgrade", "");
+		active.item_name_1 = MenuLabel(active.gameObject, "Name", "");
+		GuiShopWeapon shield = Child(page, "Shield").AddComponent<GuiShopWeapon>();
+		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
+		shield.item_name_1 = MenuLabel(shield.gameObject, "Name", "");
+		shield.price_1 = MenuLabel(shield.gameObject, "Price", "");
+		MenuButton(shield.gameObject, "Select", shield, "OnWeaponEnter");
+		shield.buy_button_label = MenuLabel(MenuButton(shield.gameObject, "Buy", shield, "OnUpgradeWeapon").gameObject, "Label", "");
 	}
 
 	// The store: coins, gems, event points and the daily rewards, each a page of its items.
@@ -104,21 +137,25 @@ public static partial class Levels
 		pack.coins_label = MenuLabel(pack.gameObject, "Amount", "");
 		pack.price_label = MenuLabel(pack.gameObject, "Price", "");
 		pack.buy_button_root = MenuButton(pack.gameObject, "Buy", pack, "OnBuyCoins").gameObject;
-		StoreItems(Page(root, "GemsPage", eGuiMenuPageType.GMP_SHOP_GEMS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopGeneric>(), BillingItemType.BIT_GEMS_1, 1);
+		GuiShopGeneric gems = Page(root, "GemsPage", eGuiMenuPageType.GMP_SHOP_GEMS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopGeneric>();
+		StoreItems(gems, BillingItemType.BIT_GEMS_1, 1);
+		MenuButton(gems.gameObject, "Restore", gems.GetComponentInChildren<GuiShopGenericItem>(true), "RestoreTransactions");
 		GuiShopEventPoints points = Page(root, "EventPointsPage", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopEventPoints>();
 		Refs(points, "waitingPanel");
 		StoreItems(points, BillingItemType.BIT_EVENT_POINTS_GEMS, 2);
 		StoreItems(Page(root, "DailyRewardPage", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopDailyRewards>(), BillingItemType.BIT_DAILY_REWARD_1, 7);
 	}
 
-	// A store page and its items (a daily reward page has one item a day of the week).
+	// A store page and its items (a daily reward page has one item a day of the week): a click on an item selects it, Buy
+	// buys the selected one.
 	static void StoreItems(GuiShopGeneric shop, BillingItemType first, int count)
 	{
-		shop.buy_button = MenuButton(shop.gameObject, "Buy", eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, "").GetComponent<UIButton>();
+		shop.buy_button = MenuButton(shop.gameObject, "Buy", shop, "OnNextButtonClick");
 		for (int i = 0; i < count; i++)
 		{
 			GuiShopGenericItem item = Child(shop.gameObject, (first + i).ToString()).AddComponent<GuiShopGenericItem>();
 			item.billing_item_type = first + i;
+			item.gameObject.AddComponent<UIButton>();
 			item.reward_amount_label = MenuLabel(item.gameObject, "Amount", "");
 			item.price_label = MenuLabel(item.gameObject, "Price", "");
 		}

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using UnityEngine;
+using VelvoNia.Objects;
 using VelvoNia.Wrappers;
 using Xunit;
 
@@ -32,6 +34,7 @@ public class MissionTests
 		{
 			// The device is a phone (touches steer the plane), and the menu was shown before the mission.
 			Application.platform = RuntimePlatform.Android;
+			player_controller.s_controlls_type = player_controller.eControlls.Touch;
 			gui_main_menu.s_initialized = true;
 			globals.s_tutorial = false;
 			// A fresh player: no progress kept in memory from an earlier run.
@@ -80,6 +83,122 @@ public class MissionTests
 			CloudPrefsWrapper.ClearAllItems();
 			Application.platform = platform;
 			gui_main_menu.s_initialized = menu_initialized;
+			// The menu that would show the result is not run here.
+			globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;
+		}
+	}
+
+	static string Click(string path)
+	{
+		return Host.Command("click " + path);
+	}
+
+	static void FramesUntilLevel(int level, int max)
+	{
+		FramesUntil(() => Application.loadedLevel == level, max);
+		Assert.Equal(level, Application.loadedLevel);
+	}
+
+	// The start booted on the main menu: a returning player (first_run: one whose tutorial is set played in memory).
+	static string Boot(string dir, bool first_run)
+	{
+		// As a new process has them: no load under way, no mission's end to show.
+		globals.LevelLoaded();
+		globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;
+		if (first_run)
+			Missions.s_played_tutorial = true;
+		Host.Boot(Path.Combine(dir, "data"), Path.Combine(dir, "server"));
+		FramesUntilLevel(globals.s_mainmenu_level_ix, 300);
+		return Host.Command("frames 5");
+	}
+
+	[Fact]
+	public void AMissionPickedOnTheMapIsPlayedToVictoryAndTheNextRunsMapShowsTheNextPartOpen()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			Boot(dir, true);
+			Click("MainMenu/MainPage/Campaign");
+			// A locked mission says so and does not start.
+			string screen = Click("MainMenu/MapPage/Berlin_2/Locked");
+			Assert.Contains("MainMenu/MessagePage/Caption: label \"Mission locked\"", screen);
+			Click("MainMenu/Back");
+			screen = Click("MainMenu/MapPage/Berlin_1");
+			Assert.Contains("MainMenu/MapPage/EnergyCost/Label: label \"-1\"", screen);
+			Assert.Contains("MainMenu/MapPage/Objectives/mission_name_label: label \"MISSION #1\"", screen);
+			Click("MainMenu/Next");
+			Click("MainMenu/Next");
+			FramesUntilLevel(globals.s_first_mission_level_ix + 1, 10);
+
+			// The pause menu stops the world and lets it go on.
+			Click("HUD/Hud/Pause");
+			Assert.True(player_controller.s_paused);
+			Click("HUD/PauseMenu/Resume");
+			Assert.False(player_controller.s_paused);
+
+			// The wave shot down, the mission is won: the menu shows the result, the next part is open.
+			FramesUntilLevel(globals.s_mainmenu_level_ix, 900);
+			Assert.Contains("MainMenu/VictoryPage/Score: label \"200\"", Host.Command("frames 5"));
+			Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 1, 0));
+
+			// The next run of the game (nothing kept in memory) reads the progress back.
+			CloudPrefsWrapper.Current = new CloudList(false);
+			Boot(dir, false);
+			Assert.Contains("MainMenu/MapPage/Berlin_2: button\n", Click("MainMenu/MainPage/Campaign").Replace("\r", "") + "\n");
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+		}
+	}
+
+	[Fact]
+	public void SurvivalRunsItsRoundsUntilThePlayerDiesAndTheNextRunKeepsTheBestScoreAndDistance()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			// A player who has won the first mission: survival is open.
+			Missions.s_mission_id = MissionId.BERLIN_1;
+			Missions.s_mission_part = 1;
+			globals.s_difficulty = 0;
+			Missions.SaveMissionPartScore(100);
+			globals.s_score_survival_max = 0;
+			Boot(dir, true);
+			Click("MainMenu/MainPage/Campaign");
+			Click("MainMenu/MapPage/Survival");
+			Click("MainMenu/Next");
+			Click("MainMenu/Next");
+			FramesUntilLevel(globals.s_first_mission_level_ix + 1 + 2 * Missions.GetMissionIx(MissionId.SURVIVAL_JAPAN_1), 10);
+			Assert.True(globals.IsSurvival());
+
+			// Round after round (each won round loads the level again), until the enemies' fire has taken every life:
+			// back in the menu, the run's score is the best so far and its distance is kept.
+			int rounds = 0;
+			FramesUntil(() => { if (globals.IsInsideMissionVictory()) rounds++; return Application.loadedLevel == globals.s_mainmenu_level_ix; }, 6000);
+			Assert.Equal(globals.s_mainmenu_level_ix, Application.loadedLevel);
+			Assert.True(rounds > 0);
+			int best = globals.GetScoreSurvivalMax();
+			Assert.Equal(globals.GetScoreSurvivalLast(), best);
+			Assert.True(globals.GetMaxDistanceSurvival() > 0);
+
+			CloudPrefsWrapper.Current = new CloudList(false);
+			globals.s_score_survival_max = 0;
+			globals.s_max_distance_survival = 0;
+			Boot(dir, false);
+			Assert.Equal(best, globals.GetScoreSurvivalMax());
+			Assert.True(globals.GetMaxDistanceSurvival() > 0);
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+			// The mission a new process starts with: the campaign's first.
+			globals.s_game_mode = (int)eGameMode.GM_ARCADE;
+			Missions.s_mission_id = MissionId.BERLIN_1;
+			Missions.s_last_played_type = LastPlayedType.LPT_ARCADE;
 		}
 	}
 }

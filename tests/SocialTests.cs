@@ -1,9 +1,18 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Parse;
 using UnityEngine;
 using VelvoNia;
+using VelvoNia.Helpers;
+using VelvoNia.Objects;
+using VelvoNia.UIParts;
+using VelvoNia.Wrappers;
 using Xunit;
 
+// The social layer from the start's main menu: two players' runs (two data folders) share one server folder.
 public class SocialTests
 {
 	[Fact]
@@ -22,5 +31,216 @@ public class SocialTests
 			rows = new List<ParseObject>(ParseObject.GetQuery("PlayerInfo_Android").WhereEqualTo("player_id", GlobalEx.player.ID).FindAsync().Result);
 		}
 		Assert.Single(rows);
+	}
+
+	// A run of the start for a returning player of the data folder `who` (a new process: the social layer's statics are
+	// fresh), until the main menu shows and SocialEx has synchronised the player, the cloud data and the scores.
+	static string Run(string dir, string who, bool online = true)
+	{
+		globals.LevelLoaded();
+		GlobalEx.player = null;
+		GlobalEx.Friends = null;
+		GlobalEx.facebook = null;
+		GlobalEx.socialWrapper = null;
+		GlobalEx.isGameJustStarted = true;
+		GlobalEx.currentCountry = null;
+		GlobalEx.UnreadedChatMessagesSenders = new List<string>();
+		CloudPrefsWrapper.Current = new CloudList(false);
+		ScorePrefs.Current = new ScoreList(false);
+		ChallengeManager.ActiveChallenges = new List<ChallengeDBO>();
+		GuiChatPage.chatFriendId = GuiChatPage.chatFriendName = string.Empty;
+		if (online)
+			Host.GoOnline();
+		else
+			Application.internetReachability = NetworkReachability.NotReachable;
+		Host.Boot(Path.Combine(dir, who), Path.Combine(dir, "server"));
+		if (!Missions.s_played_tutorial)
+		{
+			Missions.s_played_tutorial = true;
+			Engine.LoadLevelNow(globals.s_mainmenu_level_ix);
+		}
+		for (int i = 0; i < 2000 && !(Application.loadedLevel == globals.s_mainmenu_level_ix && SocialEx.Instance != null
+			&& SocialEx.Instance.ScoresPrepared && SocialEx.Instance.ChallengesPrepared || !online && i > 100); i++)
+		{
+			Engine.Frame();
+			if (i % 20 == 0)
+				System.Threading.Thread.Sleep(5);
+		}
+		Host.RunFrames(30);
+		return GlobalEx.player.ID;
+	}
+
+	static void Has(string text, string screen)
+	{
+		if (!screen.Contains(text))
+			throw new Exception("not on the screen: " + text + "\n" + screen);
+	}
+
+	static string Do(params string[] commands)
+	{
+		string screen = null;
+		foreach (string c in commands)
+			screen = Host.Command(c);
+		return Host.Command("frames 30");
+	}
+
+	[Fact]
+	public void TheGlobalLeaderboardShowsBothPlayersWithTheirPlacesAndTheFriendsBoardItsLoggedOutState()
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob");
+		ScorePrefs.SetInt(ScoreTypes.Campaign, 900);
+		Host.RunFrames(60);
+		Run(dir, "alice");
+		ScorePrefs.SetInt(ScoreTypes.Campaign, 500);
+		Host.RunFrames(60);
+
+		string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/CampaignTab");
+		Has("MainMenu/LeaderboardPage/scoreTypeLabel: label \"Campaign\"", screen);
+		Has("leaderboardTable/otherPlayerLine(Clone)/ScoreLabel: label \"900\"", screen);
+		Has("leaderboardTable/otherPlayerLine(Clone)/OrderLabel: label \"1\"", screen);
+		Has("leaderboardTable/playerLine(Clone)/OrderLabel: label \"2\"", screen);
+		Has("MainMenu/LeaderboardPage/localCountryCode: label \"XX\"", screen);
+
+		screen = Do("click MainMenu/LeaderboardPage/Friends");
+		Has("noPlayersLabel: label \"You are not connected to Google Play Games\"", screen);
+		Has("MainMenu/LeaderboardPage/FacebookLogin: button", screen);
+	}
+
+	[Fact]
+	public void TheNicknamePageRefusesGuestAndBlockedNamesProposesAFreeOneAndTheNextRunKeepsIt()
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob");
+		Do("click MainMenu/MainPage/Pilot", "click MainMenu/PilotPage/ChangeName", "type MainMenu/PilotPage/nickNamePage/NameInput Ace",
+			"click MainMenu/PilotPage/nickNamePage/Confirm");
+		Run(dir, "alice");
+		string screen = Do("click MainMenu/MainPage/Pilot", "click MainMenu/PilotPage/ChangeName");
+		Has("oneChancePanel/Notice: label \"You can change your name only once\"", screen);
+		Assert.DoesNotContain("oneChancePanel/Notice", Do("click MainMenu/PilotPage/nickNamePage/oneChancePanel/OK"));
+
+		screen = Do("type MainMenu/PilotPage/nickNamePage/NameInput guestpilot", "click MainMenu/PilotPage/nickNamePage/Confirm");
+		Has("NameExistsLabel: label \"Sorry name cant start with Guest Type another name please\"", screen);
+		screen = Do("type MainMenu/PilotPage/nickNamePage/NameInput TheAdmin", "click MainMenu/PilotPage/nickNamePage/Confirm");
+		Has("NameExistsLabel: label \"Sorry name is blocked\"", screen);
+		screen = Do("type MainMenu/PilotPage/nickNamePage/NameInput Ace", "click MainMenu/PilotPage/nickNamePage/Confirm");
+		Has("NameInput: input \"Ace3\"", screen);
+		screen = Do("click MainMenu/PilotPage/nickNamePage/Confirm");
+		Has("MainMenu/PilotPage/NameLabel: label \"Ace3\"", screen);
+		Assert.DoesNotContain("nickNamePage", screen);
+
+		Run(dir, "alice");
+		Has("MainMenu/PilotPage/NameLabel: label \"Ace3\"", Do("click MainMenu/MainPage/Pilot"));
+		Assert.Single(ParseObject.GetQuery("PlayerInfo_Android").WhereEqualTo("player_name", "Ace3").FindAsync().Result);
+	}
+
+	// A survival run's best score and last score, as the player keeps them (the game's own survival end does not post
+	// them to ScorePrefs).
+	static void SurvivalScore(int score)
+	{
+		ScorePrefs.SetInt(ScoreTypes.Survival, score);
+		ObscuredPrefs.SetInt(GlobalEx.player.ID + "_last_score_" + ScoreTypes.Survival, score);
+		Host.RunFrames(60);
+	}
+
+	// A survival run with the challenges being played (globals' game end stamps them), then back in the main menu.
+	static void PlaySurvival(int score)
+	{
+		List<ChallengeDBO> played = ChallengeManager.ActiveChallenges;
+		foreach (ChallengeDBO c in played)
+		{
+			c.Finished = InternetTime.UTCNow;
+			c.RecipientScore = score;
+			c.RecipSawResult = true;
+		}
+		ChallengeManager.SaveChallengesOnDeviceBeforeSend(played.ToList());
+		Engine.LoadLevelNow(globals.s_mainmenu_level_ix);
+		Host.RunFrames(100);
+	}
+
+	[Fact]
+	public void ARandomChallengeReachesTheOtherPlayerAndItsResultReachesBoth()
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob");
+		Do("click MainMenu/MainPage/Pilot", "click MainMenu/PilotPage/ChangeName", "type MainMenu/PilotPage/nickNamePage/NameInput Bob",
+			"click MainMenu/PilotPage/nickNamePage/Confirm");
+		Run(dir, "alice");
+		SurvivalScore(700);
+		string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/ChallengeFriends", "click MainMenu/LeaderboardPage/Global");
+		screen = Do("click MainMenu/LeaderboardPage/RandomChallenge");
+		Has("MainMenu/ChallengesPage/", screen);
+		screen = Do("click MainMenu/ChallengesPage/Sent");
+		Has("challengeLineSent(Clone)/NameLabel: label \"Bob\"", screen);
+
+		Run(dir, "bob");
+		screen = Do("click MainMenu/MainPage/Challenges");
+		Has("challengeLineActive(Clone)/NameLabel: label \"Guest\"", screen);
+		Has("challengeLineActive(Clone)/ScoreLabel: label \"700\"", screen);
+		PlaySurvival(500);
+		screen = Do("click MainMenu/MainPage/Challenges", "click MainMenu/ChallengesPage/Finished");
+		Has("challengeLineFinished(Clone)/LoseLabel: label \"LOST\"", screen);
+
+		Run(dir, "alice");
+		screen = Do("click MainMenu/MainPage/Challenges", "click MainMenu/ChallengesPage/Finished");
+		Has("challengeLineFinished(Clone)/WinLabel: label \"WON\"", screen);
+		Has("challengeLineFinished(Clone)/SecondScoreLabel: label \"500\"", screen);
+	}
+
+	[Fact]
+	public void AChatMessageReachesTheOtherPlayerWhoseListMarksTheUnreadSender()
+	{
+		string dir = Fresh.World();
+		string bob = Run(dir, "bob");
+		Run(dir, "alice");
+		// A friend row's chat button names the friend, then opens the chat page (friends come from the sign-in services).
+		GuiChatPage.chatFriendId = bob;
+		GuiChatPage.chatFriendName = "Guest";
+		GuiMainMenu.ActivateMenuPage(eGuiMenuPageType.GMP_CHAT_PAGE);
+		Host.RunFrames(5);
+		string screen = Do("type MainMenu/ChatPage/textInput hello bob", "click MainMenu/ChatPage/Send");
+		Has("MessagesTable/chatBubbleRight(Clone)/Msg_Body_Label: label \"hello bob\"", screen);
+
+		Run(dir, "bob");
+		screen = Do("click MainMenu/MainPage/Chat");
+		Has("leaderboardTable/chatPlayerLine(Clone)/ChatNotify/Label: label \"unread\"", screen);
+		screen = Do("click MainMenu/ChatListPage/leaderboardTable/chatPlayerLine(Clone)/Chat", "click MainMenu/ChatPage/Older");
+		Has("MessagesTable/chatBubbleLeft(Clone)/Msg_Body_Label: label \"hello bob\"", screen);
+		Assert.DoesNotContain("ChatNotify", Do("click MainMenu/Back"));
+	}
+
+	[Fact]
+	public void AChallengeNotPlayedInTwoDaysExpires()
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob");
+		Run(dir, "alice");
+		SurvivalScore(700);
+		Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/ChallengeFriends", "click MainMenu/LeaderboardPage/Global",
+			"click MainMenu/LeaderboardPage/RandomChallenge");
+		// The server's row as it is three days later.
+		ParseObject row = ParseObject.GetQuery("Challenges").FirstAsync().Result;
+		row["sent_time"] = ((DateTime)row["sent_time"]).AddDays(-3);
+		row.SaveAsync().Wait();
+
+		Run(dir, "bob");
+		string screen = Do("click MainMenu/MainPage/Challenges", "click MainMenu/ChallengesPage/Finished");
+		Has("challengeLineFinished(Clone)/DrawLabel: label \"Expired\"", screen);
+	}
+
+	[Fact]
+	public void OfflineThePagesShowTheErrorPageAndTryAgainClosesItOnceOnline()
+	{
+		string dir = Fresh.World();
+		Run(dir, "alice", false);
+		string screen = Do("click MainMenu/MainPage/Leaderboard");
+		Has("MainMenu/LeaderboardPage/internetErrorPage/Message: label \"No internet connection\"", screen);
+		Has("MainMenu/LeaderboardPage/ChallengeFriends: button (disabled)", screen);
+		Has("MainMenu/LeaderboardPage/internetErrorPage/Message", Do("click MainMenu/LeaderboardPage/internetErrorPage/TryAgain"));
+
+		Host.GoOnline();
+		screen = Do("click MainMenu/LeaderboardPage/internetErrorPage/TryAgain", "frames 200");
+		Assert.DoesNotContain("internetErrorPage", screen);
+		Assert.DoesNotContain("ChallengeFriends: button (disabled)", screen);
 	}
 }

@@ -243,7 +243,7 @@ public class AchievementEx : Achievement
 	}
 
 	/// <summary>
-	/// Only the fields set below are written. Missions, Settings, Flags, Weapon, Participate, IsNew
+	/// Only the fields set below are written. Settings, Flags, Participate, IsNew
 	/// and survival keep EventDBO defaults.
 	/// </summary>
 	public static VelvoNia.Objects.EventDBO CreateEventDBOFromAchievement(AchievementEx _achievement) {
@@ -286,6 +286,9 @@ public class AchievementEx : Achievement
 				eventDBO.Airplane = _achievement.airplane_type.ToString().Substring(4);
 			else
 				eventDBO.Airplane = _achievement.airplane_type.ToString();
+			eventDBO.Weapon = _achievement.weapon_type.ToString().Substring(3);
+			if(_achievement.mission_part_list != null)
+				eventDBO.Missions = string.Join(",", Array.ConvertAll(_achievement.mission_part_list, m => m.name));
 			result = eventDBO;
 		}
 		return result;
@@ -298,6 +301,8 @@ public class AchievementEx : Achievement
 	public override void ClaimReward() {
 		if(m_claimed_reward)
 			return;
+		if(achievement_type != eAchievementType.AT_EVENT)
+			rewards.ClaimRewardsPackage();
 		base.ClaimReward();
 		if(achievement_type == eAchievementType.AT_EVENT)
 			rewards.ClaimRewards(GetAchievementProgress());

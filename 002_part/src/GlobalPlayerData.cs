@@ -26,6 +26,21 @@ public class GlobalPlayerData : MonoBehaviour
 		Init();
 	}
 
+	/// <summary>
+	/// Once the player's objects are awake, the inventory reads the game data and the saved state
+	/// (outside the tutorial), and the energy refill runs from then on.
+	/// </summary>
+	public virtual void Start()
+	{
+		PlayerInventory inventory = PlayerInventory.s_instance;
+		if (!inventory)
+			return;
+		inventory.UpdateFromGameData();
+		if (!globals.s_tutorial)
+			inventory.LoadState();
+		inventory.StartCoroutine(inventory.UpdateEnergyByTimeCR());
+	}
+
 	void Init()
 	{
 		if (s_instance == this)

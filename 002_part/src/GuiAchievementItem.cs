@@ -55,7 +55,7 @@ public class GuiAchievementItem : MonoBehaviour
 		public virtual void SetAchievement(Achievement _achievement)
 		{
 			m_achievement = _achievement;
-			if (gui_rewards_package != null && m_achievement.GetRewardsPackage() != null)
+			if (gui_rewards_package != null && m_achievement != null && m_achievement.GetRewardsPackage() != null)
 			{
 				gui_rewards_package.SetRewardsPackage(m_achievement.GetRewardsPackage());
 			}

@@ -370,7 +370,7 @@ public class GuiEventDetails : MonoBehaviour
 
 		if(m_achievement.isActive)
 			OnPlayEvent();
-		else
+		else if(!m_achievement.HasClaimedReward())
 		{
 			// The button is disabled before claiming so a second press cannot start another claim.
 			GuiMainMenu.s_instance.EnableNextButton(false);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using VelvoNia.Wrappers;
+using VelvoNia.Objects;
 
 /// <summary>
 /// The events page: icons for events, planes, flags and rewards, the count of new events, and the
@@ -28,6 +29,10 @@ public class GuiEvents : MonoBehaviour
 	/// Indexed by (int)RewardType.
 	/// </summary>
 	public Texture[] reward_icons;
+	/// <summary>
+	/// The list's row (inactive); it is copied into its parent for each event.
+	/// </summary>
+	public GuiEventDetails event_item_template;
 
 	GuiEventDetails m_selected_item;
 	AchievementEx m_selected_event;
@@ -36,12 +41,70 @@ public class GuiEvents : MonoBehaviour
 	public virtual void Awake()
 	{
 		s_instance = this;
+		EventManager.EventsReloaded += OnEventsReloaded;
+	}
+
+	/// <summary>
+	/// The events kept on the device are shown until the service's list comes.
+	/// </summary>
+	public virtual void Start()
+	{
+		OnEventsReloaded(false);
 	}
 
 	public virtual void OnDestroy()
 	{
+		EventManager.EventsReloaded -= OnEventsReloaded;
 		if (s_instance == this)
 			s_instance = null;
+	}
+
+	/// <summary>
+	/// The service's events become the game's events when they changed (or none were made yet), and the list shows
+	/// them.
+	/// </summary>
+	public virtual void OnEventsReloaded(bool _changed)
+	{
+		if (Achievements.s_instance && (_changed || Achievements.s_events_achievements == null || Achievements.s_events_achievements.Length == 0))
+			Achievements.s_instance.CreateEventsListFromDB();
+		UpdateEventsList();
+		UpdateNotifyNumber();
+	}
+
+	/// <summary>
+	/// One copy of the template row for each event, in the events' order.
+	/// </summary>
+	public virtual void UpdateEventsList()
+	{
+		if (!event_item_template)
+			return;
+		Transform list = event_item_template.transform.parent;
+		for (int i = list.childCount - 1; i >= 0; i--)
+		{
+			GameObject row = list.GetChild(i).gameObject;
+			if (row != event_item_template.gameObject)
+			{
+				row.SetActive(false);
+				Destroy(row);
+			}
+		}
+		if (Achievements.s_events_achievements != null)
+			for (int i = 0; i < Achievements.s_events_achievements.Length; i++)
+			{
+				AchievementEx ev = Achievements.s_events_achievements[i] as AchievementEx;
+				if (!ev)
+					continue;
+				GameObject go = (GameObject)Instantiate(event_item_template.gameObject);
+				go.name = ev.GetIdentifier();
+				go.transform.parent = list;
+				go.SetActive(true);
+				GuiEventDetails item = go.GetComponent<GuiEventDetails>();
+				item.SetAchievement(ev);
+				item.UpdateGui();
+			}
+		UITable table = list.GetComponent<UITable>();
+		if (table)
+			table.Reposition();
 	}
 
 	public static void ClearStaticData()

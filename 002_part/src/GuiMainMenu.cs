@@ -59,6 +59,8 @@ public class GuiMainMenu : MonoBehaviour
 	public virtual void Awake()
 	{
 		s_instance = this;
+		// The menu was shown: a mission's end may go back to it (the legacy menu sets the same flag).
+		gui_main_menu.s_initialized = true;
 		m_pages = GetComponentsInChildren<GuiMenuPage>(true);
 		GuiMissionItem.SetSelectedMission(null);
 	}

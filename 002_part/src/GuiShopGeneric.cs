@@ -20,15 +20,14 @@ public class GuiShopGeneric : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each opening prepares the items again; buying is on when an item is selected.
+	/// Each opening prepares the items again; buying is on when an item is selected and can be bought.
 	/// </summary>
 	public virtual void OnEnable()
 	{
 		if (m_items == null)
 			m_items = GetComponentsInChildren<GuiShopGenericItem>(true);
 		PrepareItems();
-		if (m_selected_item)
-			BuyButtonActivate(m_selected_item.CanBuy());
+		BuyButtonActivate(m_selected_item && m_selected_item.CanBuy());
 		UpdateGui();
 	}
 

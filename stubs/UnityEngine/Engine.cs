@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -420,29 +421,62 @@ namespace UnityEngine
 
 		static void RunStarts()
 		{
-			while (s_start_pending.Count > 0)
+			bool ran = true;
+			while (ran && s_start_pending.Count > 0)
 			{
 				MonoBehaviour[] pending = s_start_pending.ToArray();
 				s_start_pending.Clear();
+				List<MonoBehaviour> waiting = new List<MonoBehaviour>();
+				ran = false;
 				foreach (MonoBehaviour mb in pending)
 				{
 					if (mb.m_destroyed)
 						continue;
 					if (!mb.enabled || !mb.gameObject.activeInHierarchy)
 					{
-						s_start_pending.Add(mb);
-						if (pending.Length == s_start_pending.Count)
-							return;
+						waiting.Add(mb);
 						continue;
 					}
+					ran = true;
 					s_started.Add(mb);
 					Call(mb, "Start", null, false);
 				}
+				s_start_pending.AddRange(waiting);
 			}
 		}
 
+		// The main thread's scheduler: a continuation the scripts chain on a finished task (a Parse call's ContinueWith)
+		// runs at once on the main thread, as the frame goes on, not on another thread.
+		sealed class MainThreadScheduler : TaskScheduler
+		{
+			protected override void QueueTask(Task task)
+			{
+				TryExecuteTask(task);
+			}
+
+			protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+			{
+				return TryExecuteTask(task);
+			}
+
+			protected override IEnumerable<Task> GetScheduledTasks()
+			{
+				return new Task[0];
+			}
+		}
+
+		static readonly MainThreadScheduler s_main_thread = new MainThreadScheduler();
+
 		// One frame of the player loop.
 		public static void Frame()
+		{
+			Task frame = new Task(FrameOnMainThread);
+			frame.RunSynchronously(s_main_thread);
+			if (frame.IsFaulted)
+				throw frame.Exception.InnerException;
+		}
+
+		static void FrameOnMainThread()
 		{
 			Time.BeginFrame();
 			Input.BeginFrame();

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip and AnimationEvent (the engine is not here):
-// clips by name, states whose time advances with Time when they are looked at; no pose is applied.
+// clips by name, states whose time advances with Time when they are looked at; a clip's Transform localPosition curves
+// move the transforms as the time advances (the only pose applied).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,6 +31,8 @@ namespace UnityEngine
 	{
 		float m_length;
 		readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+		// The Transform localPosition curves: the path of the transform under the animated object, the axis, the curve.
+		internal readonly List<KeyValuePair<string, KeyValuePair<int, AnimationCurve>>> m_position_curves = new List<KeyValuePair<string, KeyValuePair<int, AnimationCurve>>>();
 		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
 		public Bounds localBounds;
@@ -51,16 +54,34 @@ namespace UnityEngine
 			get { return m_length; }
 		}
 
-		// The curve is not applied to anything; it makes the clip as long as its last key.
+		// The clip is as long as its last key; a Transform's localPosition.x/y/z curve is kept to move that transform.
 		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
 		{
 			if (curve != null && curve.length > 0)
 				m_length = Math.Max(m_length, curve[curve.length - 1].time);
+			int axis = Array.IndexOf(new[] { "localPosition.x", "localPosition.y", "localPosition.z" }, propertyName);
+			if (curve != null && type == typeof(Transform) && axis != -1)
+				m_position_curves.Add(new KeyValuePair<string, KeyValuePair<int, AnimationCurve>>(relativePath ?? string.Empty, new KeyValuePair<int, AnimationCurve>(axis, curve)));
 		}
 
 		public void ClearCurves()
 		{
 			m_length = 0f;
+			m_position_curves.Clear();
+		}
+
+		// Puts the transforms of the animated object at the clip's positions at time t.
+		internal void Pose(GameObject go, float t)
+		{
+			foreach (var c in m_position_curves)
+			{
+				Transform tr = c.Key.Length == 0 ? go.transform : go.transform.Find(c.Key);
+				if (tr == null)
+					continue;
+				Vector3 p = tr.localPosition;
+				p[c.Value.Key] = c.Value.Value.Evaluate(t);
+				tr.localPosition = p;
+			}
 		}
 
 		public void AddEvent(AnimationEvent evt)
@@ -150,12 +171,22 @@ namespace UnityEngine
 			float len = length;
 			WrapMode w = EffectiveWrap;
 			if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever)
+			{
+				Pose(w == WrapMode.ClampForever || len <= 0f ? Mathf.Min(m_time, len) : Mathf.Repeat(m_time, len));
 				return;
+			}
+			Pose(Mathf.Clamp(m_time, 0f, len));
 			if ((speed > 0f && m_time >= len) || (speed < 0f && m_time <= 0f))
 			{
 				m_enabled = false;
 				m_time = 0f;
 			}
+		}
+
+		internal void Pose(float t)
+		{
+			if (m_clip != null && m_clip.m_position_curves.Count > 0 && !IsNullGo())
+				m_clip.Pose(m_animation.gameObject, t);
 		}
 
 		void FireEvents(float from, float to)
@@ -488,9 +519,12 @@ namespace UnityEngine
 				s.time = 0f;
 		}
 
-		// Would apply the current pose; there is no pose here.
+		// Applies the current pose of the playing states.
 		public void Sample()
 		{
+			foreach (AnimationState s in States)
+				if (s.enabled)
+					s.Pose(s.time);
 		}
 
 		public void SyncLayer(int layer)

@@ -91,7 +91,9 @@ namespace UnityEngine
 			string to;
 			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && s_hosts.TryGetValue(uri.Host, out to))
 				url = to.TrimEnd('/') + uri.PathAndQuery;
-			m_task = Run(url, postData, headers);
+			// The request is made at once: the frame waits for its answer, so a script sees it done on its next check.
+			m_task = Task.Run(() => Run(url, postData, headers));
+			m_task.Wait();
 		}
 
 		async Task Run(string url, byte[] postData, Dictionary<string, string> headers)

@@ -781,6 +781,9 @@ namespace VelvoNia.Objects
                          obj["name"] = eventDBO.Name;
                          obj["prizes"] = eventDBO.Prizes;
                          obj["survival"] = eventDBO.survival;
+                         obj["weapon"] = eventDBO.Weapon;
+                         obj["missions"] = eventDBO.Missions;
+                         obj["is_free"] = eventDBO.IsFree;
                          obj["validFrom"] = eventDBO.ValidFrom.ToString(dateTimeFormat);	// using dates as string for sorting
 																						// for sorting to work date format must be YYYY.MM.DD
                          obj["validTo"] = eventDBO.ValidTo.ToString(dateTimeFormat);
