@@ -82,6 +82,7 @@ public static partial class Levels
 		Wave(group, "attack_01", Vector3.zero, enemy, 2);
 
 		BuildHud();
+		BuildMissionShop();
 	}
 
 	// The static player's shared weapons: the player's bullets (BulletSet on safe_weapons, as weapons.Awake asks for them
@@ -149,7 +150,7 @@ public static partial class Levels
 		destroyable d = plane.AddComponent<destroyable>();
 		d.health = 3f;
 		d.is_plane = true;
-		d.enemy_type = eEnemyType.AIRPLANE;
+		// The kill is counted by the wave (attack_spline, through EnemyInfo): the plane's own type stays NONE.
 		d.on_spawned_destroyed = true;
 		d.physical_self = true;
 		d.explosion = boom;

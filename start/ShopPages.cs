@@ -27,10 +27,11 @@ public static partial class Levels
 		data.static_player = player;
 		data.safe_weapons = Child(root, "safe_weapons");
 		player_controller controller = player.AddComponent<player_controller>();
-		player.AddComponent<PlayerInventory>();
+		// The special weapons' ammo: the super cannon's, full at the start of the tutorial, else as the player's state saved it.
+		player.AddComponent<PlayerInventory>().ammo_info_list = new AmmoInfo[] { new AmmoInfo { weapon_type = eSpecialWeaponType.SW_SUPER_CANNON, ammo = 3 } };
 		controller.plane_models_list = new PlayerPlaneModel[] {
-			PlaneModel(player, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE, eSpecialWeaponType.SW_CANNON_CORSAIR),
-			PlaneModel(player, "2_Mustang", PlayerPlaneType.PPT_MUSTANG, BillingItemType.BIT_PLANE_MUSTANG, eSpecialWeaponType.SW_MAIN_CANNON),
+			PlaneModel(player, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE, eSpecialWeaponType.SW_CANNON_CORSAIR, eSpecialWeaponType.SW_LASER),
+			PlaneModel(player, "2_Mustang", PlayerPlaneType.PPT_MUSTANG, BillingItemType.BIT_PLANE_MUSTANG, eSpecialWeaponType.SW_MAIN_CANNON, eSpecialWeaponType.SW_LASER_MULTI),
 		};
 		PlayerSpecialWeapon shield = Child(player, "weapon_shield").AddComponent<PlayerSpecialWeaponShield>();
 		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
@@ -39,16 +40,14 @@ public static partial class Levels
 		shield.upgrade_info = new PlayerWeaponUpgradeInfo[3];
 		for (int i = 0; i < 3; i++)
 			shield.upgrade_info[i] = UpgradeInfo(Child(shield.gameObject, "upgrade_" + i), "Shield " + (i + 1), 300 * (i + 1));
-		foreach (PlayerPlaneModel model in controller.plane_models_list)
-			model.weapons_active = new PlayerSpecialWeapon[1];
 		GameObject achievements = Child(root, "Achievements");
 		achievements.AddComponent<Achievements>();
 		AchievementsData(achievements);
 		return root;
 	}
 
-	// Each plane's cannon has its own weapon type: a weapon's upgrade is saved under its type.
-	static PlayerPlaneModel PlaneModel(GameObject player, string name, PlayerPlaneType type, BillingItemType billing, eSpecialWeaponType cannon_type)
+	// Each plane's cannon and super cannon have their own weapon types: a weapon's upgrade and slot are saved under its type.
+	static PlayerPlaneModel PlaneModel(GameObject player, string name, PlayerPlaneType type, BillingItemType billing, eSpecialWeaponType cannon_type, eSpecialWeaponType super_type)
 	{
 		GameObject go = Child(player, name);
 		PlayerPlaneModel model = go.AddComponent<PlayerPlaneModel>();
@@ -61,6 +60,8 @@ public static partial class Levels
 		cannon.weapon_type = cannon_type;
 		cannon.slot_type = eWeaponSlotType.WST_MAIN;
 		cannon.upgrade = 0;
+		// Fires all the time, beside the special weapon that a key or button starts.
+		cannon.exclusive = false;
 		// Each child is a firing stage with its upgrade (the cannon reads them in its Awake).
 		for (int i = 0; i < 3; i++)
 		{
@@ -69,6 +70,25 @@ public static partial class Levels
 			UpgradeInfo(stage, "Cannon " + (i + 1), 500 * i);
 		}
 		model.weapons_main = new PlayerSpecialWeapon[] { cannon };
+		// The active slots: 0 the bomb's, free for the shop's active slot; 1 the super cannon, a laser that key 1 fires for
+		// attack_time seconds for one shot of the inventory's super-cannon ammo.
+		GameObject super_go = Child(go, "super_cannon");
+		PlayerSpecialWeaponGeneric super_cannon = super_go.AddComponent<PlayerSpecialWeaponGeneric>();
+		super_cannon.weapon_type = super_type;
+		super_cannon.slot_type = eWeaponSlotType.WST_ACTIVE;
+		super_cannon.ammo = eSpecialWeaponType.SW_SUPER_CANNON;
+		super_cannon.upgrade = 0;
+		super_cannon.attack_time = 5f;
+		super_cannon.special_weapon_gos = new GameObject[0];
+		super_cannon.attack_2_weapon_gos = new GameObject[0];
+		PlayerWeaponUpgradeInfo laser_info = UpgradeInfo(Child(super_go, "upgrade_0"), "Super cannon", 0);
+		GameObject laser = Child(laser_info.gameObject, "laser");
+		laser.AddComponent<LineRenderer>();
+		laser.AddComponent<WeaponLaser>();
+		laser.SetActive(false);
+		laser_info.weapon_gos = new GameObject[] { laser };
+		laser_info.weapon_2_gos = new GameObject[0];
+		model.weapons_active = new PlayerSpecialWeapon[] { null, super_cannon };
 		return model;
 	}
 
@@ -85,6 +105,31 @@ public static partial class Levels
 	static void BuildShopLinks(GameObject root)
 	{
 		root.GetComponent<GuiShop>().message_box = root.GetComponentInChildren<GuiMessageBox>(true);
+		BuildShopTutorial(root);
+	}
+
+	// The shop tutorial (GuiTutorial, shown by the plane selection's init while a saved request stands): its steps' buttons over
+	// the pages: the plane's upgrade (opens the weapon shop), two pop-ups, the cannon (selects the main weapon slot) and the
+	// weapon's upgrade (buys it); each also steps the tutorial on.
+	static void BuildShopTutorial(GameObject root)
+	{
+		GameObject go = Child(root, "ShopTutorial");
+		GuiTutorial tutorial = go.AddComponent<GuiTutorial>();
+		root.GetComponent<GuiMainMenu>().gui_tutorial = tutorial;
+		GameObject upgrade = MenuButton(go, "PlaneUpgrade", eGuiMenuPageType.GMP_SHOP_WEAPONS, "");
+		upgrade.GetComponent<UIButton>().onClick.Add(new EventDelegate(tutorial, "OnAdvanceTutorial"));
+		tutorial.plane_upgrade_button = upgrade.AddComponent<UIWidget>();
+		tutorial.pop_up_1 = MenuButton(go, "PopUp1", tutorial, "OnClickPopup").gameObject;
+		tutorial.pop_up_2 = MenuButton(go, "PopUp2", tutorial, "OnClickPopup").gameObject;
+		UIButton cannon = MenuButton(go, "Cannon", root.GetComponentInChildren<GuiShopWeaponSlot>(true), "OnWeaponSlotEnter");
+		cannon.onClick.Add(new EventDelegate(tutorial, "OnClickCanonButton"));
+		tutorial.canon_button = cannon.gameObject;
+		UIButton buy = MenuButton(go, "WeaponUpgrade", root.GetComponent<GuiShop>(), "OnBuyItem");
+		buy.onClick.Add(new EventDelegate(tutorial, "OnAdvanceTutorial"));
+		tutorial.weapon_upgrade_button = buy.gameObject.AddComponent<UIWidget>();
+		foreach (Transform step in go.transform)
+			step.gameObject.SetActive(false);
+		go.SetActive(false);
 	}
 
 	// Plane selection: previous/next plane, buy (the page's BuyItem through the store) and the weapon upgrade.
@@ -97,6 +142,8 @@ public static partial class Levels
 		sel.buy_button_root = MenuButton(page, "Buy", eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, "");
 		sel.upgrade_button_root = MenuButton(page, "Upgrade", eGuiMenuPageType.GMP_SHOP_WEAPONS, "");
 		sel.label_price = MenuLabel(page, "Price", "");
+		// The weapon preview, 4 s each: the plane's main weapons, then its second active weapon.
+		sel.weapon_preview_list = new WeaponPreviewInfo[] { new WeaponPreviewInfo { slot_type = eWeaponSlotType.WST_MAIN }, new WeaponPreviewInfo { weapon_ix = 1 } };
 	}
 
 	// The weapon shop: the main weapon's slot with its buy button (the slot's BuyItem through GuiShop.OnBuyItem).

@@ -44,6 +44,10 @@ public class AchievementsEventsTests : IDisposable
 		Achievements.s_events_achievements = null;
 		Achievements.s_event_playing = null;
 		Missions.s_played_tutorial = true;
+		Missions.s_mission_id = MissionId.BERLIN_1;
+		Missions.s_mission_part = 1;
+		globals.s_difficulty = (int)eDifficulty.EASY;
+		globals.s_game_mode = (int)eGameMode.GM_ARCADE;
 		Host.Boot(Path.Combine(dir, "data"), Path.Combine(dir, "server"));
 		BackToMainPage();
 	}

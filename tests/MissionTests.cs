@@ -119,6 +119,8 @@ public class MissionTests
 		CloudPrefsWrapper.ClearAllItems();
 		try
 		{
+			// The player has three shots of the super cannon left from an earlier run.
+			CloudPrefsWrapper.SetInt("plane_v10_SW_SUPER_CANNON_ammo", 3);
 			Boot(dir, true);
 			Click("MainMenu/MainPage/Campaign");
 			// A locked mission says so and does not start.
@@ -137,16 +139,58 @@ public class MissionTests
 			Assert.True(player_controller.s_paused);
 			Click("HUD/PauseMenu/Resume");
 			Assert.False(player_controller.s_paused);
+			// Key 1 fires the super cannon (the active slot 1) for one shot of its ammo.
+			Host.Command("key Alpha1");
+			Assert.Equal(2, PlayerInventory.s_instance.GetAmmo(eSpecialWeaponType.SW_SUPER_CANNON));
+			Assert.True(PlayerSpecialWeapon.IsWeaponActive(eSpecialWeaponType.SW_LASER));
 
 			// The wave shot down, the mission is won: the menu shows the result, the next part is open.
 			FramesUntilLevel(globals.s_mainmenu_level_ix, 900);
-			Assert.Contains("MainMenu/VictoryPage/Score: label \"200\"", Host.Command("frames 5"));
+			string result = Host.Command("frames 5");
+			Assert.Contains("MainMenu/VictoryPage/Score: label \"200\"", result);
+			// The bonus the wave left was picked up: its coins are the player's.
+			Assert.Contains("MainMenu/PlayerInfo/Coins: label \"2010\"", result);
 			Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 1, 0));
 
 			// The next run of the game (nothing kept in memory) reads the progress back.
 			CloudPrefsWrapper.Current = new CloudList(false);
 			Boot(dir, false);
 			Assert.Contains("MainMenu/MapPage/Berlin_2: button\n", Click("MainMenu/MainPage/Campaign").Replace("\r", "") + "\n");
+			// The ammo left, the coins and each plane shot down once in the stats are kept.
+			Assert.Equal(2, PlayerInventory.s_instance.GetAmmo(eSpecialWeaponType.SW_SUPER_CANNON));
+			Assert.Equal(2010, PlayerInventory.GetCoins());
+			Assert.Equal(2, Stats.GetGlobalStats().GetValue(eEnemyType.AIRPLANE));
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+		}
+	}
+
+	[Fact]
+	public void OnItsLastLifeThePlaneShotDownByTheWaveEndsTheMissionInGameOverAndTheMenuShowsIt()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			Boot(dir, true);
+			Click("MainMenu/MainPage/Campaign");
+			Click("MainMenu/MapPage/Berlin_1");
+			Click("MainMenu/Next");
+			Click("MainMenu/Next");
+			FramesUntilLevel(globals.s_first_mission_level_ix + 1, 10);
+			// The player is on the last life, with one hit's health left.
+			player_controller player = player_controller.s_instance;
+			player.lifes_cnt = 1;
+			player.health = 20f;
+
+			// An enemy's bullet takes the health, then the life: the mission is lost, nothing is won.
+			FramesUntil(() => !player.IsAlive(), 300);
+			Assert.Equal(0, player.lifes_cnt.ToInt());
+			FramesUntilLevel(globals.s_mainmenu_level_ix, 300);
+			Assert.Contains("MainMenu/GameOverPage/Score: label \"0\"", Host.Command("frames 5"));
+			Assert.False(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 1, 0));
 		}
 		finally
 		{

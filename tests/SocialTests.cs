@@ -89,11 +89,9 @@ public class SocialTests
 	{
 		string dir = Fresh.World();
 		Run(dir, "bob");
-		ScorePrefs.SetInt(ScoreTypes.Campaign, 900);
-		Host.RunFrames(60);
+		MissionScore(900);
 		Run(dir, "alice");
-		ScorePrefs.SetInt(ScoreTypes.Campaign, 500);
-		Host.RunFrames(60);
+		MissionScore(500);
 
 		string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/CampaignTab");
 		Has("MainMenu/LeaderboardPage/scoreTypeLabel: label \"Campaign\"", screen);
@@ -134,12 +132,22 @@ public class SocialTests
 		Assert.Single(ParseObject.GetQuery("PlayerInfo_Android").WhereEqualTo("player_name", "Ace3").FindAsync().Result);
 	}
 
-	// A survival run's best score and last score, as the player keeps them (the game's own survival end does not post
-	// them to ScorePrefs).
+	// A survival run's end as globals' game end saves it: the run's score is the last one (ReportScore puts it in ScorePrefs).
 	static void SurvivalScore(int score)
 	{
-		ScorePrefs.SetInt(ScoreTypes.Survival, score);
-		ObscuredPrefs.SetInt(GlobalEx.player.ID + "_last_score_" + ScoreTypes.Survival, score);
+		globals.s_score_survival_last = score;
+		globals.SaveSurvivalScore();
+		Host.RunFrames(60);
+	}
+
+	// A won campaign mission (BERLIN_1) as globals' game end saves it, then the main menu's start reports the campaign's sum.
+	static void MissionScore(int score)
+	{
+		Missions.s_mission_id = MissionId.BERLIN_1;
+		Missions.s_mission_part = 1;
+		globals.s_difficulty = 0;
+		Missions.SaveMissionPartScore(score);
+		Achievements.ReportScoresCached();
 		Host.RunFrames(60);
 	}
 
@@ -167,7 +175,9 @@ public class SocialTests
 			"click MainMenu/PilotPage/nickNamePage/Confirm");
 		Run(dir, "alice");
 		SurvivalScore(700);
+		Assert.Single(ParseObject.GetQuery("GameScore_Android").WhereEqualTo("score_type", "Survival").WhereEqualTo("score_value", 700).FindAsync().Result);
 		string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/ChallengeFriends", "click MainMenu/LeaderboardPage/Global");
+		Has("MainMenu/LeaderboardPage/LastScoreLabel: label \"700\"", screen);
 		screen = Do("click MainMenu/LeaderboardPage/RandomChallenge");
 		Has("MainMenu/ChallengesPage/", screen);
 		screen = Do("click MainMenu/ChallengesPage/Sent");
@@ -242,5 +252,87 @@ public class SocialTests
 		screen = Do("click MainMenu/LeaderboardPage/internetErrorPage/TryAgain", "frames 200");
 		Assert.DoesNotContain("internetErrorPage", screen);
 		Assert.DoesNotContain("ChallengeFriends: button (disabled)", screen);
+	}
+
+	[Fact]
+	public void TheGameDataTheAdminToolUploadedIsDownloadedOnceKeptOnTheDeviceAndReadByTheMissions()
+	{
+		string dir = Fresh.World();
+		Levels.Register();
+		Levels.BuildEventsAdmin();
+		Host.RunFrames(2);
+		Host.Command("click EventsAdmin/ImportMissions");
+		// The admin raises the first mission's energy cost on the server.
+		ParseObject row = ParseObject.GetQuery("Missions_Android").WhereEqualTo("Key", "BERLIN_1_1_0").FirstAsync().Result;
+		row["Value"] = row["Value"].ToString().Replace("\"energy_cost\":1,", "\"energy_cost\":3,");
+		row.SaveAsync().Wait();
+
+		try
+		{
+			Run(dir, "bob");
+			Assert.True(GameDataWrapper.DataDownloaded);
+			Assert.Equal(3.0, GameDataWrapper.GetItem("BERLIN_1_1_0").Values["energy_cost"]);
+			// The next run: the server's version is the device's, so the device's copy is what the missions read.
+			row["Value"] = "{}";
+			row.SaveAsync().Wait();
+			Run(dir, "bob");
+			Assert.Equal(3, Missions.GetMissionPartData(MissionId.BERLIN_1, 1, 0).energy_cost);
+			Has("MainMenu/MapPage/EnergyCost/Label: label \"-3\"", Do("click MainMenu/MainPage/Campaign", "click MainMenu/MapPage/Berlin_1"));
+		}
+		finally
+		{
+			// A new process has no game data until the device's copy is read.
+			GameDataWrapper.Items = null;
+			GameDataWrapper.DataDownloaded = false;
+			Engine.Reset();
+		}
+	}
+
+	// As SocialEx's Game Center check does when the service's player has a row of its own on the server: its player,
+	// scores and cloud data are loaded and the selector offers both accounts.
+	static string Conflict(string gcId)
+	{
+		SocialPlayerInfo server = null;
+		ScoreList scores = null;
+		ParseDBAdapter.GetScoreListWithPlayerInfo(gcId, SocialTypes.GameCenter, (p, s) => { server = p; scores = s; });
+		CloudList cloud = new CloudList(true);
+		cloud.LoadItemsFromDB(server.ID, items => cloud.Items = items);
+		SocialEx.Instance.FixGameCenterConflict(GlobalEx.player, server, scores, cloud, true);
+		return Host.Command("frames 5");
+	}
+
+	[Fact]
+	public void TheAccountSelectorOfASocialIdWithAnotherServerAccountKeepsMergesOrTakes()
+	{
+		string dir = Fresh.World();
+		string bob = Run(dir, "bob");
+		MissionScore(900);
+		ParseObject row = ParseObject.GetQuery("PlayerInfo_Android").WhereEqualTo("player_id", bob).FirstAsync().Result;
+		row["gp_id"] = "G1";
+		row["player_name"] = "Bob";
+		row.SaveAsync().Wait();
+		string alice = Run(dir, "alice");
+		MissionScore(500);
+		string screen = Conflict("G1");
+		Has("Social/PlayerSelector/ScoreLocalLabel: label \"500\"", screen);
+		Has("Social/PlayerSelector/NameSocialLabel: label \"Bob\"", screen);
+		Has("Social/PlayerSelector/ScoreSocialLabel: label \"900\"", screen);
+		Assert.DoesNotContain("PlayerSelector", Do("click Social/PlayerSelector/KeepLocal"));
+		Assert.Equal(alice, GlobalEx.player.ID);
+
+		// Merge: this device's player takes the social ID and the better scores; the server's other account goes.
+		Conflict("G1");
+		Do("click Social/PlayerSelector/Merge");
+		Assert.Equal(900, ScorePrefs.GetInt(ScoreTypes.Campaign));
+		ParseObject merged = Assert.Single(ParseObject.GetQuery("PlayerInfo_Android").WhereEqualTo("gp_id", "G1").FindAsync().Result);
+		Assert.Equal(alice, merged["player_id"]);
+
+		// Take: another device's player becomes the server's account, and its next run is that account.
+		Run(dir, "carol");
+		Conflict("G1");
+		Do("click Social/PlayerSelector/TakeServer");
+		Assert.Equal(alice, GlobalEx.player.ID);
+		Assert.Equal(alice, Run(dir, "carol"));
+		Assert.Equal(900, ScorePrefs.GetInt(ScoreTypes.Campaign));
 	}
 }

@@ -280,16 +280,34 @@ public class Achievements : MonoBehaviour
 		return false;
 	}
 	
+	/// <summary>
+	/// A survival run's score (globals.SaveSurvivalScore): the Survival board keeps the best one in
+	/// ScorePrefs, which SocialEx uploads, and the challenge page offers the last one.
+	/// </summary>
 	public static void ReportScore(int score)
 	{
+		VelvoNia.Wrappers.ScorePrefs.SetInt(VelvoNia.Helpers.ScoreTypes.Survival, score);
+		if (VelvoNia.GlobalEx.player != null)
+			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(VelvoNia.GlobalEx.player.ID + "_last_score_" + VelvoNia.Helpers.ScoreTypes.Survival, score);
 	}
 	
 	public static void ReportTestScores()
 	{
 	}
 	
+	/// <summary>
+	/// Called as the main menu starts, so after every mission: the Campaign board's score is the
+	/// sum of the best scores of the campaign's parts (each mission's part 1 on each tier).
+	/// </summary>
 	public static void ReportScoresCached()
 	{
+		int campaign = 0;
+		for (int d = 0; d < 3; d++)
+			for (int i = 0; i < Missions.s_mission_list.Length; i++)
+				if (!Missions.IsSurvivalMission(Missions.s_mission_list[i].mission_id))
+					campaign += Missions.GetMissionPartData(Missions.s_mission_list[i].mission_id, 1, d).GetScore();
+		if (campaign > 0)
+			VelvoNia.Wrappers.ScorePrefs.SetInt(VelvoNia.Helpers.ScoreTypes.Campaign, campaign);
 	}
 	
 	public static void ReportAchievementsCached()

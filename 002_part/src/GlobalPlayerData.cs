@@ -28,7 +28,8 @@ public class GlobalPlayerData : MonoBehaviour
 
 	/// <summary>
 	/// Once the player's objects are awake, the inventory reads the game data and the saved state
-	/// (outside the tutorial), and the energy refill runs from then on.
+	/// (outside the tutorial), and the energy refill runs from then on. A session that starts with
+	/// the tutorial mission asks for the shop tutorial next time; the next session reads that request.
 	/// </summary>
 	public virtual void Start()
 	{
@@ -37,7 +38,15 @@ public class GlobalPlayerData : MonoBehaviour
 			return;
 		inventory.UpdateFromGameData();
 		if (!globals.s_tutorial)
+		{
 			inventory.LoadState();
+			// The planes' equipped slots, as player_controller.SaveInventoryState saves them with the inventory.
+			for (int i = 0; player_controller.s_instance && i < player_controller.s_instance.plane_models_list.Length; i++)
+				player_controller.s_instance.plane_models_list[i].LoadState();
+			GuiTutorial.LoadState();
+		}
+		else
+			GuiTutorial.SaveShowNextTime();
 		inventory.StartCoroutine(inventory.UpdateEnergyByTimeCR());
 	}
 

@@ -71,7 +71,12 @@ public class GuiMainMenu : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		s_last_rank = PlayerInventory.GetRank();
+		// Kept through the levels, so a rank gained in a mission shows its page back in the menu.
+		if (s_last_rank == 0)
+			s_last_rank = PlayerInventory.GetRank();
+		// As the legacy menu does: the cached scores and achievements are reported once the menu is up.
+		Achievements.ReportScoresCached();
+		Achievements.ReportAchievementsCached();
 		eGuiMenuPageType page_type = start_page_type;
 		GameFinishedReason reason = globals.s_game_finished_reason;
 		if (reason == GameFinishedReason.GFR_ARCADE_VICTORY || reason == GameFinishedReason.GFR_GAME_OVER)

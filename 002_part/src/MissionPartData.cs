@@ -38,7 +38,7 @@ public class MissionPartData : MonoBehaviour
 	/// </summary>
 	public virtual int GetScore()
 	{
-		return CloudPrefsWrapper.GetInt("mission_score_" + mission_part.GetEncodedMissionId(), 0);
+		return CloudPrefsWrapper.GetInt(CloudPrefsKey.score_mission_prefix + mission_part.GetEncodedMissionId(), 0);
 	}
 
 	/// <summary>

@@ -266,7 +266,7 @@ public class Missions : MonoBehaviour
 	public static bool IsEventsPlayingUnlocked()
 	{
 		PrepareParts();
-		return s_campaign_parts[0].Count > 0 && CloudPrefsWrapper.HasKey("mission_score_" + s_campaign_parts[0][0].mission_part.GetEncodedMissionId());
+		return s_campaign_parts[0].Count > 0 && CloudPrefsWrapper.HasKey(CloudPrefsKey.score_mission_prefix + s_campaign_parts[0][0].mission_part.GetEncodedMissionId());
 	}
 
 	/// <summary>
@@ -296,7 +296,7 @@ public class Missions : MonoBehaviour
 	public static void SaveMissionPartScore(int _score)
 	{
 		MissionPart part = new MissionPart(s_mission_id, s_mission_part, globals.s_difficulty);
-		string key = "mission_score_" + part.GetEncodedMissionId();
+		string key = CloudPrefsKey.score_mission_prefix + part.GetEncodedMissionId();
 		if (!CloudPrefsWrapper.HasKey(key) || CloudPrefsWrapper.GetInt(key, 0) < _score)
 			CloudPrefsWrapper.SetInt(key, _score);
 

@@ -104,6 +104,10 @@ public class PlayerPlaneModel : MonoBehaviour
 
 	public virtual void SaveState()
 	{
+		SaveStateWeapons(weapons_main, eWeaponSlotType.WST_MAIN);
+		SaveStateWeapons(weapons_active, eWeaponSlotType.WST_ACTIVE);
+		SaveStateWeapons(weapons_pasive, eWeaponSlotType.WST_PASIVE);
+		SaveStateWeapons(side_planes, eWeaponSlotType.WST_SIDE_PLANES);
 	}
 
 	private void SaveStateWeapons(PlayerSpecialWeapon[] _special_weapons, eWeaponSlotType _slot_type)
@@ -128,6 +132,15 @@ public class PlayerPlaneModel : MonoBehaviour
 	public virtual void LoadState()
 	{
 		m_ret_val_weapons_array = null;
+		LoadStateWeapons(eWeaponSlotType.WST_MAIN);
+		if (m_ret_val_weapons_array != null) weapons_main = m_ret_val_weapons_array;
+		LoadStateWeapons(eWeaponSlotType.WST_ACTIVE);
+		if (m_ret_val_weapons_array != null) weapons_active = m_ret_val_weapons_array;
+		LoadStateWeapons(eWeaponSlotType.WST_PASIVE);
+		if (m_ret_val_weapons_array != null) weapons_pasive = m_ret_val_weapons_array;
+		LoadStateWeapons(eWeaponSlotType.WST_SIDE_PLANES);
+		if (m_ret_val_weapons_array != null) side_planes = System.Array.ConvertAll(m_ret_val_weapons_array, w => w as PlayerSpecialWeaponSidePlanes);
+		m_weapons = null;
 	}
 
 	private void LoadStateWeapons(eWeaponSlotType _slot_type)

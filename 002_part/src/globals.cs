@@ -1021,6 +1021,7 @@ public class globals : MonoBehaviour
     {
         ObscuredPrefs.SetInt("s_score_survival_last", s_score_survival_last);
         ObscuredPrefs.SetInt("s_score_survival_max", s_score_survival_max);
+        Achievements.ReportScore(s_score_survival_last);
     }
     //---------------------------------------------------------------------
     public static void SaveSurvivalDistance(int distance_last)

@@ -107,6 +107,8 @@ namespace UnityEngine
 		public static KeyCode KeyOf(string name)
 		{
 			KeyCode k;
+			if (name.Length == 1 && char.IsDigit(name[0]))
+				return KeyCode.Alpha0 + (name[0] - '0');
 			if (Enum.TryParse(name, true, out k))
 				return k;
 			switch (name.ToLowerInvariant())
@@ -119,8 +121,6 @@ namespace UnityEngine
 				case "enter": return KeyCode.Return;
 				case "space": return KeyCode.Space;
 			}
-			if (name.Length == 1 && char.IsDigit(name[0]))
-				return KeyCode.Alpha0 + (name[0] - '0');
 			return KeyCode.None;
 		}
 

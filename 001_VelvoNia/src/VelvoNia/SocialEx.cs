@@ -424,6 +424,7 @@ namespace VelvoNia
             }
 
             yield return StartCoroutine(InitializeComponents());
+            StartCoroutine(GameDataWrapper.CheckVersionAndUpdateCR(false));
 
             while(!ConnectionChecker.FirstTimeChecked) yield return null;
 
@@ -507,6 +508,7 @@ namespace VelvoNia
             }
 
             EventManager.LoadAllEventsFromDevice();
+            GameDataWrapper.LoadItemsFromDevice();
 
         }
 

@@ -94,7 +94,7 @@ namespace VelvoNia.Helpers {
 			if (photo_id == "000") return;
 
 			DirectoryInfo dirInfo = new DirectoryInfo(path);
-			FileInfo[] files = dirInfo.GetFiles(loc_path);
+			FileInfo[] files = dirInfo.GetFiles(GetFilePath(photo_id, version, false));
 			if (files.Length > 0) {
 				photo_files[files[0].Name] = files[0];
 			}
