@@ -45,20 +45,8 @@ public static partial class Levels
 		shop.play_tween_fade_in = root.AddComponent<UIPlayTween>();
 		shop.play_tween_fade_in.tweenTarget = panel;
 		panel.AddComponent<TweenAlpha>();
-		GuiShopWeaponSlot slot = Child(panel, "MainWeaponSlot").AddComponent<GuiShopWeaponSlot>();
-		slot.weapon_slot_type = eWeaponSlotType.WST_MAIN;
-		slot.ui_toggle = slot.gameObject.AddComponent<UIToggle>();
-		slot.upgrade_label = MenuLabel(slot.gameObject, "Upgrade", "");
-		slot.item_name_1 = MenuLabel(slot.gameObject, "Name", "");
-		slot.price_1 = MenuLabel(slot.gameObject, "Price", "");
-		MenuButton(slot.gameObject, "Select", slot, "OnWeaponSlotEnter");
-		slot.buy_button_root = MenuButton(panel, "Buy", shop, "OnBuyItem").gameObject;
-		GuiShopWeapon shield = Child(panel, "Shield").AddComponent<GuiShopWeapon>();
-		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
-		shield.item_name_1 = MenuLabel(shield.gameObject, "Name", "");
-		shield.price_1 = MenuLabel(shield.gameObject, "Price", "");
-		MenuButton(shield.gameObject, "Select", shield, "OnWeaponEnter");
-		shield.buy_button_label = MenuLabel(MenuButton(shield.gameObject, "Buy", shield, "OnUpgradeWeapon").gameObject, "Label", "");
+		MainWeaponSlot(panel, shop);
+		ShieldItem(panel);
 		MenuButton(panel, "Play", shop, "OnHideShop");
 		panel.SetActive(false);
 	}

@@ -150,6 +150,18 @@ public static partial class Levels
 	static void BuildWeaponShop(GameObject root)
 	{
 		GameObject page = Page(root, "WeaponShopPage", eGuiMenuPageType.GMP_SHOP_WEAPONS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
+		MainWeaponSlot(page, root.GetComponent<GuiShop>());
+		// The active slot and the shield: Select picks the weapon (again: equips or unequips it), Buy buys its next upgrade.
+		GuiShopWeaponSlot active = Child(page, "ActiveWeaponSlot").AddComponent<GuiShopWeaponSlot>();
+		active.weapon_slot_type = eWeaponSlotType.WST_ACTIVE;
+		active.upgrade_label = MenuLabel(active.gameObject, "Upgrade", "");
+		active.item_name_1 = MenuLabel(active.gameObject, "Name", "");
+		ShieldItem(page);
+	}
+
+	// The main weapon's slot with its upgrade, and the page's buy button (the slot's BuyItem through GuiShop.OnBuyItem).
+	static GuiShopWeaponSlot MainWeaponSlot(GameObject page, GuiShop shop)
+	{
 		GuiShopWeaponSlot slot = Child(page, "MainWeaponSlot").AddComponent<GuiShopWeaponSlot>();
 		slot.weapon_slot_type = eWeaponSlotType.WST_MAIN;
 		slot.ui_toggle = slot.gameObject.AddComponent<UIToggle>();
@@ -157,18 +169,19 @@ public static partial class Levels
 		slot.item_name_1 = MenuLabel(slot.gameObject, "Name", "");
 		slot.price_1 = MenuLabel(slot.gameObject, "Price", "");
 		MenuButton(slot.gameObject, "Select", slot, "OnWeaponSlotEnter");
-		slot.buy_button_root = MenuButton(page, "Buy", root.GetComponent<GuiShop>(), "OnBuyItem").gameObject;
-		// The active slot and the shield: Select picks the weapon (again: equips or unequips it), Buy buys its next upgrade.
-		GuiShopWeaponSlot active = Child(page, "ActiveWeaponSlot").AddComponent<GuiShopWeaponSlot>();
-		active.weapon_slot_type = eWeaponSlotType.WST_ACTIVE;
-		active.upgrade_label = MenuLabel(active.gameObject, "Upgrade", "");
-		active.item_name_1 = MenuLabel(active.gameObject, "Name", "");
+		slot.buy_button_root = MenuButton(page, "Buy", shop, "OnBuyItem").gameObject;
+		return slot;
+	}
+
+	static GuiShopWeapon ShieldItem(GameObject page)
+	{
 		GuiShopWeapon shield = Child(page, "Shield").AddComponent<GuiShopWeapon>();
 		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
 		shield.item_name_1 = MenuLabel(shield.gameObject, "Name", "");
 		shield.price_1 = MenuLabel(shield.gameObject, "Price", "");
 		MenuButton(shield.gameObject, "Select", shield, "OnWeaponEnter");
 		shield.buy_button_label = MenuLabel(MenuButton(shield.gameObject, "Buy", shield, "OnUpgradeWeapon").gameObject, "Label", "");
+		return shield;
 	}
 
 	// The store: coins, gems, event points and the daily rewards, each a page of its items.
