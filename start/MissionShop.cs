@@ -19,10 +19,9 @@ public static partial class Levels
 		marker_collider.radius = 10f;
 		marker.SetActive(false);
 		// player_controller.OnTriggerEnter is the player's side of the meeting: a collider of the plane's (on its Rigidbody), which
-		// comes in with the marker. In survival the marker opens the shop by itself when it leaves, and nothing in the code
-		// resumes play after the shop (GuiShop.OnHideShop's OnGameStartedFromShop has no receiver): the arcade path holds it.
+		// comes in with the marker. In survival the marker opens the shop by itself when it leaves.
 		GlobalPlayerData data = Object.FindObjectOfType<GlobalPlayerData>();
-		if (globals.IsSurvival() || !data || !data.static_player)
+		if (!data || !data.static_player)
 			return;
 		Transform plane_collider = data.static_player.transform.Find("shop_collider");
 		if (!plane_collider)

@@ -220,11 +220,23 @@ public class MissionTests
 			Assert.True(globals.IsSurvival());
 
 			// Round after round (each won round loads the level again), until the enemies' fire has taken every life:
-			// back in the menu, the run's score is the best so far and its distance is kept.
-			int rounds = 0;
-			FramesUntil(() => { if (globals.IsInsideMissionVictory()) rounds++; return Application.loadedLevel == globals.s_mainmenu_level_ix; }, 6000);
+			// back in the menu, the run's score is the best so far and its distance is kept. The shop marker opens the
+			// shop by itself, which pauses play until its Play.
+			int rounds = 0, shops = 0;
+			FramesUntil(() =>
+			{
+				if (globals.IsInsideMissionVictory())
+					rounds++;
+				if (player_controller.s_paused && GameObject.Find("Shop/Panel") && Click("Shop/Panel/Play") != null)
+				{
+					shops++;
+					Assert.False(player_controller.s_paused);
+				}
+				return Application.loadedLevel == globals.s_mainmenu_level_ix;
+			}, 6000);
 			Assert.Equal(globals.s_mainmenu_level_ix, Application.loadedLevel);
 			Assert.True(rounds > 0);
+			Assert.True(shops > 0);
 			int best = globals.GetScoreSurvivalMax();
 			Assert.Equal(globals.GetScoreSurvivalLast(), best);
 			Assert.True(globals.GetMaxDistanceSurvival() > 0);

@@ -180,8 +180,7 @@ public class ShopTests
 		Assert.Equal(coins - 500, PlayerInventory.GetCoins());
 		screen = Run("click Shop/Panel/Play");
 		Assert.DoesNotContain("Shop/Panel/", screen);
-		// Nothing resumes play after the shop (OnGameStartedFromShop has no receiver): the pause menu's Resume does.
-		Run("click HUD/Hud/Pause", "click HUD/PauseMenu/Resume");
+		Assert.False(player_controller.s_paused);
 		Assert.Equal(1f, Time.timeScale);
 		// Back to the menu as a player leaves a mission: the upgrade is kept.
 		Run("click HUD/Hud/Pause", "click HUD/PauseMenu/Exit");

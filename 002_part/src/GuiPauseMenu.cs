@@ -135,6 +135,13 @@ public class GuiPauseMenu : MonoBehaviour
 			globals.WorldPause(false, use_ngui);
 	}
 	
+	// Sent by GuiShop when its Play closes the shop that paused the mission.
+	public void OnGameStartedFromShop()
+	{
+		if(player_controller.s_instance)
+			globals.WorldPause(false, use_ngui);
+	}
+	
 	public void OnBuyClick()
 	{
 		BillingSystem.BuyItem(BillingItemType.BIT_PACKAGE_2);

@@ -254,8 +254,9 @@ public class player_controller : MonoBehaviour
 		s_gui_pause_menu = gui_pause_menu;
 		if (!s_gui_pause_menu)
 		{
-			GuiPauseMenu pause_menu = (GuiPauseMenu)FindObjectOfType(typeof(GuiPauseMenu));
-			s_gui_pause_menu = pause_menu ? pause_menu.gameObject : null;
+			// The level's pause menu is inactive until paused, so inactive objects are searched too.
+			GuiPauseMenu[] pause_menus = Resources.FindObjectsOfTypeAll<GuiPauseMenu>();
+			s_gui_pause_menu = pause_menus.Length > 0 ? pause_menus[0].gameObject : null;
 		}
 
 		if (!m_in_mission)
