@@ -145,7 +145,7 @@ public static partial class Levels
 
 public static partial class Levels
 {
-	// The events admin tool (GuiImportToDatabase, kept through the levels): its buttons upload the mission parts (Missions) and the events of its
+	// The events admin tool (GuiImportToDatabase, kept through the levels): its buttons upload the shop's prices (BillingSystem), the mission parts (Missions) and the events of its
 	// EventsList to the service, or download the service's events into that list. The list holds one event, as an admin
 	// sets it up: a week from today, free, on the first campaign part, planes shot down; goal and prize tiers.
 	public static GuiImportToDatabase BuildEventsAdmin()
@@ -160,6 +160,10 @@ public static partial class Levels
 		GameObject list = Child(root, "EventsList");
 		list.SetActive(false);
 		admin.events = list.AddComponent<EventsList>();
+		GameObject shop = Child(root, "Shop");
+		shop.SetActive(false);
+		admin.shop = shop.AddComponent<BillingSystem>();
+		admin.import_shop_button = MenuButton(root, "ImportShop", admin, "ShopButtonClick");
 		admin.import_mission_button = MenuButton(root, "ImportMissions", admin, "MissionsButtonClick");
 		admin.import_events_button = MenuButton(root, "ImportEvents", admin, "EventsButtonClick");
 		admin.download_events_button = MenuButton(root, "DownloadEvents", admin, "EventsDownloadButtonClick");

@@ -262,16 +262,22 @@ public class SocialTests
 		Levels.BuildEventsAdmin();
 		Host.RunFrames(2);
 		Host.Command("click EventsAdmin/ImportMissions");
-		// The admin raises the first mission's energy cost on the server.
+		Host.Command("click EventsAdmin/ImportShop");
+		// The admin raises the first mission's energy cost and an event points item's price on the server.
 		ParseObject row = ParseObject.GetQuery("Missions_Android").WhereEqualTo("Key", "BERLIN_1_1_0").FirstAsync().Result;
 		row["Value"] = row["Value"].ToString().Replace("\"energy_cost\":1,", "\"energy_cost\":3,");
 		row.SaveAsync().Wait();
+		ParseObject price = ParseObject.GetQuery("Shop_Android").WhereEqualTo("Key", "BIT_EVENT_POINTS_GEMS").FirstAsync().Result;
+		price["Value"] = price["Value"].ToString().Replace("\"Price\":10,", "\"Price\":12,");
+		price.SaveAsync().Wait();
 
 		try
 		{
 			Run(dir, "bob");
 			Assert.True(GameDataWrapper.DataDownloaded);
 			Assert.Equal(3.0, GameDataWrapper.GetItem("BERLIN_1_1_0").Values["energy_cost"]);
+			Has("MainMenu/EventPointsPage/BIT_EVENT_POINTS_GEMS/Price: label \"12\"", Do("click MainMenu/MainPage/Store", "click MainMenu/StorePage/EventPoints", "frames 2"));
+			Do("click MainMenu/Back", "click MainMenu/Back");
 			// The next run: the server's version is the device's, so the device's copy is what the missions read.
 			row["Value"] = "{}";
 			row.SaveAsync().Wait();

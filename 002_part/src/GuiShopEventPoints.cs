@@ -35,7 +35,7 @@ public class GuiShopEventPoints : GuiShopGeneric {
           string currentEbt = m_items[i].billing_item_type.ToString();
           GameDataItem obj = GameDataWrapper.GetItem(currentEbt);
           if (obj != null) {
-            BillingSystem.GetItem(m_items[i].billing_item_type).price = (int)(obj.Values)["Price"];
+            BillingSystem.GetItem(m_items[i].billing_item_type).price = Convert.ToInt32((obj.Values)["Price"]);
           }
 
           else {
