@@ -49,14 +49,20 @@ public static partial class Levels
 		ach.mission_id = MissionId.BERLIN_1;
 		ach.enemy_type = enemy;
 		ach.condition_count = count;
-		ach.rewards.rewards_list = new Reward[] { Coins(count, coins) };
+		// Its coins, and a rank for the pilot.
+		ach.rewards.rewards_list = new Reward[] { Coins(count, coins), Prize(RewardType.RT_XP, count, 1) };
 	}
 
 	static Reward Coins(int condition, int coins)
 	{
+		return Prize(RewardType.RT_COINS, condition, coins);
+	}
+
+	static Reward Prize(RewardType type, int condition, int amount)
+	{
 		Reward reward = new Reward();
-		reward.reward_type = RewardType.RT_COINS;
-		reward.reward = coins;
+		reward.reward_type = type;
+		reward.reward = amount;
 		reward.condition = condition;
 		return reward;
 	}

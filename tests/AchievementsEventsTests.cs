@@ -75,9 +75,12 @@ public class AchievementsEventsTests : IDisposable
 		BackToMainPage();
 		Host.Command("click MainMenu/MainPage/Campaign");
 		int coins = PlayerInventory.GetCoins();
+		// Its reward's rank shows the rank-up page, at the pilot's league.
 		screen = Host.Command("click MainMenu/MapPage/Objectives/Item1/Claim");
-		Assert.Contains("MainMenu/MapPage/Objectives/Item1/star_ui_toggle: toggle on", screen);
+		Assert.Contains("MainMenu/PlayerInfo/Rank: label \"2\"", screen);
+		Assert.Contains("MainMenu/RankUpPage/BronzeLeaguePad/", screen);
 		Assert.Equal(coins + 100, PlayerInventory.GetCoins());
+		Assert.Contains("MainMenu/MapPage/Objectives/Item1/star_ui_toggle: toggle on", Host.Command("click MainMenu/Back"));
 		Assert.Equal("nothing to click at MainMenu/MapPage/Objectives/Item1/Claim", Host.Command("click MainMenu/MapPage/Objectives/Item1/Claim"));
 		Host.Command("click MainMenu/Back");
 		int planes = Stats.GetGlobalStats().GetValue(eEnemyType.AIRPLANE);

@@ -239,6 +239,19 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void ACheatTheDetectorsStartedWithTheSocialLayerFindIsReportedToTheServerAndMarkedOnTheDevice()
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob");
+		// As the toolkit calls back on a detection.
+		Action detected = (Action)typeof(CodeStage.AntiCheat.Detectors.CheatDetector).GetField("m_callback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.GetValue(CodeStage.AntiCheat.Detectors.SpeedHackDetector.Instance);
+		detected();
+		Assert.True(ObscuredPrefs.GetBool(ObscuredPrefs.GetString("ID") + "_SpeedHack", false));
+		Assert.Single(ParseObject.GetQuery("Cheating").WhereEqualTo("hacking_type", "SpeedHack").FindAsync().Result);
+	}
+
+	[Fact]
 	public void OfflineThePagesShowTheErrorPageAndTryAgainClosesItOnceOnline()
 	{
 		string dir = Fresh.World();

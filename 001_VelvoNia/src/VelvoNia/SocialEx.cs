@@ -462,6 +462,7 @@ namespace VelvoNia
 
         IEnumerator InitializeComponents()
         {
+            CryptoSettings.Instance.Init();
             while (ParseWrapper.Instance == null || ConnectionChecker.Instance == null)
             {
                 yield return null;
