@@ -149,6 +149,9 @@ public static partial class Levels
 		Refs(row, "NameLabel", "ScoreLabel", "OrderLabel", "ChatNotify", "ChallengeSentTexture");
 		MenuLabel(row.ChatNotify.gameObject, "Label", "unread");
 		MenuLabel(row.ChallengeSentTexture.gameObject, "Label", "sent");
+		// Both marks are off until the row's player has them.
+		row.ChatNotify.gameObject.SetActive(false);
+		row.ChallengeSentTexture.gameObject.SetActive(false);
 		row.ChatButton = MenuButton(row.gameObject, "Chat", row, "OpenChatWindow");
 		row.ChatButton.gameObject.AddComponent<GuiMenuButton>().activate_page_type = eGuiMenuPageType.GMP_CHAT_PAGE;
 		row.ChallengeButton = MenuButton(row.gameObject, "Challenge", row, "SendChallenge");

@@ -103,6 +103,11 @@ public class SocialTests
 		screen = Do("click MainMenu/LeaderboardPage/Friends");
 		Has("noPlayersLabel: label \"You are not connected to Google Play Games\"", screen);
 		Has("MainMenu/LeaderboardPage/FacebookLogin: button", screen);
+		// The sign-in answers not logged in, and inviting finds no friends: the page stays logged out.
+		screen = Do("click MainMenu/LeaderboardPage/FacebookLogin", "click MainMenu/LeaderboardPage/InviteFriends");
+		Has("noPlayersLabel: label \"You are not connected to Google Play Games\"", screen);
+		Has("MainMenu/LeaderboardPage/FacebookLogin: button", screen);
+		Assert.DoesNotContain("otherPlayerLine", screen);
 	}
 
 	[Fact]
