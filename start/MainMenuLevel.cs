@@ -27,12 +27,13 @@ public static partial class Levels
 		if (!GlobalPlayerData.s_instance)
 			BuildPlayer();
 		new GameObject("globals").AddComponent<globals>();
-		new GameObject("BillingSystem").AddComponent<BillingSystem>();
+		BillingSystem billing = new GameObject("BillingSystem").AddComponent<BillingSystem>();
 		GameObject airplane = new GameObject("gui_airplane");
 		airplane.AddComponent<gui_airplane>().airplane_camera = Child(airplane, "airplane_camera").AddComponent<Camera>();
 		EmojiTextures emoji = new GameObject("EmojiResources").AddComponent<EmojiTextures>();
 		emoji.list = new System.Collections.Generic.List<string>();
 		BuildMenu();
+		billing.billing_dialog = BuildBillingDialog(GameObject.Find("MainMenu"));
 	}
 
 	//---------------------------------------------------------------------

@@ -191,6 +191,7 @@ public static partial class Levels
 		MenuButton(coins, "Gems", eGuiMenuPageType.GMP_SHOP_GEMS, "");
 		MenuButton(coins, "EventPoints", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, "");
 		MenuButton(coins, "DailyReward", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, "");
+		MenuButton(coins, "RedeemCode", eGuiMenuPageType.GMP_SPECIAL_REDEEM_CODE, "");
 		GuiShopCoins pack = Child(coins, "Coins_1").AddComponent<GuiShopCoins>();
 		pack.coins = 1000;
 		pack.price = 0.99f;
@@ -204,6 +205,18 @@ public static partial class Levels
 		Refs(points, "waitingPanel");
 		StoreItems(points, BillingItemType.BIT_EVENT_POINTS_GEMS, 2);
 		StoreItems(Page(root, "DailyRewardPage", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopDailyRewards>(), BillingItemType.BIT_DAILY_REWARD_1, 7);
+	}
+
+	// The billing dialog (GuiBillingDialog), up while the store answers: its buy and cancel buttons and the redeem code's
+	// input show when a redeem code is asked for.
+	static GuiBillingDialog BuildBillingDialog(GameObject root)
+	{
+		GuiBillingDialog dialog = Child(root, "BillingDialog").AddComponent<GuiBillingDialog>();
+		dialog.buy_button = MenuButton(dialog.gameObject, "Buy", dialog, "OnBuyClick").gameObject;
+		dialog.cancel_button = MenuButton(dialog.gameObject, "Cancel", dialog, "OnCancelClick").gameObject;
+		dialog.redeem_code_ui_input = Child(dialog.gameObject, "Code").AddComponent<UIInput>();
+		dialog.gameObject.SetActive(false);
+		return dialog;
 	}
 
 	// A store page and its items (a daily reward page has one item a day of the week): a click on an item selects it, Buy

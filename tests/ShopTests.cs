@@ -94,12 +94,17 @@ public class ShopTests
 		Assert.Contains("MainMenu/GemsPage/BIT_GEMS_1/Amount: label \"10\"", screen);
 		screen = Run("click MainMenu/GemsPage/BIT_GEMS_1", "click MainMenu/GemsPage/Buy", "click MainMenu/GemsPage/Restore", "frames 30");
 		Assert.Contains("MainMenu/PlayerInfo/Gems: label \"5\"", screen);
-		// A wrong redeem code is refused and gives nothing.
-		Assert.Equal(RedeemCodeResultType.RCRT_FAILED, new RedeemCodeBase().GetRedeemCodeResult("NO-SUCH-CODE"));
-		BillingSystem.s_instance.OnRedeemCodeResult("NO-SUCH-CODE");
-		Assert.Contains("MainMenu/PlayerInfo/Gems: label \"5\"", Run("frames 5"));
+		// The store's redeem code: a wrong code, or none (an activation code), is refused and gives nothing.
+		screen = Run("click MainMenu/Back", "click MainMenu/StorePage/RedeemCode");
+		Assert.Contains("MainMenu/BillingDialog/Code: input \"\"", screen);
+		screen = Run("type MainMenu/BillingDialog/Code NO-SUCH-CODE", "click MainMenu/BillingDialog/Buy");
+		Assert.DoesNotContain("BillingDialog", screen);
+		Assert.Contains("MainMenu/PlayerInfo/Gems: label \"5\"", screen);
+		screen = Run("click MainMenu/StorePage/RedeemCode", "type MainMenu/BillingDialog/Code", "click MainMenu/BillingDialog/Buy");
+		Assert.DoesNotContain("BillingDialog", screen);
+		Assert.False(Reward.HasPersistentReward(RewardType.RT_FULL_GAME));
 
-		screen = Run("click MainMenu/Back", "click MainMenu/StorePage/DailyReward");
+		screen = Run("click MainMenu/StorePage/DailyReward");
 		Assert.Contains("MainMenu/DailyRewardPage/BIT_DAILY_REWARD_1/Amount: label \"100\"", screen);
 		screen = Run("click MainMenu/DailyRewardPage/Buy");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"2100\"", screen);

@@ -28,15 +28,32 @@ public class BillingSystem : MonoBehaviour
 	/// </summary>
 	public bool UploadData;
 
+	/// <summary>
+	/// The menu's dialog shown while the store answers, and where a redeem code is typed.
+	/// </summary>
+	public GuiBillingDialog billing_dialog;
+	/// <summary>
+	/// The redeem code service of the build's channel; the base one takes the code in the billing dialog.
+	/// </summary>
+	[NonSerialized]
+	public static RedeemCodeBase s_redeem_code = new RedeemCodeBase();
+
 	BillingItem[] m_items;
 	Action<bool> m_buy_callback;
 
 	public virtual void Awake()
 	{
 		s_instance = this;
+		s_redeem_code.InitializeApp();
 		m_items = GetComponentsInChildren<BillingItem>(true);
 		if (m_items.Length == 0)
 			CreateDefaultItems();
+	}
+
+	public virtual void Start()
+	{
+		if (billing_dialog)
+			billing_dialog.Init();
 	}
 
 	public virtual void OnEnable()
@@ -242,13 +259,22 @@ public class BillingSystem : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The menu's redeem code action: the billing dialog asks for the code.
+	/// </summary>
+	public static void DoRedeemCode()
+	{
+		GuiBillingDialog.ShowDialog();
+		s_redeem_code.DoRedeemCode();
+	}
+
+	/// <summary>
 	/// A redeem code gives the item that carries its id, once the store accepts the code.
 	/// </summary>
 	public virtual void OnRedeemCodeResult(string _result)
 	{
-		BillingItem item = FindItemByRedeemCodeId(_result);
-		if (item && BillingService.VerifyReceipt(item.product_id, _result))
-			GiveItem(item);
+		if (s_redeem_code.GetRedeemCodeResult(_result) == RedeemCodeResultType.RCRT_SUCCESS && BillingService.VerifyReceipt(s_billing_item.product_id, _result))
+			GiveItem(s_billing_item);
+		s_billing_item = null;
 		GuiBillingDialog.HideDialog();
 	}
 

@@ -127,7 +127,7 @@ public class GuiMainMenu : MonoBehaviour
 	/// <summary>
 	/// Opens a page, or runs a GMP_SPECIAL action: Back closes the top page and shows the one under
 	/// it, Next follows the active page, Load mission and Play event start the prepared mission,
-	/// Buy item buys on the active page. The main menu page clears the stack.
+	/// Buy item buys on the active page, Redeem code asks for a code. The main menu page clears the stack.
 	/// </summary>
 	public static void ActivateMenuPage(eGuiMenuPageType _page_type)
 	{
@@ -167,6 +167,7 @@ public class GuiMainMenu : MonoBehaviour
 				current.gameObject.BroadcastMessage("BuyItem", null, SendMessageOptions.DontRequireReceiver);
 			return;
 		case eGuiMenuPageType.GMP_SPECIAL_REDEEM_CODE:
+			BillingSystem.DoRedeemCode();
 			return;
 		}
 
