@@ -133,6 +133,8 @@ public class MissionTests
 			Click("MainMenu/Next");
 			Click("MainMenu/Next");
 			FramesUntilLevel(globals.s_first_mission_level_ix + 1, 10);
+			// Its energy is spent.
+			Assert.Equal(PlayerInventory.GetMaxEnergy() - 1, PlayerInventory.GetEnergy());
 
 			// The pause menu stops the world and lets it go on.
 			Click("HUD/Hud/Pause");

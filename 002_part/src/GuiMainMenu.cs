@@ -341,6 +341,10 @@ public class GuiMainMenu : MonoBehaviour
 	/// </summary>
 	public virtual void LoadPreparedMission()
 	{
+		// The mission part's energy cost, shown beside it on the map, is spent as it starts.
+		MissionPartData part = Missions.GetMissionPartData(Missions.s_mission_id, Missions.s_mission_part, globals.s_difficulty);
+		if (part)
+			PlayerInventory.AddEnergy(-part.energy_cost);
 		globals.OnGameStartedFromMainMenu();
 		Missions.LoadPreparedMission();
 	}
