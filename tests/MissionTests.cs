@@ -229,8 +229,9 @@ public class MissionTests
 			{
 				if (globals.IsInsideMissionVictory())
 					rounds++;
-				if (player_controller.s_paused && GameObject.Find("Shop/Panel") && Click("Shop/Panel/Play") != null)
+				if (player_controller.s_paused && GameObject.Find("Shop/Panel"))
 				{
+					Click("Shop/Panel/Play");
 					shops++;
 					Assert.False(player_controller.s_paused);
 				}
