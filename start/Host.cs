@@ -24,9 +24,14 @@ public static class Host
 	}
 
 	static HttpListener s_net;
+	static string s_address;
+	static string s_location;
+	// The device's location (--country CC): www.geoplugin.net answers from this machine with that country; with none the
+	// lookup fails.
+	public static string s_country;
 
-	// The device's network: the hosts the connection check pings point at a responder on this machine, so the game,
-	// whose server is the Parse stand-in, counts as online.
+	// The device's network: the hosts the connection check pings and, with a location, the geolocation service point at a
+	// responder on this machine, so the game, whose server is the Parse stand-in, counts as online.
 	public static void GoOnline()
 	{
 		if (s_net == null)
@@ -35,21 +40,37 @@ public static class Host
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
+			s_address = "http://127.0.0.1:" + port + "/";
 			s_net = new HttpListener();
-			s_net.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			s_net.Prefixes.Add(s_address);
 			s_net.Start();
 			s_net.BeginGetContext(Answer, null);
-			foreach (string host in new[] { "www.google-analytics.com", "www.game-studio.example" })
-				WWW.s_hosts[host] = "http://127.0.0.1:" + port;
 		}
+		// The responder answers each host under its name ("http://127.0.0.1:port/www.geoplugin.net/json.gp").
+		s_location = s_country == null ? null : GeoPlugin.Answer(s_country);
+		foreach (string host in new[] { "www.google-analytics.com", "www.game-studio.example", GeoPlugin.Name })
+			WWW.s_hosts[host] = s_address + host;
+		if (s_location == null)
+			WWW.s_hosts.Remove(GeoPlugin.Name);
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+	}
+
+	// The device's network on or off (--offline, the command "network on|off"): off, every WWW request fails and the Parse
+	// stand-in cannot be reached.
+	public static void SetNetwork(bool on)
+	{
+		if (on)
+			GoOnline();
+		else
+			Application.internetReachability = NetworkReachability.NotReachable;
+		Parse.ParseClient.Offline = !on;
 	}
 
 	static void Answer(IAsyncResult ar)
 	{
 		HttpListenerContext ctx = s_net.EndGetContext(ar);
 		s_net.BeginGetContext(Answer, null);
-		byte[] body = Encoding.ASCII.GetBytes("ok");
+		byte[] body = Encoding.ASCII.GetBytes(ctx.Request.Url.AbsolutePath.StartsWith("/" + GeoPlugin.Name + "/") ? s_location : "ok");
 		ctx.Response.OutputStream.Write(body, 0, body.Length);
 		ctx.Response.Close();
 	}
@@ -85,6 +106,12 @@ public static class Host
 			case "type":
 				if (!UICamera.Type(FindPath(parts[1]), parts.Length > 2 ? parts[2] : string.Empty))
 					return "no input at " + parts[1];
+				RunFrames(3);
+				break;
+			case "network":
+				if (parts.Length < 2 || parts[1] != "on" && parts[1] != "off")
+					return "network on|off";
+				SetNetwork(parts[1] == "on");
 				RunFrames(3);
 				break;
 			case "screen":

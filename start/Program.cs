@@ -18,13 +18,14 @@ public static class Program
 				data = args[++i];
 			else if (args[i] == "--server")
 				server = args[++i];
+			else if (args[i] == "--country")
+				Host.s_country = args[++i].ToUpperInvariant();
 		}
 		if (Array.IndexOf(args, "--legacy-menu") >= 0)
 			Levels.s_legacy_menu = true;
 		if (Array.IndexOf(args, "--offline") >= 0)
 			online = false;
-		if (online)
-			Host.GoOnline();
+		Host.SetNetwork(online);
 		Host.Boot(data, server);
 		// The admin tool that uploads and downloads events and mission data, as its own scene object.
 		if (Array.IndexOf(args, "--events-admin") >= 0)

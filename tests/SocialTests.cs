@@ -49,10 +49,7 @@ public class SocialTests
 		ScorePrefs.Current = new ScoreList(false);
 		ChallengeManager.ActiveChallenges = new List<ChallengeDBO>();
 		GuiChatPage.chatFriendId = GuiChatPage.chatFriendName = string.Empty;
-		if (online)
-			Host.GoOnline();
-		else
-			Application.internetReachability = NetworkReachability.NotReachable;
+		Host.SetNetwork(online);
 		Host.Boot(Path.Combine(dir, who), Path.Combine(dir, "server"));
 		if (!Missions.s_played_tutorial)
 		{
@@ -266,8 +263,7 @@ public class SocialTests
 		Has("MainMenu/LeaderboardPage/ChallengeFriends: button (disabled)", screen);
 		Has("MainMenu/LeaderboardPage/internetErrorPage/Message", Do("click MainMenu/LeaderboardPage/internetErrorPage/TryAgain"));
 
-		Host.GoOnline();
-		screen = Do("click MainMenu/LeaderboardPage/internetErrorPage/TryAgain", "frames 200");
+		screen = Do("network on", "click MainMenu/LeaderboardPage/internetErrorPage/TryAgain", "frames 200");
 		Assert.DoesNotContain("internetErrorPage", screen);
 		Assert.DoesNotContain("ChallengeFriends: button (disabled)", screen);
 	}
@@ -358,5 +354,51 @@ public class SocialTests
 		Assert.Equal(alice, GlobalEx.player.ID);
 		Assert.Equal(alice, Run(dir, "carol"));
 		Assert.Equal(900, ScorePrefs.GetInt(ScoreTypes.Campaign));
+	}
+
+	// The device's location (--country): the campaign board's Local tab holds the players of the device's country, best first.
+	[Fact]
+	public void TheLocalTabShowsThePlayersOfTheDevicesCountryInScoreOrder()
+	{
+		string dir = Fresh.World();
+		try
+		{
+			Host.s_country = "SK";
+			Run(dir, "bob");
+			MissionScore(900);
+			Host.s_country = "CZ";
+			Run(dir, "carol");
+			MissionScore(700);
+			Host.s_country = "SK";
+			Run(dir, "alice");
+			MissionScore(500);
+			string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/CampaignTab", "click MainMenu/LeaderboardPage/Local");
+			Has("MainMenu/LeaderboardPage/localCountryCode: label \"SK\"", screen);
+			Has("leaderboardTable/otherPlayerLine(Clone)/ScoreLabel: label \"900\"", screen);
+			Has("leaderboardTable/otherPlayerLine(Clone)/OrderLabel: label \"1\"", screen);
+			Has("leaderboardTable/playerLine(Clone)/OrderLabel: label \"2\"", screen);
+			Assert.DoesNotContain("\"700\"", screen);
+		}
+		finally
+		{
+			Host.s_country = null;
+		}
+	}
+
+	// The device's network goes during a run (network off): the leaderboard shows the error page, the server is out of reach;
+	// when it comes back (network on), the connection checker's next check reconnects and the page loads by itself.
+	[Fact]
+	public void TheNetworkGoneAtTheMainMenuShowsTheErrorPageAndItsReturnReloadsTheBoard()
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob");
+		MissionScore(900);
+		string screen = Do("network off", "click MainMenu/MainPage/Leaderboard", "frames 1900");
+		Has("internetErrorPage/Message: label \"No internet connection\"", screen);
+		Assert.True(ParseObject.GetQuery("GameScore_Android").CountAsync().IsFaulted);
+
+		screen = Do("network on", "frames 1600");
+		Assert.DoesNotContain("internetErrorPage", screen);
+		Has("leaderboardTable/playerLine(Clone)/ScoreLabel: label \"900\"", screen);
 	}
 }

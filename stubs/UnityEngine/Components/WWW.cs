@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's WWW and WWWForm (the engine is not here): a request over the machine's HTTP client, started at once;
-// with no network it fails quietly with an error.
+// Stand-in for UnityEngine's WWW and WWWForm (the engine is not here): a request over the machine's HTTP client, started at once,
+// to a host the start has pointed at this machine; any other host, or any host while the device has no network, fails with an error.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -89,10 +89,14 @@ namespace UnityEngine
 			m_url = url;
 			Uri uri;
 			string to;
-			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && s_hosts.TryGetValue(uri.Host, out to))
+			if (Application.internetReachability == NetworkReachability.NotReachable)
+				m_error = "No internet connection";
+			else if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !s_hosts.TryGetValue(uri.Host, out to))
+				m_error = "Cannot resolve destination host";
+			else
 				url = to.TrimEnd('/') + uri.PathAndQuery;
 			// The request is made at once: the frame waits for its answer, so a script sees it done on its next check.
-			m_task = Task.Run(() => Run(url, postData, headers));
+			m_task = m_error != null ? Task.CompletedTask : Task.Run(() => Run(url, postData, headers));
 			m_task.Wait();
 		}
 
