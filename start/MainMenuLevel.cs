@@ -120,6 +120,10 @@ public static partial class Levels
 			GuiVictory page = Page(root, result == eGuiMenuPageType.GMP_GAME_OVER ? "GameOverPage" : "VictoryPage", result, eGuiMenuPageType.GMP_ARCADE_MAP).AddComponent<GuiVictory>();
 			page.score_label = MenuLabel(page.gameObject, "Score", "");
 		}
+		// A survival run's result: its score and the best one.
+		GuiVictory survival = Page(root, "SurvivalPage", eGuiMenuPageType.GMP_SURVIVAL_VICTORY, eGuiMenuPageType.GMP_ARCADE_MAP).AddComponent<GuiVictory>();
+		survival.score_label = MenuLabel(survival.gameObject, "Score", "");
+		survival.best_score_label = MenuLabel(survival.gameObject, "Best", "");
 	}
 
 	//---------------------------------------------------------------------

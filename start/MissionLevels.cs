@@ -2,8 +2,8 @@
 // player kept by GlobalPlayerData, the "Cell" WorldClipper, the MainCamera with camera_movement, the level-part triggers
 // (layer 19) and one attack_spline wave of an enemy plane (EnemyInfo, destroyable, ai_controller_spline, its weapon and
 // camera_collider), the bonus, explosion and survival objects, and the HUD with its pause menu. The level ends in
-// victory (globals.MissionVictory, with the bonus shower ahead of the player) when the wave is destroyed, or when the
-// camera reaches the end marker.
+// victory (globals.MissionVictory, with the bonus shower ahead of the player) when the wave is destroyed (LevelEndEvent),
+// or when the camera reaches the end marker (a checkpoint with level_end); the checkpoint on the way saves the level.
 using UnityEngine;
 
 public static partial class Levels
@@ -13,8 +13,9 @@ public static partial class Levels
 	const int PLAYER_LAYER = 10;
 	const int ENEMY_LAYER = 9;
 	const int TRIGGER_LAYER = 19;
-	// z of the level's end marker, where BonusManager sits too.
+	// z of the level's end marker, where BonusManager sits too, and of the checkpoint on the way.
 	const float LEVEL_END_Z = 600f;
+	const float CHECKPOINT_Z = 40f;
 
 	static partial void RegisterMissions()
 	{
@@ -63,9 +64,11 @@ public static partial class Levels
 		BulletsManager enemy_bullets = Bullets(new GameObject("enemy_bullets"), "enemy_bullet", 0, 1 << PLAYER_LAYER, 60f, 100f);
 		EnemyInfo enemy = EnemyPlane(enemy_bullets, Explosion("explosion_plane"));
 
-		// The level: its start marker, the wave and, at the end, the end marker that holds the victory.
-		LevelEndEvent end = LevelTrigger("level_part_1_end", LEVEL_END_Z).AddComponent<LevelEndEvent>();
+		// The level: its start marker, the wave, a checkpoint and, at the end, the end marker that holds the victory.
+		LevelTrigger("level_part_1_end", LEVEL_END_Z).AddComponent<checkpoint>().level_end = true;
 		LevelTrigger("level_part_1_start", -60f);
+		LevelTrigger("checkpoint_1", CHECKPOINT_Z).AddComponent<checkpoint>();
+		LevelEndEvent end = new GameObject("level_end").AddComponent<LevelEndEvent>();
 		attack_spline wave = Wave(null, "attack_01", Vector3.zero, enemy, 2);
 		wave.gameObject.layer = TRIGGER_LAYER;
 		// Each destroyed attacker runs the end event, which ends the mission once the whole wave is down.
@@ -232,30 +235,5 @@ public static partial class Levels
 		UIButton button = Child(parent, name).AddComponent<UIButton>();
 		button.onClick.Add(new EventDelegate(target, method));
 		ScreenLabel(button.gameObject, "Label", name);
-	}
-}
-
-// The level's end, on its end marker: the camera reaching the marker, or the wave's Trigger once as many of its attackers
-// are destroyed as it spawns, calls globals.MissionVictory (a victory in arcade, the next round in survival).
-public class LevelEndEvent : EventBase
-{
-	public attack_spline wave;
-	int m_destroyed_cnt;
-
-	public override void OnTriggerEnterMy()
-	{
-		Victory();
-	}
-
-	public override void OnRunEvent()
-	{
-		if (!wave || ++m_destroyed_cnt >= wave.attacker_count)
-			Victory();
-	}
-
-	void Victory()
-	{
-		if (globals.s_instance)
-			globals.s_instance.MissionVictory(1f, null, true, 3f);
 	}
 }

@@ -30,6 +30,13 @@ public static class Program
 		if (Array.IndexOf(args, "--events-admin") >= 0)
 			Levels.BuildEventsAdmin();
 		Host.RunFrames(10);
+		// The debug autoplay tester, started once the main menu is up: it then plays missions by itself.
+		if (Array.IndexOf(args, "--tester") >= 0)
+		{
+			while (Application.loadedLevel != globals.s_mainmenu_level_ix && !Engine.s_quit)
+				Host.RunFrames(1);
+			PlayerControllerTester.TesterStart(false);
+		}
 		Console.WriteLine(Host.Screen());
 		string line;
 		while (!Engine.s_quit && (line = Console.ReadLine()) != null)

@@ -15,7 +15,7 @@ public class AchievementsEventsTests : IDisposable
 		CloudPrefsWrapper.ClearAllItems();
 	}
 
-	static void FramesUntil(Func<bool> done, int max)
+	internal static void FramesUntil(Func<bool> done, int max)
 	{
 		for (int i = 0; i < max && !done(); i++)
 			Engine.Frame();
@@ -27,7 +27,7 @@ public class AchievementsEventsTests : IDisposable
 	}
 
 	// Into the menu (from a mission, past its result page) and on to the main page.
-	static void BackToMainPage()
+	internal static void BackToMainPage()
 	{
 		FramesUntil(() => Application.loadedLevel == globals.s_mainmenu_level_ix, 1500);
 		FramesUntil(() => Host.Command("click MainMenu/Back") != null && Shown("MainMenu/MainPage/Events"), 50);
@@ -35,7 +35,7 @@ public class AchievementsEventsTests : IDisposable
 
 	// A returning player in the main menu, as a new process has it: the tables of achievements made anew, no mission's
 	// end to show.
-	static void BootToMenu(string dir)
+	internal static void BootToMenu(string dir)
 	{
 		globals.LevelLoaded();
 		globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;

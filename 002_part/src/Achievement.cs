@@ -51,9 +51,12 @@ public class Achievement : MonoBehaviour
 
 	public virtual void CompleteAchievement(bool show_info_text) {
 		done = true;
-		// Only mission-bound achievements count toward the MISSION_GOAL stat.
-		if(mission_id != MissionId.NONE)
+		// Only mission-bound achievements count toward the MISSION_GOAL stat. Each is a star of its
+		// mission (the map's stars), which the mission's end turns into XP (PlayerInventory.AddMissionXP).
+		if(mission_id != MissionId.NONE) {
 			Stats.AddStats(eEnemyType.MISSION_GOAL);
+			Stats.AddStats(eEnemyType.STARS);
+		}
 		SaveState();
 		Analytics.PostMissionEvent("Achievement", GetIdentifier(), 1);
 	}

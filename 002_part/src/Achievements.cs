@@ -182,6 +182,7 @@ public class Achievements : MonoBehaviour
 	{
 		var mission_achs = new List<Achievement>();
 		AddCurrentMissionAchievements(s_missions_achievements, mission_achs);
+		AddCurrentMissionAchievements(s_global_achievements, mission_achs);
 		if (mission_achs != null && mission_achs.Count > 0)
 		{
 			m_level_achs = mission_achs.ToArray();

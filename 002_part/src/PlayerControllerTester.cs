@@ -191,14 +191,21 @@ public class PlayerControllerTester : MonoBehaviour
 		m_fps_fail_start_time = 0;
 		// The baseline memory is sampled only after this 2 s settle delay.
 		yield return new WaitForSeconds(2f);
-		if ((bool)GuiShop.s_instance)
-		{
-			GuiShop.s_instance.OnHideShop();
-		}
 		m_start_memory_unity = UnityEngine.Profiler.usedHeapSize;
 		m_start_memory_mono = (uint)UnityEngine.Profiler.GetMonoHeapSize();
 		m_special_weapon_timer = 0f;
 		m_special_weapon_ix = 1;
+		// The shop stays out of the way for the whole mission: hidden now and each time its marker
+		// opens it, until the level is left.
+		GuiShop shop = GuiShop.s_instance;
+		while ((bool)shop)
+		{
+			if (shop.gameObject.activeSelf)
+			{
+				shop.OnHideShop();
+			}
+			yield return null;
+		}
 	}
 
 	public void OnGameFinished()

@@ -27,5 +27,17 @@ public class checkpoint : MonoBehaviour {
 		
 		// Set once and never cleared here, so later entries return early at the top.
 		m_trigerred = true;
+
+		// The level's end marker wins the level (a victory clears the checkpoint). Any other checkpoint
+		// saves the level and its difficulty, which LoadCheckpointAndLevel and the legacy menu's
+		// Continue go on from.
+		if (level_end)
+		{
+			if (globals.s_instance)
+				globals.s_instance.MissionVictory(1f, null, true, 3f);
+			return;
+		}
+		PlayerPrefs.SetInt("level_ix" + globals.GetGMSufix(), Application.loadedLevel);
+		PlayerPrefs.SetInt("difficulty" + globals.GetGMSufix(), globals.s_difficulty);
 	}
 }

@@ -289,7 +289,9 @@ public class globals : MonoBehaviour
         s_game_mode_save_data.kill_percentage_high = 0;
 
         s_mission_score = 0;
-        s_player_score = 0;
+        // A survival run's score goes on through its rounds (each won round loads the level again).
+        if (!s_survival_next_round)
+            s_player_score = 0;
 
         // Mission scenes start at build index 4 and come in pairs: 4 and 5 map to mission 0, 6 and
         // 7 to mission 1. Integer division truncates toward zero and the clamp keeps menu scenes
@@ -1202,6 +1204,8 @@ public class globals : MonoBehaviour
         s_game_finished_reason = _reason;
         if (_reason == GameFinishedReason.GFR_ARCADE_VICTORY)
         {
+            // A won level leaves no checkpoint to continue from.
+            ClearCheckpoint((eGameMode)s_game_mode);
             // Event 'Bombs_count'
             Analytics.PostMissionEvent("Bombs_Count", Stats.GetLevelStats().bombs_count);
             // For events, completion is posted later, only once the event has no next part.
@@ -1244,6 +1248,11 @@ public class globals : MonoBehaviour
                 {
                     s_score_arcade_mission_last = s_player_score;
                     Missions.SaveMissionPartScore(s_player_score);
+                    // The legacy menu's high score table: the mission's best score and kill percentage.
+                    if (s_player_score > PlayerPrefs.GetInt(GetScoreID(s_mission_ix), 0))
+                        PlayerPrefs.SetInt(GetScoreID(s_mission_ix), s_player_score);
+                    if (Stats.GetLevelStats().GetKillPercentage() > PlayerPrefs.GetInt(GetKillPercentageID(s_mission_ix), 0))
+                        PlayerPrefs.SetInt(GetKillPercentageID(s_mission_ix), Stats.GetLevelStats().GetKillPercentage());
                 }
                 else
                     s_score_arcade_mission_last = 0;
@@ -1454,6 +1463,8 @@ public class globals : MonoBehaviour
     public static void OnGameStartedFromMainMenu()
     {
         PlayerInventory.OnGameStarted();
+        // The mission's own counts (kills, stars) start anew; the global ones go on.
+        Stats.GetLevelStats().ClearStats();
         DamageManager.Init();
         DeactivateStaticPlayer();
     }
