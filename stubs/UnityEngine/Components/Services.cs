@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's static services (QualitySettings, SystemInfo, RenderSettings, Graphics, Gizmos, Profiler, Handheld, the Android bridge...)
-// (the engine is not here): settings are kept, the machine's own values are answered, drawing and Android calls do nothing.
+// (the engine is not here): settings are kept, the machine's own values are answered, drawing does nothing, and the
+// Android Java bridge fails as on a device without a Java VM.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -337,7 +338,8 @@ namespace UnityEngine
 		}
 	}
 
-	// The Java bridge of an Android build: there is no Java here, objects are made but every call answers the default value.
+	// The Java bridge of an Android build: this device has no Java VM, so no Java class or object can be reached and
+	// making one fails, as it does on a device without the VM.
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string m_class;
@@ -345,6 +347,7 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			m_class = className;
+			throw new Exception("JNI: no Java VM on this device to find " + className);
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -402,9 +405,10 @@ namespace UnityEngine
 
 	public sealed class AndroidJNI
 	{
+		// JNI_ERR: there is no VM to attach to.
 		public static int AttachCurrentThread()
 		{
-			return 0;
+			return -1;
 		}
 
 		public static int DetachCurrentThread()
