@@ -25,6 +25,7 @@ public static class Program
 			online = false;
 		if (online)
 			Host.GoOnline();
+		SignInOptions.Read(args);
 		Host.Boot(data, server);
 		// The admin tool that uploads and downloads events and mission data, as its own scene object.
 		if (Array.IndexOf(args, "--events-admin") >= 0)

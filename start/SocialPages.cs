@@ -92,7 +92,7 @@ public static partial class Levels
 		Refs(list, "chatPlayerLine", "leaderboardTable", "noPlayersMessage", "noPlayersLabel", "waitingPanel", "internetErrorPage");
 		list.leaderboardTable.gameObject.AddComponent<UIScrollView>();
 		list.facebookLogInButton = MenuButton(cl, "FacebookLogin", list, "OnFacebookLogin");
-		PlayerRow(list.chatPlayerLine);
+		ChatRow(list.chatPlayerLine);
 
 		GameObject cp = Page(root, "ChatPage", eGuiMenuPageType.GMP_CHAT_PAGE, eGuiMenuPageType.GMP_NONE);
 		GuiChatPage chat = cp.AddComponent<GuiChatPage>();
@@ -142,20 +142,27 @@ public static partial class Levels
 			MenuLabel(t.gameObject, "Label", t.name);
 	}
 
-	// A leaderboard, chat or invite row template: the player's name, place and score, the chat button that opens the chat
-	// page, the challenge and invite buttons, and the marks of a sent challenge and of unread messages.
+	// A leaderboard or invite row template: a chat row with the player's place and score, the challenge and invite
+	// buttons, and the mark of a sent challenge (off until the row's player has one).
 	static void PlayerRow(SocialPlayerGUI row)
 	{
-		Refs(row, "NameLabel", "ScoreLabel", "OrderLabel", "ChatNotify", "ChallengeSentTexture");
-		MenuLabel(row.ChatNotify.gameObject, "Label", "unread");
+		ChatRow(row);
+		Refs(row, "ScoreLabel", "OrderLabel", "ChallengeSentTexture");
 		MenuLabel(row.ChallengeSentTexture.gameObject, "Label", "sent");
-		// Both marks are off until the row's player has them.
-		row.ChatNotify.gameObject.SetActive(false);
 		row.ChallengeSentTexture.gameObject.SetActive(false);
-		row.ChatButton = MenuButton(row.gameObject, "Chat", row, "OpenChatWindow");
-		row.ChatButton.gameObject.AddComponent<GuiMenuButton>().activate_page_type = eGuiMenuPageType.GMP_CHAT_PAGE;
 		row.ChallengeButton = MenuButton(row.gameObject, "Challenge", row, "SendChallenge");
 		row.InviteButton = MenuButton(row.gameObject, "Invite", row, "SendInvitation");
+	}
+
+	// A chat list row template, as the chat list page fills it (FillChatPlayerInfo): the partner's name, the mark of unread
+	// messages (off until the partner has some) and the chat button that opens the chat page.
+	static void ChatRow(SocialPlayerGUI row)
+	{
+		Refs(row, "NameLabel", "ChatNotify");
+		MenuLabel(row.ChatNotify.gameObject, "Label", "unread");
+		row.ChatNotify.gameObject.SetActive(false);
+		row.ChatButton = MenuButton(row.gameObject, "Chat", row, "OpenChatWindow");
+		row.ChatButton.gameObject.AddComponent<GuiMenuButton>().activate_page_type = eGuiMenuPageType.GMP_CHAT_PAGE;
 	}
 
 	// A tab of a toggle group whose click calls the page's method.

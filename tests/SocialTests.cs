@@ -13,8 +13,14 @@ using VelvoNia.Wrappers;
 using Xunit;
 
 // The social layer from the start's main menu: two players' runs (two data folders) share one server folder.
-public class SocialTests
+public class SocialTests : IDisposable
 {
+	// Each test ends as a process started without the sign-in options: nobody is signed in.
+	public void Dispose()
+	{
+		SignInOptions.Read(new string[0]);
+	}
+
 	[Fact]
 	public void SocialExStartsInTheMainMenuAndSavesTheNewPlayer()
 	{
@@ -34,9 +40,11 @@ public class SocialTests
 	}
 
 	// A run of the start for a returning player of the data folder `who` (a new process: the social layer's statics are
-	// fresh), until the main menu shows and SocialEx has synchronised the player, the cloud data and the scores.
-	static string Run(string dir, string who, bool online = true)
+	// fresh) with the start's sign-in options, until the main menu shows and SocialEx has synchronised the player, the
+	// cloud data and the scores, or shows the account selector.
+	static string Run(string dir, string who, bool online = true, params string[] options)
 	{
+		SignInOptions.Read(options);
 		globals.LevelLoaded();
 		GlobalEx.player = null;
 		GlobalEx.Friends = null;
@@ -60,7 +68,7 @@ public class SocialTests
 			Engine.LoadLevelNow(globals.s_mainmenu_level_ix);
 		}
 		for (int i = 0; i < 2000 && !(Application.loadedLevel == globals.s_mainmenu_level_ix && SocialEx.Instance != null
-			&& SocialEx.Instance.ScoresPrepared && SocialEx.Instance.ChallengesPrepared || !online && i > 100); i++)
+			&& (SocialEx.Instance.ScoresPrepared && SocialEx.Instance.ChallengesPrepared || SocialEx.Instance.resolvingConflict) || !online && i > 100); i++)
 		{
 			Engine.Frame();
 			if (i % 20 == 0)
@@ -247,13 +255,13 @@ public class SocialTests
 	public void ACheatTheDetectorsStartedWithTheSocialLayerFindIsReportedToTheServerAndMarkedOnTheDevice()
 	{
 		string dir = Fresh.World();
-		Run(dir, "bob");
+		string bob = Run(dir, "bob");
 		// As the toolkit calls back on a detection.
 		Action detected = (Action)typeof(CodeStage.AntiCheat.Detectors.CheatDetector).GetField("m_callback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.GetValue(CodeStage.AntiCheat.Detectors.SpeedHackDetector.Instance);
 		detected();
-		Assert.True(ObscuredPrefs.GetBool(ObscuredPrefs.GetString("ID") + "_SpeedHack", false));
-		Assert.Single(ParseObject.GetQuery("Cheating").WhereEqualTo("hacking_type", "SpeedHack").FindAsync().Result);
+		Assert.True(ObscuredPrefs.GetBool(bob + "_SpeedHack", false));
+		Assert.Single(ParseObject.GetQuery("Cheating").WhereEqualTo("hacking_type", "SpeedHack").WhereEqualTo("player_id", bob).FindAsync().Result);
 	}
 
 	[Fact]
@@ -358,5 +366,78 @@ public class SocialTests
 		Assert.Equal(alice, GlobalEx.player.ID);
 		Assert.Equal(alice, Run(dir, "carol"));
 		Assert.Equal(900, ScorePrefs.GetInt(ScoreTypes.Campaign));
+	}
+
+	// Runs of bob and then alice, signed in to the Google Play accounts b and a, each the other's friend; bob has a score.
+	static string GooglePlayFriends(Action bobsScore)
+	{
+		string dir = Fresh.World();
+		Run(dir, "bob", true, "--google-play", "b", "--friends", "a");
+		bobsScore();
+		Run(dir, "alice", true, "--google-play", "a", "--friends", "b");
+		return dir;
+	}
+
+	[Fact]
+	public void GooglePlayFriendsSeeEachOtherOnTheFriendsBoardAndChatFromItsRow()
+	{
+		string dir = GooglePlayFriends(() => MissionScore(900));
+		MissionScore(500);
+		string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/Friends", "frames 60");
+		Has("leaderboardTable/otherPlayerLine(Clone)/NameLabel: label \"b\"", screen);
+		Has("leaderboardTable/playerLine(Clone)/NameLabel: label \"a\"", screen);
+		Do("click MainMenu/LeaderboardPage/leaderboardTable/otherPlayerLine(Clone)/Chat", "type MainMenu/ChatPage/textInput hello b",
+			"click MainMenu/ChatPage/Send");
+
+		Run(dir, "bob", true, "--google-play", "b", "--friends", "a");
+		screen = Do("click MainMenu/MainPage/Chat");
+		Has("chatPlayerLine(Clone)/NameLabel: label \"a\"", screen);
+		Has("chatPlayerLine(Clone)/ChatNotify/Label: label \"unread\"", screen);
+		// A chat row is a chat partner's: it offers neither a challenge nor an invitation.
+		Assert.DoesNotContain("chatPlayerLine(Clone)/Challenge", screen);
+		Assert.DoesNotContain("chatPlayerLine(Clone)/Invite", screen);
+	}
+
+	[Fact]
+	public void ASurvivalRunEndedInTheMissionKeepsItsLastScoreForTheChallengeOfAFriendFromItsRow()
+	{
+		string dir = GooglePlayFriends(() => SurvivalScore(100));
+		// The run ends in the survival mission, where the menu's SocialEx and its player object are gone.
+		Engine.LoadLevelNow(globals.s_first_mission_level_ix + 1 + 2 * Missions.GetMissionIx(MissionId.SURVIVAL_JAPAN_1));
+		Assert.Null(GlobalEx.player);
+		globals.s_score_survival_last = 700;
+		globals.SaveSurvivalScore();
+		Engine.LoadLevelNow(globals.s_mainmenu_level_ix);
+		Host.RunFrames(100);
+		string screen = Do("click MainMenu/MainPage/Leaderboard", "click MainMenu/LeaderboardPage/ChallengeFriends", "frames 60");
+		Has("MainMenu/LeaderboardPage/LastScoreLabel: label \"700\"", screen);
+		screen = Do("click MainMenu/LeaderboardPage/leaderboardTable/otherPlayerLine(Clone)/Challenge");
+		Has("otherPlayerLine(Clone)/ChallengeSentTexture/Label: label \"sent\"", screen);
+		Has("MainMenu/LeaderboardPage/RandomChallenge: button", Do("click MainMenu/LeaderboardPage/Global"));
+
+		Run(dir, "bob", true, "--google-play", "b", "--friends", "a");
+		screen = Do("click MainMenu/MainPage/Challenges");
+		Has("challengeLineActive(Clone)/NameLabel: label \"a\"", screen);
+		Has("challengeLineActive(Clone)/ScoreLabel: label \"700\"", screen);
+	}
+
+	[Fact]
+	public void ADeviceSignedInToAnAccountOfAnotherPlayerShowsTheAccountSelectorAndTheTakenAccountIsKept()
+	{
+		string dir = Fresh.World();
+		string a = Run(dir, "alice", true, "--google-play", "a");
+		MissionScore(900);
+		Run(dir, "carol");
+		MissionScore(300);
+		Run(dir, "carol", true, "--google-play", "a");
+		string screen = Host.Command("frames 5");
+		Has("Social/PlayerSelector/NameLocalLabel: label \"Guest\"", screen);
+		Has("Social/PlayerSelector/ScoreLocalLabel: label \"300\"", screen);
+		Has("Social/PlayerSelector/NameSocialLabel: label \"a\"", screen);
+		Has("Social/PlayerSelector/ScoreSocialLabel: label \"900\"", screen);
+		Has("Social/PlayerSelector/Merge: button", screen);
+		Do("click Social/PlayerSelector/TakeServer");
+		Assert.Equal(a, Run(dir, "carol", true, "--google-play", "a"));
+		Assert.DoesNotContain("PlayerSelector", Host.Command("frames 5"));
 	}
 }

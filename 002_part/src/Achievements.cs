@@ -282,13 +282,14 @@ public class Achievements : MonoBehaviour
 	
 	/// <summary>
 	/// A survival run's score (globals.SaveSurvivalScore): the Survival board keeps the best one in
-	/// ScorePrefs, which SocialEx uploads, and the challenge page offers the last one.
+	/// ScorePrefs, which SocialEx uploads, and the challenge page offers the last one, kept under the
+	/// player's id; in a mission the menu's player object is gone, and the id is the one the device keeps.
 	/// </summary>
 	public static void ReportScore(int score)
 	{
 		VelvoNia.Wrappers.ScorePrefs.SetInt(VelvoNia.Helpers.ScoreTypes.Survival, score);
-		if (VelvoNia.GlobalEx.player != null)
-			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(VelvoNia.GlobalEx.player.ID + "_last_score_" + VelvoNia.Helpers.ScoreTypes.Survival, score);
+		string id = VelvoNia.GlobalEx.player != null ? VelvoNia.GlobalEx.player.ID : CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("player_id");
+		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(id + "_last_score_" + VelvoNia.Helpers.ScoreTypes.Survival, score);
 	}
 	
 	public static void ReportTestScores()

@@ -2520,7 +2520,7 @@ namespace VelvoNia
                     }
                 }
 
-                if (counter == 0)
+                if (!fbFriends.Concat(gcgpFriends).Any(friend => string.IsNullOrEmpty(friend.ID)))
                 {
                     List<string> added_ids = new List<string>();
                     foreach (var friend in fbFriends)

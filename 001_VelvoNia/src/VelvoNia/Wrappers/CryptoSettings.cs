@@ -84,7 +84,7 @@ namespace VelvoNia.Wrappers
             Debug.LogWarning("Speed hack detected!");
             // The read ID is used both as the Parse player id and as the prefix of the local flag
             // key, such as "<ID>_SpeedHack".
-            string ID = ObscuredPrefs.GetString("ID");
+            string ID = ObscuredPrefs.GetString("player_id");
             if ((SocialEx.Instance != null) && SocialEx.Instance.InternetConnection)
             {
                 ParseDBAdapter.SaveCheatingInfo(ID, HackingTypes.SpeedHack, delegate(bool res) { });
@@ -96,7 +96,7 @@ namespace VelvoNia.Wrappers
         {
             injectionDetected = true;
             Debug.LogWarning("Injection detected!");
-            string ID = ObscuredPrefs.GetString("ID");
+            string ID = ObscuredPrefs.GetString("player_id");
             if ((SocialEx.Instance != null) && SocialEx.Instance.InternetConnection)
             {
                 ParseDBAdapter.SaveCheatingInfo(ID, HackingTypes.Injection, delegate(bool res) { });
@@ -108,7 +108,7 @@ namespace VelvoNia.Wrappers
         {
             obscuredTypeCheatDetected = true;
             Debug.LogWarning("Obscured type cheating detected!");
-            string ID = ObscuredPrefs.GetString("ID");
+            string ID = ObscuredPrefs.GetString("player_id");
             if ((SocialEx.Instance != null) && SocialEx.Instance.InternetConnection)
             {
                 ParseDBAdapter.SaveCheatingInfo(ID, HackingTypes.ObscuredTypeCheater, delegate(bool res) { });
