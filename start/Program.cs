@@ -26,6 +26,7 @@ public static class Program
 		if (Array.IndexOf(args, "--offline") >= 0)
 			online = false;
 		Host.SetNetwork(online);
+		SignInOptions.Read(args);
 		Host.Boot(data, server);
 		// The admin tool that uploads and downloads events and mission data, as its own scene object.
 		if (Array.IndexOf(args, "--events-admin") >= 0)
