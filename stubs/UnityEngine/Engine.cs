@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public static class Engine
+	public static partial class Engine
 	{
 		static readonly List<GameObject> s_objects = new List<GameObject>();
 		static readonly List<KeyValuePair<Object, float>> s_destroy = new List<KeyValuePair<Object, float>>();
@@ -494,6 +494,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			CallAll(LiveScripts().FindAll(s => s_started.Contains(s)), "LateUpdate");
+			Render();
 			GUI.BeginFrame();
 			CallAll(LiveScripts().FindAll(s => HasMethod(s, "OnGUI")), "OnGUI");
 			GUI.EndFrame();
