@@ -83,6 +83,7 @@ public static partial class Levels
 
 		BuildHud();
 		BuildMissionShop();
+		BuildMissionScenery();
 	}
 
 	// The static player's shared weapons: the player's bullets (BulletSet on safe_weapons, as weapons.Awake asks for them

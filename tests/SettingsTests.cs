@@ -281,4 +281,48 @@ public class SettingsTests
 		Tap("Button", "Continue");
 		Until(7);
 	}
+
+	[Fact]
+	public void TheEffectsVolumeAppliesAsItChangesAndTheMusicVolumeAndQualitySetReachTheMission()
+	{
+		// The touch controls, as a new process has them: the music and effects sliders come first.
+		gui_settings.s_controlls_type = 0;
+		FirstRun();
+		try
+		{
+			Tap("Button", "Settings");
+			Tap(Drawn("HorizontalSlider", null, 1), 0.5f);	// effects volume
+			Assert.Equal(gui_settings.s_volume_ratio * 0.5f, AudioListener.volume, 2);
+			Tap(Drawn("HorizontalSlider", null, 0), 0.25f);	// music volume
+			Tap("Button", "Performance /\nBattery");
+			Tap("Toggle", "", 0);	// Low
+			Tap("Button", "Back");
+			Tap("Button", "Back");
+
+			globals.s_game_mode = (int)eGameMode.GM_ARCADE;
+			Missions.s_mission_id = MissionId.BERLIN_1;
+			Missions.s_mission_part = 1;
+			Missions.LoadPreparedMission();
+			Until(globals.s_first_mission_level_ix + 1);
+			// The mission's track plays at a quarter of its volume and stops while the game is paused.
+			Assert.Equal(0.25f, Music().volume, 2);
+			Assert.True(Music().isPlaying);
+			Host.Command("click HUD/Hud/Pause");
+			Assert.False(Music().isPlaying);
+			Host.Command("click HUD/PauseMenu/Resume");
+			Assert.True(Music().isPlaying);
+			// The low quality: no clouds, no bloom.
+			Assert.False(RenderSettingsMy.s_instance.GetQualityInfo().use_bloom);
+			Assert.False(Camera.main.GetComponent<MobileBloomLanvora>().enabled);
+			Assert.False(Shader.IsKeywordEnabled("LANVORA_CLOUDS_ON"));
+		}
+		finally
+		{
+			gui_settings.s_music_volume = gui_settings.s_sound_volume = 1f;
+			gui_settings.s_quality = eQuality.QUALITY_NORMAL;
+			QualityManager.s_settings_quality = QualityPlatform.Android_4;
+			Application.targetFrameRate = 60;
+			gui_settings.ApplySoundVolume();
+		}
+	}
 }

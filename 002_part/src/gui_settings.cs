@@ -375,6 +375,8 @@ public class gui_settings : MonoBehaviour
 		globals.ShadowTextSmall( PlatformUtils.GuiRect( 5, 361, 170, 50 ), "Effects volume", new Color( 2, 2, 2, 1 ), eTextAlign.TA_CENTER );
 		prev_music_volume = s_sound_volume;
 		s_sound_volume = GUI.HorizontalSlider( PlatformUtils.GuiRect( 185, 375, 120, 22 ), s_sound_volume, 0, 1 );
+		if( prev_music_volume != s_sound_volume )
+			ApplySoundVolume();
 		
 		if( Input.GetMouseButtonUp( 0 ) ){
 			if( m_prev_sound_volume != s_sound_volume && button_sound )
@@ -622,6 +624,8 @@ public class gui_settings : MonoBehaviour
 		}
 		
 		s_sound_volume = GUI.HorizontalSlider( PlatformUtils.GuiRect( 185, 375, 120, 22 ), s_sound_volume, 0, 1 );
+		if( prev_music_volume != s_sound_volume )
+			ApplySoundVolume();
 		
 		if( Input.GetMouseButtonUp( 0 ) ){
 			if( m_prev_sound_volume != s_sound_volume && button_sound )
@@ -706,6 +710,9 @@ public class gui_settings : MonoBehaviour
 				Application.targetFrameRate = 30;
 			else
 				Application.targetFrameRate = 60;
+			// The mission's QualityManager applies its entry for this quality: low, the lowest Android class.
+			QualityManager.s_settings_quality = s_quality == eQuality.QUALITY_LOW ? QualityPlatform.Android_1 : QualityPlatform.Android_4;
+			PlayerPrefs.SetInt( "s_settings_quality", (int)QualityManager.s_settings_quality );
 		}
 	}
 	
