@@ -26,6 +26,7 @@ public static partial class Levels
 		GameObject missions = Child(achievements, "Missions");
 		MissionAchievement(missions, "M_BERLIN_1_PLANE", "Shoot down a plane", eEnemyType.AIRPLANE, 1, 100);
 		MissionAchievement(missions, "M_BERLIN_1_PLANES", "Shoot down 20 planes", eEnemyType.AIRPLANE, 20, 300);
+		GoalsData(achievements);
 	}
 
 	// A global achievement: a tier every tenth of the way and one at the end, coins each.
@@ -187,6 +188,7 @@ public static partial class Levels
 		ev.rewards.rewards_list = new Reward[] { Coins(1, 100), Coins(10, 500) };
 		ev.rewards_top_players.rewards_list = new Reward[] { Coins(1, 1000), Coins(10, 300), Coins(100, 100) };
 		admin.events.m_events.Add(ev);
+		AdminScoreCopy(root);
 		return admin;
 	}
 }

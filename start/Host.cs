@@ -107,8 +107,8 @@ public static class Host
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	// What a player sees: the active NGUI labels, buttons, toggles and inputs by path, and the IMGUI texts and buttons
-	// drawn in the last frame.
+	// What a player sees: the active NGUI labels (not those faded out), buttons, toggles and inputs by path, and the IMGUI
+	// texts and buttons drawn in the last frame.
 	public static string Screen()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -117,7 +117,7 @@ public static class Host
 			foreach (Component c in root.GetComponentsInChildren<Component>())
 			{
 				string line = null;
-				if (c is UILabel && ((UILabel)c).enabled)
+				if (c is UILabel && ((UILabel)c).enabled && ((UILabel)c).alpha > 0f)
 					line = "label \"" + ((UILabel)c).text + "\"";
 				else if (c is UIButton)
 					line = ((UIButton)c).isEnabled ? "button" : "button (disabled)";

@@ -94,6 +94,7 @@ public static partial class Levels
 		Page(root, "RankUpPage", eGuiMenuPageType.GMP_RANK_LEVEL_UP, eGuiMenuPageType.GMP_NONE);
 		BuildShopLinks(root);
 		BuildRankUpPage(root);
+		BuildMenuParts(root);
 	}
 
 	// The campaign map: one GuiMissionItem per mission (part 1, easy; the survival mission too); a click selects it, a

@@ -86,10 +86,10 @@ public static partial class Levels
 		loading.mission_name_label = ScreenLabel(root, "MissionName", string.Empty);
 	}
 
-	// Level 2: the legacy game-over screen (IMGUI). Its globals clears the load guard so Retry and Exit may load.
+	// Level 2: the legacy game-over screen (IMGUI). Its gui_game_over clears the load guard so Retry and Exit may load.
 	static void BuildGameOverScreen()
 	{
-		new GameObject("globals").AddComponent<globals>();
+		new GameObject("gui_game_over").AddComponent<gui_game_over>();
 		gui_game_over_level screen = new GameObject("gui_game_over_level").AddComponent<gui_game_over_level>();
 		screen.gui_game_over_texture = ScreenArt("game_over");
 	}

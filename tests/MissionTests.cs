@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using VelvoNia.Objects;
 using VelvoNia.Wrappers;
@@ -258,6 +259,160 @@ public class MissionTests
 			globals.s_game_mode = (int)eGameMode.GM_ARCADE;
 			Missions.s_mission_id = MissionId.BERLIN_1;
 			Missions.s_last_played_type = LastPlayedType.LPT_ARCADE;
+		}
+	}
+
+	// Mission Berlin 1 as the start builds it, loaded as Missions loads it, by a player who saw the menu.
+	static void LoadBerlin1()
+	{
+		Fresh.World();
+		Levels.Register();
+		Time.timeScale = 1f;
+		Application.platform = RuntimePlatform.Android;
+		gui_main_menu.s_initialized = true;
+		globals.s_tutorial = false;
+		globals.LevelLoaded();
+		Missions.s_mission_id = MissionId.BERLIN_1;
+		Missions.s_mission_part = 1;
+		globals.s_difficulty = (int)eDifficulty.EASY;
+		globals.s_game_mode = (int)eGameMode.GM_ARCADE;
+		Missions.LoadPreparedMission();
+		FramesUntilLevel(globals.s_first_mission_level_ix + 1, 10);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void TheScenerysScrollersRotatorsAndMoversRunTheCameraCullsAndTheBloomRendersAtTheSettingsQuality()
+	{
+		// The settings' quality as a new process has it: normal.
+		QualityManager.s_settings_quality = QualityPlatform.Android_4;
+		LoadBerlin1();
+		Renderer clouds = GameObject.Find("Scenery/clouds").GetComponent<Renderer>();
+		Transform windmill = GameObject.Find("Scenery/windmill").transform;
+		Transform balloon = GameObject.Find("Scenery/balloon").transform;
+		Vector2 offset = clouds.sharedMaterial.mainTextureOffset;
+		Quaternion turn = windmill.rotation;
+		Vector3 pos = balloon.position;
+		Shader.SetGlobalMatrix("_Camera2World", Matrix4x4.zero);
+		Engine.Frame();
+		Assert.NotEqual(offset, clouds.sharedMaterial.mainTextureOffset);
+		Assert.NotEqual(turn, windmill.rotation);
+		Assert.NotEqual(pos, balloon.position);
+		// camera_movement's OnPreCull gave the shaders the camera's matrix.
+		Assert.Equal(Camera.main.cameraToWorldMatrix, Shader.GetGlobalMatrix("_Camera2World"));
+		// The quality's bloom is on and its OnRenderImage blitted the picture through its bloom texture.
+		Assert.True(RenderSettingsMy.s_instance.GetQualityInfo().use_bloom);
+		Assert.True(Shader.IsKeywordEnabled("LANVORA_CLOUDS_ON"));
+		MobileBloomLanvora bloom = Camera.main.GetComponent<MobileBloomLanvora>();
+		Material apply = (Material)typeof(MobileBloomLanvora).GetField("apply", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bloom);
+		Assert.True(bloom.enabled);
+		Assert.NotNull(apply.GetTexture("_Bloom"));
+	}
+
+	[Fact]
+	public void AFlamethrowersParticlesDestroyTheBuildingTheyReachAndNotOneBeside()
+	{
+		Fresh.World();
+		Time.timeScale = 1f;
+		globals.s_house_bonus_cnt = 100;
+		GameObject[] houses = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			houses[i] = new GameObject("house_" + i);
+			houses[i].transform.position = new Vector3(10f * i, 0f, 10f);
+			houses[i].AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+			GameObject ruins = new GameObject("ruins_" + i);
+			ruins.SetActive(false);
+			houses[i].AddComponent<DestroyableSimple>().destroyed_object = ruins;
+		}
+		GameObject flames = new GameObject("flames");
+		ParticleEmitter emitter = flames.AddComponent<ParticleEmitter>();
+		emitter.localVelocity = new Vector3(0f, 0f, 20f);
+		emitter.minEnergy = emitter.maxEnergy = 1f;
+		emitter.minSize = emitter.maxSize = 1f;
+		flames.AddComponent<particle_damage_SwFlamethrower>().damage = 10f;
+		for (int i = 0; i < 60; i++)
+			Engine.Frame();
+		Assert.False(houses[0].activeSelf);
+		Assert.True(houses[1].activeSelf);
+	}
+
+	[Fact]
+	public void TheMapShowsOneMissionOpenToANewPlayerAndTwoAfterTheFirstWin()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			Boot(dir, true);
+			string screen = Click("MainMenu/MainPage/Campaign");
+			Assert.Equal(Missions.s_mission_list.Length - 1, Regex.Matches(screen, "lock_icon: label").Count);
+			Assert.DoesNotContain("levels_in_GUI/0/lock_icon", screen);
+			Assert.Contains("MainMenu/MapPage/SurvivalScore/Label: label \"0\"", screen);
+
+			Missions.s_mission_id = MissionId.BERLIN_1;
+			Missions.s_mission_part = 1;
+			globals.s_difficulty = 0;
+			Missions.SaveMissionPartScore(100);
+			Boot(dir, false);
+			screen = Click("MainMenu/MainPage/Campaign");
+			Assert.Equal(Missions.s_mission_list.Length - 2, Regex.Matches(screen, "lock_icon: label").Count);
+			Assert.DoesNotContain("levels_in_GUI/1/lock_icon", screen);
+			Assert.Contains("levels_in_GUI/2/lock_icon: label \"locked\"", screen);
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+		}
+	}
+
+	[Fact]
+	public void TheGoalsListShowsTheGoalsNotYetDoneAndTheScoreMultiplier()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			// The first goal was reached in an earlier run; the tables are made anew, as in a new process.
+			CloudPrefsWrapper.SetInt("achG_1_PLANES", 1);
+			Achievements.s_missions_achievements = null;
+			string screen = Boot(dir, true);
+			Assert.Contains("MainMenu/MainPage/Goals/score_mp_label: label \"x1\"", screen);
+			Assert.Contains("MainMenu/MainPage/Goals/Goal1/info_label: label \"Shoot down 5 planes-Berlin 1-1", screen);
+			Assert.Contains("MainMenu/MainPage/Goals/Goal2/info_label: label \"Destroy 5 tanks", screen);
+			Assert.DoesNotContain("Shoot down 10 planes", screen);
+			Assert.DoesNotContain("MainMenu/MainPage/Goals/Goal3", screen);
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+			Achievements.s_missions_achievements = null;
+		}
+	}
+
+	[Fact]
+	public void TheCalibrationMeasuredOnItsPageIsSavedByDoneAndTheNextRunsPlayerUsesIt()
+	{
+		string dir = Fresh.World();
+		try
+		{
+			Boot(dir, true);
+			Click("MainMenu/MainPage/Settings");
+			Click("MainMenu/SettingsPage/CalibrateTilt");
+			// The phone lies flat: its tilt reads 0 where the default calibration is -0.5.
+			Host.Command("frames 60");
+			Assert.Contains("MainMenu/SettingsPage/CalibrateTilt: button", Click("MainMenu/CalibrateTiltPage/Done"));
+			Assert.Equal(0f, PlayerPrefs.GetFloat("controlls_zero_pos", -1f), 2);
+			Assert.Equal(0f, player_controller.s_controls_zero_pos, 2);
+
+			// The next run (the defaults in memory) gives the player the saved calibration.
+			gui_settings.s_controls_zero_pos = player_controller.s_controls_zero_pos = -0.5f;
+			Boot(dir, false);
+			Assert.Equal(0f, player_controller.s_controls_zero_pos, 2);
+		}
+		finally
+		{
+			gui_settings.s_controls_zero_pos = player_controller.s_controls_zero_pos = -0.5f;
 		}
 	}
 }

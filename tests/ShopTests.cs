@@ -212,4 +212,18 @@ public class ShopTests
 		Assert.Contains("MainMenu/PlaneSelectionPage/NextPlane: button (disabled)", screen);
 		Assert.Equal(PlayerPlaneType.PPT_MUSTANG, player_controller.s_instance.GetActivePlaneModel().plane_type);
 	}
+
+	[Fact]
+	public void TheWeaponShopsUpgradeInfoShowsTheSelectedSlotsNextUpgrade()
+	{
+		string dir = FreshPlayer();
+		Boot(dir);
+		// No slot selected: nothing to show, no upgrade button.
+		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade");
+		Assert.Contains("MainMenu/WeaponShopPage/UpgradeInfo/price_label: label \" \"", screen);
+		Assert.DoesNotContain("MainMenu/WeaponShopPage/UpgradeInfo/Upgrade", screen);
+		screen = Run("click MainMenu/WeaponShopPage/MainWeaponSlot/Select");
+		Assert.Contains("MainMenu/WeaponShopPage/UpgradeInfo/price_label: label \"500\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/UpgradeInfo/Upgrade: button", screen);
+	}
 }

@@ -324,7 +324,12 @@ public class GuiMainMenu : MonoBehaviour
 	/// </summary>
 	public virtual void UpdatePlaneIcon()
 	{
-		if (!plane_icon_sprite || !GuiShop.GetInstance() || !player_controller.s_instance)
+		if (!GuiShop.GetInstance() || !player_controller.s_instance)
+			return;
+		// The map's plane icons follow the plane and the selected mission too.
+		foreach (GuiShopPlaneIcon icon in GetComponentsInChildren<GuiShopPlaneIcon>(true))
+			icon.UpdateGui();
+		if (!plane_icon_sprite)
 			return;
 		PlayerPlaneType plane_type = Achievements.EventAirplaneSpecific() ? Achievements.s_event_playing.airplane_type : player_controller.s_instance.GetActivePlaneModel().plane_type;
 		UISprite sprite = GuiShop.GetInstance().FindPlaneIconSprite(plane_type);
@@ -395,6 +400,11 @@ public class GuiMainMenu : MonoBehaviour
 			ActivateMenuPage(eGuiMenuPageType.GMP_RANK_LEVEL_UP);
 		}
 		UpdateGuiPlayerInfo();
+		// The scores the menu shows: survival's (GuiScore) and the score multiplier (GuiScoreMp).
+		foreach (GuiScore score in GetComponentsInChildren<GuiScore>(true))
+			score.UpdateGui();
+		foreach (GuiScoreMp score_mp in GetComponentsInChildren<GuiScoreMp>(true))
+			score_mp.UpdateGui();
 		UpdatePlaneIcon();
 		UpdateNextButtonState();
 	}

@@ -60,7 +60,7 @@ public class GuiMainMenuCamera : MonoBehaviour
 		levels_in_GUI = GameObject.Find("levels_in_GUI");
 		Camera_Angle = transform;
         // block the level and the path what you can enter
-		unlocked_levels(10);
+		unlocked_levels(Missions.GetUnlockedMissionsCount());
         ground_paths_unnactive();
 
 		selection_effects();

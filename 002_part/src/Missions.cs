@@ -285,6 +285,17 @@ public class Missions : MonoBehaviour
 		return CloudPrefsWrapper.GetInt("mission_unlocked_" + s_campaign_parts[_difficulty % 3][ix].mission_part.GetEncodedMissionId(), 0) != 0;
 	}
 
+	/// <summary>
+	/// The campaign missions open so far, from the first in list order: as many as the map shows open.
+	/// </summary>
+	public static int GetUnlockedMissionsCount()
+	{
+		int count = 0;
+		while (count < s_mission_list.Length && !IsSurvivalMission(s_mission_list[count].mission_id) && IsMissionPartUnlocked(s_mission_list[count].mission_id, 1, (int)eDifficulty.EASY))
+			count++;
+		return count;
+	}
+
 	public static void UnlockMissionPart(MissionPart _mission_part)
 	{
 		CloudPrefsWrapper.SetInt("mission_unlocked_" + _mission_part.GetEncodedMissionId(), 1);

@@ -296,7 +296,7 @@ namespace UnityEngine
 				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
-		// Find by name, or by a path "a/b/c" from a root; only active objects, as in Unity.
+		// Find by name, or by a path "a/b/c" (from a root when it starts with "/"); only active objects, as in Unity.
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name))
@@ -312,7 +312,7 @@ namespace UnityEngine
 					if (go.name == path && (name[0] != '/' || (object)go.transform.parent == null))
 						return go;
 				}
-				else if ((object)go.transform.parent == null && go.name == path.Substring(0, slash))
+				else if (go.name == path.Substring(0, slash) && (name[0] != '/' || (object)go.transform.parent == null))
 				{
 					Transform t = go.transform.Find(path.Substring(slash + 1));
 					if ((object)t != null && t.gameObject.activeInHierarchy)
