@@ -51,8 +51,10 @@ public static partial class Levels
 		water.AddComponent<uv_shift_water>();
 		water.AddComponent<mesh_waves>();
 		GameObject water_projector = SceneryMesh(root, "water_projector", new Vector3(0f, -20f, 300f));
-		water_projector.AddComponent<Projector>().material = SceneryMaterial("water_projector");
+		Projector projector = water_projector.AddComponent<Projector>();
+		projector.material = SceneryMaterial("water_projector");
 		water_projector.AddComponent<WaterProjector>();
+		water.AddComponent<WaterProjectorObject>().projector = projector;
 		SceneryMesh(root, "water_reflection", new Vector3(0f, -20f, 300f)).AddComponent<uv_shift_reflective>();
 		GameObject sun = Child(root, "sun");
 		sun.AddComponent<Light>().type = LightType.Directional;
