@@ -42,6 +42,8 @@ public static class Program
 			Console.WriteLine("> " + line);
 			Console.WriteLine(Host.Command(line));
 		}
+		// The app ends (quit, the game's own Application.Quit, or the end of the input) as a device ends it.
+		Engine.Quit();
 		return 0;
 	}
 }

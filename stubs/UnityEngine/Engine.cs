@@ -555,6 +555,16 @@ namespace UnityEngine
 				Call(mb, "OnLevelWasLoaded", index, true);
 		}
 
+		// The app ends as a device ends it: the scripts that take them get OnApplicationPause(true), then OnApplicationQuit.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour mb in LiveScripts())
+				if (!mb.m_destroyed && mb.gameObject.activeInHierarchy)
+					Call(mb, "OnApplicationPause", true, true);
+			CallAll(LiveScripts(), "OnApplicationQuit");
+			s_quit = true;
+		}
+
 		// Forgets every object and timer: a fresh world, for tests.
 		public static void Reset()
 		{
