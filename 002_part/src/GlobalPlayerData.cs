@@ -47,7 +47,9 @@ public class GlobalPlayerData : MonoBehaviour
 		}
 		else
 			GuiTutorial.SaveShowNextTime();
-		inventory.StartCoroutine(inventory.UpdateEnergyByTimeCR());
+		// Run here, on the object kept through the levels: the player's object is put away at each level change, which
+		// would stop it.
+		StartCoroutine(inventory.UpdateEnergyByTimeCR());
 	}
 
 	void Init()

@@ -341,8 +341,15 @@ public class GuiMainMenu : MonoBehaviour
 	/// </summary>
 	public virtual void LoadPreparedMission()
 	{
-		// The mission part's energy cost, shown beside it on the map, is spent as it starts.
+		// The mission part's energy cost, shown beside it on the map, is spent as it starts; with less energy the
+		// mission does not start and the message page says so.
 		MissionPartData part = Missions.GetMissionPartData(Missions.s_mission_id, Missions.s_mission_part, globals.s_difficulty);
+		if (part && PlayerInventory.GetEnergy() < part.energy_cost)
+		{
+			if (GuiMessagePage.s_instance)
+				GuiMessagePage.s_instance.ShowModal(Localization.Get("Not enough energy"), Localization.Get("This mission needs more energy.\nEnergy refills with time."), MessagePageType.MPT_OK);
+			return;
+		}
 		if (part)
 			PlayerInventory.AddEnergy(-part.energy_cost);
 		globals.OnGameStartedFromMainMenu();
