@@ -28,6 +28,8 @@ public static partial class Levels
 		{
 			data.static_player.AddComponent<Rigidbody>().isKinematic = true;
 			plane_collider = Child(data.static_player, "shop_collider").transform;
+			// On the plane wherever it is now (the plane selection's preview moves it aside).
+			plane_collider.localPosition = Vector3.zero;
 			plane_collider.gameObject.AddComponent<SphereCollider>().radius = 3f;
 		}
 		plane_collider.gameObject.SetActive(false);

@@ -211,7 +211,13 @@ public class GuiMainMenu : MonoBehaviour
 		if (!page)
 			return;
 		if (page.next_page_type != eGuiMenuPageType.GMP_NONE)
+		{
 			ActivatePageInternal(page.next_page_type);
+			// As the Planes button does, the plane selection is prepared as it opens.
+			GuiMenuPage next = FindMenuPage(page.next_page_type);
+			if (next && next.page_type == eGuiMenuPageType.GMP_PLANE_SELECTION)
+				next.SendMessage("InitPlaneSelection", SendMessageOptions.DontRequireReceiver);
+		}
 		else
 			page.gameObject.SendMessage("OnNextButtonClick", null, SendMessageOptions.DontRequireReceiver);
 	}

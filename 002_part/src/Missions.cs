@@ -71,7 +71,8 @@ public class Missions : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Set once a mission other than the tutorial has been started.
+	/// Set once a mission, the tutorial too, has been started: the weapon shop opens from then on (the shop tutorial
+	/// that follows the tutorial mission leads there).
 	/// </summary>
 	public static bool s_played_first_mission
 	{
@@ -411,8 +412,7 @@ public class Missions : MonoBehaviour
 			return;
 		}
 		SaveLastPlayedMissionPart();
-		if (!globals.s_tutorial)
-			s_played_first_mission = true;
+		s_played_first_mission = true;
 		globals.LoadLevelMy(globals.s_first_mission_level_ix + 1 + 2 * mission_ix, _has_loading_screen);
 	}
 }
