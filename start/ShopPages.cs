@@ -184,10 +184,12 @@ public static partial class Levels
 		return shield;
 	}
 
-	// The store: coins, gems, event points and the daily rewards, each a page of its items.
+	// The store: coins, gems, event points and the daily rewards, each a page of its items. The coins page lists the coin
+	// packs sold for gems, and a real-money pack (GuiShopCoins, which GuiShop refreshes) whose Buy asks the store.
 	static void BuildStore(GameObject root)
 	{
 		GameObject coins = Page(root, "StorePage", eGuiMenuPageType.GMP_SHOP_COINS, eGuiMenuPageType.GMP_NONE);
+		StoreItems(coins.AddComponent<GuiShopGeneric>(), BillingItemType.BIT_COINS_1, 6);
 		MenuButton(coins, "Gems", eGuiMenuPageType.GMP_SHOP_GEMS, "");
 		MenuButton(coins, "EventPoints", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, "");
 		MenuButton(coins, "DailyReward", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, "");
@@ -197,14 +199,21 @@ public static partial class Levels
 		pack.price = 0.99f;
 		pack.coins_label = MenuLabel(pack.gameObject, "Amount", "");
 		pack.price_label = MenuLabel(pack.gameObject, "Price", "");
-		pack.buy_button_root = MenuButton(pack.gameObject, "Buy", pack, "OnBuyCoins").gameObject;
+		UIButton buy = MenuButton(pack.gameObject, "Buy", pack, "OnBuyCoins");
+		buy.onClick.Add(new EventDelegate(() => BillingSystem.BuyCoins(pack)));
+		pack.buy_button_root = buy.gameObject;
 		GuiShopGeneric gems = Page(root, "GemsPage", eGuiMenuPageType.GMP_SHOP_GEMS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopGeneric>();
-		StoreItems(gems, BillingItemType.BIT_GEMS_1, 1);
+		StoreItems(gems, BillingItemType.BIT_GEMS_1, 6);
 		MenuButton(gems.gameObject, "Restore", gems.GetComponentInChildren<GuiShopGenericItem>(true), "RestoreTransactions");
 		GuiShopEventPoints points = Page(root, "EventPointsPage", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopEventPoints>();
 		Refs(points, "waitingPanel");
 		StoreItems(points, BillingItemType.BIT_EVENT_POINTS_GEMS, 2);
-		StoreItems(Page(root, "DailyRewardPage", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopDailyRewards>(), BillingItemType.BIT_DAILY_REWARD_1, 7);
+		// The daily rewards open over the page under it (the menu opens them by itself when one is due) and leave the stack
+		// as another page opens.
+		GameObject daily = Page(root, "DailyRewardPage", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_NONE);
+		daily.GetComponent<GuiMenuPage>().pop_up = true;
+		daily.GetComponent<GuiMenuPage>().remove_from_stack = true;
+		StoreItems(daily.AddComponent<GuiShopDailyRewards>(), BillingItemType.BIT_DAILY_REWARD_1, 7);
 	}
 
 	// The billing dialog (GuiBillingDialog), up while the store answers: its buy and cancel buttons and the redeem code's

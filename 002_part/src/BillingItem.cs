@@ -45,12 +45,15 @@ public class BillingItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Not when all its lasting rewards are owned; for in-game currency, only with enough of it.
+	/// Not when all its lasting rewards are owned; for in-game currency, only with enough of it; a
+	/// day's reward only while the menu's daily check found one due.
 	/// </summary>
 	public virtual bool CanBuy()
 	{
 		if (BillingSystem.HasAllPersistentRewards(billing_item_type))
 			return false;
+		if (BillingSystem.IsDailyReward(billing_item_type))
+			return BillingSystem.s_daily_reward_due;
 		if (currency_type == CurrencyType.CT_NONE || currency_type == CurrencyType.CT_RMB)
 			return true;
 		return PlayerInventory.GetCurrency(currency_type) >= price;

@@ -22,6 +22,11 @@ public class BillingSystem : MonoBehaviour
 	/// </summary>
 	[NonSerialized]
 	public static BillingItem s_billing_item = null;
+	/// <summary>
+	/// Set by the main menu's once-a-day check when a daily reward is due; taking it clears it.
+	/// </summary>
+	[NonSerialized]
+	public static bool s_daily_reward_due = false;
 
 	/// <summary>
 	/// Set by GuiImportToDatabase: on enable the items' prices are sent to "Shop_Android".
@@ -151,6 +156,11 @@ public class BillingSystem : MonoBehaviour
 		return null;
 	}
 
+	public static bool IsDailyReward(BillingItemType _type)
+	{
+		return _type >= BillingItemType.BIT_DAILY_REWARD_1 && _type <= BillingItemType.BIT_DAILY_REWARD_31;
+	}
+
 	static bool IsPersistentReward(RewardType _reward_type)
 	{
 		return _reward_type == RewardType.RT_FULL_GAME || _reward_type == RewardType.RT_DOUBLE_COINS || _reward_type == RewardType.RT_NO_ADS
@@ -205,6 +215,8 @@ public class BillingSystem : MonoBehaviour
 		Analytics.OnBuyItem(_type.ToString(), 1, "Shop", item.price, item.currency_type.ToString());
 		PlayerInventory.AddCurrency(item.currency_type, -item.price);
 		GiveItem(item);
+		if (IsDailyReward(_type))
+			s_daily_reward_due = false;
 		if (_on_finished != null)
 			_on_finished(true);
 	}
@@ -253,8 +265,12 @@ public class BillingSystem : MonoBehaviour
 	/// </summary>
 	public virtual void OnBillingResult(string _result)
 	{
+		// With no purchase waiting (the dialog asked for a code), the dialog only closes.
 		if (!s_billing_item)
+		{
+			GuiBillingDialog.HideDialog();
 			return;
+		}
 		FinishStorePurchase(_result != "0" && BillingService.VerifyReceipt(s_billing_item.product_id, _result));
 	}
 
@@ -279,14 +295,32 @@ public class BillingSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An activation code buys the full game; the store verifies it like a receipt.
+	/// An activation code buys the full game once the redeem code service accepts it; the store
+	/// verifies it like a receipt.
 	/// </summary>
 	public virtual void OnActivationCodeResult(string _result)
 	{
 		BillingItem item = GetItem(BillingItemType.BIT_ACTIVATE_FULL_GAME);
-		if (item && !string.IsNullOrEmpty(_result) && BillingService.VerifyReceipt(item.product_id, _result))
+		if (item && s_redeem_code.GetActivationCodeResult(_result) == RedeemCodeResultType.RCRT_SUCCESS && BillingService.VerifyReceipt(item.product_id, _result))
 			GiveItem(item);
 		GuiBillingDialog.HideDialog();
+	}
+
+	/// <summary>
+	/// A real-money coin pack of the store page (GuiShopCoins, whose Buy dims the screen and waits): the
+	/// store is asked for its product; its answer lifts the dim, and the shop's refresh arms the pack's
+	/// Buy again.
+	/// </summary>
+	public static void BuyCoins(GuiShopCoins _pack)
+	{
+		BillingService.Purchase(_pack.item_id.ToString(), (string _product_id, bool _paid) =>
+		{
+			if (_paid)
+				PlayerInventory.AddCurrency(CurrencyType.CT_COINS, _pack.coins);
+			GuiMessageBox.HideModalDimed();
+			if (GuiShop.GetInstance())
+				GuiShop.GetInstance().UpdateGui();
+		});
 	}
 
 	/// <summary>

@@ -95,6 +95,12 @@ public class GuiMainMenu : MonoBehaviour
 			ActivateMenuPage(start_page_type);
 		ActivateMenuPage(page_type);
 		UpdateGui();
+		// The once-a-day check as the menu starts: a reward due opens the daily reward page, whose Next takes it.
+		if (PlayerInventory.CheckDailyReward())
+		{
+			BillingSystem.s_daily_reward_due = true;
+			ActivateMenuPage(eGuiMenuPageType.GMP_SHOP_DAILY_REWARD);
+		}
 	}
 
 	public virtual void OnDestroy()
@@ -183,9 +189,13 @@ public class GuiMainMenu : MonoBehaviour
 		}
 		else if (current && current != page)
 		{
-			// A pop-up opens over the page under it; any other page replaces it on screen.
-			if (!page.pop_up)
-				current.DeactivatePage();
+			// A pop-up opens over the page under it; any other page replaces it on screen, and the pages a pop-up was over.
+			for (int i = m_page_stack.Count - 1; !page.pop_up && i >= 0; i--)
+			{
+				m_page_stack[i].DeactivatePage();
+				if (!m_page_stack[i].pop_up)
+					break;
+			}
 			if (current.remove_from_stack)
 				m_page_stack.Remove(current);
 		}

@@ -10,7 +10,6 @@ public class GuiShopDailyRewards : GuiShopGeneric {
   public override void PrepareItems() {
 
     m_selected_item = null;
-    bool reward_due = PlayerInventory.CheckDailyReward();
 
     if(m_items != null && m_items.Length > 0) {
       for (int i = 0; i < m_items.Length; i++) {
@@ -19,7 +18,7 @@ public class GuiShopDailyRewards : GuiShopGeneric {
         // day 3. The item for today becomes the one bought on Next.
         int calendar_day = (int)m_items[i].billing_item_type - 27;
 
-        if (reward_due && calendar_day == PlayerInventory.s_daily_reward_day) {
+        if (calendar_day == PlayerInventory.s_daily_reward_day) {
           m_selected_item = m_items[i];
         }
 
