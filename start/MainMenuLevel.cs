@@ -30,8 +30,11 @@ public static partial class Levels
 		BillingSystem billing = new GameObject("BillingSystem").AddComponent<BillingSystem>();
 		GameObject airplane = new GameObject("gui_airplane");
 		airplane.AddComponent<gui_airplane>().airplane_camera = Child(airplane, "airplane_camera").AddComponent<Camera>();
+		// The emoji the labels draw: one code (a grinning face), and the template of the texture put over its place.
 		EmojiTextures emoji = new GameObject("EmojiResources").AddComponent<EmojiTextures>();
-		emoji.list = new System.Collections.Generic.List<string>();
+		emoji.list = new System.Collections.Generic.List<string> { "1f600" };
+		emoji.TexturePref = Child(emoji.gameObject, "Emoji").AddComponent<UITexture>();
+		emoji.TexturePref.gameObject.SetActive(false);
 		BuildMenu();
 		billing.billing_dialog = BuildBillingDialog(GameObject.Find("MainMenu"));
 	}
@@ -87,9 +90,12 @@ public static partial class Levels
 		GuiMessagePage dialog = Child(root, "MessageDialog").AddComponent<GuiMessagePage>();
 		dialog.caption_label = MenuLabel(message, "Caption", "");
 		dialog.message_label = MenuLabel(message, "Message", "");
+		// The message box (GuiShop starts it) is hidden until a message, or a purchase's dim, shows it; its OK closes it.
 		GuiMessageBox box = Child(root, "MessageBox").AddComponent<GuiMessageBox>();
 		box.message_box = Child(box.gameObject, "Box");
 		box.message_label = MenuLabel(box.message_box, "Message", "");
+		MenuButton(box.message_box, "OK", box, "OnClickOK");
+		box.gameObject.SetActive(false);
 		Page(root, "NotEnoughCoinsPage", eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, eGuiMenuPageType.GMP_NONE);
 		Page(root, "RankUpPage", eGuiMenuPageType.GMP_RANK_LEVEL_UP, eGuiMenuPageType.GMP_NONE);
 		BuildShopLinks(root);
