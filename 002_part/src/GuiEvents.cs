@@ -1,5 +1,7 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using VelvoNia.Wrappers;
 using VelvoNia.Objects;
 
@@ -34,6 +36,12 @@ public class GuiEvents : MonoBehaviour
 	/// </summary>
 	public GuiEventDetails event_item_template;
 
+	/// <summary>
+	/// The rows were made from these: the events' list and the ids of EventManager's ended events.
+	/// </summary>
+	Achievement[] m_shown_events;
+	string m_shown_ended_ids;
+	List<AchievementEx> m_ended_events = new List<AchievementEx>();
 	GuiEventDetails m_selected_item;
 	AchievementEx m_selected_event;
 	MissionId m_selected_survival_mission = MissionId.NONE;
@@ -61,18 +69,26 @@ public class GuiEvents : MonoBehaviour
 
 	/// <summary>
 	/// The service's events become the game's events when they changed (or none were made yet), and the list shows
-	/// them.
+	/// them. The rows are made again only when the events or the ended ones changed: a row of an ended event asks for
+	/// a download, whose same answer must not make the row again.
 	/// </summary>
 	public virtual void OnEventsReloaded(bool _changed)
 	{
 		if (Achievements.s_instance && (_changed || Achievements.s_events_achievements == null || Achievements.s_events_achievements.Length == 0))
 			Achievements.s_instance.CreateEventsListFromDB();
-		UpdateEventsList();
+		string ended_ids = string.Join(",", EventManager.old_list.Select(e => e.ID).ToArray());
+		if (m_shown_events != Achievements.s_events_achievements || ended_ids != m_shown_ended_ids)
+		{
+			m_shown_events = Achievements.s_events_achievements;
+			m_shown_ended_ids = ended_ids;
+			UpdateEventsList();
+		}
 		UpdateNotifyNumber();
 	}
 
 	/// <summary>
-	/// One copy of the template row for each event, in the events' order.
+	/// One copy of the template row for each event, in the events' order, then one for each ended event of
+	/// EventManager's old list (kept on the device) that the events no longer hold, so its reward can still be claimed.
 	/// </summary>
 	public virtual void UpdateEventsList()
 	{
@@ -88,20 +104,34 @@ public class GuiEvents : MonoBehaviour
 				Destroy(row);
 			}
 		}
+		List<AchievementEx> events = new List<AchievementEx>();
 		if (Achievements.s_events_achievements != null)
 			for (int i = 0; i < Achievements.s_events_achievements.Length; i++)
-			{
-				AchievementEx ev = Achievements.s_events_achievements[i] as AchievementEx;
-				if (!ev)
-					continue;
-				GameObject go = (GameObject)Instantiate(event_item_template.gameObject);
-				go.name = ev.GetIdentifier();
-				go.transform.parent = list;
-				go.SetActive(true);
-				GuiEventDetails item = go.GetComponent<GuiEventDetails>();
-				item.SetAchievement(ev);
-				item.UpdateGui();
-			}
+				if (Achievements.s_events_achievements[i] as AchievementEx)
+					events.Add((AchievementEx)Achievements.s_events_achievements[i]);
+		for (int i = 0; i < m_ended_events.Count; i++)
+			if (m_ended_events[i])
+				Destroy(m_ended_events[i].gameObject);
+		m_ended_events.Clear();
+		foreach (EventDBO old in EventManager.old_list)
+		{
+			AchievementEx ev = events.Exists(e => e.GetIdentifier() == old.ID) ? null : AchievementEx.CreateEventFromDBO(old);
+			if (!ev)
+				continue;
+			ev.LoadState();
+			m_ended_events.Add(ev);
+		}
+		events.AddRange(m_ended_events);
+		for (int i = 0; i < events.Count; i++)
+		{
+			GameObject go = (GameObject)Instantiate(event_item_template.gameObject);
+			go.name = events[i].GetIdentifier();
+			go.transform.parent = list;
+			go.SetActive(true);
+			GuiEventDetails item = go.GetComponent<GuiEventDetails>();
+			item.SetAchievement(events[i]);
+			item.UpdateGui();
+		}
 		UITable table = list.GetComponent<UITable>();
 		if (table)
 			table.Reposition();
