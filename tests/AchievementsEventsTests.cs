@@ -178,4 +178,35 @@ public class AchievementsEventsTests : IDisposable
 		Assert.Equal(MissionId.BERLIN_1, ev.GetFirstMissionPartData().mission_part.mission_id);
 		Assert.Equal(1000, ev.GetTopPlayersRewardsPackage().GetFirstRewardAmount());
 	}
+
+	// An event that has ended stays in EventManager's old list after the next download: its row stays, made once though
+	// the row asks for a download, and its reward is claimed.
+	[Fact]
+	public void AnEndedEventOfTheOldListKeepsItsRowMadeOnceAndItsRewardIsClaimed()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		Host.GoOnline();
+		Levels.Register();
+		BootToMenu(dir);
+		// The first campaign part won (events open then); the event ended yesterday with its goal reached.
+		Missions.SaveMissionPartScore(200);
+		VelvoNia.Objects.EventDBO ended = AchievementEx.CreateEventDBOFromAchievement(Levels.BuildEventsAdmin().events.m_events[0]);
+		ended.ValidTo = InternetTime.UTCNow.AddDays(-1);
+		ScorePrefs.SetInt(ended.ID, 1);
+		VelvoNia.Objects.EventManager.old_list = new System.Collections.Generic.List<VelvoNia.Objects.EventDBO> { ended };
+		VelvoNia.Objects.EventManager.OnEventsReloaded(false);
+		Host.Command("click MainMenu/MainPage/Events");
+		GameObject row = Host.FindPath("MainMenu/EventsPage/List/EV_PLANES");
+		Assert.NotNull(row);
+		Host.Command("frames 30");
+		VelvoNia.Objects.EventManager.OnEventsReloaded(false);
+		Assert.Same(row, Host.FindPath("MainMenu/EventsPage/List/EV_PLANES"));
+		int coins = PlayerInventory.GetCoins();
+		Host.Command("click MainMenu/EventsPage/List/EV_PLANES");
+		FramesUntil(() => Host.Screen().Contains("gui_rank_label: label \"1\""), 300);
+		Host.Command("click MainMenu/EventDetailsPage/Claim");
+		// The goal reached, and the prize tiers of the first place.
+		Assert.Equal(coins + 100 + 1000 + 300 + 100, PlayerInventory.GetCoins());
+	}
 }

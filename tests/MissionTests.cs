@@ -260,4 +260,24 @@ public class MissionTests
 			Missions.s_last_played_type = LastPlayedType.LPT_ARCADE;
 		}
 	}
+
+	// The app ends as a device ends it: the mission under way gets OnApplicationPause(true) and pauses.
+	[Fact]
+	public void QuittingTheAppInAMissionPausesIt()
+	{
+		string dir = Fresh.World();
+		// A new player's first run: the tutorial mission.
+		CloudPrefsWrapper.ClearAllItems();
+		globals.LevelLoaded();
+		Host.Boot(Path.Combine(dir, "data"), Path.Combine(dir, "server"));
+		FramesUntilLevel(globals.s_first_mission_level_ix + 1, 100);
+		Host.RunFrames(10);
+		Engine.Quit();
+		Assert.True(player_controller.s_paused);
+		Assert.True(Engine.s_quit);
+		// As a new process starts: the world runs, no tutorial.
+		globals.WorldPause(false);
+		globals.s_tutorial = false;
+		CloudPrefsWrapper.ClearAllItems();
+	}
 }

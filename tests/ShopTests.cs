@@ -83,6 +83,7 @@ public class ShopTests
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"200\"", screen);
 		Assert.Contains("MainMenu/MessageBox/Box/Message: label \"Not enough coins\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/Shield/Buy/Label: label \"BUY\"", screen);
+		Assert.DoesNotContain("MainMenu/MessageBox/", Run("click MainMenu/MessageBox/Box/OK"));
 	}
 
 	[Fact]
@@ -211,5 +212,95 @@ public class ShopTests
 		screen = Run("click MainMenu/MainPage/Planes");
 		Assert.Contains("MainMenu/PlaneSelectionPage/NextPlane: button (disabled)", screen);
 		Assert.Equal(PlayerPlaneType.PPT_MUSTANG, player_controller.s_instance.GetActivePlaneModel().plane_type);
+	}
+
+	// The map's Next prepares the plane selection (its next plane can be picked); a mission costing more energy than the
+	// player has does not start, and the message page says so.
+	[Fact]
+	public void FromTheMapThePlaneSelectionIsReadyAndAMissionWithTooLittleEnergyIsRefused()
+	{
+		string dir = FreshPlayer();
+		CloudPrefsWrapper.SetInt("player_energy", 0);
+		CloudPrefsWrapper.SetString("player_energy_date_time", DateTime.Now.ToString());
+		Boot(dir);
+		string screen = Run("click MainMenu/MainPage/Campaign", "click MainMenu/MapPage/Berlin_1", "click MainMenu/Next");
+		Assert.Contains("MainMenu/PlaneSelectionPage/NextPlane: button\n", screen.Replace("\r", "") + "\n");
+		screen = Run("click MainMenu/Next", "frames 5");
+		Assert.Equal(globals.s_mainmenu_level_ix, Application.loadedLevel);
+		Assert.Contains("MainMenu/MessagePage/Caption: label \"Not enough energy\"", screen);
+		Assert.Equal(0, PlayerInventory.GetEnergy());
+	}
+
+	[Fact]
+	public void AfterAMissionTheEnergyRefillGoesOnWhileTheMenuIsOpen()
+	{
+		string dir = FreshPlayer();
+		Boot(dir);
+		Run("click MainMenu/MainPage/Campaign", "click MainMenu/MapPage/Berlin_1", "click MainMenu/Next", "click MainMenu/Next",
+			"click HUD/Hud/Pause", "click HUD/PauseMenu/Exit");
+		Assert.Contains("MainMenu/PlayerInfo/Energy: label \"19/20\"", Run("frames 5"));
+		// Ten minutes later by the device's clock.
+		PlayerInventory.SaveEnergyDateTime(DateTime.Now.AddMinutes(-10.1));
+		Assert.Contains("MainMenu/PlayerInfo/Energy: label \"20/20\"", Run("frames 70"));
+	}
+
+	// Only the tutorial played: its shop tutorial's first step opens the weapon shop.
+	[Fact]
+	public void AfterTheTutorialMissionTheShopTutorialOpensTheWeaponShop()
+	{
+		string dir = FreshPlayer();
+		Missions.s_played_tutorial = false;
+		Missions.s_played_first_mission = false;
+		Boot(dir);
+		Missions.s_played_tutorial = true;
+		globals.s_tutorial = false;
+		Time.timeScale = 1f;
+		Boot(dir);
+		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/ShopTutorial/PlaneUpgrade");
+		Assert.Contains("MainMenu/WeaponShopPage/MainWeaponSlot/Name: label \"Cannon 1\"", screen);
+	}
+
+	// The day's first run opens the daily reward page by itself; its Next gives the day's reward once; looking again
+	// (the store's daily reward button, or the next run that day) gives nothing more.
+	[Fact]
+	public void TheDailyRewardPageOpensByItselfOnTheDaysFirstRunAndItsNextGivesTheRewardOnce()
+	{
+		string dir = FreshPlayer();
+		// The first day's reward was taken yesterday: today is the second day of the streak.
+		CloudPrefsWrapper.SetInt("daily_reward_day_sequence", 0);
+		CloudPrefsWrapper.SetInt("daily_reward_last_played_day_of_year", DateTime.Now.AddDays(-1).DayOfYear);
+		string screen = Boot(dir);
+		Assert.Contains("MainMenu/DailyRewardPage/Buy: button\n", screen.Replace("\r", "") + "\n");
+		screen = Run("click MainMenu/Next");
+		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"2200\"", screen);
+		Assert.DoesNotContain("DailyRewardPage", screen);
+		screen = Run("click MainMenu/MainPage/Store", "click MainMenu/StorePage/DailyReward");
+		Assert.Contains("MainMenu/DailyRewardPage/Buy: button (disabled)", screen);
+		Run("click MainMenu/Next");
+		Assert.Equal(2200, PlayerInventory.GetCoins());
+		Assert.DoesNotContain("DailyRewardPage", Boot(dir));
+	}
+
+	// Two coin packs bought with gems each add their coins; the real-money pack ends unpaid with the screen usable again;
+	// the billing dialog's Cancel closes it; a wrong activation code gives nothing, even where the store would pay.
+	[Fact]
+	public void CoinPacksAreBoughtWithGemsAndTheRealMoneyPackAndTheBillingDialogLeaveTheScreenUsable()
+	{
+		string dir = FreshPlayer();
+		CloudPrefsWrapper.SetInt("player_gems", 20);
+		Boot(dir);
+		Run("click MainMenu/MainPage/Store", "click MainMenu/StorePage/BIT_COINS_1", "click MainMenu/StorePage/Buy");
+		string screen = Run("click MainMenu/StorePage/BIT_COINS_2", "click MainMenu/StorePage/Buy");
+		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"3600\"", screen);
+		Assert.Contains("MainMenu/PlayerInfo/Gems: label \"5\"", screen);
+		screen = Run("click MainMenu/StorePage/Coins_1/Buy");
+		Assert.Contains("MainMenu/StorePage/Coins_1/Buy: button", screen);
+		Assert.Null(Host.FindPath("MainMenu/MessageBox"));
+		Assert.Equal(3600, PlayerInventory.GetCoins());
+		Assert.Contains("MainMenu/BillingDialog/Cancel: button", Run("click MainMenu/StorePage/RedeemCode"));
+		Assert.DoesNotContain("BillingDialog", Run("click MainMenu/BillingDialog/Cancel"));
+		BillingService.SetPaidForTest(BillingSystem.GetItem(BillingItemType.BIT_ACTIVATE_FULL_GAME).product_id);
+		BillingSystem.s_instance.OnActivationCodeResult("1234");
+		Assert.False(Reward.HasPersistentReward(RewardType.RT_FULL_GAME));
 	}
 }

@@ -359,4 +359,17 @@ public class SocialTests
 		Assert.Equal(alice, Run(dir, "carol"));
 		Assert.Equal(900, ScorePrefs.GetInt(ScoreTypes.Campaign));
 	}
+
+	// A chat message holding an emoji that EmojiResources knows shows its placeholder (a faint W under the emoji's
+	// texture) in the bubble's label.
+	[Fact]
+	public void AChatMessageHoldingAKnownEmojiShowsItsPlaceholder()
+	{
+		Run(Fresh.World(), "alice");
+		// A friend's chat (friends come from the sign-in services).
+		GuiChatPage.chatFriendId = "a-friend";
+		GuiMainMenu.ActivateMenuPage(eGuiMenuPageType.GMP_CHAT_PAGE);
+		string screen = Do("frames 5", "type MainMenu/ChatPage/textInput hi \U0001F600", "click MainMenu/ChatPage/Send", "frames 2");
+		Has("MessagesTable/chatBubbleRight(Clone)/Msg_Body_Label: label \"hi [FFFFFF05]W[-]\"", screen);
+	}
 }
