@@ -95,8 +95,9 @@ public class GuiMainMenu : MonoBehaviour
 			ActivateMenuPage(start_page_type);
 		ActivateMenuPage(page_type);
 		UpdateGui();
-		// The once-a-day check as the menu starts: a reward due opens the daily reward page, whose Next takes it.
-		if (PlayerInventory.CheckDailyReward())
+		// The once-a-day check as the menu starts on its own page (a mission's result shows first): a reward due opens
+		// the daily reward page, whose Next takes it.
+		if (page_type == start_page_type && PlayerInventory.CheckDailyReward())
 		{
 			BillingSystem.s_daily_reward_due = true;
 			ActivateMenuPage(eGuiMenuPageType.GMP_SHOP_DAILY_REWARD);
