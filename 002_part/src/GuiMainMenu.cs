@@ -95,6 +95,13 @@ public class GuiMainMenu : MonoBehaviour
 			ActivateMenuPage(start_page_type);
 		ActivateMenuPage(page_type);
 		UpdateGui();
+		// The once-a-day check as the menu starts on its own page (a mission's result shows first): a reward due opens
+		// the daily reward page, whose Next takes it.
+		if (page_type == start_page_type && PlayerInventory.CheckDailyReward())
+		{
+			BillingSystem.s_daily_reward_due = true;
+			ActivateMenuPage(eGuiMenuPageType.GMP_SHOP_DAILY_REWARD);
+		}
 	}
 
 	public virtual void OnDestroy()
@@ -183,9 +190,13 @@ public class GuiMainMenu : MonoBehaviour
 		}
 		else if (current && current != page)
 		{
-			// A pop-up opens over the page under it; any other page replaces it on screen.
-			if (!page.pop_up)
-				current.DeactivatePage();
+			// A pop-up opens over the page under it; any other page replaces it on screen, and the pages a pop-up was over.
+			for (int i = m_page_stack.Count - 1; !page.pop_up && i >= 0; i--)
+			{
+				m_page_stack[i].DeactivatePage();
+				if (!m_page_stack[i].pop_up)
+					break;
+			}
 			if (current.remove_from_stack)
 				m_page_stack.Remove(current);
 		}
@@ -211,7 +222,13 @@ public class GuiMainMenu : MonoBehaviour
 		if (!page)
 			return;
 		if (page.next_page_type != eGuiMenuPageType.GMP_NONE)
+		{
 			ActivatePageInternal(page.next_page_type);
+			// As the Planes button does, the plane selection is prepared as it opens.
+			GuiMenuPage next = FindMenuPage(page.next_page_type);
+			if (next && next.page_type == eGuiMenuPageType.GMP_PLANE_SELECTION)
+				next.SendMessage("InitPlaneSelection", SendMessageOptions.DontRequireReceiver);
+		}
 		else
 			page.gameObject.SendMessage("OnNextButtonClick", null, SendMessageOptions.DontRequireReceiver);
 	}
@@ -346,8 +363,15 @@ public class GuiMainMenu : MonoBehaviour
 	/// </summary>
 	public virtual void LoadPreparedMission()
 	{
-		// The mission part's energy cost, shown beside it on the map, is spent as it starts.
+		// The mission part's energy cost, shown beside it on the map, is spent as it starts; with less energy the
+		// mission does not start and the message page says so.
 		MissionPartData part = Missions.GetMissionPartData(Missions.s_mission_id, Missions.s_mission_part, globals.s_difficulty);
+		if (part && PlayerInventory.GetEnergy() < part.energy_cost)
+		{
+			if (GuiMessagePage.s_instance)
+				GuiMessagePage.s_instance.ShowModal(Localization.Get("Not enough energy"), Localization.Get("This mission needs more energy.\nEnergy refills with time."), MessagePageType.MPT_OK);
+			return;
+		}
 		if (part)
 			PlayerInventory.AddEnergy(-part.energy_cost);
 		globals.OnGameStartedFromMainMenu();
