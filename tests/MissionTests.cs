@@ -277,6 +277,8 @@ public class MissionTests
 		globals.s_difficulty = (int)eDifficulty.EASY;
 		globals.s_game_mode = (int)eGameMode.GM_ARCADE;
 		Missions.LoadPreparedMission();
+		// Its loading screen first: the level an earlier test left may be the mission's own.
+		Engine.Frame();
 		FramesUntilLevel(globals.s_first_mission_level_ix + 1, 10);
 		Engine.Frame();
 	}
