@@ -16,6 +16,7 @@ public static class Fresh
 		Screen.orientation = ScreenOrientation.LandscapeLeft;
 		Application.persistentDataPath = Path.Combine(dir, "data");
 		Parse.ParseClient.ServerFolder = Path.Combine(dir, "server");
+		Parse.ParseClient.Offline = false;
 		return dir;
 	}
 }

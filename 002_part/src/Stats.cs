@@ -120,7 +120,6 @@ public class Stats : MonoBehaviour
         this.stats_enemy_type[(int)eEnemyType.MISSION_AIRPLANE_1] = Stats.SE_ENEMY;
 
         this.stats_enemy_type[(int)eEnemyType.BOMBER] = Stats.SE_ENEMY;
-        this.stats_enemy_type[(int)eEnemyType.BOMBER] = Stats.SE_ENEMY;
 
         for (int i = 0; i < (int)eSpecialWeaponType.SW_COUNT; i++)
             this.stats_killing_weapon[i] = 0;

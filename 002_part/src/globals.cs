@@ -1101,7 +1101,6 @@ public class globals : MonoBehaviour
         GameplaySurvival.ClearStaticData();
 		CoronaParticler.ClearStaticData();
 		RenderSettingsMy.ClearStaticData(_level_reload);
-        GuiShop.ClearStaticData();
         BonusManager.ClearStaticData();
         GuiAchievements.ClearStaticData();
         GuiShop.ClearStaticData();
