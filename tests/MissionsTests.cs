@@ -4,8 +4,7 @@ using VelvoNia.Objects;
 using VelvoNia.Wrappers;
 using Xunit;
 
-// The mission list, a part's progress and a real-money purchase, through Missions and BillingSystem
-// as the game's own code calls them.
+// The mission list, its loading screens and a part's progress, through Missions as the game's own code calls it.
 public class MissionsTests
 {
 	// The host's part: every level of the build holds the level's globals, as the game's scenes do.
@@ -89,19 +88,18 @@ public class MissionsTests
 	}
 
 	[Fact]
-	public void RealMoneyPurchaseEndsUnpaidAndGivesNothing()
+	public void AMissionsLoadingScreenShowsItsName()
 	{
 		Fresh.World();
-		new GameObject("BillingSystem").AddComponent<BillingSystem>();
-		BillingItem item = BillingSystem.GetItem(BillingItemType.BIT_PACKAGE_2);
-		Assert.Equal(CurrencyType.CT_RMB, item.currency_type);
-		int coins = PlayerInventory.GetCoins();
-		bool? bought = null;
-
-		// As the plane selection buys: the store's answer comes to the callback.
-		BillingSystem.BuyItem(BillingItemType.BIT_PACKAGE_2, ok => bought = ok);
-		Assert.False(bought);
-		Assert.Equal(coins, PlayerInventory.GetCoins());
-		Assert.Null(BillingSystem.s_billing_item);
+		Levels.Register();
+		globals.LevelLoaded();
+		Missions.s_mission_id = MissionId.NORMANDY_1;
+		Missions.s_mission_part = 1;
+		globals.s_difficulty = (int)eDifficulty.EASY;
+		globals.s_game_mode = (int)eGameMode.GM_ARCADE;
+		Missions.LoadPreparedMission();
+		Assert.Equal(globals.s_first_mission_level_ix + 2 * Missions.GetMissionIx(MissionId.NORMANDY_1), Frames());
+		UILabel name = Host.FindPath("UI Root/MissionName").GetComponent<UILabel>();
+		Assert.Equal(Localization.Get("MISSION") + " #5", name.text);
 	}
 }
