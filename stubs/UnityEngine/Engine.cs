@@ -233,8 +233,12 @@ namespace UnityEngine
 				foreach (Transform child in go.transform.m_children.ToArray())
 					DestroyNow(child.gameObject);
 				bool active = go.activeInHierarchy;
-				foreach (Component c in go.m_components.ToArray())
-					DestroyComponent(c, active);
+				// As Unity does: every script of the object hears OnDisable and OnDestroy while its siblings still stand.
+				Component[] comps = go.m_components.ToArray();
+				foreach (Component c in comps)
+					SendDestroyMessages(c, active);
+				foreach (Component c in comps)
+					c.m_destroyed = true;
 				if ((object)go.transform.parent != null)
 					go.transform.parent.m_children.Remove(go.transform);
 				go.m_destroyed = true;
@@ -244,14 +248,15 @@ namespace UnityEngine
 			{
 				if (comp is Transform)
 					return;
-				DestroyComponent(comp, comp.gameObject.activeInHierarchy);
+				SendDestroyMessages(comp, comp.gameObject.activeInHierarchy);
+				comp.m_destroyed = true;
 				comp.gameObject.m_components.Remove(comp);
 			}
 			else
 				obj.m_destroyed = true;
 		}
 
-		static void DestroyComponent(Component c, bool active)
+		static void SendDestroyMessages(Component c, bool active)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null && c.m_awoken)
@@ -262,7 +267,6 @@ namespace UnityEngine
 				mb.StopAllCoroutines();
 				CancelInvoke(mb, null);
 			}
-			c.m_destroyed = true;
 		}
 
 		// ---- coroutines and Invoke ----
