@@ -218,6 +218,7 @@ public static partial class Levels
 		hud.loading_root = Child(hud_go, "Loading");
 		ScreenLabel(hud.loading_root, "Label", "Loading...");
 		HudAchievement(hud);
+		HudWeaponSlots(hud);
 		GameObject pause_go = Child(root, "PauseMenu");
 		GuiPauseMenu pause = pause_go.AddComponent<GuiPauseMenu>();
 		pause.use_ngui = true;

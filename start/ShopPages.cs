@@ -15,8 +15,7 @@ public static partial class Levels
 	// root "GlobalPlayerData" (GlobalPlayerData) with
 	//   "player" (static_player: player_controller, PlayerInventory) and its plane models "1_Corsair", "2_Mustang" (PlayerPlaneModel,
 	//     each with its main cannon "cannon" (PlayerSpecialWeaponCannon) and its upgrades),
-	//     and the shield "weapon_shield" (PlayerSpecialWeaponShield, not owned until bought), which each plane's one active
-	//     slot may hold,
+	//     and the special weapons (SpecialWeapons.cs),
 	//   "Achievements" (Achievements, with its "Global" and "Missions" achievements: EventPages' AchievementsData),
 	//   "safe_weapons" (the shared weapons object).
 	public static GameObject BuildPlayer()
@@ -33,13 +32,7 @@ public static partial class Levels
 			PlaneModel(player, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE, eSpecialWeaponType.SW_CANNON_CORSAIR, eSpecialWeaponType.SW_LASER),
 			PlaneModel(player, "2_Mustang", PlayerPlaneType.PPT_MUSTANG, BillingItemType.BIT_PLANE_MUSTANG, eSpecialWeaponType.SW_MAIN_CANNON, eSpecialWeaponType.SW_LASER_MULTI),
 		};
-		PlayerSpecialWeapon shield = Child(player, "weapon_shield").AddComponent<PlayerSpecialWeaponShield>();
-		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
-		shield.slot_type = eWeaponSlotType.WST_ACTIVE;
-		shield.max_upgrade = 2;
-		shield.upgrade_info = new PlayerWeaponUpgradeInfo[3];
-		for (int i = 0; i < 3; i++)
-			shield.upgrade_info[i] = UpgradeInfo(Child(shield.gameObject, "upgrade_" + i), "Shield " + (i + 1), 300 * (i + 1));
+		SpecialWeapons(controller);
 		GameObject achievements = Child(root, "Achievements");
 		achievements.AddComponent<Achievements>();
 		AchievementsData(achievements);
@@ -151,12 +144,8 @@ public static partial class Levels
 	{
 		GameObject page = Page(root, "WeaponShopPage", eGuiMenuPageType.GMP_SHOP_WEAPONS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
 		MainWeaponSlot(page, root.GetComponent<GuiShop>());
-		// The active slot and the shield: Select picks the weapon (again: equips or unequips it), Buy buys its next upgrade.
-		GuiShopWeaponSlot active = Child(page, "ActiveWeaponSlot").AddComponent<GuiShopWeaponSlot>();
-		active.weapon_slot_type = eWeaponSlotType.WST_ACTIVE;
-		active.upgrade_label = MenuLabel(active.gameObject, "Upgrade", "");
-		active.item_name_1 = MenuLabel(active.gameObject, "Name", "");
-		ShieldItem(page);
+		// The active slots and the weapons: a weapon's Select picks it (again: equips or unequips it), its Buy buys its next upgrade.
+		WeaponShopSlots(page, root.GetComponent<GuiShop>());
 	}
 
 	// The main weapon's slot with its upgrade, and the page's buy button (the slot's BuyItem through GuiShop.OnBuyItem).

@@ -52,22 +52,22 @@ public class ShopTests
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
 			"click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/Shield/Buy");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1700\"", screen);
-		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot/Name: label \"Shield 1\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Name: label \"Shield 1\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/Shield/Price: label \"$ 600\"", screen);
 		screen = Run("click MainMenu/WeaponShopPage/Shield/Select");
-		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot/Name: label \" \"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Name: label \" \"", screen);
 		screen = Run("click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Buy");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1200\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/MainWeaponSlot/Name: label \"Cannon 2\"", screen);
 		screen = Run("click MainMenu/WeaponShopPage/Shield/Select");
-		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot/Name: label \"Shield 1\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Name: label \"Shield 1\"", screen);
 
 		screen = Boot(dir);
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1200\"", screen);
 		screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade");
 		Assert.Contains("MainMenu/WeaponShopPage/MainWeaponSlot/Upgrade: label \"1\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/Shield/Name: label \"Shield 2\"", screen);
-		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot/Name: label \"Shield 1\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Name: label \"Shield 1\"", screen);
 	}
 
 	[Fact]

@@ -3,8 +3,9 @@ using System;
 using System.Collections;
 
 /// <summary>
-/// The in-mission HUD: score and coins, the weapon slot icons, the achievement popup, the loading
-/// cover shown while a mission ends, and the touch button layout. Its static Plane* calls drive the
+/// The in-mission HUD: score, coins and health, the weapon slot icons (a tap on one fires its
+/// weapon; each shows its ammo or upgrade and takes no tap while the weapon cannot fire), the
+/// achievement popup, the loading cover shown while a mission ends, and the touch button layout. Its static Plane* calls drive the
 /// plane selection page, in the menu or in the mission.
 /// </summary>
 [Serializable]
@@ -25,6 +26,11 @@ public class GuiHud : MonoBehaviour
 	/// Icons of the active weapon slots 0..4.
 	/// </summary>
 	public UISprite[] weapon_slot_sprites;
+	/// <summary>
+	/// Per active slot, its weapon's ammo or upgrade.
+	/// </summary>
+	public UILabel[] weapon_slot_labels;
+	public UILabel health_label;
 	public GameObject weapon_selection_dynamic_root;
 	public GameObject achievement_root;
 	public UILabel achievement_label;
@@ -78,10 +84,34 @@ public class GuiHud : MonoBehaviour
 			score_label.text = ((int)globals.s_player_score).ToString();
 		if (coins_label)
 			coins_label.text = PlayerInventory.GetCoins().ToString();
+		if (health_label && player_controller.s_instance)
+			health_label.text = Mathf.CeilToInt(player_controller.s_instance.health).ToString();
 		SetWeaponSprite(main_weapon_sprite, m_main_weapon);
 		if (weapon_slot_sprites != null)
 			for (int i = 0; i < weapon_slot_sprites.Length && i < m_slot_weapons.Length; i++)
 				SetWeaponSprite(weapon_slot_sprites[i], m_slot_weapons[i]);
+		if (weapon_slot_labels != null)
+			for (int i = 0; i < weapon_slot_labels.Length && i < m_slot_weapons.Length; i++)
+				if (weapon_slot_labels[i] && m_slot_weapons[i])
+					weapon_slot_labels[i].text = Mathf.Max(0, m_slot_weapons[i].GetUpgradeOrAmmo()).ToString();
+	}
+
+	/// <summary>
+	/// A tap on a slot's icon (its UIButton) fires the slot's weapon as the slot's key does; the
+	/// main weapon's icon switches the main weapon.
+	/// </summary>
+	public virtual void OnWeaponSlotClick()
+	{
+		GameObject tapped = UIButton.current ? UIButton.current.gameObject : null;
+		if (!tapped)
+			return;
+		if (main_weapon_sprite && tapped == main_weapon_sprite.gameObject)
+			InputMy.TapSpecialWeaponSlot(eWeaponSlotInput.WSI_WEAPON_1_2);
+		// Slot 0 is the bomb's, which a double tap drops; slot i takes key i.
+		else if (weapon_slot_sprites != null)
+			for (int i = 1; i < weapon_slot_sprites.Length; i++)
+				if (weapon_slot_sprites[i] && tapped == weapon_slot_sprites[i].gameObject)
+					InputMy.TapSpecialWeaponSlot((eWeaponSlotInput)(i - 1));
 	}
 
 	/// <summary>
@@ -113,6 +143,9 @@ public class GuiHud : MonoBehaviour
 			_sprite.spriteName = weapon_sprite.spriteName;
 		}
 		_sprite.gameObject.SetActive(_weapon != null);
+		UIButton button = _sprite.GetComponent<UIButton>();
+		if (button && _weapon)
+			button.isEnabled = _weapon.IsActivable();
 	}
 
 	public static void HideWeaponSelectionDynamic()

@@ -20,6 +20,10 @@ public class InputMy
 
 	[NonSerialized]
 	static int s_cleared_frame = -1;
+	[NonSerialized]
+	static eWeaponSlotInput s_tapped_slot = eWeaponSlotInput.WSI_NONE;
+	[NonSerialized]
+	static int s_tapped_frame = -1;
 
 	/// <summary>
 	/// Key presses of the current frame are dropped.
@@ -64,8 +68,17 @@ public class InputMy
 	}
 
 	/// <summary>
-	/// Keys 1-4 or gamepad buttons 2-5 fire the special weapon slots: time warp, rockets, the
-	/// main weapon switch, shield.
+	/// A tap on a weapon slot of the HUD: the slot's key counts as pressed in the next frame.
+	/// </summary>
+	public static void TapSpecialWeaponSlot(eWeaponSlotInput _slot)
+	{
+		s_tapped_slot = _slot;
+		s_tapped_frame = Time.frameCount + 1;
+	}
+
+	/// <summary>
+	/// Keys 1-4, gamepad buttons 2-5 or a tap on the HUD's slot fire the special weapon slots:
+	/// time warp, rockets, the main weapon switch, shield.
 	/// </summary>
 	public static bool GetSpecialWeaponKey(eWeaponSlotInput _slot)
 	{
@@ -74,6 +87,6 @@ public class InputMy
 		int ix = (int)_slot;
 		if (ix < 0 || ix > 3)
 			return false;
-		return Input.GetKeyDown(KeyCode.Alpha1 + ix) || Input.GetKeyDown(KeyCode.JoystickButton2 + ix);
+		return Input.GetKeyDown(KeyCode.Alpha1 + ix) || Input.GetKeyDown(KeyCode.JoystickButton2 + ix) || (_slot == s_tapped_slot && Time.frameCount == s_tapped_frame);
 	}
 }

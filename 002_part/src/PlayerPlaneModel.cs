@@ -227,6 +227,9 @@ public class PlayerPlaneModel : MonoBehaviour
 
 	public virtual void InitWeapons()
 	{
+		// The slots may have changed since the array was built (the shop equips into them), so it
+		// is built again from them.
+		m_weapons = null;
 		InitWeaponsArray();
 		if (m_weapons == null)
 		{
