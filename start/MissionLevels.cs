@@ -83,10 +83,11 @@ public static partial class Levels
 
 		BuildHud();
 		BuildMissionShop();
+		TailGunnerView();
 	}
 
 	// The static player's shared weapons: the player's bullets (BulletSet on safe_weapons, as weapons.Awake asks for them
-	// by bullet type) and the explosion sets; each main cannon without bullets gets the player's bullets.
+	// by bullet type) and the explosion sets; each of the player's guns without bullets gets the player's bullets.
 	static void ArmPlayer(GlobalPlayerData data)
 	{
 		if (!data || !data.safe_weapons || data.safe_weapons.GetComponent<BulletSet>())
@@ -98,13 +99,12 @@ public static partial class Levels
 		player_controller player = data.static_player ? data.static_player.GetComponent<player_controller>() : null;
 		if (!player || player.plane_models_list == null)
 			return;
-		foreach (PlayerPlaneModel model in player.plane_models_list)
-			foreach (weapons gun in model.GetComponentsInChildren<weapons>(true))
-				if (!gun.bullet_canon_mng && !gun.bullet_particle)
-				{
-					gun.bullet_type = eBulletType.BULLET_ROCKET;
-					BulletSet.SetWeaponBullet(gun);
-				}
+		foreach (weapons gun in player.GetComponentsInChildren<weapons>(true))
+			if (!gun.bullet_canon_mng && !gun.bullet_particle)
+			{
+				gun.bullet_type = eBulletType.BULLET_ROCKET;
+				BulletSet.SetWeaponBullet(gun);
+			}
 	}
 
 	// A bullets pool with its bullet template: bullets on `layer` that hit what is on `mask`.

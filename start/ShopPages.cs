@@ -91,6 +91,8 @@ public static partial class Levels
 		info.item_name = name;
 		info.price = price;
 		info.currency_type = CurrencyType.CT_COINS;
+		info.weapon_gos = new GameObject[0];
+		info.weapon_2_gos = new GameObject[0];
 		return info;
 	}
 
@@ -164,13 +166,18 @@ public static partial class Levels
 
 	static GuiShopWeapon ShieldItem(GameObject page)
 	{
-		GuiShopWeapon shield = Child(page, "Shield").AddComponent<GuiShopWeapon>();
-		shield.weapon_type = eSpecialWeaponType.SW_SHIELD;
-		shield.item_name_1 = MenuLabel(shield.gameObject, "Name", "");
-		shield.price_1 = MenuLabel(shield.gameObject, "Price", "");
-		MenuButton(shield.gameObject, "Select", shield, "OnWeaponEnter");
-		shield.buy_button_label = MenuLabel(MenuButton(shield.gameObject, "Buy", shield, "OnUpgradeWeapon").gameObject, "Label", "");
-		return shield;
+		return WeaponItem(page, "Shield", eSpecialWeaponType.SW_SHIELD);
+	}
+
+	static GuiShopWeapon WeaponItem(GameObject page, string name, eSpecialWeaponType type)
+	{
+		GuiShopWeapon item = Child(page, name).AddComponent<GuiShopWeapon>();
+		item.weapon_type = type;
+		item.item_name_1 = MenuLabel(item.gameObject, "Name", "");
+		item.price_1 = MenuLabel(item.gameObject, "Price", "");
+		MenuButton(item.gameObject, "Select", item, "OnWeaponEnter");
+		item.buy_button_label = MenuLabel(MenuButton(item.gameObject, "Buy", item, "OnUpgradeWeapon").gameObject, "Label", "");
+		return item;
 	}
 
 	// The store: coins, gems, event points and the daily rewards, each a page of its items.

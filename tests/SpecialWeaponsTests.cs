@@ -78,4 +78,92 @@ public class SpecialWeaponsTests : IDisposable
 		player_controller.s_player.SendMessage("OnDamage", 30f);
 		Assert.DoesNotContain("HUD/Hud/Health: label \"100\"", Run("frames 2"));
 	}
+
+	static string Shop(params string[] items)
+	{
+		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade");
+		foreach (string item in items)
+			screen = Run("click MainMenu/WeaponShopPage/" + item);
+		return screen;
+	}
+
+	static void FramesUntilWave()
+	{
+		FramesUntil(() => EnemyManager.s_instance && EnemyManager.s_instance.GetActiveEnemyCnt() == 2, 300);
+		Assert.Equal(2, EnemyManager.s_instance.GetActiveEnemyCnt());
+	}
+
+	static int Alive()
+	{
+		int n = 0;
+		foreach (destroyable d in UnityEngine.Object.FindObjectsOfType<destroyable>())
+			if (d.is_plane && !d.IsDestroyed())
+				n++;
+		return n;
+	}
+
+	[Fact]
+	public void TheLightningRocketsAndTailGunnerFireFromTheirSlotsForAnUpgradeOrAmmoAndDoWhatTheirCodeSays()
+	{
+		BootToMenu();
+		// Bought into the free slots 2-4: the rockets with an upgrade, the lightning, the tail gunner and its ammo.
+		Shop("Rockets/Select", "Rockets/Buy", "Rockets/Buy", "Lightning/Select", "Lightning/Buy", "TailGunner/Select", "TailGunner/Buy",
+			"ActiveWeaponSlot4/Select", "BuyAmmo");
+		string screen = Fly();
+		Assert.Contains("HUD/Hud/Slot2/Count: label \"1\"", screen);
+		Assert.Contains("HUD/Hud/Slot4/Count: label \"1\"", screen);
+
+		// The rockets: a salvo of eight, for an upgrade.
+		screen = Run("click HUD/Hud/Slot2");
+		Assert.Contains("HUD/Hud/Slot2/Count: label \"0\"", screen);
+		Assert.Equal(8, Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.name == "rocket(Clone)").Length);
+		// The tail gunner: the view turns to the gunner, whose cannon fires, for its time and an ammo.
+		screen = Run("click HUD/Hud/Slot4", "frames 30");
+		Assert.Contains("HUD/Hud/Slot4/Count: label \"0\"", screen);
+		Assert.Equal((int)eGameplayType.GT_TAIL_GUNNER, globals.s_gameplay_type);
+		Assert.True(TailGunnerController.s_instance.canon_trans.GetComponent<weapons>().bullet_particle.particleCount > 0);
+		FramesUntil(() => !PlayerSpecialWeapon.IsWeaponActive(eSpecialWeaponType.SW_TAIL_GUNNER), 300);
+		Assert.Equal((int)eGameplayType.GT_AIRPLANE, globals.s_gameplay_type);
+		// The lightning, while the wave is up: its beam takes both planes down before it ends; no other weapon fires meanwhile.
+		FramesUntilWave();
+		screen = Run("click HUD/Hud/Slot3");
+		Assert.True(PlayerSpecialWeapon.IsWeaponActive(eSpecialWeaponType.SW_LIGHTING));
+		Assert.Contains("HUD/Hud/Slot2: button (disabled)", screen);
+		FramesUntil(() => Alive() == 0, 150);
+		Assert.Equal(0, Alive());
+		Assert.True(PlayerSpecialWeapon.IsWeaponActive(eSpecialWeaponType.SW_LIGHTING));
+	}
+
+	[Fact]
+	public void TheEscortPlanesAndThePassiveWeaponsBoughtFlyAndFireWithThePlane()
+	{
+		BootToMenu();
+		string screen = Shop("SidePlanesSlot/Select", "BuyUpgrade", "Chain/Select", "Chain/Buy", "Sphere/Select", "Sphere/Buy", "Trail/Select", "Trail/Buy");
+		Assert.Contains("MainMenu/WeaponShopPage/SidePlanesSlot/Name: label \"Escort 1\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/PasiveWeaponSlot2/Name: label \"Trail 1\"", screen);
+		Fly();
+		PlayerSpecialWeaponSidePlanes escort = player_controller.s_instance.GetActivePlaneModel().side_planes[0];
+		Assert.True(escort.side_plane_left.gameObject.activeInHierarchy && escort.side_plane_right.gameObject.activeInHierarchy);
+		// The left plane's guns fire the player's bullets from beside the plane; its formation moves both planes.
+		Transform gun = escort.side_plane_left.transform.Find("gun_chain/gun_0");
+		Assert.True(gun.gameObject.activeInHierarchy);
+		Run("frames 10");
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.layer == 10 && Mathf.Abs(b.transform.position.x - player_controller.s_player_pos.x) > 5f);
+		Assert.True(escort.special_weapon_gos[0].activeInHierarchy);
+		foreach (eSpecialWeaponType type in new[] { eSpecialWeaponType.SW_CHAIN_SYM, eSpecialWeaponType.SW_SPHERE, eSpecialWeaponType.SW_TRAIL })
+			Assert.True(PlayerSpecialWeapon.IsWeaponActive(type));
+	}
+
+	[Fact]
+	public void AHudTapCountsAsTheSlotsKeyInTheNextFrameOnly()
+	{
+		Fresh.World();
+		InputMy.TapSpecialWeaponSlot(eWeaponSlotInput.WSI_ROCKET);
+		Assert.False(InputMy.GetSpecialWeaponKey(eWeaponSlotInput.WSI_ROCKET));
+		Engine.Frame();
+		Assert.True(InputMy.GetSpecialWeaponKey(eWeaponSlotInput.WSI_ROCKET));
+		Assert.False(InputMy.GetSpecialWeaponKey(eWeaponSlotInput.WSI_TIMEWARP));
+		Engine.Frame();
+		Assert.False(InputMy.GetSpecialWeaponKey(eWeaponSlotInput.WSI_ROCKET));
+	}
 }
