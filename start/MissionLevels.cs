@@ -84,6 +84,7 @@ public static partial class Levels
 		BuildHud();
 		BuildMissionShop();
 		TailGunnerView();
+		MissionParts();
 	}
 
 	// The static player's shared weapons: the player's bullets (BulletSet on safe_weapons, as weapons.Awake asks for them

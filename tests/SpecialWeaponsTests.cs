@@ -29,7 +29,7 @@ public class SpecialWeaponsTests : IDisposable
 	}
 
 	// A returning player who has flown the first mission, in the main menu as a new process starts.
-	static void BootToMenu()
+	internal static void BootToMenu()
 	{
 		string dir = Fresh.World();
 		CloudPrefsWrapper.ClearAllItems();

@@ -493,6 +493,7 @@ namespace UnityEngine
 			CallAll(scripts.FindAll(s => s_started.Contains(s)), "Update");
 			RunInvokes();
 			RunCoroutines(false);
+			Animation.AdvancePlaying();
 			CallAll(LiveScripts().FindAll(s => s_started.Contains(s)), "LateUpdate");
 			GUI.BeginFrame();
 			CallAll(LiveScripts().FindAll(s => HasMethod(s, "OnGUI")), "OnGUI");

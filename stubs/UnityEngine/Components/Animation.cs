@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip and AnimationEvent (the engine is not here):
-// clips by name, states whose time advances with Time when they are looked at; a clip's Transform localPosition curves
-// move the transforms as the time advances (the only pose applied).
+// clips by name, states whose time advances with Time when they are looked at and, once a frame, while they play (their
+// events are sent as the time passes them); a clip's Transform localPosition curves move the transforms as the time
+// advances (the only pose applied).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -300,9 +301,22 @@ namespace UnityEngine
 			set { m_clip = value; }
 		}
 
+		static readonly List<Animation> s_awake = new List<Animation>();
+
+		// The player loop's part, once a frame after Update: each playing clip moves on.
+		internal static void AdvancePlaying()
+		{
+			s_awake.RemoveAll(a => a.m_destroyed);
+			foreach (Animation a in s_awake.ToArray())
+				if (a.enabled && a.gameObject.activeInHierarchy)
+					foreach (AnimationState state in a.States)
+						state.Advance();
+		}
+
 		// playAutomatically, for the player loop to call when the component wakes up (the engine's Awake reaches only scripts).
 		internal override void OnEngineAwake()
 		{
+			s_awake.Add(this);
 			if (playAutomatically && m_clip != null && enabled)
 				Play();
 		}

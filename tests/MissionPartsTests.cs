@@ -1,0 +1,79 @@
+using System;
+using UnityEngine;
+using VelvoNia.Wrappers;
+using Xunit;
+
+// The gameplay parts the mission level holds beside its wave, met as a player flies it from the start.
+public class MissionPartsTests : IDisposable
+{
+	public void Dispose()
+	{
+		CloudPrefsWrapper.ClearAllItems();
+		Time.timeScale = 1f;
+		globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;
+	}
+
+	static void FramesUntil(Func<bool> done, int max)
+	{
+		for (int i = 0; i < max && !done(); i++)
+			Engine.Frame();
+	}
+
+	// A returning player flies Berlin 1, steering to a side of the screen (a touch at x, as part of its width) now and then.
+	static void FlyAndSteer(float x, Func<bool> done, int max)
+	{
+		Missions.s_mission_id = MissionId.BERLIN_1;
+		SpecialWeaponsTests.BootToMenu();
+		foreach (string c in new[] { "click MainMenu/MainPage/Campaign", "click MainMenu/MapPage/Berlin_1", "click MainMenu/Next", "click MainMenu/Next" })
+			Host.Command(c);
+		for (int i = 0; i < max && Application.loadedLevel == globals.s_first_mission_level_ix + 1 && !done(); i += 20)
+		{
+			Host.Command("tap " + (int)(Screen.width * x) + " " + (int)(Screen.height * 0.7f));
+			Host.RunFrames(17);
+		}
+	}
+
+	static T Find<T>(string name) where T : Component
+	{
+		GameObject go = GameObject.Find(name);
+		return go ? go.GetComponent<T>() : null;
+	}
+
+	[Fact]
+	public void TheBossGoesThroughItsStagesUnderFireIsDestroyedAndItsEndWinsTheMission()
+	{
+		// On the boss's side of the way: its turrets fall two by two, each pair exposing the sphere, which takes a stage.
+		destroyable sphere = null;
+		FlyAndSteer(0.8f, () => (sphere = sphere ?? Find<destroyable>("boss_pyramid/sphere_core")) && sphere.IsDestroyed(), 1500);
+		boss_pyramid boss = UnityEngine.Object.FindObjectOfType<boss_pyramid>();
+		Assert.All(boss.turret_list, t => Assert.True(t.IsDestroyed()));
+		Assert.True(sphere.IsDestroyed());
+		Assert.Equal(0f, boss.total_health);
+		Assert.False(boss.enabled);
+		// Its destruction runs the level's end: the mission is won.
+		Assert.True(globals.IsInsideMissionVictory());
+		FramesUntil(() => Application.loadedLevel == globals.s_mainmenu_level_ix, 300);
+		Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 1, 0));
+	}
+
+	[Fact]
+	public void OnTheLeftTheHouseFallsWhenHitAndTheTanksGunnerFiresAtThePlayerUntilItsShotDown()
+	{
+		bool fired = false, house_fell = false;
+		destroyable tank = null;
+		FlyAndSteer(0.2f, () =>
+		{
+			GameObject part = GameObject.Find("house_debris/part_0");
+			house_fell |= part && part.transform.position.y < 0f;
+			fired |= Array.Exists(UnityEngine.Object.FindObjectsOfType<BulletEx>(), r => r.name == "rocket(Clone)");
+			ai_vehicle vehicle = Array.Find(UnityEngine.Object.FindObjectsOfType<ai_vehicle>(), v => v.GetComponent<destroyable>().GetEnemyType() == eEnemyType.TANK);
+			if (!tank && vehicle)
+				tank = vehicle.GetComponent<destroyable>();
+			return house_fell && tank && tank.IsDestroyed();
+		}, 900);
+		Assert.True(house_fell);
+		Assert.False(GameObject.Find("house"));
+		Assert.True(fired);
+		Assert.True(tank.IsDestroyed());
+	}
+}
