@@ -54,11 +54,13 @@ public static partial class Levels
 		tail_gunner.ammo = eSpecialWeaponType.SW_TAIL_GUNNER;
 		tail_gunner.attack_time = 6f;
 		tail_gunner.special_weapon_gos = new GameObject[] { Off(Child(tail_gunner.gameObject, "cockpit")) };
-		// The flamethrower: for attack_time its flame (a trigger_damage zone ahead) burns what it touches.
+		// The flamethrower: for attack_time its flame (a trigger_damage zone ahead; its particles, particle_damage_SwFlamethrower)
+		// burns what it touches.
 		PlayerSpecialWeaponFlamethrower flamethrower = ShopWeapon<PlayerSpecialWeaponFlamethrower>(player, "weapon_flamethrower", eSpecialWeaponType.SW_FLAMETHROWER, "Flamethrower", 100);
 		flamethrower.ammo = eSpecialWeaponType.SW_FLAMETHROWER;
 		flamethrower.attack_time = 4f;
 		flamethrower.flame_particle_emitters = new ParticleEmitter[] { Child(flamethrower.gameObject, "flame").AddComponent<ParticleEmitter>() };
+		flamethrower.flame_particle_emitters[0].gameObject.AddComponent<particle_damage_SwFlamethrower>().damage = 5f;
 		flamethrower.special_weapon_gos = new GameObject[] { Off(Child(flamethrower.gameObject, "flame_zone")) };
 		flamethrower.special_weapon_gos[0].transform.localPosition = new Vector3(0f, 0f, 25f);
 		// Its own body, so that what it touches is not taken for the plane's touch (player_controller.OnTriggerEnter).
@@ -121,6 +123,7 @@ public static partial class Levels
 		WeaponDischarge beams = Child(discharge, "beams").AddComponent<WeaponDischarge>();
 		beams.gameObject.AddComponent<ParticleEmitter>();
 		beams.gameObject.AddComponent<ParticleRenderer>();
+		beams.gameObject.AddComponent<particle_damage_player>().damage = 1f;
 		WeaponDischarge2 bolts = Child(discharge, "bolts").AddComponent<WeaponDischarge2>();
 		bolts.gameObject.layer = PLAYER_LAYER;
 		bolts.target_enemy_type = eActiveEnemyType.AET_ENEMY_ALL;
