@@ -173,7 +173,7 @@ public static partial class Levels
 		go.AddComponent<WeaponSet>().weapons_list = new WeaponListInfo[] { new WeaponListInfo { weapon = gun } };
 
 		ParticleEmitter flame = Child(go, "flame").AddComponent<ParticleEmitter>();
-		flame.gameObject.AddComponent<particle_damage_FlameThrower>().damage = 20f;
+		flame.gameObject.AddComponent<particle_damage_FlameThrower>().damage = 2f;
 
 		FallingPartRoots falling = go.AddComponent<FallingPartRoots>();
 		falling.default_model_root = Child(go, "model");
