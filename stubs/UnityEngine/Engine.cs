@@ -497,6 +497,7 @@ namespace UnityEngine
 			CallAll(scripts.FindAll(s => s_started.Contains(s)), "Update");
 			RunInvokes();
 			RunCoroutines(false);
+			Animation.AdvancePlaying();
 			CallAll(LiveScripts().FindAll(s => s_started.Contains(s)), "LateUpdate");
 			Render();
 			GUI.BeginFrame();
