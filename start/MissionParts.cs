@@ -172,7 +172,10 @@ public static partial class Levels
 		}
 		go.AddComponent<WeaponSet>().weapons_list = new WeaponListInfo[] { new WeaponListInfo { weapon = gun } };
 
+		// Its flame burns at the nozzle, moving with it: what touches it there (the player on contact) is burnt.
 		ParticleEmitter flame = Child(go, "flame").AddComponent<ParticleEmitter>();
+		flame.useWorldSpace = false;
+		flame.minEnergy = flame.maxEnergy = 0.2f;
 		flame.gameObject.AddComponent<particle_damage_FlameThrower>().damage = 2f;
 
 		FallingPartRoots falling = go.AddComponent<FallingPartRoots>();
