@@ -97,11 +97,12 @@ namespace UnityEngine
 					continue;
 				Transform root = go.transform.root;
 				List<GameObject> hit = new List<GameObject>();
+				List<Collider> colliders = Physics.LiveColliders(~0).FindAll(c => !c.transform.IsChildOf(root));
 				foreach (Particle p in emitter.particles)
 				{
 					Vector3 pos = emitter.useWorldSpace ? p.position : go.transform.TransformPoint(p.position);
-					foreach (Collider c in Physics.OverlapSphere(pos, p.size * 0.5f))
-						if (!c.transform.IsChildOf(root) && !hit.Contains(c.gameObject))
+					foreach (Collider c in colliders)
+						if (!hit.Contains(c.gameObject) && c.OverlapsSphere(pos, p.size * 0.5f))
 							hit.Add(c.gameObject);
 				}
 				foreach (GameObject other in hit)

@@ -66,7 +66,7 @@ namespace UnityEngine
 		// ---- queries ----
 
 		// Colliders that take part: enabled, on an active GameObject, on a layer in the mask.
-		static List<Collider> LiveColliders(int layerMask)
+		internal static List<Collider> LiveColliders(int layerMask)
 		{
 			List<Collider> res = new List<Collider>();
 			foreach (GameObject go in Engine.AllGameObjects())
