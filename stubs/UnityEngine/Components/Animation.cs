@@ -7,22 +7,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationBlendMode { Blend = 0 }
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
 
 	public sealed class AnimationEvent
 	{
 		public float time;
 		public string functionName;
-		public string stringParameter;
-		public float floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
 		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
 		public AnimationState animationState;
 	}
@@ -33,10 +25,7 @@ namespace UnityEngine
 		readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
 		// The Transform localPosition curves: the path of the transform under the animated object, the axis, the curve.
 		internal readonly List<KeyValuePair<string, KeyValuePair<int, AnimationCurve>>> m_position_curves = new List<KeyValuePair<string, KeyValuePair<int, AnimationCurve>>>();
-		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
-		public Bounds localBounds;
-		public bool legacy = true;
 
 		public AnimationClip()
 		{
@@ -228,34 +217,10 @@ namespace UnityEngine
 			set { Advance(); m_time = value; }
 		}
 
-		public float normalizedTime
-		{
-			get { float len = length; return len > 0f ? time / len : 0f; }
-			set { time = value * length; }
-		}
-
-		public float normalizedSpeed
-		{
-			get { float len = length; return len > 0f ? speed / len : 0f; }
-			set { speed = value * length; }
-		}
-
 		public bool enabled
 		{
 			get { Advance(); return m_enabled; }
 			set { Advance(); m_enabled = value; }
-		}
-
-		public void AddMixingTransform(Transform mix)
-		{
-		}
-
-		public void AddMixingTransform(Transform mix, bool recursive)
-		{
-		}
-
-		public void RemoveMixingTransform(Transform mix)
-		{
 		}
 	}
 
@@ -265,10 +230,7 @@ namespace UnityEngine
 		List<AnimationState> m_states = new List<AnimationState>();
 		int m_states_owner;
 		public bool playAutomatically = true;
-		public bool animatePhysics;
 		public WrapMode wrapMode = WrapMode.Default;
-		public AnimationCullingType cullingType = AnimationCullingType.AlwaysAnimate;
-		public Bounds localBounds;
 
 		// States belong to one component (known by its id, which a copy made by Instantiate does not share): a copy gets fresh states of the same clips.
 		List<AnimationState> States
@@ -326,35 +288,14 @@ namespace UnityEngine
 			States.Add(new AnimationState(this, clip, newName));
 		}
 
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-		{
-			AddClip(clip, newName);
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-		{
-			AddClip(clip, newName);
-		}
-
 		public void RemoveClip(string clipName)
 		{
 			States.RemoveAll(s => s.name == clipName);
 		}
 
-		public void RemoveClip(AnimationClip clip)
-		{
-			States.RemoveAll(s => s.clip == clip);
-		}
-
 		public int GetClipCount()
 		{
 			return States.Count;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s == null ? null : s.clip;
 		}
 
 		public IEnumerator GetEnumerator()
@@ -385,12 +326,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState s = this[name];
-			return s != null && s.enabled;
-		}
-
 		bool Start(AnimationState state, PlayMode mode, float targetWeight)
 		{
 			if (state == null)
@@ -415,76 +350,9 @@ namespace UnityEngine
 			return Start(DefaultState(), PlayMode.StopSameLayer, 1f);
 		}
 
-		public bool Play(PlayMode mode)
-		{
-			return Start(DefaultState(), mode, 1f);
-		}
-
 		public bool Play(string animation)
 		{
 			return Start(this[animation], PlayMode.StopSameLayer, 1f);
-		}
-
-		public bool Play(string animation, PlayMode mode)
-		{
-			return Start(this[animation], mode, 1f);
-		}
-
-		// No blending is seen here: a cross-fade plays at once.
-		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength)
-		{
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			Play(animation, mode);
-		}
-
-		public void Blend(string animation)
-		{
-			Blend(animation, 1f, 0.3f);
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-			Blend(animation, targetWeight, 0.3f);
-		}
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState s = this[animation];
-			if (s == null)
-				return;
-			if (!s.enabled)
-			{
-				s.time = 0f;
-				s.enabled = true;
-			}
-			s.weight = targetWeight;
-		}
-
-		// A queued clip plays now when nothing else does; otherwise it replaces what plays (no queue is kept).
-		public AnimationState PlayQueued(string animation)
-		{
-			return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-		}
-
-		public AnimationState PlayQueued(string animation, QueueMode queue)
-		{
-			return PlayQueued(animation, queue, PlayMode.StopSameLayer);
-		}
-
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-		{
-			AnimationState s = this[animation];
-			Start(s, mode, 1f);
-			return s;
 		}
 
 		public void Stop()
@@ -496,39 +364,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				s.enabled = false;
-				s.time = 0f;
-			}
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in States)
-				s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-				s.time = 0f;
-		}
-
 		// Applies the current pose of the playing states.
 		public void Sample()
 		{
 			foreach (AnimationState s in States)
 				if (s.enabled)
 					s.Pose(s.time);
-		}
-
-		public void SyncLayer(int layer)
-		{
 		}
 	}
 }

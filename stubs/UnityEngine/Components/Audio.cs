@@ -4,10 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-
-	public enum AudioVelocityUpdateMode { Auto = 0, Fixed = 1, Dynamic = 2 }
-
 	public sealed class AudioClip : Object
 	{
 		int m_samples;
@@ -16,11 +12,6 @@ namespace UnityEngine
 
 		AudioClip()
 		{
-		}
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			return Create(name, lengthSamples, channels, frequency, stream);
 		}
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -34,27 +25,12 @@ namespace UnityEngine
 		}
 
 		public float length { get { return (float)m_samples / m_frequency; } }
-		public int samples { get { return m_samples; } }
-		public int channels { get { return m_channels; } }
-		public int frequency { get { return m_frequency; } }
-		public bool isReadyToPlay { get { return true; } }
-
-		public bool LoadAudioData()
-		{
-			return true;
-		}
-
-		public bool UnloadAudioData()
-		{
-			return true;
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
 		public static bool pause;
-		public AudioVelocityUpdateMode velocityUpdateMode;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -63,19 +39,11 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public bool ignoreListenerVolume;
 		public bool ignoreListenerPause;
-		public bool bypassEffects;
-		public int priority = 128;
-		public float panStereo;
-		public float pan;
-		public float dopplerLevel = 1f;
-		public float spread;
 		public float minDistance = 1f;
 		public float maxDistance = 500f;
-		public AudioRolloffMode rolloffMode;
 		bool m_playing;
 		bool m_paused;
 		float m_position;
@@ -133,12 +101,6 @@ namespace UnityEngine
 			set { Advance(); m_position = Math.Max(0f, value); }
 		}
 
-		public int timeSamples
-		{
-			get { return clip == null ? 0 : (int)(time * clip.frequency); }
-			set { time = clip == null ? 0f : (float)value / clip.frequency; }
-		}
-
 		public void Play()
 		{
 			Advance();
@@ -148,19 +110,6 @@ namespace UnityEngine
 				m_position = 0f;
 			m_playing = true;
 			m_paused = false;
-		}
-
-		public void Play(ulong delay)
-		{
-			PlayDelayed(delay / 44100f);
-		}
-
-		// Starts after the delay: the position begins below zero.
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			if (m_playing)
-				m_position = -Math.Max(0f, delay);
 		}
 
 		public void Stop()
@@ -183,38 +132,6 @@ namespace UnityEngine
 		{
 			Advance();
 			m_paused = false;
-		}
-
-		// A one-shot plays over the source's own clip; the source counts as playing until it ends.
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip == null)
-				return;
-			m_one_shot_end = Math.Max(m_one_shot_end, Now + clip.length / Math.Max(0.01f, Math.Abs(pitch)));
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-		{
-			PlayClipAtPoint(clip, position, 1f);
-		}
-
-		// A temporary object with a source that plays the clip and is destroyed when it ends.
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
-			if (clip == null)
-				return;
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource src = go.AddComponent<AudioSource>();
-			src.clip = clip;
-			src.volume = volume;
-			src.Play();
-			Destroy(go, clip.length * Math.Max(Time.timeScale, 0.01f));
 		}
 	}
 }

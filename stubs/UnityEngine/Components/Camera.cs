@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
-
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
-
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
@@ -19,15 +13,9 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
-		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-		public DepthTextureMode depthTextureMode;
-		public bool useOcclusionCulling = true;
-		public float[] layerCullDistances = new float[32];
-		public bool hdr;
 		float m_aspect = -1f;
 		bool m_has_projection;
 		Matrix4x4 m_projection;
@@ -35,12 +23,6 @@ namespace UnityEngine
 		Matrix4x4 m_world_to_camera;
 		Shader m_replacement;
 		string m_replacement_tag;
-
-		// The one being drawn; nothing is drawn here.
-		public static Camera current
-		{
-			get { return null; }
-		}
 
 		// The first enabled camera on an active object tagged "MainCamera".
 		public static Camera main
@@ -56,39 +38,10 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> res = new List<Camera>();
-				foreach (Object o in FindObjectsOfType(typeof(Camera)))
-					if (((Camera)o).enabled)
-						res.Add((Camera)o);
-				return res.ToArray();
-			}
-		}
-
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
-		}
-
 		public float fov
 		{
 			get { return fieldOfView; }
 			set { fieldOfView = value; }
-		}
-
-		public float near
-		{
-			get { return nearClipPlane; }
-			set { nearClipPlane = value; }
-		}
-
-		public float far
-		{
-			get { return farClipPlane; }
-			set { farClipPlane = value; }
 		}
 
 		float TargetWidth { get { return (object)targetTexture != null ? targetTexture.width : Screen.width; } }
@@ -140,11 +93,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetProjectionMatrix()
-		{
-			m_has_projection = false;
-		}
-
 		// World to camera space; camera space looks down -z, as in OpenGL.
 		public Matrix4x4 worldToCameraMatrix
 		{
@@ -161,19 +109,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetWorldToCameraMatrix()
-		{
-			m_has_world_to_camera = false;
-		}
-
 		public Matrix4x4 cameraToWorldMatrix
 		{
 			get { return worldToCameraMatrix.inverse; }
-		}
-
-		public Vector3 velocity
-		{
-			get { return Vector3.zero; }
 		}
 
 		// ---- projections: view space has x right, y up, z forward (the distance in front of the camera) ----
@@ -228,11 +166,6 @@ namespace UnityEngine
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewportPoint(position));
-		}
-
 		// A ray from the near plane through the point.
 		public Ray ViewportPointToRay(Vector3 position)
 		{
@@ -250,10 +183,6 @@ namespace UnityEngine
 
 		// ---- rendering: nothing is drawn ----
 
-		public void Render()
-		{
-		}
-
 		public void RenderWithShader(Shader shader, string replacementTag)
 		{
 		}
@@ -262,35 +191,6 @@ namespace UnityEngine
 		{
 			m_replacement = shader;
 			m_replacement_tag = replacementTag;
-		}
-
-		public void ResetReplacementShader()
-		{
-			m_replacement = null;
-			m_replacement_tag = null;
-		}
-
-		public bool RenderToCubemap(Texture cubemap)
-		{
-			return false;
-		}
-
-		public void CopyFrom(Camera other)
-		{
-			fieldOfView = other.fieldOfView;
-			orthographic = other.orthographic;
-			orthographicSize = other.orthographicSize;
-			nearClipPlane = other.nearClipPlane;
-			farClipPlane = other.farClipPlane;
-			depth = other.depth;
-			cullingMask = other.cullingMask;
-			clearFlags = other.clearFlags;
-			backgroundColor = other.backgroundColor;
-			rect = other.rect;
-			targetTexture = other.targetTexture;
-			m_aspect = other.m_aspect;
-			transform.position = other.transform.position;
-			transform.rotation = other.transform.rotation;
 		}
 	}
 }

@@ -33,14 +33,10 @@ namespace UnityEngine
 		}
 
 		public bool isSupported { get { return true; } }
-		public int renderQueue { get { return 2000; } }
-
-		public static int PropertyToID(string name) { return name == null ? 0 : name.GetHashCode(); }
 
 		public static void SetGlobalColor(string name, Color value) { s_globals[name] = value; }
 		public static void SetGlobalVector(string name, Vector4 value) { s_globals[name] = value; }
 		public static void SetGlobalFloat(string name, float value) { s_globals[name] = value; }
-		public static void SetGlobalInt(string name, int value) { s_globals[name] = (float)value; }
 		public static void SetGlobalTexture(string name, Texture value) { s_globals[name] = value; }
 		public static void SetGlobalMatrix(string name, Matrix4x4 value) { s_globals[name] = value; }
 
@@ -50,10 +46,6 @@ namespace UnityEngine
 			return s_globals.TryGetValue(name, out v) && v is T ? (T)v : default(T);
 		}
 
-		public static Color GetGlobalColor(string name) { return Global<Color>(name); }
-		public static Vector4 GetGlobalVector(string name) { return Global<Vector4>(name); }
-		public static float GetGlobalFloat(string name) { return Global<float>(name); }
-		public static Texture GetGlobalTexture(string name) { return Global<Texture>(name); }
 		public static Matrix4x4 GetGlobalMatrix(string name) { return Global<Matrix4x4>(name); }
 
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
@@ -131,10 +123,6 @@ namespace UnityEngine
 			CopyPropertiesFromMaterial(source);
 		}
 
-		public Material(string contents) : this(Shader.Find("Diffuse"))
-		{
-		}
-
 		// A copy made by Instantiate shares the dictionaries until it first touches them.
 		void Own()
 		{
@@ -154,12 +142,6 @@ namespace UnityEngine
 		{
 			get { return m_shader; }
 			set { m_shader = value; }
-		}
-
-		public int renderQueue
-		{
-			get { return m_render_queue >= 0 ? m_render_queue : (m_shader == null ? 2000 : m_shader.renderQueue); }
-			set { m_render_queue = value; }
 		}
 
 		public Color color
@@ -186,36 +168,9 @@ namespace UnityEngine
 			set { SetTextureScale("_MainTex", value); }
 		}
 
-		public string[] shaderKeywords
-		{
-			get { return m_keywords.ToArray(); }
-			set { Own(); m_keywords = new List<string>(value ?? new string[0]); }
-		}
-
-		public void EnableKeyword(string keyword)
-		{
-			Own();
-			if (!m_keywords.Contains(keyword))
-				m_keywords.Add(keyword);
-		}
-
-		public void DisableKeyword(string keyword)
-		{
-			Own();
-			m_keywords.Remove(keyword);
-		}
-
-		public bool IsKeywordEnabled(string keyword)
-		{
-			return m_keywords.Contains(keyword);
-		}
-
 		public void SetColor(string name, Color value) { V.colors[name] = value; }
 		public Color GetColor(string name) { return MaterialValues.Get(V.colors, name, Color.white); }
 		public void SetFloat(string name, float value) { V.floats[name] = value; }
-		public float GetFloat(string name) { return MaterialValues.Get(V.floats, name, 0f); }
-		public void SetInt(string name, int value) { V.floats[name] = value; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetVector(string name, Vector4 value) { V.vectors[name] = value; }
 		public Vector4 GetVector(string name) { return MaterialValues.Get(V.vectors, name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { V.textures[name] = value; }
@@ -240,14 +195,6 @@ namespace UnityEngine
 			m_render_queue = mat.m_render_queue;
 			m_keywords = new List<string>(mat.m_keywords);
 		}
-
-		public void Lerp(Material start, Material end, float t)
-		{
-			foreach (KeyValuePair<string, Color> kv in start.V.colors)
-				SetColor(kv.Key, Color.Lerp(kv.Value, end.GetColor(kv.Key), t));
-			foreach (KeyValuePair<string, float> kv in start.V.floats)
-				SetFloat(kv.Key, Mathf.Lerp(kv.Value, end.GetFloat(kv.Key), t));
-		}
 	}
 
 	public sealed class MaterialPropertyBlock
@@ -257,19 +204,6 @@ namespace UnityEngine
 		public void AddColor(string name, Color value) { m_values.colors[name] = value; }
 		public void AddFloat(string name, float value) { m_values.floats[name] = value; }
 		public void AddVector(string name, Vector4 value) { m_values.vectors[name] = value; }
-		public void AddTexture(string name, Texture value) { m_values.textures[name] = value; }
-		public void AddMatrix(string name, Matrix4x4 value) { m_values.matrices[name] = value; }
-		public void SetColor(string name, Color value) { m_values.colors[name] = value; }
-		public void SetFloat(string name, float value) { m_values.floats[name] = value; }
-		public void SetVector(string name, Vector4 value) { m_values.vectors[name] = value; }
-		public void SetTexture(string name, Texture value) { m_values.textures[name] = value; }
-		public void SetMatrix(string name, Matrix4x4 value) { m_values.matrices[name] = value; }
-		public Color GetColor(string name) { return MaterialValues.Get(m_values.colors, name, new Color(0f, 0f, 0f, 0f)); }
-		public float GetFloat(string name) { return MaterialValues.Get(m_values.floats, name, 0f); }
-		public Vector4 GetVector(string name) { return MaterialValues.Get(m_values.vectors, name, Vector4.zero); }
-		public Texture GetTexture(string name) { return MaterialValues.Get(m_values.textures, name, null); }
-		public Matrix4x4 GetMatrix(string name) { return MaterialValues.Get(m_values.matrices, name, Matrix4x4.identity); }
-		public bool isEmpty { get { return !(m_values.colors.Count > 0 || m_values.floats.Count > 0 || m_values.vectors.Count > 0 || m_values.textures.Count > 0 || m_values.matrices.Count > 0); } }
 
 		public void Clear()
 		{

@@ -1,14 +1,10 @@
-// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, ParticleAnimator, Particle) and ParticleSystem (the engine is not here):
+// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, Particle) and ParticleSystem (the engine is not here):
 // particles are kept, move and age with game time when they are looked at; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ParticleRenderMode { Billboard = 0, Stretch = 3, SortedBillboard = 2, HorizontalBillboard = 4, VerticalBillboard = 5 }
-
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
-
 	public struct Particle
 	{
 		public Vector3 position;
@@ -32,7 +28,6 @@ namespace UnityEngine
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float minEnergy = 3f, maxEnergy = 3f;
 		public float minEmission = 50f, maxEmission = 50f;
-		public float emitterVelocityScale = 0.05f;
 		public Vector3 worldVelocity, localVelocity, rndVelocity;
 		public float angularVelocity, rndAngularVelocity;
 		public bool rndRotation;
@@ -159,47 +154,12 @@ namespace UnityEngine
 			p.angularVelocity = angularVelocity;
 			P.Add(p);
 		}
-
-		public void Simulate(float deltaTime)
-		{
-			m_last -= deltaTime;
-			Advance();
-		}
-	}
-
-	public sealed class EllipsoidParticleEmitter : ParticleEmitter
-	{
-		public Vector3 ellipsoid = Vector3.one;
-		public float minEmitterRange;
-	}
-
-	public sealed class MeshParticleEmitter : ParticleEmitter
-	{
-		public Mesh mesh;
-		public bool interpolateTriangles;
-		public bool systematic;
-		public float minNormalVelocity, maxNormalVelocity;
 	}
 
 	public sealed class ParticleRenderer : Renderer
 	{
 		public float lengthScale = 2f;
-		public float velocityScale;
-		public float cameraVelocityScale;
 		public float maxParticleSize = 0.25f;
-		public ParticleRenderMode particleRenderMode = ParticleRenderMode.Billboard;
-		public int uvAnimationXTile = 1, uvAnimationYTile = 1;
-		public float uvAnimationCycles = 1f;
-	}
-
-	public sealed class ParticleAnimator : Component
-	{
-		public bool doesAnimateColor = true;
-		public Color[] colorAnimation = new Color[5];
-		public Vector3 worldRotationAxis, localRotationAxis, force, rndForce;
-		public float sizeGrow;
-		public float damping = 1f;
-		public bool autodestruct;
 	}
 
 	public sealed class ParticleSystem : Component
@@ -211,8 +171,6 @@ namespace UnityEngine
 		float m_time;
 		bool m_playing = true;
 		bool m_paused;
-		bool m_play_on_awake = true;
-		bool m_controlled;
 		public bool loop = true;
 		public float duration = 5f;
 		public float playbackSpeed = 1f;
@@ -220,14 +178,7 @@ namespace UnityEngine
 		public float emissionRate = 10f;
 		public float startDelay;
 		public float startLifetime = 5f;
-		public float startSpeed = 5f;
-		public float startSize = 1f;
-		public float startRotation;
-		public Color startColor = Color.white;
-		public float gravityModifier;
 		public int maxParticles = 1000;
-		public ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
-		public uint randomSeed;
 
 		List<float> Ages
 		{
@@ -242,21 +193,8 @@ namespace UnityEngine
 			}
 		}
 
-		// A new system plays from the start when playOnAwake is on, until the code plays, stops or pauses it.
-		public bool playOnAwake
-		{
-			get { return m_play_on_awake; }
-			set
-			{
-				m_play_on_awake = value;
-				if (!m_controlled)
-					m_playing = value;
-			}
-		}
-
 		void Advance()
 		{
-			m_controlled = true;
 			float now = Time.time;
 			float dt = now - m_last;
 			if (dt <= 0f)
@@ -312,63 +250,6 @@ namespace UnityEngine
 			return res;
 		}
 
-		public bool isPlaying { get { Advance(); return m_playing && !m_paused; } }
-		public bool isPaused { get { Advance(); return m_paused; } }
-		public bool isStopped { get { Advance(); return !m_playing && !m_paused && Ages.Count == 0; } }
-		public int particleCount { get { Advance(); return Ages.Count; } }
-
-		public float time
-		{
-			get { Advance(); return loop && duration > 0f ? m_time % duration : Math.Min(m_time, duration); }
-			set { Advance(); m_time = Math.Max(0f, value); }
-		}
-
-		public void Play()
-		{
-			Play(true);
-		}
-
-		public void Play(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-			{
-				ps.Advance();
-				if (!ps.m_playing)
-					ps.m_time = 0f;
-				ps.m_playing = true;
-				ps.m_paused = false;
-			}
-		}
-
-		public void Stop()
-		{
-			Stop(true);
-		}
-
-		public void Stop(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-			{
-				ps.Advance();
-				ps.m_playing = false;
-				ps.m_paused = false;
-			}
-		}
-
-		public void Pause()
-		{
-			Pause(true);
-		}
-
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-			{
-				ps.Advance();
-				ps.m_paused = true;
-			}
-		}
-
 		public void Clear()
 		{
 			Clear(true);
@@ -387,17 +268,6 @@ namespace UnityEngine
 		{
 			Advance();
 			Add(count);
-		}
-
-		// Runs the system forward by t seconds, then leaves it paused, as the engine does.
-		public void Simulate(float t)
-		{
-			Simulate(t, true, true);
-		}
-
-		public void Simulate(float t, bool withChildren)
-		{
-			Simulate(t, withChildren, true);
 		}
 
 		public void Simulate(float t, bool withChildren, bool restart)

@@ -4,11 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-
-	public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
+	public enum LightType { Directional = 1, Point = 2 }
 
 	public class Renderer : Component
 	{
@@ -17,12 +13,6 @@ namespace UnityEngine
 		bool m_enabled = true;
 		public int lightmapIndex = -1;
 		public Vector4 lightmapTilingOffset = new Vector4(1f, 1f, 0f, 0f);
-		public bool castShadows = true;
-		public bool receiveShadows = true;
-		public bool useLightProbes;
-		public int sortingOrder;
-		public int sortingLayerID;
-		public string sortingLayerName = "Default";
 
 		public bool enabled
 		{
@@ -34,12 +24,6 @@ namespace UnityEngine
 		public bool isVisible
 		{
 			get { return m_enabled && (object)gameObject != null && gameObject.activeInHierarchy; }
-		}
-
-		public Vector4 lightmapScaleOffset
-		{
-			get { return lightmapTilingOffset; }
-			set { lightmapTilingOffset = value; }
 		}
 
 		// A renderer always draws with something: a blank material is made when none was given.
@@ -61,12 +45,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_materials.Clone(); }
-			set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
-		}
-
 		// The renderer's own copy of its material, made on first use, as the engine does.
 		public Material material
 		{
@@ -82,20 +60,6 @@ namespace UnityEngine
 				return m;
 			}
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material[] res = (Material[])m_materials.Clone();
-				for (int i = 0; i < res.Length; i++)
-					if (res[i] != null && res[i].m_instance_for != (object)this)
-						res[i] = Instance(res[i]);
-				m_materials = res;
-				return (Material[])res.Clone();
-			}
-			set { sharedMaterials = value; }
 		}
 
 		Material Instance(Material m)
@@ -115,11 +79,6 @@ namespace UnityEngine
 				m_block = new MaterialPropertyBlock();
 				m_block.m_values = properties.m_values.Copy();
 			}
-		}
-
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			dest.m_values = m_block == null ? new MaterialValues() : m_block.m_values.Copy();
 		}
 
 		// The world box of its mesh, or of a unit cube at the transform when it has none.
@@ -151,26 +110,10 @@ namespace UnityEngine
 	{
 	}
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh;
-		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
-		public bool updateWhenOffscreen;
-		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
-
-		internal override Bounds LocalBounds()
-		{
-			return localBounds;
-		}
-	}
-
 	public class LineRenderer : Renderer
 	{
 		Vector3[] m_positions = new Vector3[0];
 		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
-		public Color startColor = Color.white, endColor = Color.white;
 
 		public int positionCount
 		{
@@ -183,63 +126,23 @@ namespace UnityEngine
 			positionCount = count;
 		}
 
-		public int numPositions
-		{
-			get { return positionCount; }
-			set { positionCount = value; }
-		}
-
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index < 0 || index >= m_positions.Length)
 				throw new IndexOutOfRangeException("LineRenderer.SetPosition index out of bounds");
 			m_positions[index] = position;
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_positions[index];
-		}
-
-		public void SetPositions(Vector3[] positions)
-		{
-			m_positions = (Vector3[])positions.Clone();
-		}
-
-		public void SetWidth(float start, float end)
-		{
-			startWidth = start;
-			endWidth = end;
-		}
-
-		public void SetColors(Color start, Color end)
-		{
-			startColor = start;
-			endColor = end;
-		}
 	}
 
 	public class TrailRenderer : Renderer
 	{
 		public float time = 5f;
-		public float startWidth = 1f;
-		public float endWidth = 1f;
-		public bool autodestruct;
-		public float minVertexDistance = 0.1f;
-
-		public void Clear()
-		{
-		}
 	}
 
 	public sealed class Mesh : Object
 	{
 		Vector3[] m_vertices = new Vector3[0];
 		Vector3[] m_normals = new Vector3[0];
-		Vector4[] m_tangents = new Vector4[0];
-		Vector2[] m_uv = new Vector2[0];
-		Vector2[] m_uv2 = new Vector2[0];
-		Color[] m_colors = new Color[0];
 		List<int[]> m_submeshes = new List<int[]> { new int[0] };
 		public Bounds bounds;
 
@@ -254,32 +157,8 @@ namespace UnityEngine
 
 		public Vector3[] vertices { get { return Copy(m_vertices); } set { m_vertices = Copy(value); } }
 		public Vector3[] normals { get { return Copy(m_normals); } set { m_normals = Copy(value); } }
-		public Vector4[] tangents { get { return Copy(m_tangents); } set { m_tangents = Copy(value); } }
-		public Vector2[] uv { get { return Copy(m_uv); } set { m_uv = Copy(value); } }
-		public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
-		public Vector2[] uv2 { get { return Copy(m_uv2); } set { m_uv2 = Copy(value); } }
-		public Color[] colors { get { return Copy(m_colors); } set { m_colors = Copy(value); } }
-
-		public Color32[] colors32
-		{
-			get { return Array.ConvertAll(m_colors, c => (Color32)c); }
-			set { m_colors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); }
-		}
 
 		public int vertexCount { get { return m_vertices.Length; } }
-
-		public int subMeshCount
-		{
-			get { return m_submeshes.Count; }
-			set
-			{
-				m_submeshes = new List<int[]>(m_submeshes);
-				while (m_submeshes.Count < value)
-					m_submeshes.Add(new int[0]);
-				if (value >= 0 && m_submeshes.Count > value)
-					m_submeshes.RemoveRange(value, m_submeshes.Count - value);
-			}
-		}
 
 		// All submeshes' triangles; setting them makes one submesh and recalculates the bounds, as the engine does.
 		public int[] triangles
@@ -296,40 +175,6 @@ namespace UnityEngine
 				m_submeshes = new List<int[]> { Copy(value) };
 				RecalculateBounds();
 			}
-		}
-
-		public int[] GetTriangles(int submesh)
-		{
-			return Copy(m_submeshes[submesh]);
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			subMeshCount = Math.Max(subMeshCount, submesh + 1);
-			m_submeshes[submesh] = Copy(triangles);
-			RecalculateBounds();
-		}
-
-		public int[] GetIndices(int submesh)
-		{
-			return GetTriangles(submesh);
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool keepVertexLayout)
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_tangents = new Vector4[0];
-			m_uv = new Vector2[0];
-			m_uv2 = new Vector2[0];
-			m_colors = new Color[0];
-			m_submeshes = new List<int[]> { new int[0] };
-			bounds = new Bounds();
 		}
 
 		public void RecalculateBounds()
@@ -368,14 +213,6 @@ namespace UnityEngine
 			for (int i = 0; i < n.Length; i++)
 				n[i] = n[i].normalized;
 			m_normals = n;
-		}
-
-		public void MarkDynamic()
-		{
-		}
-
-		public void Optimize()
-		{
 		}
 	}
 
@@ -416,83 +253,22 @@ namespace UnityEngine
 	public sealed class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
-		public Color color = Color.white;
-		public float intensity = 1f;
-		public float range = 10f;
-		public float spotAngle = 30f;
-		public LightShadows shadows = LightShadows.None;
-		public float shadowStrength = 1f;
-		public float shadowBias = 0.05f;
-		public int cullingMask = -1;
 		public bool alreadyLightmapped;
-		public LightRenderMode renderMode = LightRenderMode.Auto;
-		public Texture cookie;
-		public Flare flare;
-	}
-
-	public sealed class Flare : Object
-	{
 	}
 
 	public sealed class Projector : Behaviour
 	{
 		public Material material;
-		public bool orthographic;
-		public float orthographicSize = 10f;
-		public float fieldOfView = 60f;
-		public float aspectRatio = 1f;
-		public float nearClipPlane = 0.1f;
-		public float farClipPlane = 100f;
-		public int ignoreLayers;
 	}
 
 	public class GUIElement : Behaviour
 	{
-		public bool HitTest(Vector3 screenPosition)
-		{
-			return HitTest(screenPosition, null);
-		}
-
-		public virtual bool HitTest(Vector3 screenPosition, Camera camera)
-		{
-			return GetScreenRect(camera).Contains(new Vector2(screenPosition.x, screenPosition.y));
-		}
-
-		public virtual Rect GetScreenRect(Camera camera)
-		{
-			return new Rect(0f, 0f, 0f, 0f);
-		}
-
-		public Rect GetScreenRect()
-		{
-			return GetScreenRect(null);
-		}
 	}
 
 	// A texture on the screen: its rect is the transform's viewport position plus the pixel inset.
 	public sealed class GUITexture : GUIElement
 	{
 		public Texture texture;
-		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
-		public int leftBorder, rightBorder, topBorder, bottomBorder;
-
-		public override Rect GetScreenRect(Camera camera)
-		{
-			Vector3 p = transform.position;
-			Vector3 s = transform.lossyScale;
-			float w = Screen.width, h = Screen.height;
-			return new Rect(p.x * w - s.x * w * 0.5f + pixelInset.x, p.y * h - s.y * h * 0.5f + pixelInset.y,
-				s.x * w + pixelInset.width, s.y * h + pixelInset.height);
-		}
-	}
-
-	public sealed class GUIText : GUIElement
-	{
-		public string text = string.Empty;
-		public Material material;
-		public Color color = Color.white;
-		public int fontSize;
-		public Vector2 pixelOffset;
 	}
 }

@@ -8,20 +8,12 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		string m_text = string.Empty;
-		byte[] m_bytes = new byte[0];
 
 		public TextAsset()
 		{
 		}
 
-		public TextAsset(string text)
-		{
-			m_text = text ?? string.Empty;
-			m_bytes = System.Text.Encoding.UTF8.GetBytes(m_text);
-		}
-
 		public string text { get { return m_text; } }
-		public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
 
 		public override string ToString()
 		{
@@ -34,11 +26,6 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			return (ScriptableObject)Activator.CreateInstance(type, true);
-		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
 		}
 	}
 
@@ -55,11 +42,6 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
 		}
 
 		public static Object Load(string path, Type systemTypeInstance)
@@ -125,20 +107,9 @@ namespace UnityEngine
 			return res;
 		}
 
-		// Every file under a Resources folder at the path: there are none here.
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			return (Object[])Array.CreateInstance(systemTypeInstance ?? typeof(Object), 0);
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			return new T[0];
 		}
 
 		// Loaded assets and scene objects, inactive ones too; the array is of the asked type.
@@ -172,20 +143,12 @@ namespace UnityEngine
 			s_assets.RemoveAll(a => a == null);
 			return new AsyncOperation();
 		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
 	}
 
 	// An operation that is finished at once (loading here is immediate).
 	public class AsyncOperation : CustomYield
 	{
-		public bool allowSceneActivation = true;
-		public int priority;
-
 		internal override bool IsDone { get { return isDone; } }
 		public virtual bool isDone { get { return true; } }
-		public virtual float progress { get { return 1f; } }
 	}
 }

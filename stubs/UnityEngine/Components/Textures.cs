@@ -4,20 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34 }
+	public enum TextureFormat { RGBA32 = 4 }
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum FilterMode { Bilinear = 1 }
 
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, RFloat = 14, RGFloat = 13, RHalf = 15 }
+	public enum RenderTextureFormat { ARGB32 = 0, ARGBHalf = 2, Default = 7 }
 
 	public class Texture : Object
 	{
 		internal int m_width, m_height;
 		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public int anisoLevel = 1;
 		public float mipMapBias;
 
 		public virtual int width
@@ -30,11 +26,6 @@ namespace UnityEngine
 		{
 			get { return m_height; }
 			set { m_height = value; }
-		}
-
-		public Vector2 texelSize
-		{
-			get { return new Vector2(m_width == 0 ? 0f : 1f / m_width, m_height == 0 ? 0f : 1f / m_height); }
 		}
 	}
 
@@ -60,10 +51,6 @@ namespace UnityEngine
 			m_pixels_owner = this;
 		}
 
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap)
-		{
-		}
-
 		// A copy made by Instantiate shares the buffer until it first touches it.
 		Color[] P
 		{
@@ -75,21 +62,6 @@ namespace UnityEngine
 					m_pixels_owner = this;
 				}
 				return m_pixels;
-			}
-		}
-
-		public TextureFormat format { get { return m_format; } }
-
-		public int mipmapCount
-		{
-			get
-			{
-				if (!m_mipmap)
-					return 1;
-				int n = 1;
-				for (int s = Math.Max(m_width, m_height); s > 1; s /= 2)
-					n++;
-				return n;
 			}
 		}
 
@@ -105,75 +77,14 @@ namespace UnityEngine
 			set { throw new InvalidOperationException("Texture2D.height can not be set; use Resize"); }
 		}
 
-		int Index(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Repeat)
-			{
-				x = ((x % m_width) + m_width) % m_width;
-				y = ((y % m_height) + m_height) % m_height;
-			}
-			else
-			{
-				x = Mathf.Clamp(x, 0, m_width - 1);
-				y = Mathf.Clamp(y, 0, m_height - 1);
-			}
-			return y * m_width + x;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			if (m_width == 0 || m_height == 0)
-				return Color.clear;
-			return P[Index(x, y)];
-		}
-
-		public Color GetPixelBilinear(float u, float v)
-		{
-			if (m_width == 0 || m_height == 0)
-				return Color.clear;
-			float fx = u * m_width - 0.5f, fy = v * m_height - 0.5f;
-			int x0 = Mathf.FloorToInt(fx), y0 = Mathf.FloorToInt(fy);
-			float tx = fx - x0, ty = fy - y0;
-			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.Lerp(a, b, ty);
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_width || y >= m_height)
-				return;
-			P[y * m_width + x] = color;
-		}
-
 		public Color[] GetPixels()
 		{
 			return (Color[])P.Clone();
 		}
 
-		public Color[] GetPixels(int miplevel)
-		{
-			return GetPixels();
-		}
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_width || y + blockHeight > m_height)
-				throw new ArgumentException("Texture rectangle is out of bounds");
-			Color[] res = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				Array.Copy(P, (y + j) * m_width + x, res, j * blockWidth, blockWidth);
-			return res;
-		}
-
 		public void SetPixels(Color[] colors)
 		{
 			SetPixels(0, 0, m_width, m_height, colors);
-		}
-
-		public void SetPixels(Color[] colors, int miplevel)
-		{
-			SetPixels(colors);
 		}
 
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
@@ -186,25 +97,7 @@ namespace UnityEngine
 				Array.Copy(colors, j * blockWidth, P, (y + j) * m_width + x, blockWidth);
 		}
 
-		public Color32[] GetPixels32()
-		{
-			return Array.ConvertAll(P, c => (Color32)c);
-		}
-
-		public void SetPixels32(Color32[] colors)
-		{
-			SetPixels(Array.ConvertAll(colors, c => (Color)c));
-		}
-
 		public void Apply()
-		{
-		}
-
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
 		{
 		}
 
@@ -215,21 +108,6 @@ namespace UnityEngine
 			m_pixels = new Color[m_width * m_height];
 			m_pixels_owner = this;
 			return true;
-		}
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			m_format = format;
-			m_mipmap = hasMipMap;
-			return Resize(width, height);
-		}
-
-		public void ReadPixels(Rect source, int destX, int destY)
-		{
-		}
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-		{
 		}
 
 		// Image files are not decoded: the bytes are kept. Bytes made by EncodeToPNG/EncodeToJPG are read back into pixels.
@@ -270,25 +148,15 @@ namespace UnityEngine
 		{
 			return EncodeToPNG();
 		}
-
-		public byte[] EncodeToJPG(int quality)
-		{
-			return EncodeToPNG();
-		}
-
-		internal byte[] imageBytes { get { return m_image; } }
 	}
 
 	public sealed class RenderTexture : Texture
 	{
 		static readonly List<RenderTexture> s_free = new List<RenderTexture>();
-		public static RenderTexture active;
 		public int depth;
 		public RenderTextureFormat format;
 		public bool isPowerOfTwo;
 		public bool useMipMap;
-		public int antiAliasing = 1;
-		bool m_created;
 
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
 		{
@@ -304,31 +172,7 @@ namespace UnityEngine
 
 		public bool Create()
 		{
-			m_created = true;
 			return true;
-		}
-
-		public void Release()
-		{
-			m_created = false;
-		}
-
-		public bool IsCreated()
-		{
-			return m_created;
-		}
-
-		public void DiscardContents()
-		{
-		}
-
-		public void MarkRestoreExpected()
-		{
-		}
-
-		public static RenderTexture GetTemporary(int width, int height)
-		{
-			return GetTemporary(width, height, 0, RenderTextureFormat.Default);
 		}
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's WWW and WWWForm (the engine is not here): a request over the machine's HTTP client, started at once,
+// Stand-in for UnityEngine's WWW (the engine is not here): a request over the machine's HTTP client, started at once,
 // to a host the start has pointed at this machine; any other host, or any host while the device has no network, fails with an error.
 using System;
 using System.Collections.Generic;
@@ -8,58 +8,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWWForm
-	{
-		readonly List<KeyValuePair<string, byte[]>> m_fields = new List<KeyValuePair<string, byte[]>>();
-		readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
-
-		public WWWForm()
-		{
-			m_headers["Content-Type"] = "application/x-www-form-urlencoded";
-		}
-
-		public void AddField(string fieldName, string value)
-		{
-			m_fields.Add(new KeyValuePair<string, byte[]>(fieldName, Encoding.UTF8.GetBytes(value ?? string.Empty)));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents)
-		{
-			m_fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			AddBinaryData(fieldName, contents);
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string>(m_headers); }
-		}
-
-		// The fields url-encoded, "a=1&b=2".
-		public byte[] data
-		{
-			get
-			{
-				StringBuilder sb = new StringBuilder();
-				foreach (KeyValuePair<string, byte[]> f in m_fields)
-				{
-					if (sb.Length > 0)
-						sb.Append('&');
-					sb.Append(Uri.EscapeDataString(f.Key)).Append('=').Append(Uri.EscapeDataString(Encoding.UTF8.GetString(f.Value)));
-				}
-				return Encoding.UTF8.GetBytes(sb.ToString());
-			}
-		}
-	}
-
 	public sealed class WWW : CustomYield, IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -70,17 +18,8 @@ namespace UnityEngine
 		byte[] m_bytes = new byte[0];
 		string m_error;
 		Dictionary<string, string> m_headers = new Dictionary<string, string>();
-		Texture2D m_texture;
 
 		public WWW(string url) : this(url, null, null)
-		{
-		}
-
-		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers)
-		{
-		}
-
-		public WWW(string url, byte[] postData) : this(url, postData, null)
 		{
 		}
 
@@ -135,31 +74,13 @@ namespace UnityEngine
 		internal override bool IsDone { get { return m_task.IsCompleted; } }
 
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public string url { get { return m_url; } }
 		public string error { get { return isDone ? m_error : null; } }
 		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
 		public int size { get { return bytes.Length; } }
-		public int bytesDownloaded { get { return size; } }
-		public Dictionary<string, string> responseHeaders { get { return isDone ? m_headers : new Dictionary<string, string>(); } }
 
 		public string text
 		{
 			get { return isDone ? Encoding.UTF8.GetString(m_bytes) : string.Empty; }
-		}
-
-		public Texture2D texture
-		{
-			get
-			{
-				if (m_texture == null)
-				{
-					m_texture = new Texture2D(2, 2);
-					LoadImageIntoTexture(m_texture);
-				}
-				return m_texture;
-			}
 		}
 
 		public void LoadImageIntoTexture(Texture2D tex)
@@ -170,16 +91,6 @@ namespace UnityEngine
 
 		public void Dispose()
 		{
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+");
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
 		}
 	}
 }
