@@ -10,8 +10,7 @@ namespace UnityEngine
 		Loop = 2,
 		PingPong = 4,
 		Default = 0,
-		ClampForever = 8,
-		Clamp = 1
+		ClampForever = 8
 	}
 
 	[Serializable]
@@ -56,33 +55,6 @@ namespace UnityEngine
 		}
 		public int length { get { return m_Keys.Count; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-		// Inserts in time order; -1 when a key already sits at that time.
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-			m_Keys.Insert(i, key);
-			return i;
-		}
-		// The new key's tangents follow the slope between its neighbours.
-		public int AddKey(float time, float value)
-		{
-			int i = AddKey(new Keyframe(time, value));
-			if (i < 0) return i;
-			Keyframe prev = i > 0 ? m_Keys[i - 1] : m_Keys[i];
-			Keyframe next = i < m_Keys.Count - 1 ? m_Keys[i + 1] : m_Keys[i];
-			float slope = next.time != prev.time ? (next.value - prev.value) / (next.time - prev.time) : 0f;
-			m_Keys[i] = new Keyframe(time, value, slope, slope);
-			return i;
-		}
-		public int MoveKey(int index, Keyframe key)
-		{
-			m_Keys.RemoveAt(index);
-			return AddKey(key);
-		}
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
 
 		public float Evaluate(float time)
 		{
@@ -131,10 +103,6 @@ namespace UnityEngine
 		{
 			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return Linear(timeStart, value, timeEnd, value);
 		}
 	}
 }

@@ -37,34 +37,12 @@ namespace UnityEngine
 			return m;
 		}
 
-		// The host's registry of layer names (the project's tag manager settings).
-		public static void SetLayerName(int layer, string name)
-		{
-			if (layer < 0 || layer > 31) throw new ArgumentOutOfRangeException("layer");
-			s_names[layer] = name ?? "";
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer > 31) return "";
-			return s_names[layer];
-		}
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName)) return -1;
 			for (int i = 0; i < 32; i++)
 				if (s_names[i] == layerName) return i;
 			return -1;
-		}
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer != -1) mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

@@ -8,12 +8,6 @@ namespace UnityEngine
 		static int s_seed = Environment.TickCount;
 		static System.Random s_rng = new System.Random(s_seed);
 
-		public static int seed
-		{
-			get { return s_seed; }
-			set { s_seed = value; s_rng = new System.Random(value); }
-		}
-
 		// 0..1, both ends included.
 		public static float value { get { return s_rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
@@ -28,8 +22,6 @@ namespace UnityEngine
 			return min;
 		}
 
-		[Obsolete("Use Random.Range instead")]
-		public static float RandomRange(float min, float max) { return Range(min, max); }
 		[Obsolete("Use Random.Range instead")]
 		public static int RandomRange(int min, int max) { return Range(min, max); }
 
@@ -47,15 +39,6 @@ namespace UnityEngine
 		public static Vector3 insideUnitSphere
 		{
 			get { return onUnitSphere * (float)Math.Pow(s_rng.NextDouble(), 1.0 / 3.0); }
-		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float a = (float)(s_rng.NextDouble() * 2.0 * Math.PI);
-				float r = (float)Math.Sqrt(s_rng.NextDouble());
-				return new Vector2(r * (float)Math.Cos(a), r * (float)Math.Sin(a));
-			}
 		}
 	}
 }
