@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
@@ -20,17 +20,6 @@ namespace UnityEngine
 		public static int loadedLevel
 		{
 			get { return s_loaded_level; }
-		}
-
-		public static string loadedLevelName
-		{
-			get
-			{
-				foreach (var kv in Engine.s_level_names)
-					if (kv.Value == s_loaded_level)
-						return kv.Key;
-				return string.Empty;
-			}
 		}
 
 		public static int levelCount
@@ -52,11 +41,6 @@ namespace UnityEngine
 		public static bool isEditor
 		{
 			get { return false; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
 		}
 
 		// The player's data folder; the start sets it, and PlayerPrefs keeps its file there.
@@ -121,10 +105,8 @@ namespace UnityEngine
 		public static float deltaTime { get { return s_in_fixed ? fixedDeltaTime : s_delta; } }
 		public static float smoothDeltaTime { get { return s_delta; } }
 		public static float unscaledDeltaTime { get { return s_unscaled_delta; } }
-		public static float unscaledTime { get { return s_unscaled_time; } }
 		public static float realtimeSinceStartup { get { return s_unscaled_time; } }
 		public static float timeSinceLevelLoad { get { return s_time - s_level_load_time; } }
-		public static float fixedTime { get { return s_fixed_time; } }
 		public static int frameCount { get { return s_frame_count; } }
 
 		internal static void BeginFrame()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (the engine is not here): the script base classes, coroutines and Invoke.
+// Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (the engine is not here): the script base classes and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,12 +43,6 @@ namespace UnityEngine
 			set { m_game_object.active = value; }
 		}
 
-		public string tag
-		{
-			get { return m_game_object.tag; }
-			set { m_game_object.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return m_game_object.tag == tag;
@@ -58,32 +52,17 @@ namespace UnityEngine
 		public T GetComponent<T>() { return m_game_object.GetComponent<T>(); }
 		public Component GetComponent(string type) { return m_game_object.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_game_object.GetComponents(type); }
-		public T[] GetComponents<T>() { return m_game_object.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_game_object.GetComponentInChildren(type); }
-		public Component GetComponentInChildren(Type type, bool includeInactive) { return m_game_object.GetComponentInChildren(type, includeInactive); }
-		public T GetComponentInChildren<T>() { return m_game_object.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_game_object.GetComponentInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type) { return m_game_object.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_game_object.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_game_object.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_game_object.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return m_game_object.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_game_object.GetComponentInParent<T>(); }
-		public Component[] GetComponentsInParent(Type type) { return m_game_object.GetComponentsInParent(type); }
-		public T[] GetComponentsInParent<T>() { return m_game_object.GetComponentsInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_game_object.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_game_object.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_game_object.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_game_object.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_game_object.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_game_object.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_game_object.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_game_object.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { m_game_object.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { m_game_object.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_game_object.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_game_object.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public partial class Behaviour : Component
@@ -124,10 +103,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 
@@ -179,53 +154,10 @@ namespace UnityEngine
 					Engine.StopCoroutine(c);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_coroutines.ToArray())
-				if (c.m_stack.Contains(routine))
-					Engine.StopCoroutine(c);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				Engine.StopCoroutine(routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in m_coroutines.ToArray())
 				Engine.StopCoroutine(c);
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			Engine.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Engine.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

@@ -7,21 +7,11 @@ namespace UnityEngine
 	{
 		// The start may turn the plain log off; errors are always written.
 		public static bool s_log = true;
-		public static bool isDebugBuild = false;
 
 		public static void Log(object message) { if (s_log) Console.Error.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Log(message); }
-		public static void LogWarning(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("ERROR: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("EXCEPTION: " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (the engine is not here): one frame at a time with a fixed step, the script messages,
-// coroutines, Invoke, end-of-frame destruction and level loading. The start drives it: Engine.LoadLevel, then Engine.Frame.
+// coroutines, end-of-frame destruction and level loading. The start drives it: Engine.LoadLevel, then Engine.Frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_start_pending = new List<MonoBehaviour>();
 		static readonly HashSet<MonoBehaviour> s_started = new HashSet<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 		static int s_defer_awake;
@@ -24,14 +23,6 @@ namespace UnityEngine
 		public static readonly Dictionary<int, Action> s_level_builders = new Dictionary<int, Action>();
 		public static readonly Dictionary<string, int> s_level_names = new Dictionary<string, int>();
 		public static bool s_quit;
-
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float at;
-			public float repeat;
-		}
 
 		internal static void Register(GameObject go)
 		{
@@ -260,12 +251,11 @@ namespace UnityEngine
 					Call(mb, "OnDisable", null, false);
 				Call(mb, "OnDestroy", null, false);
 				mb.StopAllCoroutines();
-				CancelInvoke(mb, null);
 			}
 			c.m_destroyed = true;
 		}
 
-		// ---- coroutines and Invoke ----
+		// ---- coroutines ----
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
@@ -359,40 +349,6 @@ namespace UnityEngine
 					continue;
 				if (Ready(co, endOfFrame))
 					Step(co);
-			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			s_invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(e => e.owner == (object)owner && (method == null || e.method == method));
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in s_invokes.ToArray())
-			{
-				if (!s_invokes.Contains(e) || Time.time < e.at)
-					continue;
-				if (e.owner.m_destroyed)
-				{
-					s_invokes.Remove(e);
-					continue;
-				}
-				if (e.repeat > 0f)
-					e.at += e.repeat;
-				else
-					s_invokes.Remove(e);
-				Call(e.owner, e.method, null, false);
 			}
 		}
 
@@ -491,7 +447,6 @@ namespace UnityEngine
 			}
 			List<MonoBehaviour> scripts = LiveScripts();
 			CallAll(scripts.FindAll(s => s_started.Contains(s)), "Update");
-			RunInvokes();
 			RunCoroutines(false);
 			CallAll(LiveScripts().FindAll(s => s_started.Contains(s)), "LateUpdate");
 			Render();
@@ -577,7 +532,6 @@ namespace UnityEngine
 			s_start_pending.Clear();
 			s_started.Clear();
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			s_defer_awake = 0;
 			s_pending_level = -1;
 			s_quit = false;

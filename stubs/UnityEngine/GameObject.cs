@@ -32,12 +32,6 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		public Transform transform
 		{
 			get { return m_transform; }
@@ -85,11 +79,6 @@ namespace UnityEngine
 			foreach (Transform child in m_transform)
 				child.gameObject.SetActiveRecursively(state);
 			SetActive(state);
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
 		}
 
 		public Component AddComponent(Type type)
@@ -213,19 +202,6 @@ namespace UnityEngine
 			return (T)(object)GetComponentInParent(typeof(T));
 		}
 
-		public Component[] GetComponentsInParent(Type type)
-		{
-			List<Component> res = new List<Component>();
-			for (Transform t = m_transform; (object)t != null; t = t.parent)
-				res.AddRange(t.gameObject.GetComponents(type));
-			return res.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return Array.ConvertAll(GetComponentsInParent(typeof(T)), c => (T)(object)c);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -251,21 +227,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			if (!activeInHierarchy)
@@ -273,27 +234,6 @@ namespace UnityEngine
 			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
 			foreach (Transform child in m_transform)
 				child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			for (Transform t = m_transform; (object)t != null; t = t.parent)
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// Find by name, or by a path "a/b/c" (from a root when it starts with "/"); only active objects, as in Unity.
@@ -320,11 +260,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

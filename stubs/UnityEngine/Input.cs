@@ -4,11 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
-	public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
+	public enum DeviceOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
 	public enum KeyCode
 	{
@@ -24,8 +24,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
 		public int tapCount;
 		public TouchPhase phase;
 	}
@@ -43,9 +41,6 @@ namespace UnityEngine
 		public static DeviceOrientation deviceOrientation = DeviceOrientation.LandscapeLeft;
 		public static bool simulateMouseWithTouches = true;
 		public static bool touchSupported = true;
-		public static bool multiTouchEnabled = true;
-		public static bool secondaryTouchEnabled = false;
-		public static string inputString = string.Empty;
 
 		// A tap at (x, y) in screen points from the top left, as IMGUI counts: down this frame, up the next.
 		public static void QueueTap(float x, float y)
@@ -59,11 +54,6 @@ namespace UnityEngine
 		{
 			s_next.Enqueue(() => { s_down.Add(key); s_held.Add(key); });
 			s_next.Enqueue(() => { s_up.Add(key); s_held.Remove(key); });
-		}
-
-		public static bool HasQueuedInput
-		{
-			get { return s_next.Count > 0; }
 		}
 
 		static void Press(Vector2 p, TouchPhase phase)
@@ -88,21 +78,14 @@ namespace UnityEngine
 		}
 
 		public static int touchCount { get { return s_touches.Count; } }
-		public static int touchCountSecondary { get { return 0; } }
 		public static Touch GetTouch(int index) { return s_touches[index]; }
-		public static Touch GetSecondaryTouch(int index) { throw new IndexOutOfRangeException(); }
-		public static Touch[] touches { get { return s_touches.ToArray(); } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_mouse_held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouse_down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouse_up; }
 
-		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyOf(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyOf(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyOf(name)); }
 
 		public static KeyCode KeyOf(string name)
 		{
@@ -124,7 +107,6 @@ namespace UnityEngine
 			return KeyCode.None;
 		}
 
-		public static bool anyKey { get { return s_held.Count > 0 || s_mouse_held; } }
 		public static bool anyKeyDown { get { return s_down.Count > 0 || s_mouse_down; } }
 
 		public static float GetAxisRaw(string axisName)
@@ -141,10 +123,6 @@ namespace UnityEngine
 		{
 			return GetAxisRaw(axisName);
 		}
-
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
 
 		public static string[] GetJoystickNames()
 		{

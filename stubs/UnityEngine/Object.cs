@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { DontSave = 52, HideAndDontSave = 61 }
 
 	public partial class Object
 	{
@@ -84,11 +84,6 @@ namespace UnityEngine
 				Engine.DestroyNow(obj);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -96,21 +91,6 @@ namespace UnityEngine
 				go = ((Component)target).gameObject;
 			if ((object)go != null)
 				go.transform.root.gameObject.m_keep_on_load = true;
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, position, rotation, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, null, null, parent);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object

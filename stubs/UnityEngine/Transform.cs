@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
 	public partial class Transform : Component, IEnumerable
 	{
@@ -18,11 +18,6 @@ namespace UnityEngine
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
 		}
 
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -73,25 +68,6 @@ namespace UnityEngine
 			return m_children[index];
 		}
 
-		public int GetSiblingIndex()
-		{
-			return (object)m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if ((object)m_parent == null)
-				return;
-			m_parent.m_children.Remove(this);
-			m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_children.ToArray())
-				c.parent = null;
-		}
-
 		public bool IsChildOf(Transform p)
 		{
 			for (Transform t = this; (object)t != null; t = t.m_parent)
@@ -118,11 +94,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-
-		public Transform FindChild(string name)
-		{
-			return Find(name);
 		}
 
 		public IEnumerator GetEnumerator()
@@ -186,11 +157,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return localToWorldMatrix.inverse; }
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
@@ -210,59 +176,14 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 TransformDirection(Vector3 d)
 		{
 			return rotation * d;
 		}
 
-		public Vector3 TransformDirection(float x, float y, float z)
-		{
-			return TransformDirection(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformDirection(Vector3 d)
 		{
 			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 InverseTransformDirection(float x, float y, float z)
-		{
-			return InverseTransformDirection(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return rotation * Vector3.Scale(lossyScale, v);
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += (object)relativeTo == null ? translation : relativeTo.TransformDirection(translation);
 		}
 
 		public void Rotate(Vector3 eulerAngles)
@@ -284,11 +205,6 @@ namespace UnityEngine
 			Rotate(new Vector3(x, y, z), Space.Self);
 		}
 
-		public void Rotate(float x, float y, float z, Space relativeTo)
-		{
-			Rotate(new Vector3(x, y, z), relativeTo);
-		}
-
 		public void Rotate(Vector3 axis, float angle)
 		{
 			Rotate(axis, angle, Space.Self);
@@ -302,13 +218,6 @@ namespace UnityEngine
 				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		public void RotateAround(Vector3 axis, float angle)
 		{
 			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
@@ -317,16 +226,6 @@ namespace UnityEngine
 		public void LookAt(Transform target)
 		{
 			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, Vector3.up);
 		}
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Event (IMGUI; the engine is not here): during the OnGUI pass the current event is a Repaint at the device's pointer.
 namespace UnityEngine
 {
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
+	public enum EventType { ScrollWheel = 6, Repaint = 7 }
 
 	public class Event
 	{

@@ -5,17 +5,8 @@ namespace UnityEngine
 {
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction = 0.6f;
-		public float staticFriction = 0.6f;
-		public float bounciness;
-
 		public PhysicMaterial()
 		{
-		}
-
-		public PhysicMaterial(string name)
-		{
-			this.name = name;
 		}
 	}
 
@@ -35,12 +26,6 @@ namespace UnityEngine
 		public Rigidbody attachedRigidbody
 		{
 			get { return (object)gameObject == null ? null : gameObject.GetComponentInParent<Rigidbody>(); }
-		}
-
-		// The world axis-aligned box around the shape.
-		public Bounds bounds
-		{
-			get { return WorldBounds(); }
 		}
 
 		// This collider alone; a ray starting inside the shape does not hit it, as in Unity.

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+	public enum RigidbodyInterpolation { None = 0, Interpolate = 1 }
 
 	public class Rigidbody : Component
 	{
@@ -32,11 +32,6 @@ namespace UnityEngine
 		{
 			if (!isKinematic)
 				velocity += Change(force, mode);
-		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(new Vector3(x, y, z), mode);
 		}
 
 		// No inertia tensor: a torque turns the body as a force moves it, per unit of mass.
