@@ -30,10 +30,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt value) { return value.ToInt(); }
 		public static ObscuredInt operator ++(ObscuredInt a) { return new ObscuredInt(a.ToInt() + 1); }
-		public static ObscuredInt operator --(ObscuredInt a) { return new ObscuredInt(a.ToInt() - 1); }
 
 		public override string ToString() { return ToInt().ToString(); }
-		public string ToString(string format) { return ToInt().ToString(format); }
 		public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }
 		public bool Equals(ObscuredInt other) { return ToInt() == other.ToInt(); }
 		public override int GetHashCode() { return ToInt().GetHashCode(); }
@@ -52,11 +50,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			m_hidden = BitConverter.SingleToInt32Bits(value) ^ m_key;
 		}
 
-		public static void SetNewCryptoKey(int newKey)
-		{
-			s_crypto_key = newKey;
-		}
-
 		float Value
 		{
 			get { return BitConverter.Int32BitsToSingle(m_hidden ^ m_key); }
@@ -64,11 +57,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
 		public static implicit operator float(ObscuredFloat value) { return value.Value; }
-		public static ObscuredFloat operator ++(ObscuredFloat a) { return new ObscuredFloat(a.Value + 1f); }
-		public static ObscuredFloat operator --(ObscuredFloat a) { return new ObscuredFloat(a.Value - 1f); }
 
 		public override string ToString() { return Value.ToString(); }
-		public string ToString(string format) { return Value.ToString(format); }
 		public override bool Equals(object obj) { return obj is ObscuredFloat && Equals((ObscuredFloat)obj); }
 		public bool Equals(ObscuredFloat other) { return Value.Equals(other.Value); }
 		public override int GetHashCode() { return Value.GetHashCode(); }
@@ -99,8 +89,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
 		public static implicit operator long(ObscuredLong value) { return value.Value; }
-		public static ObscuredLong operator ++(ObscuredLong a) { return new ObscuredLong(a.Value + 1); }
-		public static ObscuredLong operator --(ObscuredLong a) { return new ObscuredLong(a.Value - 1); }
 
 		public override string ToString() { return Value.ToString(); }
 		public override bool Equals(object obj) { return obj is ObscuredLong && Equals((ObscuredLong)obj); }

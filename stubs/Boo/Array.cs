@@ -56,11 +56,6 @@ namespace UnityScript.Lang
 			return m_items.Count;
 		}
 
-		public int Push(object value)
-		{
-			return push(value);
-		}
-
 		// Inserts at the front and returns the new length.
 		public int Unshift(object value)
 		{
@@ -78,28 +73,6 @@ namespace UnityScript.Lang
 			object last = m_items[m_items.Count - 1];
 			m_items.RemoveAt(m_items.Count - 1);
 			return last;
-		}
-
-		// Removes and returns the first element (null when empty).
-		public object Shift()
-		{
-			if (m_items.Count == 0)
-			{
-				return null;
-			}
-			object first = m_items[0];
-			m_items.RemoveAt(0);
-			return first;
-		}
-
-		public void RemoveAt(int index)
-		{
-			m_items.RemoveAt(index);
-		}
-
-		public void Clear()
-		{
-			m_items.Clear();
 		}
 
 		// A typed built-in array of the elements, each converted to the element type.

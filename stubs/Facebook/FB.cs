@@ -33,12 +33,6 @@ public sealed class FBResult
 public static class FB
 {
 	const string c_not_logged_in = "Facebook is not available: not logged in";
-	static bool s_initialized;
-
-	public static bool IsInitialized
-	{
-		get { return s_initialized; }
-	}
 
 	public static bool IsLoggedIn
 	{
@@ -62,7 +56,6 @@ public static class FB
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity, string authResponse)
 	{
-		s_initialized = true;
 		if (onInitComplete != null)
 			onInitComplete();
 	}

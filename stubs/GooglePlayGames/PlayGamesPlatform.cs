@@ -63,7 +63,6 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : SignedOutPlatform
 	{
 		static PlayGamesPlatform s_instance;
-		static PlayGamesClientConfiguration s_configuration;
 
 		public static bool DebugLogEnabled;
 
@@ -83,7 +82,6 @@ namespace GooglePlayGames
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
-			s_configuration = configuration;
 		}
 
 		public static PlayGamesPlatform Activate()

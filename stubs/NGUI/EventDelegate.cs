@@ -57,15 +57,6 @@ public class EventDelegate
 		return true;
 	}
 
-	bool Matches(Callback call)
-	{
-		if (call == null)
-			return false;
-		if (m_callback != null)
-			return m_callback.Equals(call);
-		return ReferenceEquals(call.Target, target) && call.Method.Name == methodName;
-	}
-
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null)
@@ -86,50 +77,9 @@ public class EventDelegate
 		}
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		return Add(list, callback, false);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		if (list == null)
-			return null;
-		foreach (EventDelegate d in list)
-			if (d != null && d.Matches(callback))
-				return d;
-		EventDelegate del = new EventDelegate(callback);
-		del.oneShot = oneShot;
-		list.Add(del);
-		return del;
-	}
-
 	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
 		if (list != null && ev != null && !list.Contains(ev))
 			list.Add(ev);
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null)
-			return null;
-		list.Clear();
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null)
-			return false;
-		for (int i = 0; i < list.Count; i++)
-			if (list[i] != null && list[i].Matches(callback))
-			{
-				list.RemoveAt(i);
-				return true;
-			}
-		return false;
 	}
 }

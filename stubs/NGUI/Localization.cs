@@ -6,17 +6,10 @@ using UnityEngine;
 public static class Localization
 {
 	static readonly Dictionary<string, string> s_texts = new Dictionary<string, string>();
-	static string s_language = string.Empty;
-
-	public static string language
-	{
-		get { return s_language; }
-	}
 
 	public static bool LoadAndSelect(string value)
 	{
 		s_texts.Clear();
-		s_language = value ?? string.Empty;
 		TextAsset asset = string.IsNullOrEmpty(value) ? null : Resources.Load(value, typeof(TextAsset)) as TextAsset;
 		if (asset == null || string.IsNullOrEmpty(asset.text))
 			return false;

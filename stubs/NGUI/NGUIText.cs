@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum Alignment { Automatic, Center, Right }
 
 	static readonly Regex s_tags = new Regex(@"\[(?:[0-9A-Fa-f]{6}|[0-9A-Fa-f]{8}|-|/?[bisuBISU]|/?sub|/?sup|/?url(?:=[^\]]*)?)\]");
 

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's TweenAlpha, TweenColor, TweenPosition and UIPlayTween (NGUI is not here): tweens of a widget's or
-// panel's alpha, a widget's color and a transform's local position; UIPlayTween plays the tweens of a target.
+// Stand-in for NGUI's TweenAlpha, TweenColor and UIPlayTween (NGUI is not here): tweens of a widget's or panel's alpha and
+// a widget's color; UIPlayTween plays the tweens of a target.
 using UnityEngine;
 
 public class TweenAlpha : UITweener
@@ -72,23 +72,6 @@ public class TweenColor : UITweener
 			comp.enabled = false;
 		}
 		return comp;
-	}
-}
-
-public class TweenPosition : UITweener
-{
-	public Vector3 from;
-	public Vector3 to;
-
-	public Vector3 value
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		value = Vector3.Lerp(from, to, factor);
 	}
 }
 

@@ -10,19 +10,14 @@ public class UICamera : MonoBehaviour
 
 	public static UICamera current;
 	public static int currentTouchID = noTouch;
-	public static GameObject hoveredObject;
 	static GameObject s_selected;
-	static bool s_selected_blinking;
 
 	public static GameObject selectedObject
 	{
 		get { return s_selected; }
 		set
 		{
-			if (s_selected == value)
-				return;
 			s_selected = value;
-			s_selected_blinking = value != null && value.GetComponent<UIButton>() != null;
 		}
 	}
 
@@ -32,15 +27,8 @@ public class UICamera : MonoBehaviour
 		set { selectedObject = value; }
 	}
 
-	// Whether the selected button is still blinking to show it is selected.
-	public static bool selectedButtonBlinking
-	{
-		get { return s_selected_blinking && s_selected != null; }
-	}
-
 	public static void UnBlinkSelectedButton()
 	{
-		s_selected_blinking = false;
 	}
 
 	// A tap on go: nothing when it is inactive or has a disabled UIButton; else true, after its scripts got OnClick.
@@ -55,7 +43,6 @@ public class UICamera : MonoBehaviour
 		int prevTouch = currentTouchID;
 		current = FindObjectOfType<UICamera>();
 		currentTouchID = -1;
-		hoveredObject = go;
 		selectedObject = go;
 		try
 		{

@@ -6,20 +6,12 @@ public class UIPanel : UIRect
 	[SerializeField]
 	float m_alpha = 1f;
 	[SerializeField]
-	int m_depth;
-	[SerializeField]
 	Vector2 m_clip_offset;
 
 	public override float alpha
 	{
 		get { return m_alpha; }
 		set { m_alpha = Mathf.Clamp01(value); }
-	}
-
-	public int depth
-	{
-		get { return m_depth; }
-		set { m_depth = value; }
 	}
 
 	public Vector2 clipOffset

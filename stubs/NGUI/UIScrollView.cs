@@ -61,28 +61,6 @@ public class UICenterOnChild : MonoBehaviour
 		get { return m_centered; }
 	}
 
-	// Centres on the active child nearest to the panel's centre.
-	public void Recenter()
-	{
-		UIScrollView sv = GetComponentInParent<UIScrollView>();
-		Vector3 center = Center(sv);
-		Transform best = null;
-		float bestDist = float.MaxValue;
-		foreach (Transform t in transform)
-		{
-			if (!t.gameObject.activeInHierarchy)
-				continue;
-			float d = (t.position - center).sqrMagnitude;
-			if (d < bestDist)
-			{
-				bestDist = d;
-				best = t;
-			}
-		}
-		if ((object)best != null)
-			CenterOn(best);
-	}
-
 	public void CenterOn(Transform target)
 	{
 		if (target == null)

@@ -1,10 +1,8 @@
-// Stand-in for NGUI's UISprite and UIAtlas (NGUI is not here): a widget showing one named sprite of an atlas; an atlas holds its sprite names.
-using System.Collections.Generic;
+// Stand-in for NGUI's UISprite and UIAtlas (NGUI is not here): a widget showing one named sprite of an atlas.
 using UnityEngine;
 
 public class UIAtlas : MonoBehaviour
 {
-	public List<string> spriteNames = new List<string>();
 }
 
 public class UISprite : UIWidget

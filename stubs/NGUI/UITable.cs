@@ -6,8 +6,8 @@ using UnityEngine;
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	public enum Direction { Down }
+	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
 	public const float plainRowHeight = 100f;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Center }
 
 	[SerializeField]
 	Color m_color = Color.white;
@@ -70,11 +70,6 @@ public class UIWidget : UIRect
 	{
 		get { return m_depth; }
 		set { m_depth = value; }
-	}
-
-	public Vector2 localSize
-	{
-		get { return new Vector2(m_width, m_height); }
 	}
 
 	internal Vector2 pivotOffset

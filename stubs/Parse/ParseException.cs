@@ -7,13 +7,8 @@ namespace Parse
 	{
 		public enum ErrorCode
 		{
-			OtherCause = -1,
 			ConnectionFailed = 100,
 			ObjectNotFound = 101,
-			InvalidQuery = 102,
-			InvalidClassName = 103,
-			MissingObjectId = 104,
-			InvalidKeyName = 105,
 			IncorrectType = 111,
 			ScriptFailed = 141
 		}

@@ -25,11 +25,6 @@ namespace Parse
 			ClassName = className;
 		}
 
-		public static ParseObject Create(string className)
-		{
-			return new ParseObject(className);
-		}
-
 		/// <summary>A pointer to the row className/objectId; setting keys and saving it updates only those keys.</summary>
 		public static ParseObject CreateWithoutData(string className, string objectId)
 		{
@@ -65,14 +60,6 @@ namespace Parse
 			}
 		}
 
-		public T Get<T>(string key)
-		{
-			T result;
-			if (!TryConvert(this[key], out result))
-				throw new InvalidCastException("Key '" + key + "' does not hold a " + typeof(T).Name + ".");
-			return result;
-		}
-
 		public bool TryGetValue<T>(string key, out T result)
 		{
 			object value;
@@ -101,11 +88,6 @@ namespace Parse
 				}
 			}
 			return false;
-		}
-
-		public bool ContainsKey(string key)
-		{
-			return m_data.ContainsKey(key);
 		}
 
 		public ICollection<string> Keys {
@@ -154,7 +136,7 @@ namespace Parse
 			}
 			row.UpdatedAt = now;
 			ParseStore.Write();
-			Load(row, null);
+			Load(row);
 		}
 
 		private static void SaveNewPointers(object value)
@@ -183,8 +165,8 @@ namespace Parse
 			});
 		}
 
-		/// <summary>Takes the row's values; keys named in includes (dotted paths allowed) get their pointers resolved to full objects.</summary>
-		internal void Load(ParseRow row, List<string> includes)
+		/// <summary>Takes the row's values.</summary>
+		internal void Load(ParseRow row)
 		{
 			ObjectId = row.ObjectId;
 			CreatedAt = row.CreatedAt;
@@ -194,33 +176,6 @@ namespace Parse
 				m_data[field.Key] = ParseValues.ToClient(field.Value);
 			m_changed.Clear();
 			m_removed.Clear();
-			if (includes == null)
-				return;
-			foreach (string path in includes) {
-				int dot = path.IndexOf('.');
-				string key = dot < 0 ? path : path.Substring(0, dot);
-				List<string> rest = dot < 0 ? null : new List<string> { path.Substring(dot + 1) };
-				object value;
-				if (m_data.TryGetValue(key, out value))
-					m_data[key] = Resolve(value, rest);
-			}
-		}
-
-		private static object Resolve(object value, List<string> includes)
-		{
-			if (value is ParseObject pointer) {
-				ParseRow target = ParseStore.Find(pointer.ClassName, pointer.ObjectId);
-				if (target == null)
-					return value;
-				ParseObject full = new ParseObject(target.ClassName);
-				full.Load(target, includes);
-				return full;
-			}
-			if (value is List<object> list) {
-				for (int i = 0; i < list.Count; i++)
-					list[i] = Resolve(list[i], includes);
-			}
-			return value;
 		}
 
 		public IEnumerator<KeyValuePair<string, object>> GetEnumerator()

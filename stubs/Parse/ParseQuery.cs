@@ -15,23 +15,21 @@ namespace Parse
 		private readonly string m_className;
 		private readonly List<Func<ParseRow, bool>> m_where;
 		private readonly List<KeyValuePair<string, bool>> m_order; // key, descending
-		private readonly List<string> m_include;
 		private readonly int? m_limit;
 		private readonly int m_skip;
 
 		public ParseQuery(string className)
-			: this(className, new List<Func<ParseRow, bool>>(), new List<KeyValuePair<string, bool>>(), new List<string>(), null, 0)
+			: this(className, new List<Func<ParseRow, bool>>(), new List<KeyValuePair<string, bool>>(), null, 0)
 		{
 			if (string.IsNullOrEmpty(className))
 				throw new ArgumentException("A ParseQuery needs a class name.");
 		}
 
-		private ParseQuery(string className, List<Func<ParseRow, bool>> where, List<KeyValuePair<string, bool>> order, List<string> include, int? limit, int skip)
+		private ParseQuery(string className, List<Func<ParseRow, bool>> where, List<KeyValuePair<string, bool>> order, int? limit, int skip)
 		{
 			m_className = className;
 			m_where = where;
 			m_order = order;
-			m_include = include;
 			m_limit = limit;
 			m_skip = skip;
 		}
@@ -44,12 +42,12 @@ namespace Parse
 		{
 			List<Func<ParseRow, bool>> where = new List<Func<ParseRow, bool>>(m_where);
 			where.Add(constraint);
-			return new ParseQuery<T>(m_className, where, m_order, m_include, m_limit, m_skip);
+			return new ParseQuery<T>(m_className, where, m_order, m_limit, m_skip);
 		}
 
 		private ParseQuery<T> With(List<KeyValuePair<string, bool>> order)
 		{
-			return new ParseQuery<T>(m_className, m_where, order, m_include, m_limit, m_skip);
+			return new ParseQuery<T>(m_className, m_where, order, m_limit, m_skip);
 		}
 
 		private static bool MatchesValue(object field, object value)
@@ -100,11 +98,6 @@ namespace Parse
 			return Compare(key, value, c => c > 0);
 		}
 
-		public ParseQuery<T> WhereGreaterThanOrEqualTo(string key, object value)
-		{
-			return Compare(key, value, c => c >= 0);
-		}
-
 		public ParseQuery<T> WhereLessThan(string key, object value)
 		{
 			return Compare(key, value, c => c < 0);
@@ -135,29 +128,9 @@ namespace Parse
 			});
 		}
 
-		public ParseQuery<T> WhereContainsAll<TIn>(string key, IEnumerable<TIn> values)
-		{
-			List<object> list = values.Cast<object>().ToList();
-			ParseValues.Check(list);
-			return With(row => {
-				IList field = Get(row, key) as IList;
-				return field != null && list.All(v => field.Cast<object>().Any(item => ParseValues.Equal(item, v)));
-			});
-		}
-
 		public ParseQuery<T> WhereExists(string key)
 		{
 			return With(row => Get(row, key) != null);
-		}
-
-		public ParseQuery<T> WhereDoesNotExist(string key)
-		{
-			return With(row => Get(row, key) == null);
-		}
-
-		public ParseQuery<T> WhereStartsWith(string key, string prefix)
-		{
-			return With(row => Get(row, key) is string s && s.StartsWith(prefix, StringComparison.Ordinal));
 		}
 
 		/// <summary>Rows whose key equals the keyInQuery value of a row the other query finds.</summary>
@@ -195,37 +168,15 @@ namespace Parse
 			return With(new List<KeyValuePair<string, bool>> { new KeyValuePair<string, bool>(key, true) });
 		}
 
-		public ParseQuery<T> ThenBy(string key)
-		{
-			List<KeyValuePair<string, bool>> order = new List<KeyValuePair<string, bool>>(m_order);
-			order.Add(new KeyValuePair<string, bool>(key, false));
-			return With(order);
-		}
-
-		public ParseQuery<T> ThenByDescending(string key)
-		{
-			List<KeyValuePair<string, bool>> order = new List<KeyValuePair<string, bool>>(m_order);
-			order.Add(new KeyValuePair<string, bool>(key, true));
-			return With(order);
-		}
-
 		/// <summary>At most count rows (the server's default is 100, its most 1000).</summary>
 		public ParseQuery<T> Limit(int count)
 		{
-			return new ParseQuery<T>(m_className, m_where, m_order, m_include, count, m_skip);
+			return new ParseQuery<T>(m_className, m_where, m_order, count, m_skip);
 		}
 
 		public ParseQuery<T> Skip(int count)
 		{
-			return new ParseQuery<T>(m_className, m_where, m_order, m_include, m_limit, count);
-		}
-
-		/// <summary>Pointers under key (dotted paths allowed) come back as full objects.</summary>
-		public ParseQuery<T> Include(string key)
-		{
-			List<string> include = new List<string>(m_include);
-			include.Add(key);
-			return new ParseQuery<T>(m_className, m_where, m_order, include, m_limit, m_skip);
+			return new ParseQuery<T>(m_className, m_where, m_order, m_limit, count);
 		}
 
 		/// <summary>A query whose rows match this query's own constraints and any one of the given queries.</summary>
@@ -284,7 +235,7 @@ namespace Parse
 			List<T> result = new List<T>();
 			foreach (ParseRow row in rows) {
 				ParseObject po = new ParseObject(row.ClassName);
-				po.Load(row, m_include);
+				po.Load(row);
 				result.Add((T)po);
 			}
 			return result;
@@ -319,17 +270,6 @@ namespace Parse
 		public Task<int> CountAsync()
 		{
 			return ParseStore.Run(() => ParseStore.Rows(m_className).Count(Matches));
-		}
-
-		/// <summary>The row with this objectId that matches the query; the task faults with ObjectNotFound when there is none.</summary>
-		public Task<T> GetAsync(string objectId)
-		{
-			return ParseStore.Run(() => {
-				ParseRow row = ParseStore.Find(m_className, objectId);
-				if (row == null || !Matches(row))
-					throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "No " + m_className + " row with objectId " + objectId + ".");
-				return Objects(new List<ParseRow> { row })[0];
-			});
 		}
 	}
 

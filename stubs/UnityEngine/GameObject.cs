@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.GameObject (the engine is not here): components, activation, tags, layers, Find and messages.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

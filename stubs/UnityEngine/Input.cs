@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -59,7 +58,7 @@ namespace UnityEngine
 		static void Press(Vector2 p, TouchPhase phase)
 		{
 			mousePosition = new Vector3(p.x, p.y, 0f);
-			s_touches.Add(new Touch { fingerId = 0, position = p, phase = phase, tapCount = 1 });
+			s_touches.Add(new Touch { fingerId = 0, position = p, phase = phase });
 		}
 
 		internal static void BeginFrame()
@@ -155,14 +154,12 @@ namespace UnityEngine
 		}
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
 		public static int sleepTimeout;
-		public static bool fullScreen = true;
 		public static bool showCursor = true;
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 

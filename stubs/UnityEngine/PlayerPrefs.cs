@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.PlayerPrefs (the engine is not here): keys really kept, in a file under the player's data folder.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

@@ -1,13 +1,11 @@
 // Stand-in for UnityEngine's AudioSource, AudioClip and AudioListener (the engine is not here): a playing flag and a position that advances with real time; nothing is heard.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
 		int m_samples;
-		int m_channels = 1;
 		int m_frequency = 44100;
 
 		AudioClip()
@@ -19,7 +17,6 @@ namespace UnityEngine
 			AudioClip c = new AudioClip();
 			c.name = name;
 			c.m_samples = Math.Max(0, lengthSamples);
-			c.m_channels = Math.Max(1, channels);
 			c.m_frequency = Math.Max(1, frequency);
 			return c;
 		}

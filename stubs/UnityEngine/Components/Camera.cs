@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine.Camera (the engine is not here): its settings and real projection math from its transform and the screen size; nothing is rendered.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
@@ -21,8 +18,6 @@ namespace UnityEngine
 		Matrix4x4 m_projection;
 		bool m_has_world_to_camera;
 		Matrix4x4 m_world_to_camera;
-		Shader m_replacement;
-		string m_replacement_tag;
 
 		// The first enabled camera on an active object tagged "MainCamera".
 		public static Camera main
@@ -189,8 +184,6 @@ namespace UnityEngine
 
 		public void SetReplacementShader(Shader shader, string replacementTag)
 		{
-			m_replacement = shader;
-			m_replacement_tag = replacementTag;
 		}
 	}
 }

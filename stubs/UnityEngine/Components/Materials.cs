@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Shader, Material and MaterialPropertyBlock (the engine is not here): values kept in dictionaries, nothing is drawn.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 velocity;
 		public float energy;
-		public float startEnergy;
 		public float size;
 		public float rotation;
 		public float angularVelocity;
@@ -128,7 +127,7 @@ namespace UnityEngine
 				Particle p = new Particle();
 				p.position = useWorldSpace ? t.position : Vector3.zero;
 				p.velocity = useWorldSpace ? vel : t.InverseTransformDirection(vel);
-				p.energy = p.startEnergy = Random.Range(minEnergy, maxEnergy);
+				p.energy = Random.Range(minEnergy, maxEnergy);
 				p.size = Random.Range(minSize, maxSize);
 				p.rotation = rndRotation ? Random.Range(0f, 360f) : 0f;
 				p.angularVelocity = angularVelocity + Random.Range(-1f, 1f) * rndAngularVelocity;
@@ -148,7 +147,7 @@ namespace UnityEngine
 			p.position = pos;
 			p.velocity = velocity;
 			p.size = size;
-			p.energy = p.startEnergy = energy;
+			p.energy = energy;
 			p.color = color;
 			p.rotation = rotation;
 			p.angularVelocity = angularVelocity;

@@ -2,7 +2,6 @@
 // (the engine is not here): settings are kept, the machine's own values are answered, drawing does nothing, and the
 // Android Java bridge fails as on a device without a Java VM.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 

@@ -33,9 +33,6 @@ namespace UnityEngine
 	{
 		Color[] m_pixels;
 		object m_pixels_owner;
-		TextureFormat m_format;
-		bool m_mipmap;
-		byte[] m_image;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
 		{
@@ -45,8 +42,6 @@ namespace UnityEngine
 		{
 			m_width = Math.Max(0, width);
 			m_height = Math.Max(0, height);
-			m_format = format;
-			m_mipmap = mipmap;
 			m_pixels = new Color[m_width * m_height];
 			m_pixels_owner = this;
 		}
@@ -110,10 +105,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Image files are not decoded: the bytes are kept. Bytes made by EncodeToPNG/EncodeToJPG are read back into pixels.
+		// Image files are not decoded. Bytes made by EncodeToPNG/EncodeToJPG are read back into pixels.
 		public bool LoadImage(byte[] data)
 		{
-			m_image = data;
 			if (data == null || data.Length < 12 || data[0] != 'T' || data[1] != 'E' || data[2] != 'X' || data[3] != '1')
 				return data != null && data.Length > 0;
 			int w = BitConverter.ToInt32(data, 4), h = BitConverter.ToInt32(data, 8);

@@ -13,11 +13,9 @@ namespace UnityEngine
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		// The device's hosts file: a host the code names, pointed at another address ("http://127.0.0.1:8080") by the start.
 		public static readonly Dictionary<string, string> s_hosts = new Dictionary<string, string>();
-		readonly string m_url;
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		Dictionary<string, string> m_headers = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null)
 		{
@@ -25,7 +23,6 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			m_url = url;
 			Uri uri;
 			string to;
 			if (Application.internetReachability == NetworkReachability.NotReachable)
@@ -53,13 +50,6 @@ namespace UnityEngine
 				using (HttpResponseMessage resp = await s_client.SendAsync(req).ConfigureAwait(false))
 				{
 					byte[] body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					Dictionary<string, string> hs = new Dictionary<string, string>();
-					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers)
-						hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers)
-						hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					hs["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-					m_headers = hs;
 					m_bytes = body;
 					if ((int)resp.StatusCode >= 400)
 						m_error = (int)resp.StatusCode + " " + resp.ReasonPhrase;

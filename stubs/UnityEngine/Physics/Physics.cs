@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Physics and RaycastHit (the engine is not here): no solver; the queries answer from the colliders in
 // the level, and each fixed step moves free rigidbodies and sends the trigger messages. Called members only.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
