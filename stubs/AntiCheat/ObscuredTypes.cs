@@ -64,68 +64,20 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override int GetHashCode() { return Value.GetHashCode(); }
 	}
 
-	[Serializable]
-	public struct ObscuredLong : IEquatable<ObscuredLong>
+	// Only its key is set: no value of it is kept.
+	public struct ObscuredLong
 	{
-		static long s_crypto_key = 444442L;
-		long m_hidden;
-		long m_key;
-
-		ObscuredLong(long value)
-		{
-			m_key = s_crypto_key;
-			m_hidden = value ^ m_key;
-		}
-
 		public static void SetNewCryptoKey(long newKey)
 		{
-			s_crypto_key = newKey;
 		}
-
-		long Value
-		{
-			get { return m_hidden ^ m_key; }
-		}
-
-		public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
-		public static implicit operator long(ObscuredLong value) { return value.Value; }
-
-		public override string ToString() { return Value.ToString(); }
-		public override bool Equals(object obj) { return obj is ObscuredLong && Equals((ObscuredLong)obj); }
-		public bool Equals(ObscuredLong other) { return Value == other.Value; }
-		public override int GetHashCode() { return Value.GetHashCode(); }
 	}
 
-	[Serializable]
-	public struct ObscuredBool : IEquatable<ObscuredBool>
+	// Only its key is set: no value of it is kept.
+	public struct ObscuredBool
 	{
-		static byte s_crypto_key = 215;
-		byte m_hidden;
-		byte m_key;
-
-		ObscuredBool(bool value)
-		{
-			m_key = s_crypto_key;
-			m_hidden = (byte)((value ? 1 : 0) ^ m_key);
-		}
-
 		public static void SetNewCryptoKey(byte newKey)
 		{
-			s_crypto_key = newKey;
 		}
-
-		bool Value
-		{
-			get { return (m_hidden ^ m_key) != 0; }
-		}
-
-		public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
-		public static implicit operator bool(ObscuredBool value) { return value.Value; }
-
-		public override string ToString() { return Value.ToString(); }
-		public override bool Equals(object obj) { return obj is ObscuredBool && Equals((ObscuredBool)obj); }
-		public bool Equals(ObscuredBool other) { return Value == other.Value; }
-		public override int GetHashCode() { return Value.GetHashCode(); }
 	}
 
 	[Serializable]

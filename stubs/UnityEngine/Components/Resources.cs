@@ -9,10 +9,6 @@ namespace UnityEngine
 	{
 		string m_text = string.Empty;
 
-		public TextAsset()
-		{
-		}
-
 		public string text { get { return m_text; } }
 
 		public override string ToString()

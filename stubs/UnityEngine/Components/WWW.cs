@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWW : CustomYield, IDisposable
+	public sealed class WWW : CustomYield
 	{
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		// The device's hosts file: a host the code names, pointed at another address ("http://127.0.0.1:8080") by the start.
@@ -77,10 +77,6 @@ namespace UnityEngine
 		{
 			if (tex != null && isDone && m_bytes.Length > 0)
 				tex.LoadImage(m_bytes);
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
 	public class PhysicMaterial : Object
 	{
-		public PhysicMaterial()
-		{
-		}
 	}
 
 	// A collider is a shape in world space: its bounds, a ray test and a sphere test, answered from its transform.
