@@ -16,7 +16,6 @@ public static class SunshineMath
 	public struct ShadowCameraTemporalData
 	{
 		public float radius;
-		public Vector3 origin;
 	}
 
 	// The smallest sphere centred on the view axis that holds the frustum slice between nearClip and farClip.
@@ -88,6 +87,5 @@ public static class SunshineMath
 		shadowCamera.transform.position = origin - dir * back;
 
 		temporalData.radius = radius;
-		temporalData.origin = origin;
 	}
 }

@@ -59,8 +59,7 @@ namespace UnityEngine
 			contentColor = Color.white;
 			enabled = true;
 			matrix = Matrix4x4.identity;
-			Vector2 mouse = Input.s_gui_tap ?? new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			Event.current = new Event { type = EventType.Repaint, mousePosition = mouse };
+			Event.current = new Event { type = EventType.Repaint };
 		}
 
 		internal static void EndFrame()

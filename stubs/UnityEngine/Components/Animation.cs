@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float time;
 		public string functionName;
 		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
-		public AnimationState animationState;
 	}
 
 	public sealed class AnimationClip : Object
@@ -199,10 +198,7 @@ namespace UnityEngine
 				else
 					hit = e.time > from && e.time <= to || (from == 0f && e.time == 0f && to > 0f);
 				if (hit)
-				{
-					e.animationState = this;
 					m_animation.gameObject.SendMessage(e.functionName, e, e.messageOptions);
-				}
 			}
 		}
 

@@ -5,15 +5,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	// A blank placeholder: no text.
 	public class TextAsset : Object
 	{
-		string m_text = string.Empty;
-
-		public string text { get { return m_text; } }
+		public string text { get { return string.Empty; } }
 
 		public override string ToString()
 		{
-			return m_text;
+			return text;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Event (IMGUI; the engine is not here): during the OnGUI pass the current event is a Repaint at the device's pointer.
+// Stand-in for UnityEngine's Event (IMGUI; the engine is not here): during the OnGUI pass the current event is a Repaint.
 namespace UnityEngine
 {
 	public enum EventType { ScrollWheel = 6, Repaint = 7 }
@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Event
 	{
 		public EventType type;
-		public Vector2 mousePosition;
 		public Vector2 delta;
 
 		// Set for the OnGUI pass only; null outside it, as in Unity.

@@ -6,7 +6,7 @@ namespace UnityEngine
 	[Serializable]
 	public struct LayerMask
 	{
-		// Unity's builtin layers 0..7; the host may name the user layers 8..31 with SetLayerName.
+		// Unity's builtin layers 0..7; the user layers 8..31 have no name.
 		static readonly string[] s_names = CreateNames();
 
 		static string[] CreateNames()
