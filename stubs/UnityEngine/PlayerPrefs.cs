@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.PlayerPrefs (the engine is not here): keys really kept, in a file under the player's data folder.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -7,13 +6,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error)
-		{
-		}
-	}
-
 	public sealed class PlayerPrefs
 	{
 		static Dictionary<string, string> s_values;
@@ -91,12 +83,6 @@ namespace UnityEngine
 		{
 			if (Values.Remove(key))
 				Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
 		}
 
 		public static void Save()
