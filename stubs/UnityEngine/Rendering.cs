@@ -12,9 +12,9 @@ namespace UnityEngine
 	{
 		static void Render()
 		{
-			ParticleCollisions();
 			List<Camera> cameras = new List<Camera>();
 			List<Renderer> renderers = new List<Renderer>();
+			List<ParticleEmitter> emitters = new List<ParticleEmitter>();
 			foreach (GameObject go in AllGameObjects())
 				if (go.activeInHierarchy)
 					foreach (Component c in go.m_components)
@@ -23,7 +23,10 @@ namespace UnityEngine
 							cameras.Add((Camera)c);
 						else if (c is Renderer && Takes(go, "OnWillRenderObject"))
 							renderers.Add((Renderer)c);
+						else if (c is ParticleEmitter && ((ParticleEmitter)c).enabled && Takes(go, "OnParticleCollision"))
+							emitters.Add((ParticleEmitter)c);
 					}
+			ParticleCollisions(emitters);
 			foreach (Camera cam in cameras.OrderBy(c => c.depth))
 			{
 				if (cam.m_destroyed || !cam.enabled || !cam.gameObject.activeInHierarchy)
@@ -88,20 +91,24 @@ namespace UnityEngine
 		// A legacy emitter whose object takes OnParticleCollision (its collision messages are on) sends it for each collider
 		// outside its own hierarchy that one of its particles touches, and that collider's object gets it back with the
 		// emitter's object.
-		static void ParticleCollisions()
+		static void ParticleCollisions(List<ParticleEmitter> emitters)
 		{
-			foreach (GameObject go in AllGameObjects())
+			if (emitters.Count == 0)
+				return;
+			List<Collider> colliders = Physics.LiveColliders(Physics.AllLayers);
+			foreach (ParticleEmitter emitter in emitters)
 			{
-				ParticleEmitter emitter = go.activeInHierarchy ? go.GetComponent<ParticleEmitter>() : null;
-				if ((object)emitter == null || !emitter.enabled || !Takes(go, "OnParticleCollision"))
+				// An earlier emitter's hit may have ended this one, or the collider it would touch.
+				GameObject go = emitter.gameObject;
+				if (emitter.m_destroyed || !emitter.enabled || !go.activeInHierarchy)
 					continue;
 				Transform root = go.transform.root;
+				List<Collider> others = colliders.FindAll(c => c.IsLive() && !c.transform.IsChildOf(root));
 				List<GameObject> hit = new List<GameObject>();
-				List<Collider> colliders = Physics.LiveColliders(~0).FindAll(c => !c.transform.IsChildOf(root));
 				foreach (Particle p in emitter.particles)
 				{
 					Vector3 pos = emitter.useWorldSpace ? p.position : go.transform.TransformPoint(p.position);
-					foreach (Collider c in colliders)
+					foreach (Collider c in others)
 						if (!hit.Contains(c.gameObject) && c.OverlapsSphere(pos, p.size * 0.5f))
 							hit.Add(c.gameObject);
 				}
