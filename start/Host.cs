@@ -10,11 +10,15 @@ using UnityEngine;
 
 public static class Host
 {
+	public const string PACKAGE_NAME = "example.game_studio.planeshooter";
+
 	public static void Boot(string dataFolder, string serverFolder)
 	{
 		Engine.Reset();
 		// The device is an Android phone, as the build is (PlatformUtils.IsAndroid): touches steer the plane.
 		Application.platform = RuntimePlatform.Android;
+		// The app's package name, as its activity answers it (a name of this project's own).
+		AndroidJavaObject.s_package_name = PACKAGE_NAME;
 		Directory.CreateDirectory(dataFolder);
 		Application.persistentDataPath = Path.GetFullPath(dataFolder);
 		Parse.ParseClient.ServerFolder = Path.GetFullPath(serverFolder ?? Path.Combine(dataFolder, "..", "server"));
@@ -23,6 +27,9 @@ public static class Host
 		Engine.LoadLevelNow(0);
 	}
 
+	// The requests the responder has answered, by path and query ("/www.google-analytics.com/collect?..."), the game's
+	// analytics hits among them.
+	public static readonly List<string> s_requests = new List<string>();
 	static HttpListener s_net;
 	static string s_address;
 	static string s_location;
@@ -70,6 +77,8 @@ public static class Host
 	{
 		HttpListenerContext ctx = s_net.EndGetContext(ar);
 		s_net.BeginGetContext(Answer, null);
+		lock (s_requests)
+			s_requests.Add(ctx.Request.RawUrl);
 		byte[] body = Encoding.ASCII.GetBytes(ctx.Request.Url.AbsolutePath.StartsWith("/" + GeoPlugin.Name + "/") ? s_location : "ok");
 		ctx.Response.OutputStream.Write(body, 0, body.Length);
 		ctx.Response.Close();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's static services (QualitySettings, SystemInfo, Graphics, Gizmos, Profiler, Handheld, the Android bridge...)
 // (the engine is not here): settings are kept, the machine's own values are answered, drawing does nothing, and the
-// Android Java bridge fails as on a device without a Java VM.
+// Android Java bridge has the app's activity, which answers the app's package name; any other Java call answers nothing.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -148,16 +148,18 @@ namespace UnityEngine
 		}
 	}
 
-	// The Java bridge of an Android build: this device has no Java VM, so no Java class or object can be reached and
-	// making one fails, as it does on a device without the VM.
+	// The Java bridge of an Android build: UnityPlayer's currentActivity is the app's activity, whose getPackageName answers
+	// the app's package name (set by the start); any other class, field or call the stand-in has nothing for answers
+	// nothing (null, 0, false).
 	public class AndroidJavaObject : IDisposable
 	{
+		public static string s_package_name;
+		const string ACTIVITY = "com.unity3d.player.UnityPlayerActivity";
 		readonly string m_class;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			m_class = className;
-			throw new Exception("JNI: no Java VM on this device to find " + className);
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -166,6 +168,8 @@ namespace UnityEngine
 
 		public T Call<T>(string methodName, params object[] args)
 		{
+			if (m_class == ACTIVITY && methodName == "getPackageName")
+				return (T)(object)s_package_name;
 			return default(T);
 		}
 
@@ -181,6 +185,8 @@ namespace UnityEngine
 
 		public T GetStatic<T>(string fieldName)
 		{
+			if (m_class == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity")
+				return (T)(object)new AndroidJavaObject(ACTIVITY);
 			return default(T);
 		}
 
@@ -203,10 +209,10 @@ namespace UnityEngine
 
 	public sealed class AndroidJNI
 	{
-		// JNI_ERR: there is no VM to attach to.
+		// JNI_OK: the thread is attached to the VM.
 		public static int AttachCurrentThread()
 		{
-			return -1;
+			return 0;
 		}
 	}
 
