@@ -101,6 +101,7 @@ public static partial class Levels
 		set.bullet_rocket = Bullets(Child(data.safe_weapons, "player_bullets"), "player_bullet", PLAYER_LAYER, (1 << ENEMY_LAYER) | (1 << 12), 250f, 1f);
 		ExplosionSetList explosions = data.safe_weapons.AddComponent<ExplosionSetList>();
 		explosions.hit_sounds = new AudioSource[0];
+		ExplosionSets(explosions);
 		player_controller player = data.static_player ? data.static_player.GetComponent<player_controller>() : null;
 		if (!player || player.plane_models_list == null)
 			return;

@@ -20,7 +20,6 @@ public static partial class Levels
 	{
 		BulletsManager bullets = Bullets(new GameObject("parts_bullets"), "parts_bullet", 0, 1 << PLAYER_LAYER, 60f, 10f);
 		ExplosionBase boom = Explosion("explosion_ground");
-		ExplosionSets();
 		DecalSet decals = new GameObject("DecalSet").AddComponent<DecalSet>();
 		GameObject decal = Off(new GameObject("decal"));
 		decal.AddComponent<AutoDestroy>().time = 5f;
@@ -64,16 +63,12 @@ public static partial class Levels
 		Boss(bullets, boom);
 	}
 
-	// ExplosionSetList's tank and factory sets (on the shared weapons object, so made once): their explosions, one of two
-	// picked at random (ExplosionRandomList).
-	static void ExplosionSets()
+	// ExplosionSetList's tank and factory sets, given with the list (ArmPlayer), before its table copies them: their
+	// explosions, one of two picked at random (ExplosionRandomList).
+	static void ExplosionSets(ExplosionSetList list)
 	{
-		GameObject safe_weapons = GlobalPlayerData.GetSafeWeaponsInstance();
-		ExplosionSetList list = safe_weapons ? safe_weapons.GetComponent<ExplosionSetList>() : null;
-		if (!list || list.explosion_set_tank)
-			return;
-		list.explosion_set_tank = ExplosionSetOf(safe_weapons, "explosion_set_tank");
-		list.explosion_set_factory = ExplosionSetOf(safe_weapons, "explosion_set_factory");
+		list.explosion_set_tank = ExplosionSetOf(list.gameObject, "explosion_set_tank");
+		list.explosion_set_factory = ExplosionSetOf(list.gameObject, "explosion_set_factory");
 	}
 
 	static ExplosionSet ExplosionSetOf(GameObject parent, string name)
