@@ -68,6 +68,22 @@ public class RunEndTests : IDisposable
 	}
 
 	[Fact]
+	public void AMissionsTargetsLeaveItsEnemyListAsItsLevelGoesAtItsEnd()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		Levels.Register();
+		AchievementsEventsTests.BootToMenu(dir);
+		Play("Berlin_1");
+		Frames(() => globals.s_instance && globals.s_instance.GetEnemyTypeCount(eActiveEnemyType.AET_ENEMY_OTHER) > 0, 600);
+		globals mission = globals.s_instance;
+		Assert.True(mission.GetEnemyTypeCount(eActiveEnemyType.AET_ENEMY_OTHER) > 0);
+		// Won, the mission goes to the menu: the targets still on its list leave it as its level goes.
+		AchievementsEventsTests.BackToMainPage();
+		Assert.Equal(0, mission.GetEnemyTypeCount(eActiveEnemyType.AET_ENEMY_OTHER));
+	}
+
+	[Fact]
 	public void TheWaveRuleWaitsForAllItsAttackersAndTheEndMarkerWinsWithoutSavingACheckpoint()
 	{
 		Fresh.World();

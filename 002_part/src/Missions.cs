@@ -370,12 +370,11 @@ public class Missions : MonoBehaviour
 	}
 
 	/// <summary>
-	/// _clear_static_data is false only from the boot level, which holds nothing to clear.
+	/// The static data is not cleared here: the level's objects read it as they go (Target.OnDisable). The next
+	/// mission's loading screen clears it once they are gone (gui_loading_screen.Awake). The boot level passes false.
 	/// </summary>
 	public static void LoadMainMenu(bool _clear_static_data)
 	{
-		if (_clear_static_data)
-			globals.ClearAllStaticData(false);
 		globals.LoadLevelMy(globals.s_mainmenu_level_ix, false);
 	}
 
