@@ -146,7 +146,7 @@ public static partial class Levels
 	{
 		GameObject page = Page(root, "WeaponShopPage", eGuiMenuPageType.GMP_SHOP_WEAPONS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
 		MainWeaponSlot(page, root.GetComponent<GuiShop>());
-		// The active slots and the weapons: a weapon's Select picks it (again: equips or unequips it), its Buy buys its next upgrade.
+		// The active slots and the weapons: a weapon's Select picks it (again: equips or unequips it).
 		WeaponShopSlots(page, root.GetComponent<GuiShop>());
 	}
 
@@ -176,7 +176,9 @@ public static partial class Levels
 		item.item_name_1 = MenuLabel(item.gameObject, "Name", "");
 		item.price_1 = MenuLabel(item.gameObject, "Price", "");
 		MenuButton(item.gameObject, "Select", item, "OnWeaponEnter");
-		item.buy_button_label = MenuLabel(MenuButton(item.gameObject, "Buy", item, "OnUpgradeWeapon").gameObject, "Label", "");
+		// The item's own buy button, which its refresh hides: the weapon shop's upgrade info buys the selected weapon.
+		item.buy_button_root = MenuButton(item.gameObject, "Buy", item, "OnUpgradeWeapon").gameObject;
+		item.buy_button_label = MenuLabel(item.buy_button_root, "Label", "");
 		return item;
 	}
 

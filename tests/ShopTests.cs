@@ -50,7 +50,7 @@ public class ShopTests
 		string dir = FreshPlayer();
 		Boot(dir);
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
-			"click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/Shield/Buy");
+			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/UpgradeInfo/Upgrade");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1700\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Name: label \"Shield 1\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/Shield/Price: label \"$ 600\"", screen);
@@ -79,11 +79,28 @@ public class ShopTests
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
 			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select");
 		Assert.Contains("MainMenu/WeaponShopPage/Buy: button (disabled)", screen);
-		screen = Run("click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/Shield/Buy");
+		screen = Run("click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/UpgradeInfo/Upgrade");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"200\"", screen);
 		Assert.Contains("MainMenu/MessageBox/Box/Message: label \"Not enough coins\"", screen);
-		Assert.Contains("MainMenu/WeaponShopPage/Shield/Buy/Label: label \"BUY\"", screen);
 		Assert.DoesNotContain("MainMenu/MessageBox/", Run("click MainMenu/MessageBox/Box/OK"));
+	}
+
+	// A weapon's upgrades are bought by the upgrade info's button, gone at FULL (the item's own buy button stays hidden as
+	// its refresh leaves it); the ammo button buys its ammo.
+	[Fact]
+	public void AFullWeaponIsNotChargedAgainAndTheAmmoButtonBuysAmmo()
+	{
+		Boot(FreshPlayer());
+		string page = "click MainMenu/WeaponShopPage/";
+		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade", page + "MainWeaponSlot/Select", page + "Timewarp/Select",
+			page + "UpgradeInfo/Upgrade", page + "ActiveWeaponSlot2/Select", page + "UpgradeInfo/Upgrade", page + "UpgradeInfo/Upgrade");
+		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1400\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/Timewarp/Price: label \"FULL\"", screen);
+		Assert.DoesNotContain("MainMenu/WeaponShopPage/UpgradeInfo/Upgrade", screen);
+		Assert.DoesNotContain("MainMenu/WeaponShopPage/Timewarp/Buy", screen);
+		screen = Run(page + "BuyAmmo");
+		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1100\"", screen);
+		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Upgrade: label \"1\"", screen);
 	}
 
 	[Fact]

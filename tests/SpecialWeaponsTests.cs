@@ -59,7 +59,7 @@ public class SpecialWeaponsTests : IDisposable
 		BootToMenu();
 		// Bought and equipped in this run (the plane's weapons are set up again for the mission), two shots of ammo.
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
-			"click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/Shield/Buy",
+			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/UpgradeInfo/Upgrade",
 			"click MainMenu/WeaponShopPage/ActiveWeaponSlot2/Select", "click MainMenu/WeaponShopPage/BuyAmmo", "click MainMenu/WeaponShopPage/BuyAmmo");
 		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Upgrade: label \"2\"", screen);
 		screen = Fly();
@@ -107,7 +107,7 @@ public class SpecialWeaponsTests : IDisposable
 	{
 		BootToMenu();
 		// Bought into the free slots 2-4: the rockets with an upgrade, the lightning, the tail gunner and its ammo.
-		Shop("Rockets/Select", "Rockets/Buy", "Rockets/Buy", "Lightning/Select", "Lightning/Buy", "TailGunner/Select", "TailGunner/Buy",
+		Shop("MainWeaponSlot/Select", "Rockets/Select", "UpgradeInfo/Upgrade", "UpgradeInfo/Upgrade", "Lightning/Select", "UpgradeInfo/Upgrade", "TailGunner/Select", "UpgradeInfo/Upgrade",
 			"ActiveWeaponSlot4/Select", "BuyAmmo");
 		string screen = Fly();
 		Assert.Contains("HUD/Hud/Slot2/Count: label \"1\"", screen);
@@ -138,7 +138,8 @@ public class SpecialWeaponsTests : IDisposable
 	public void TheEscortPlanesAndThePassiveWeaponsBoughtFlyAndFireWithThePlane()
 	{
 		BootToMenu();
-		string screen = Shop("SidePlanesSlot/Select", "BuyUpgrade", "Chain/Select", "Chain/Buy", "Sphere/Select", "Sphere/Buy", "Trail/Select", "Trail/Buy");
+		string screen = Shop("SidePlanesSlot/Select", "BuyUpgrade", "MainWeaponSlot/Select", "Chain/Select", "UpgradeInfo/Upgrade", "Sphere/Select", "UpgradeInfo/Upgrade",
+			"Trail/Select", "UpgradeInfo/Upgrade");
 		Assert.Contains("MainMenu/WeaponShopPage/SidePlanesSlot/Name: label \"Escort 1\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/PasiveWeaponSlot2/Name: label \"Trail 1\"", screen);
 		Fly();
