@@ -91,16 +91,22 @@ public static partial class Levels
 		dialog.caption_label = MenuLabel(message, "Caption", "");
 		dialog.message_label = MenuLabel(message, "Message", "");
 		// The message box (GuiShop starts it) is hidden until a message, or a purchase's dim, shows it; its OK closes it.
-		GuiMessageBox box = Child(root, "MessageBox").AddComponent<GuiMessageBox>();
-		box.message_box = Child(box.gameObject, "Box");
-		box.message_label = MenuLabel(box.message_box, "Message", "");
-		MenuButton(box.message_box, "OK", box, "OnClickOK");
-		box.gameObject.SetActive(false);
+		MessageBox(root);
 		Page(root, "NotEnoughCoinsPage", eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, eGuiMenuPageType.GMP_NONE);
 		Page(root, "RankUpPage", eGuiMenuPageType.GMP_RANK_LEVEL_UP, eGuiMenuPageType.GMP_NONE);
 		BuildShopLinks(root);
 		BuildRankUpPage(root);
 		BuildMenuParts(root);
+	}
+
+	static GuiMessageBox MessageBox(GameObject parent)
+	{
+		GuiMessageBox box = Child(parent, "MessageBox").AddComponent<GuiMessageBox>();
+		box.message_box = Child(box.gameObject, "Box");
+		box.message_label = MenuLabel(box.message_box, "Message", "");
+		MenuButton(box.message_box, "OK", box, "OnClickOK");
+		box.gameObject.SetActive(false);
+		return box;
 	}
 
 	// The campaign map: one GuiMissionItem per mission (part 1, easy; the survival mission too); a click selects it, a

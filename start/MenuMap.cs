@@ -36,10 +36,7 @@ public static partial class Levels
 		}
 		Refs(Child(main.transform.Find("Challenges").gameObject, "Counter").AddComponent<ChallengesCounter>(), "counter_sprite", "counter_label");
 
-		GuiShopWeaponUpgradeInfo upgrade = Child(root.transform.Find("WeaponShopPage").gameObject, "UpgradeInfo").AddComponent<GuiShopWeaponUpgradeInfo>();
-		Refs(upgrade, "upgrade_slider", "price_label", "price_text_label", "weapon_name_label", "upgrade_label", "currency_ui_texture");
-		upgrade.upgrade_button_root = MenuButton(upgrade.gameObject, "Upgrade", upgrade, "OnUpgradeWeapon").gameObject;
-		MenuLabel(upgrade.upgrade_button_root, "Label", "");
+		WeaponUpgradeInfo(root.transform.Find("WeaponShopPage").gameObject);
 		foreach (GuiShopGenericItem item in root.GetComponentsInChildren<GuiShopGenericItem>(true))
 			item.gameObject.AddComponent<ShopItem>();
 		GuiEventDetails event_row = root.GetComponent<GuiEvents>().event_item_template;

@@ -169,6 +169,15 @@ public static partial class Levels
 		return WeaponItem(page, "Shield", eSpecialWeaponType.SW_SHIELD);
 	}
 
+	// The selected slot's weapon and its next upgrade; its Upgrade buys the selected weapon's next upgrade.
+	static void WeaponUpgradeInfo(GameObject page)
+	{
+		GuiShopWeaponUpgradeInfo upgrade = Child(page, "UpgradeInfo").AddComponent<GuiShopWeaponUpgradeInfo>();
+		Refs(upgrade, "upgrade_slider", "price_label", "price_text_label", "weapon_name_label", "upgrade_label", "currency_ui_texture");
+		upgrade.upgrade_button_root = MenuButton(upgrade.gameObject, "Upgrade", upgrade, "OnUpgradeWeapon").gameObject;
+		MenuLabel(upgrade.upgrade_button_root, "Label", "");
+	}
+
 	static GuiShopWeapon WeaponItem(GameObject page, string name, eSpecialWeaponType type)
 	{
 		GuiShopWeapon item = Child(page, name).AddComponent<GuiShopWeapon>();

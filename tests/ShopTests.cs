@@ -178,7 +178,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void InAMissionTheShopMarkerOpensTheWeaponShopWhereAnUpgradeIsBoughtAndPlayClosesIt()
+	public void InAMissionTheShopMarkerOpensTheWeaponShopWhereUpgradesAndAWeaponAreBoughtAndPlayClosesIt()
 	{
 		string dir = FreshPlayer();
 		Boot(dir);
@@ -201,8 +201,13 @@ public class ShopTests
 		screen = Run("click Shop/Panel/MainWeaponSlot/Select", "click Shop/Panel/Buy");
 		Assert.Contains("Shop/Panel/MainWeaponSlot/Name: label \"Cannon 2\"", screen);
 		Assert.Equal(coins - 500, PlayerInventory.GetCoins());
-		screen = Run("click Shop/Panel/Play");
+		// A weapon bought here goes into a free active slot and shows on the HUD; short of coins, the shop's message box says so.
+		Run("click Shop/Panel/Shield/Select", "click Shop/Panel/UpgradeInfo/Upgrade");
+		PlayerInventory.AddCoins(100 - PlayerInventory.GetCoins());
+		Assert.Contains("Shop/MessageBox/Box/Message: label \"Not enough coins\"", Run("click Shop/Panel/UpgradeInfo/Upgrade"));
+		screen = Run("click Shop/MessageBox/Box/OK", "click Shop/Panel/Play");
 		Assert.DoesNotContain("Shop/Panel/", screen);
+		Assert.Contains("HUD/Hud/Slot2: button", screen);
 		Assert.False(player_controller.s_paused);
 		Assert.Equal(1f, Time.timeScale);
 		// Back to the menu as a player leaves a mission: the upgrade is kept.
