@@ -76,14 +76,19 @@ public static partial class Levels
 		page.AddComponent<GuiAchievements>();
 		for (int i = 0; i < 5; i++)
 			AchievementItem(page, "Item" + (i + 1));
-		GameObject map = root.transform.Find("MapPage").gameObject;
-		GuiAchievementsForMission objectives = Child(map, "Objectives").AddComponent<GuiAchievementsForMission>();
+		root.GetComponent<GuiMainMenu>().gui_achievements_for_mission = MissionObjectives(root.transform.Find("MapPage").gameObject);
+	}
+
+	// The objectives of the selected mission as it shows (the map's, the pause menu's).
+	static GuiAchievementsForMission MissionObjectives(GameObject parent)
+	{
+		GuiAchievementsForMission objectives = Child(parent, "Objectives").AddComponent<GuiAchievementsForMission>();
 		objectives.mission_id = MissionId.NONE;
 		objectives.update_on_enable = true;
 		Refs(objectives, "mission_name_label");
 		for (int i = 0; i < 2; i++)
 			AchievementItem(objectives.gameObject, "Item" + (i + 1));
-		root.GetComponent<GuiMainMenu>().gui_achievements_for_mission = objectives;
+		return objectives;
 	}
 
 	// A row: name, condition, done (the star), progress with the reward tiers, and the claim button with its amount.

@@ -28,6 +28,8 @@ public static partial class Levels
 		// Every shot-down plane falls and crashes, then its copy goes back to the pool.
 		new GameObject("globals").AddComponent<globals>().plane_fall_down_freq = 1;
 		new GameObject("Music").AddComponent<AudioSource>();
+		// The pause menu's Buy buys through the billing system.
+		new GameObject("BillingSystem").AddComponent<BillingSystem>();
 		// The player comes from the menu, kept by GlobalPlayerData; a mission loaded first builds it as the menu does.
 		GameObject player_data = GlobalPlayerData.s_instance ? GlobalPlayerData.s_instance.gameObject : BuildPlayer();
 		ArmPlayer(player_data.GetComponent<GlobalPlayerData>());
@@ -209,7 +211,7 @@ public static partial class Levels
 	}
 
 	// The NGUI HUD: score, coins and the loading note (GuiHud), the pause button, and the pause menu (GuiPauseMenu) with
-	// resume and exit.
+	// resume, exit, Buy (a package from the store) and the mission's objectives.
 	static void BuildHud()
 	{
 		Camera camera;
@@ -230,13 +232,16 @@ public static partial class Levels
 		HudButton(hud_go, "Pause", pause, "OnPauseClick");
 		HudButton(pause_go, "Resume", pause, "OnResumeClick");
 		HudButton(pause_go, "Exit", pause, "OnExitToMainMenu");
+		pause.buy_button = HudButton(pause_go, "Buy", pause, "OnBuyClick");
+		pause.mission_achievements = MissionObjectives(pause_go);
 		pause_go.SetActive(false);
 	}
 
-	static void HudButton(GameObject parent, string name, MonoBehaviour target, string method)
+	static UIButton HudButton(GameObject parent, string name, MonoBehaviour target, string method)
 	{
 		UIButton button = Child(parent, name).AddComponent<UIButton>();
 		button.onClick.Add(new EventDelegate(target, method));
 		ScreenLabel(button.gameObject, "Label", name);
+		return button;
 	}
 }

@@ -412,6 +412,22 @@ public class MissionTests
 		}
 	}
 
+	// The pause shows the mission's objectives and Buy, which buys the package from the store: unpaid, unless a test pays.
+	[Fact]
+	public void ThePauseMenuShowsTheMissionsObjectivesAndItsBuyAsksTheStore()
+	{
+		LoadBerlin1();
+		Assert.Contains("HUD/PauseMenu/Objectives/mission_name_label: label \"MISSION #1\"", Click("HUD/Hud/Pause"));
+		int coins = PlayerInventory.GetCoins();
+		Click("HUD/PauseMenu/Buy");
+		Assert.Equal(coins, PlayerInventory.GetCoins());
+		Billing.BillingService.SetPaidForTest(BillingSystem.GetItem(BillingItemType.BIT_PACKAGE_2).product_id);
+		Click("HUD/PauseMenu/Buy");
+		Assert.Equal(coins + 3000, PlayerInventory.GetCoins());
+		globals.WorldPause(false);
+		CloudPrefsWrapper.ClearAllItems();
+	}
+
 	// The app ends as a device ends it: the mission under way gets OnApplicationPause(true) and pauses.
 	[Fact]
 	public void QuittingTheAppInAMissionPausesIt()
