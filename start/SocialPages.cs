@@ -45,6 +45,8 @@ public static partial class Levels
 			"playerLine", "otherPlayerLine", "inviteLine", "emptySeparator", "localCountryFlag", "localCountryCode", "Top50Label",
 			"LastScoreLabel", "NormalHeader", "GoldHeader", "SilverHeader", "BronzeHeader");
 		board.leaderboardTable.gameObject.AddComponent<UIScrollView>();
+		// The "no players" text is part of its widget, which the page shows and hides.
+		board.noPlayersLabel.transform.parent = board.noPlayersWidget.transform;
 		board.Top50Label.text = "Top 50";
 		MenuLabel(board.emptySeparator.gameObject, "Dots", "...");
 		foreach (Transform header in new[] { board.NormalHeader, board.GoldHeader, board.SilverHeader, board.BronzeHeader })
@@ -75,6 +77,7 @@ public static partial class Levels
 		Refs(challenges, "MainTable", "waitingPanel", "internetErrorPage", "noPlayersWidget", "noPlayersLabel",
 			"challengeLineActive", "challengeLineSent", "challengeLineFinished");
 		challenges.MainTable.gameObject.AddComponent<UIScrollView>();
+		challenges.noPlayersLabel.transform.parent = challenges.noPlayersWidget.transform;
 		// Challenges of one event are grouped in a bordered table.
 		GuiChallengeGroup group = Child(ch, "challengeLineGroup").AddComponent<GuiChallengeGroup>();
 		group.Border = Child(group.gameObject, "Border").AddComponent<UISprite>();
@@ -91,6 +94,7 @@ public static partial class Levels
 		GuiChatListPage list = cl.AddComponent<GuiChatListPage>();
 		Refs(list, "chatPlayerLine", "leaderboardTable", "noPlayersMessage", "noPlayersLabel", "waitingPanel", "internetErrorPage");
 		list.leaderboardTable.gameObject.AddComponent<UIScrollView>();
+		list.noPlayersLabel.transform.parent = list.noPlayersMessage.transform;
 		list.facebookLogInButton = MenuButton(cl, "FacebookLogin", list, "OnFacebookLogin");
 		ChatRow(list.chatPlayerLine);
 
@@ -103,7 +107,8 @@ public static partial class Levels
 		EventDelegate.Add(chat.textInput.onSubmit, new EventDelegate(chat, "OnInputSubmit"));
 		foreach (ChatBubble bubble in new[] { chat.chatBubbleLeft, chat.chatBubbleRight })
 		{
-			bubble.gameObject.AddComponent<UIWidget>();
+			// As wide as the message column: the bubble fits its name, date and text within it (ChatBubble.SetMessage).
+			bubble.gameObject.AddComponent<UIWidget>().width = 600;
 			Refs(bubble, "Player_Name_Label", "Msg_Time_Label", "Msg_Body_Label");
 		}
 

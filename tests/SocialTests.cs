@@ -104,6 +104,7 @@ public class SocialTests : IDisposable
 		Has("leaderboardTable/otherPlayerLine(Clone)/OrderLabel: label \"1\"", screen);
 		Has("leaderboardTable/playerLine(Clone)/OrderLabel: label \"2\"", screen);
 		Has("MainMenu/LeaderboardPage/localCountryCode: label \"XX\"", screen);
+		Assert.DoesNotContain("noPlayersLabel", screen);
 
 		screen = Do("click MainMenu/LeaderboardPage/Friends");
 		Has("noPlayersLabel: label \"You are not connected to Google Play Games\"", screen);
@@ -220,6 +221,7 @@ public class SocialTests : IDisposable
 		Host.RunFrames(5);
 		string screen = Do("type MainMenu/ChatPage/textInput hello bob", "click MainMenu/ChatPage/Send");
 		Has("MessagesTable/chatBubbleRight(Clone)/Msg_Body_Label: label \"hello bob\"", screen);
+		Has("MessagesTable/chatBubbleRight(Clone)/Player_Name_Label: label \"Guest\"", screen);
 
 		Run(dir, "bob");
 		screen = Do("click MainMenu/MainPage/Chat");
