@@ -146,7 +146,7 @@ public static partial class Levels
 	{
 		GameObject page = Page(root, "WeaponShopPage", eGuiMenuPageType.GMP_SHOP_WEAPONS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
 		MainWeaponSlot(page, root.GetComponent<GuiShop>());
-		// The active slots and the weapons: a weapon's Select picks it (again: equips or unequips it), its Buy buys its next upgrade.
+		// The active slots and the weapons: a weapon's Select picks it (again: equips or unequips it).
 		WeaponShopSlots(page, root.GetComponent<GuiShop>());
 	}
 
@@ -169,6 +169,15 @@ public static partial class Levels
 		return WeaponItem(page, "Shield", eSpecialWeaponType.SW_SHIELD);
 	}
 
+	// The selected slot's weapon and its next upgrade; its Upgrade buys the selected weapon's next upgrade.
+	static void WeaponUpgradeInfo(GameObject page)
+	{
+		GuiShopWeaponUpgradeInfo upgrade = Child(page, "UpgradeInfo").AddComponent<GuiShopWeaponUpgradeInfo>();
+		Refs(upgrade, "upgrade_slider", "price_label", "price_text_label", "weapon_name_label", "upgrade_label", "currency_ui_texture");
+		upgrade.upgrade_button_root = MenuButton(upgrade.gameObject, "Upgrade", upgrade, "OnUpgradeWeapon").gameObject;
+		MenuLabel(upgrade.upgrade_button_root, "Label", "");
+	}
+
 	static GuiShopWeapon WeaponItem(GameObject page, string name, eSpecialWeaponType type)
 	{
 		GuiShopWeapon item = Child(page, name).AddComponent<GuiShopWeapon>();
@@ -176,7 +185,9 @@ public static partial class Levels
 		item.item_name_1 = MenuLabel(item.gameObject, "Name", "");
 		item.price_1 = MenuLabel(item.gameObject, "Price", "");
 		MenuButton(item.gameObject, "Select", item, "OnWeaponEnter");
-		item.buy_button_label = MenuLabel(MenuButton(item.gameObject, "Buy", item, "OnUpgradeWeapon").gameObject, "Label", "");
+		// The item's own buy button, which its refresh hides: the weapon shop's upgrade info buys the selected weapon.
+		item.buy_button_root = MenuButton(item.gameObject, "Buy", item, "OnUpgradeWeapon").gameObject;
+		item.buy_button_label = MenuLabel(item.buy_button_root, "Label", "");
 		return item;
 	}
 
