@@ -96,9 +96,9 @@ public static partial class Levels
 	static void GoalsData(GameObject achievements)
 	{
 		GameObject goals = Child(achievements, "Goals");
-		Goal(goals, "G_1_PLANES", "Shoot down 10 planes", MissionId.NONE, eEnemyType.AIRPLANE, 10);
+		Goal(goals, "G_1_PLANES", "Shoot down 10 planes", MissionId.BERLIN_1, eEnemyType.AIRPLANE, 10);
 		Goal(goals, "G_2_BERLIN_PLANES", "Shoot down 5 planes", MissionId.BERLIN_1, eEnemyType.AIRPLANE, 5);
-		Goal(goals, "G_3_TANKS", "Destroy 5 tanks", MissionId.NONE, eEnemyType.TANK, 5);
+		Goal(goals, "G_3_TANKS", "Destroy 5 tanks", MissionId.BERLIN_1, eEnemyType.TANK, 5);
 	}
 
 	static void Goal(GameObject goals, string identifier, string text, MissionId mission, eEnemyType enemy, int count)

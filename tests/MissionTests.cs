@@ -165,6 +165,54 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void TheMissionPickedOnTheMapStaysPickedThroughACloudReloadAndIsTheOneLoaded()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			// Berlin 1 won, last played; the player picks Berlin 2 and the data comes back from the cloud.
+			Missions.s_mission_id = MissionId.BERLIN_1;
+			Missions.s_mission_part = 1;
+			globals.s_difficulty = 0;
+			Missions.SaveMissionPartScore(100);
+			Boot(dir, true);
+			Click("MainMenu/MainPage/Campaign");
+			Click("MainMenu/MapPage/Berlin_2");
+			Click("MainMenu/Next");
+			CloudPrefsWrapper.OnCloudDataReloaded();
+			Click("MainMenu/Next");
+			FramesUntilLevel(globals.s_first_mission_level_ix + 1 + 2 * Missions.GetMissionIx(MissionId.BERLIN_2), 10);
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+		}
+	}
+
+	[Fact]
+	public void AGoalRowStartsItsMissionForItsEnergyAsTheMapDoes()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			Boot(dir, true);
+			PlayerInventory.AddEnergy(-PlayerInventory.GetEnergy());
+			Assert.Contains("MainMenu/MessagePage/Caption: label \"Not enough energy\"", Click("MainMenu/MainPage/Goals/Goal1"));
+			Click("MainMenu/Back");
+			PlayerInventory.AddEnergy(PlayerInventory.GetMaxEnergy());
+			Click("MainMenu/MainPage/Goals/Goal1");
+			Assert.Equal(PlayerInventory.GetMaxEnergy() - 1, PlayerInventory.GetEnergy());
+			FramesUntilLevel(globals.s_first_mission_level_ix + 1, 10);
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+		}
+	}
+
+	[Fact]
 	public void OnItsLastLifeThePlaneShotDownByTheWaveEndsTheMissionInGameOverAndTheMenuShowsIt()
 	{
 		string dir = Fresh.World();

@@ -59,6 +59,9 @@ public class GlobalPlayerData : MonoBehaviour
 		s_instance = this;
 		DontDestroyOnLoad(gameObject);
 		Missions.LoadLastPlayedMissionPart();
+		// The app starts on the last played mission; a later reload of the data leaves the player's pick.
+		Missions.s_mission_id = Missions.s_last_played_arcade.mission_id;
+		Missions.s_mission_part = Missions.s_last_played_arcade.mission_part;
 	}
 
 	/// <summary>

@@ -429,6 +429,10 @@ public class GuiMainMenu : MonoBehaviour
 			score.UpdateGui();
 		foreach (GuiScoreMp score_mp in GetComponentsInChildren<GuiScoreMp>(true))
 			score_mp.UpdateGui();
+		// The map's items follow the data (reloaded from the cloud); the picked one is picked again as it shows.
+		if (GetSelectedMisionItem())
+			GetSelectedMisionItem().selected_before_reload = true;
+		OnArcadeSelected();
 		UpdatePlaneIcon();
 		UpdateNextButtonState();
 	}

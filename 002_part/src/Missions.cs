@@ -332,8 +332,6 @@ public class Missions : MonoBehaviour
 		s_last_played_arcade.mission_part = 1;
 		s_last_played_arcade.difficulty = eDifficulty.EASY;
 		s_last_played_arcade.LoadState();
-		s_mission_id = s_last_played_arcade.mission_id;
-		s_mission_part = s_last_played_arcade.mission_part;
 	}
 
 	static void SaveLastPlayedMissionPart()
@@ -400,9 +398,15 @@ public class Missions : MonoBehaviour
 		s_mission_part = _mission_part;
 		globals.s_difficulty = (int)_difficulty;
 		globals.s_game_mode = (int)_game_mode;
-		if (IsMainMenuLoaded())
-			globals.OnGameStartedFromMainMenu();
-		LoadPreparedMission();
+		// From the menu, as its map's Next starts one: the energy check and cost first.
+		if (GuiMainMenu.s_instance)
+			GuiMainMenu.s_instance.LoadPreparedMission();
+		else
+		{
+			if (IsMainMenuLoaded())
+				globals.OnGameStartedFromMainMenu();
+			LoadPreparedMission();
+		}
 	}
 
 	public static void LoadPreparedMission()
