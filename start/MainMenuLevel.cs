@@ -64,7 +64,7 @@ public static partial class Levels
 
 		GameObject main = Page(root, "MainPage", eGuiMenuPageType.GMP_MAIN_MENU, eGuiMenuPageType.GMP_ARCADE_MAP);
 		MenuButton(main, "Campaign", eGuiMenuPageType.GMP_ARCADE_MAP, "");
-		MenuButton(main, "Planes", eGuiMenuPageType.GMP_PLANE_SELECTION, "InitPlaneSelection");
+		MenuButton(main, "Planes", eGuiMenuPageType.GMP_PLANE_SELECTION, "");
 		MenuButton(main, "Store", eGuiMenuPageType.GMP_SHOP_COINS, "");
 		MenuButton(main, "Achievements", eGuiMenuPageType.GMP_ACHIEVEMENTS, "");
 		MenuButton(main, "Events", eGuiMenuPageType.GMP_EVENTS, "");

@@ -126,11 +126,12 @@ public class AchievementsEventsTests : IDisposable
 		Assert.Contains("MainMenu/EventsPage/List/EV_PLANES/time_label: label \"6 Days\"", screen);
 		Assert.Contains("MainMenu/EventsPage/List/EV_PLANES/New: label \"new\"", screen);
 
-		// Its details: participate, then the plane selection's Next starts the event's mission.
+		// Its details: participate (the plane selection, prepared, scrolls), then its Next starts the event's mission.
 		screen = Host.Command("click MainMenu/EventsPage/List/EV_PLANES");
 		Assert.Contains("MainMenu/EventDetailsPage/name_label: label \"Plane hunt\"", screen);
 		Assert.Contains("MainMenu/EventDetailsPage/Participate: button", screen);
-		Host.Command("click MainMenu/EventDetailsPage/Participate");
+		GuiPlaneSelection.s_plane_cnt = 1; // as in a process that has not opened the plane selection yet
+		Assert.Contains("MainMenu/PlaneSelectionPage/NextPlane: button\n", Host.Command("click MainMenu/EventDetailsPage/Participate").Replace("\r", ""));
 		Host.Command("click MainMenu/Next");
 		FramesUntil(() => Application.loadedLevel == globals.s_first_mission_level_ix + 1, 20);
 		Assert.Equal(globals.s_first_mission_level_ix + 1, Application.loadedLevel);

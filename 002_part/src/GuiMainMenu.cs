@@ -203,6 +203,9 @@ public class GuiMainMenu : MonoBehaviour
 		m_page_stack.Remove(page);
 		m_page_stack.Add(page);
 		page.ActivatePage();
+		// The plane selection is prepared as it opens, from whichever page or button opens it.
+		if (_page_type == eGuiMenuPageType.GMP_PLANE_SELECTION)
+			page.SendMessage("InitPlaneSelection", SendMessageOptions.DontRequireReceiver);
 		UpdateNextButtonState();
 	}
 
@@ -222,13 +225,7 @@ public class GuiMainMenu : MonoBehaviour
 		if (!page)
 			return;
 		if (page.next_page_type != eGuiMenuPageType.GMP_NONE)
-		{
 			ActivatePageInternal(page.next_page_type);
-			// As the Planes button does, the plane selection is prepared as it opens.
-			GuiMenuPage next = FindMenuPage(page.next_page_type);
-			if (next && next.page_type == eGuiMenuPageType.GMP_PLANE_SELECTION)
-				next.SendMessage("InitPlaneSelection", SendMessageOptions.DontRequireReceiver);
-		}
 		else
 			page.gameObject.SendMessage("OnNextButtonClick", null, SendMessageOptions.DontRequireReceiver);
 	}
