@@ -293,6 +293,7 @@ public class MissionTests
 			Boot(dir, false);
 			Assert.Equal(best, globals.GetScoreSurvivalMax());
 			Assert.True(globals.GetMaxDistanceSurvival() > 0);
+			Assert.Contains("MainMenu/MapPage/SurvivalScore/Label: label \"" + best + "\"", Click("MainMenu/MainPage/Campaign"));
 		}
 		finally
 		{

@@ -14,7 +14,7 @@ public class GuiScore : MonoBehaviour
 		// Only survive mode shows the stored score; every other mode shows "0".
 		if(score_label)
 			if(score_type == eGameMode.GM_SURVIVE)
-				score_label.text = ScorePrefs.GetInt(ScoreTypes.Score.ToString(), 0).ToString();
+				score_label.text = ScorePrefs.GetInt(ScoreTypes.Survival.ToString(), 0).ToString();
 			else
 				score_label.text = "0";
 	}
