@@ -34,7 +34,11 @@ public static partial class Levels
 			row.AddComponent<UIButton>();
 			Refs(row.AddComponent<GuiScoreMpGoalItem>(), "info_label", "icon_ui_texture");
 		}
-		Refs(Child(main.transform.Find("Challenges").gameObject, "Counter").AddComponent<ChallengesCounter>(), "counter_sprite", "counter_label");
+		// The challenges' counter: hidden until NotificationsWrapper hands it a count of new challenges.
+		ChallengesCounter counter = Child(main.transform.Find("Challenges").gameObject, "Counter").AddComponent<ChallengesCounter>();
+		Refs(counter, "counter_sprite", "counter_label");
+		counter.counter_sprite.gameObject.SetActive(false);
+		counter.counter_label.gameObject.SetActive(false);
 
 		GuiShopWeaponUpgradeInfo upgrade = Child(root.transform.Find("WeaponShopPage").gameObject, "UpgradeInfo").AddComponent<GuiShopWeaponUpgradeInfo>();
 		Refs(upgrade, "upgrade_slider", "price_label", "price_text_label", "weapon_name_label", "upgrade_label", "currency_ui_texture");

@@ -194,9 +194,12 @@ public class SocialTests : IDisposable
 		Has("challengeLineSent(Clone)/NameLabel: label \"Bob\"", screen);
 
 		Run(dir, "bob");
+		// The menu's counter shows the new challenge, and hides once it is seen.
+		Has("MainMenu/MainPage/Challenges/Counter/counter_label: label \"1\"", Do("screen"));
 		screen = Do("click MainMenu/MainPage/Challenges");
 		Has("challengeLineActive(Clone)/NameLabel: label \"Guest\"", screen);
 		Has("challengeLineActive(Clone)/ScoreLabel: label \"700\"", screen);
+		Assert.DoesNotContain("Counter/counter_label", Do("click MainMenu/Back"));
 		PlaySurvival(500);
 		screen = Do("click MainMenu/MainPage/Challenges", "click MainMenu/ChallengesPage/Finished");
 		Has("challengeLineFinished(Clone)/LoseLabel: label \"LOST\"", screen);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using VelvoNia.Objects;
 
 namespace VelvoNia.Wrappers
 {
@@ -41,9 +42,21 @@ namespace VelvoNia.Wrappers
 			Instance = this;
 		}
 
+		/// <summary>
+		/// The challenges' count also goes to the menu's challenge counters (hidden pages too): shown with the count,
+		/// hidden at 0.
+		/// </summary>
 		public void SetNotificationsCount(GameNotificationType type, int count)
 		{
 			counts[type] = count;
+			if (type != GameNotificationType.Challenges)
+				return;
+			foreach (ChallengesCounter counter in Resources.FindObjectsOfTypeAll<ChallengesCounter>())
+			{
+				counter.counter_label.text = count.ToString();
+				counter.counter_label.gameObject.SetActive(count > 0);
+				counter.counter_sprite.gameObject.SetActive(count > 0);
+			}
 		}
 
 		public void AchievementsLoaded()
