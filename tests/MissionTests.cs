@@ -195,6 +195,8 @@ public class MissionTests
 	{
 		string dir = Fresh.World();
 		CloudPrefsWrapper.ClearAllItems();
+		// The goals' tables made anew, as in a new process: no goal done.
+		Achievements.s_missions_achievements = null;
 		try
 		{
 			Boot(dir, true);
