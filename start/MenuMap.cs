@@ -34,7 +34,11 @@ public static partial class Levels
 			row.AddComponent<UIButton>();
 			Refs(row.AddComponent<GuiScoreMpGoalItem>(), "info_label", "icon_ui_texture");
 		}
-		Refs(Child(main.transform.Find("Challenges").gameObject, "Counter").AddComponent<ChallengesCounter>(), "counter_sprite", "counter_label");
+		// The challenges' counter: hidden until NotificationsWrapper hands it a count of new challenges.
+		ChallengesCounter counter = Child(main.transform.Find("Challenges").gameObject, "Counter").AddComponent<ChallengesCounter>();
+		Refs(counter, "counter_sprite", "counter_label");
+		counter.counter_sprite.gameObject.SetActive(false);
+		counter.counter_label.gameObject.SetActive(false);
 
 		WeaponUpgradeInfo(root.transform.Find("WeaponShopPage").gameObject);
 		foreach (GuiShopGenericItem item in root.GetComponentsInChildren<GuiShopGenericItem>(true))
@@ -93,9 +97,9 @@ public static partial class Levels
 	static void GoalsData(GameObject achievements)
 	{
 		GameObject goals = Child(achievements, "Goals");
-		Goal(goals, "G_1_PLANES", "Shoot down 10 planes", MissionId.NONE, eEnemyType.AIRPLANE, 10);
+		Goal(goals, "G_1_PLANES", "Shoot down 10 planes", MissionId.BERLIN_1, eEnemyType.AIRPLANE, 10);
 		Goal(goals, "G_2_BERLIN_PLANES", "Shoot down 5 planes", MissionId.BERLIN_1, eEnemyType.AIRPLANE, 5);
-		Goal(goals, "G_3_TANKS", "Destroy 5 tanks", MissionId.NONE, eEnemyType.TANK, 5);
+		Goal(goals, "G_3_TANKS", "Destroy 5 tanks", MissionId.BERLIN_1, eEnemyType.TANK, 5);
 	}
 
 	static void Goal(GameObject goals, string identifier, string text, MissionId mission, eEnemyType enemy, int count)
