@@ -74,7 +74,7 @@ public static partial class Levels
 		super_cannon.attack_time = 5f;
 		super_cannon.special_weapon_gos = new GameObject[0];
 		super_cannon.attack_2_weapon_gos = new GameObject[0];
-		PlayerWeaponUpgradeInfo laser_info = UpgradeInfo(Child(super_go, "upgrade_0"), "Super cannon", 0);
+		PlayerWeaponUpgradeInfo laser_info = UpgradeInfo(Child(super_go, "upgrade_0"), "Super cannon", 100);
 		GameObject laser = Child(laser_info.gameObject, "laser");
 		laser.AddComponent<LineRenderer>();
 		laser.AddComponent<WeaponLaser>();

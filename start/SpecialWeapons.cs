@@ -47,7 +47,7 @@ public static partial class Levels
 		Off(rockets.special_weapon_rockets.gameObject);
 		// The lightning: a beam ahead of the plane for 7 s, damaging what it crosses on the enemy layers.
 		PlayerSpecialWeaponLightning lightning = ShopWeapon<PlayerSpecialWeaponLightning>(player, "weapon_lightning", eSpecialWeaponType.SW_LIGHTING, "Lightning", 100);
-		lightning.special_weapon_lighting = Child(lightning.gameObject, "beam").AddComponent<ParticleEmitter>();
+		lightning.special_weapon_lighting = Off(Child(lightning.gameObject, "beam")).AddComponent<ParticleEmitter>();
 		lightning.lighting_sound = lightning.gameObject.AddComponent<AudioSource>();
 		// The tail gunner: for attack_time the view turns to the level's TailGunnerController, whose cannon fires.
 		PlayerSpecialWeaponTailGunner tail_gunner = ShopWeapon<PlayerSpecialWeaponTailGunner>(player, "weapon_tail_gunner", eSpecialWeaponType.SW_TAIL_GUNNER, "Tail gunner", 100);
@@ -59,20 +59,11 @@ public static partial class Levels
 		PlayerSpecialWeaponFlamethrower flamethrower = ShopWeapon<PlayerSpecialWeaponFlamethrower>(player, "weapon_flamethrower", eSpecialWeaponType.SW_FLAMETHROWER, "Flamethrower", 100);
 		flamethrower.ammo = eSpecialWeaponType.SW_FLAMETHROWER;
 		flamethrower.attack_time = 4f;
-		flamethrower.flame_particle_emitters = new ParticleEmitter[] { Child(flamethrower.gameObject, "flame").AddComponent<ParticleEmitter>() };
+		flamethrower.flame_particle_emitters = new ParticleEmitter[] { Off(Child(flamethrower.gameObject, "flame")).AddComponent<ParticleEmitter>() };
 		flamethrower.flame_particle_emitters[0].gameObject.AddComponent<particle_damage_SwFlamethrower>().damage = 5f;
 		flamethrower.special_weapon_gos = new GameObject[] { Off(Child(flamethrower.gameObject, "flame_zone")) };
 		flamethrower.special_weapon_gos[0].transform.localPosition = new Vector3(0f, 0f, 25f);
-		// Its own body, so that what it touches is not taken for the plane's touch (player_controller.OnTriggerEnter).
-		flamethrower.special_weapon_gos[0].AddComponent<Rigidbody>().isKinematic = true;
-		SphereCollider flame_zone = flamethrower.special_weapon_gos[0].AddComponent<SphereCollider>();
-		flame_zone.isTrigger = true;
-		flame_zone.radius = 20f;
-		trigger_damage burn = flamethrower.special_weapon_gos[0].AddComponent<trigger_damage>();
-		burn.damage = 20f;
-		burn.damage_repeat_delay = -1f;
-		burn.layer_mask = ENEMY_MASK;
-		burn.special_weapon_type = eSpecialWeaponType.SW_FLAMETHROWER;
+		DamageZone<SphereCollider>(flamethrower.special_weapon_gos[0], eSpecialWeaponType.SW_FLAMETHROWER).radius = 20f;
 		SuperCannonKinds(player);
 
 		// Passive: the chain of guns trailing the plane, the sphere and the trail (their part on the plane; the others on the
@@ -85,10 +76,19 @@ public static partial class Levels
 		sphere.slot_type = eWeaponSlotType.WST_PASIVE;
 		sphere.exclusive = false;
 		sphere.special_weapon_gos = new GameObject[] { Off(Child(sphere.gameObject, "sphere")), Off(Child(sphere.gameObject, "sphere_left")), Off(Child(sphere.gameObject, "sphere_right")) };
+		// Each part a zone around the plane that burns what touches it, as the flame does.
+		foreach (GameObject part in sphere.special_weapon_gos)
+			DamageZone<SphereCollider>(part, eSpecialWeaponType.SW_SPHERE).radius = 15f;
 		PlayerSpecialWeaponTrail trail = ShopWeapon<PlayerSpecialWeaponTrail>(player, "weapon_trail", eSpecialWeaponType.SW_TRAIL, "Trail", 100);
 		trail.slot_type = eWeaponSlotType.WST_PASIVE;
 		trail.exclusive = false;
 		trail.special_weapon_gos = new GameObject[] { Off(Child(trail.gameObject, "trail")), Off(Child(trail.gameObject, "trail_left")), Off(Child(trail.gameObject, "trail_right")) };
+		// Each part a zone along the plane's way behind it that burns what crosses it.
+		foreach (GameObject part in trail.special_weapon_gos)
+		{
+			part.transform.localPosition = new Vector3(0f, 0f, -40f);
+			DamageZone<BoxCollider>(part, eSpecialWeaponType.SW_TRAIL).size = new Vector3(6f, 6f, 70f);
+		}
 		ShopWeapon<PlayerSpecialWeaponLife>(player, "weapon_life", eSpecialWeaponType.SW_LIFE, "Life", 100).slot_type = eWeaponSlotType.WST_PASIVE;
 
 		PlayerSpecialWeaponBomb bomb = Bomb(player, "weapon_bomb");
@@ -131,13 +131,36 @@ public static partial class Levels
 		GameObject rtype = SuperCannonKind(player, "weapon_rtype", eSpecialWeaponType.SW_RTYPE, "R-type");
 		WeaponRType pod = Child(rtype, "pod").AddComponent<WeaponRType>();
 		pod.linked_transform = player.transform;
+		// Out to 30 ahead of the plane, short of the wave it is fired at (the planes fly some 55 ahead), so its shots reach it.
+		pod.max_detach_dist = 30f;
 		pod.chain_childs = new Transform[0];
 		pod.detached_weapons = Gun(pod.gameObject, "detached").gameObject;
 		pod.attached_weapons = Gun(pod.gameObject, "attached").gameObject;
 		GameObject mines = SuperCannonKind(player, "weapon_mines", eSpecialWeaponType.SW_MINES, "Mines");
 		WeaponMines dropper = Child(mines, "dropper").AddComponent<WeaponMines>();
 		dropper.cannon_transform = dropper.transform;
-		dropper.mine_bullet_mng = Bullets(Child(dropper.gameObject, "mines"), "mine", PLAYER_LAYER, ENEMY_MASK, 0f, 5f);
+		// The mines' pool lies on the shared weapons object, not under the plane, so the dropped mines stay where they fell:
+		// for their fuse, hitting what comes within their radius.
+		dropper.mine_bullet_mng = Bullets(Child(player.transform.parent.GetComponent<GlobalPlayerData>().safe_weapons, "mines"), "mine", PLAYER_LAYER, ENEMY_MASK, 0f, 5f);
+		bullet mine = dropper.mine_bullet_mng.bullet_prefab.GetComponent<bullet>();
+		mine.hit_radius = 5f;
+		mine.explosion_timer = 5f;
+	}
+
+	// A weapon's part as a trigger zone (its collider, which the caller sizes) that burns what it touches on the enemy layers,
+	// counted to its kind; it has its own body, so that what it touches is not taken for the plane's touch
+	// (player_controller.OnTriggerEnter).
+	static T DamageZone<T>(GameObject part, eSpecialWeaponType type) where T : Collider
+	{
+		part.AddComponent<Rigidbody>().isKinematic = true;
+		T zone = part.AddComponent<T>();
+		zone.isTrigger = true;
+		trigger_damage burn = part.AddComponent<trigger_damage>();
+		burn.damage = 20f;
+		burn.damage_repeat_delay = -1f;
+		burn.layer_mask = ENEMY_MASK;
+		burn.special_weapon_type = type;
+		return zone;
 	}
 
 	// A super cannon kind: its one upgrade holds its weapons (the children the caller adds), off until fired.
