@@ -155,6 +155,71 @@ public class SpecialWeaponsTests : IDisposable
 	}
 
 	[Fact]
+	public void TheRTypeFiredAtTheWaveOnTheSuperCannonsBoughtAmmoBringsItDownSoonerThanTheCannonAlone()
+	{
+		BootToMenu();
+		// The super cannon's ammo, which its kinds fire on, costs coins.
+		Shop("RType/Select", "RType/Buy", "ActiveWeaponSlot1/Select");
+		int coins = PlayerInventory.GetCurrency(CurrencyType.CT_COINS);
+		Shop("BuyAmmo");
+		Assert.Equal(coins - 100, PlayerInventory.GetCurrency(CurrencyType.CT_COINS));
+		Fly();
+		FramesUntilWave();
+		Assert.Contains("HUD/Hud/Slot2/Count: label \"0\"", Run("click HUD/Hud/Slot2"));
+		// The pod's shots reach the wave: both planes are down well before the cannon alone takes the second (some 270 frames).
+		FramesUntil(() => Alive() == 0, 150);
+		Assert.Equal(0, Alive());
+	}
+
+	[Fact]
+	public void DroppedMinesStayWhereTheyFellForTheirFuseAndHitWhatComesOnThem()
+	{
+		BootToMenu();
+		Shop("Mines/Select", "Mines/Buy", "ActiveWeaponSlot2/Select", "BuyAmmo");
+		Fly();
+		Run("click HUD/Hud/Slot2");
+		bullet mine = null;
+		FramesUntil(() => (mine = Array.Find(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.name == "mine(Clone)")) != null, 30);
+		Vector3 at = mine.transform.position;
+		Run("frames 100");
+		Assert.True(mine.gameObject.activeSelf);
+		Assert.Equal(at, mine.transform.position);
+		Assert.True(player_controller.s_player_pos.z > at.z + 50f);
+		// A target there takes its hit, and the mine is spent.
+		destroyable target = GameObject.Find("fuel_tank_0").GetComponent<destroyable>();
+		float health = target.GetHealth();
+		target.transform.position = at;
+		Run("frames 2");
+		Assert.True(target.GetHealth() < health);
+		Assert.False(mine.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheSphereAndTheTrailBurnWhatTheyTouchAndTheUnboughtLightningAndFlameEmitNothing()
+	{
+		BootToMenu();
+		Shop("Sphere/Select", "Sphere/Buy", "Trail/Select", "Trail/Buy");
+		Fly();
+		Run("frames 30");
+		// Neither the lightning nor the flamethrower is bought: their emitters are off, with no particles.
+		foreach (string name in new[] { "weapon_lightning/beam", "weapon_flamethrower/flame" })
+		{
+			ParticleEmitter emitter = player_controller.s_player.transform.Find(name).GetComponent<ParticleEmitter>();
+			Assert.False(emitter.gameObject.activeSelf);
+			Assert.Equal(0, emitter.particleCount);
+		}
+		// Two like targets: one beside the plane is in the sphere, one behind it in the trail.
+		destroyable beside = GameObject.Find("fuel_tank_0").GetComponent<destroyable>();
+		destroyable behind = GameObject.Find("fuel_tank_1").GetComponent<destroyable>();
+		float health = beside.GetHealth();
+		beside.transform.position = player_controller.s_player_pos + new Vector3(10f, 0f, 0f);
+		behind.transform.position = player_controller.s_player_pos + new Vector3(0f, 0f, -40f);
+		Run("frames 10");
+		Assert.True(beside.GetHealth() < health);
+		Assert.True(behind.GetHealth() < health);
+	}
+
+	[Fact]
 	public void AHudTapCountsAsTheSlotsKeyInTheNextFrameOnly()
 	{
 		Fresh.World();
