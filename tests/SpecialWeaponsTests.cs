@@ -160,7 +160,7 @@ public class SpecialWeaponsTests : IDisposable
 	{
 		BootToMenu();
 		// The super cannon's ammo, which its kinds fire on, costs coins.
-		Shop("RType/Select", "RType/Buy", "ActiveWeaponSlot1/Select");
+		Shop("MainWeaponSlot/Select", "RType/Select", "UpgradeInfo/Upgrade", "ActiveWeaponSlot1/Select");
 		int coins = PlayerInventory.GetCurrency(CurrencyType.CT_COINS);
 		Shop("BuyAmmo");
 		Assert.Equal(coins - 100, PlayerInventory.GetCurrency(CurrencyType.CT_COINS));
@@ -176,7 +176,7 @@ public class SpecialWeaponsTests : IDisposable
 	public void DroppedMinesStayWhereTheyFellForTheirFuseAndHitWhatComesOnThem()
 	{
 		BootToMenu();
-		Shop("Mines/Select", "Mines/Buy", "ActiveWeaponSlot2/Select", "BuyAmmo");
+		Shop("MainWeaponSlot/Select", "Mines/Select", "UpgradeInfo/Upgrade", "ActiveWeaponSlot2/Select", "BuyAmmo");
 		Fly();
 		Run("click HUD/Hud/Slot2");
 		bullet mine = null;
@@ -199,7 +199,7 @@ public class SpecialWeaponsTests : IDisposable
 	public void TheSphereAndTheTrailBurnWhatTheyTouchAndTheUnboughtLightningAndFlameEmitNothing()
 	{
 		BootToMenu();
-		Shop("Sphere/Select", "Sphere/Buy", "Trail/Select", "Trail/Buy");
+		Shop("MainWeaponSlot/Select", "Sphere/Select", "UpgradeInfo/Upgrade", "Trail/Select", "UpgradeInfo/Upgrade");
 		Fly();
 		Run("frames 30");
 		// Neither the lightning nor the flamethrower is bought: their emitters are off, with no particles.
