@@ -62,6 +62,7 @@ public static partial class Levels
 		sensor.AddComponent<ReflectOnTriggerEnter>().receiver = roadblock;
 
 		Boss(bullets, boom);
+		MissionEvents(bullets, boom);
 	}
 
 	// ExplosionSetList's tank and factory sets (on the shared weapons object, so made once): their explosions, one of two

@@ -204,6 +204,12 @@ public static partial class Levels
 		GuiShopEventPoints points = Page(root, "EventPointsPage", eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, eGuiMenuPageType.GMP_NONE).AddComponent<GuiShopEventPoints>();
 		Refs(points, "waitingPanel");
 		StoreItems(points, BillingItemType.BIT_EVENT_POINTS_GEMS, 2);
+		// Each prize shows its reward (GuiRewardItem, bound by GuiShopGenericItem to the item's first reward).
+		foreach (GuiShopGenericItem item in points.GetComponentsInChildren<GuiShopGenericItem>(true))
+		{
+			GuiRewardItem reward = Child(item.gameObject, "Reward").AddComponent<GuiRewardItem>();
+			reward.amount_label = MenuLabel(reward.gameObject, "Amount", "");
+		}
 		// The daily rewards open over the page under it (the menu opens them by itself when one is due) and leave the stack
 		// as another page opens.
 		GameObject daily = Page(root, "DailyRewardPage", eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_NONE);
