@@ -7,6 +7,8 @@
 //   two planes, each lerped from ahead of the camera into its slot beside the player's way, then leaving behind it;
 // - a bunker on the left of the way: its hit mesh points (ObjectReference) to the destroyable that takes the hits DecalSet
 //   hands on, whose shadow projector fades when it is destroyed (ProjectorColor);
+// - further on the left, at the player's height, a balloon the guns do not hit: its cable's trigger relays the player flying
+//   into it (ReflectOnPlayerTriggerEnter) to the balloon, which hurts the player and is destroyed;
 // - the boss's bullets draw a lightning bolt from the gun that fired them (bullet.lighting_bolt, LightingBoltSimple).
 using UnityEngine;
 
@@ -22,6 +24,7 @@ public static partial class Levels
 			FormationWave();
 		}
 		Bunker(boom);
+		Balloon(boom);
 		GameObject bolt = Child(boss_bullets.bullet_prefab, "bolt");
 		bolt.AddComponent<LineRenderer>();
 		boss_bullets.bullet_prefab.GetComponent<bullet>().lighting_bolt = bolt.AddComponent<LightingBoltSimple>();
@@ -105,5 +108,25 @@ public static partial class Levels
 		shadow.material.color = Color.white;
 		shadow.gameObject.AddComponent<ProjectorColor>().auto_deactivate = true;
 		Off(bunker.gameObject);
+	}
+
+	// On no layer the guns hit; the player's collider meets the cable's trigger from the shop's trigger on (MissionShop).
+	static void Balloon(ExplosionBase boom)
+	{
+		GameObject go = new GameObject("barrage_balloon");
+		go.transform.position = new Vector3(-28f, 0f, 200f);
+		destroyable balloon = go.AddComponent<destroyable>();
+		balloon.health = 1f;
+		balloon.take_player_health = 20f;
+		balloon.collision_take_health = 100f;
+		balloon.explosion = boom;
+		balloon.deactivate_on_destroy = true;
+		balloon.mesh_renderer_list = new Renderer[0];
+		balloon.reflect_damage_list = balloon.on_path_destroy = balloon.physical_child_list = new GameObject[0];
+		GameObject cable = Child(go, "cable");
+		cable.transform.localPosition = Vector3.zero;
+		cable.AddComponent<SphereCollider>().isTrigger = true;
+		cable.GetComponent<SphereCollider>().radius = 4f;
+		cable.AddComponent<ReflectOnPlayerTriggerEnter>().receiver_parent = true;
 	}
 }

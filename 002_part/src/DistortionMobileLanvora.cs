@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The mobile screen-distortion image effect (flamethrower heat); RenderSettingsMy switches it
-/// by quality. There is no renderer here, so it only carries the switch.
+/// The mobile screen-distortion image effect (flamethrower heat). Only its flag is read:
+/// RenderSettingsMy sets it false on both of its paths, so no instance is placed.
 /// </summary>
 [Serializable]
 public class DistortionMobileLanvora : MonoBehaviour
