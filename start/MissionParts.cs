@@ -61,6 +61,7 @@ public static partial class Levels
 		sensor.AddComponent<ReflectOnTriggerEnter>().receiver = roadblock;
 
 		Boss(bullets, boom);
+		MissionEvents(bullets, boom);
 	}
 
 	// ExplosionSetList's tank and factory sets, given with the list (ArmPlayer), before its table copies them: their
