@@ -9,6 +9,15 @@ using Xunit;
 // A mission level as the start builds it, loaded the way Missions loads it, played a few seconds.
 public class MissionTests
 {
+	// Berlin 1 won, as its last played mission: Berlin 2 and survival are open.
+	internal static void WinBerlin1()
+	{
+		Missions.s_mission_id = MissionId.BERLIN_1;
+		Missions.s_mission_part = 1;
+		globals.s_difficulty = 0;
+		Missions.SaveMissionPartScore(100);
+	}
+
 	static void FramesUntil(Func<bool> done, int max)
 	{
 		for (int i = 0; i < max && !done(); i++)
@@ -172,10 +181,7 @@ public class MissionTests
 		try
 		{
 			// Berlin 1 won, last played; the player picks Berlin 2 and the data comes back from the cloud.
-			Missions.s_mission_id = MissionId.BERLIN_1;
-			Missions.s_mission_part = 1;
-			globals.s_difficulty = 0;
-			Missions.SaveMissionPartScore(100);
+			WinBerlin1();
 			Boot(dir, true);
 			Click("MainMenu/MainPage/Campaign");
 			Click("MainMenu/MapPage/Berlin_2");
@@ -253,10 +259,7 @@ public class MissionTests
 		try
 		{
 			// A player who has won the first mission: survival is open.
-			Missions.s_mission_id = MissionId.BERLIN_1;
-			Missions.s_mission_part = 1;
-			globals.s_difficulty = 0;
-			Missions.SaveMissionPartScore(100);
+			WinBerlin1();
 			globals.s_score_survival_max = 0;
 			Boot(dir, true);
 			Click("MainMenu/MainPage/Campaign");
@@ -397,10 +400,7 @@ public class MissionTests
 			Assert.DoesNotContain("levels_in_GUI/0/lock_icon", screen);
 			Assert.Contains("MainMenu/MapPage/SurvivalScore/Label: label \"0\"", screen);
 
-			Missions.s_mission_id = MissionId.BERLIN_1;
-			Missions.s_mission_part = 1;
-			globals.s_difficulty = 0;
-			Missions.SaveMissionPartScore(100);
+			WinBerlin1();
 			Boot(dir, false);
 			screen = Click("MainMenu/MainPage/Campaign");
 			Assert.Equal(Missions.s_mission_list.Length - 2, Regex.Matches(screen, "lock_icon: label").Count);

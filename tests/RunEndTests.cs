@@ -141,10 +141,7 @@ public class RunEndTests : IDisposable
 		string dir = Fresh.World();
 		CloudPrefsWrapper.ClearAllItems();
 		// A player who has won the first mission: survival is open.
-		Missions.s_mission_id = MissionId.BERLIN_1;
-		Missions.s_mission_part = 1;
-		globals.s_difficulty = 0;
-		Missions.SaveMissionPartScore(100);
+		MissionTests.WinBerlin1();
 		globals.s_score_survival_max = 0;
 		Levels.Register();
 		AchievementsEventsTests.BootToMenu(dir);
