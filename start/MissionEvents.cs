@@ -90,13 +90,15 @@ public static partial class Levels
 	}
 
 	// The bunker's mesh takes the hits (on the ground targets' layer); the destroyable it points to, off until hit, holds
-	// its shadow. Destroyed, it stays (its collider off) while the shadow fades to black and goes.
+	// its shadow. Destroyed, it stays (its collider off) while the shadow fades to black and goes. The mesh spans the lanes a
+	// player steering left from the middle flies through, short of the tank's road: a hit hands damage on only where the
+	// decal fits on the face, and the guns need about ten such hits before the player reaches it.
 	static void Bunker(ExplosionBase boom)
 	{
 		GameObject mesh = new GameObject("bunker_mesh");
 		mesh.layer = GROUND_LAYER;
-		mesh.transform.position = new Vector3(-30f, 0f, 100f);
-		mesh.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+		mesh.transform.position = new Vector3(-22f, 0f, 110f);
+		mesh.AddComponent<BoxCollider>().size = new Vector3(12f, 12f, 12f);
 		destroyable bunker = GroundTarget(null, "bunker", mesh.transform.position, boom);
 		bunker.deactivate_on_destroy = false;
 		bunker.deactivate_on_destroy_collider = true;

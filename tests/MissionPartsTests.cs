@@ -83,7 +83,7 @@ public class MissionPartsTests : IDisposable
 		// The bunker (off until its mesh is first hit) is found once the mesh has handed a hit on.
 		destroyable bunker = null;
 		FlyAndSteer(0.2f, () => (bunker = bunker ?? Find<destroyable>("bunker")) && bunker.IsDestroyed() && !bunker.transform.Find("shadow").gameObject.activeSelf, 600);
-		Assert.True(bunker.IsDestroyed());
+		Assert.True(bunker && bunker.IsDestroyed());
 		Projector shadow = bunker.GetComponentInChildren<Projector>(true);
 		Assert.False(shadow.gameObject.activeSelf);
 		Assert.True(shadow.material.color.r < 0.1f);
