@@ -117,14 +117,10 @@ public static partial class Levels
 	{
 		GameObject go = new GameObject("barrage_balloon");
 		go.transform.position = new Vector3(-28f, 0f, 200f);
-		destroyable balloon = go.AddComponent<destroyable>();
+		destroyable balloon = Destroyable(go, boom);
 		balloon.health = 1f;
 		balloon.take_player_health = 20f;
 		balloon.collision_take_health = 100f;
-		balloon.explosion = boom;
-		balloon.deactivate_on_destroy = true;
-		balloon.mesh_renderer_list = new Renderer[0];
-		balloon.reflect_damage_list = balloon.on_path_destroy = balloon.physical_child_list = new GameObject[0];
 		GameObject cable = Child(go, "cable");
 		cable.transform.localPosition = Vector3.zero;
 		cable.AddComponent<SphereCollider>().isTrigger = true;

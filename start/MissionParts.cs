@@ -112,14 +112,21 @@ public static partial class Levels
 		go.layer = GROUND_LAYER;
 		go.transform.localPosition = pos;
 		go.AddComponent<SphereCollider>().radius = 6f;
-		destroyable d = go.AddComponent<destroyable>();
+		destroyable d = Destroyable(go, boom);
 		d.health = 3f;
+		go.AddComponent<Target>();
+		return d;
+	}
+
+	// A destroyable that goes with its explosion.
+	static destroyable Destroyable(GameObject go, ExplosionBase boom)
+	{
+		destroyable d = go.AddComponent<destroyable>();
 		d.explosion = boom;
 		d.deactivate_on_destroy = true;
 		d.mesh_renderer_list = new Renderer[0];
 		// None to reflect damage to, tell of its end or make physical (the caller may give some).
 		d.reflect_damage_list = d.on_path_destroy = d.physical_child_list = new GameObject[0];
-		go.AddComponent<Target>();
 		return d;
 	}
 
