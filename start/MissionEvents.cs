@@ -1,14 +1,16 @@
 // The mission level's scene parts that the code's readers look up beside the wave and the gameplay parts:
 // - in the campaign's missions after the first, the camera's animations on the way (EventCameraAnimation, played on the
-//   camera's animated parent "camera_rig" by camera_movement.StartAnimation), each swinging the camera out to a side and
-//   back: the first ends in a camera position event (EventCameraPosition) that blends the camera back to its view, the
-//   second is cut short by a stop trigger on the way (EventCameraAnimationStop), its end event too;
+//   camera's animated parent "camera_rig" by camera_movement.StartAnimation), each swinging the camera out to the right
+//   and back while the level's wave flies on that side, so the guns stay on it: the first ends in a camera position event
+//   (EventCameraPosition) that blends the camera back to its view, the second is cut short by a stop trigger on the way
+//   (EventCameraAnimationStop), its end event too, before the wave swings back across the middle;
 // - there too, a wave that flies in formation with the camera (FollowCamera and AttackFormation on its attack_spline):
 //   two planes, each lerped from ahead of the camera into its slot beside the player's way, then leaving behind it;
 // - a bunker on the left of the way: its hit mesh points (ObjectReference) to the destroyable that takes the hits DecalSet
 //   hands on, whose shadow projector fades when it is destroyed (ProjectorColor);
-// - further on the left, at the player's height, a balloon the guns do not hit: its cable's trigger relays the player flying
-//   into it (ReflectOnPlayerTriggerEnter) to the balloon, which hurts the player and is destroyed;
+// - further on the left, off the tank's road (its flame would touch the cable), at the player's height, a balloon the guns
+//   do not hit: its cable's trigger relays the player flying into it (ReflectOnPlayerTriggerEnter) to the balloon, which
+//   hurts the player and is destroyed;
 // - the boss's bullets draw a lightning bolt from the gun that fired them (bullet.lighting_bolt, LightingBoltSimple).
 using UnityEngine;
 
@@ -37,14 +39,14 @@ public static partial class Levels
 		rig.AddComponent<Animation>().playAutomatically = false;
 		cam.transform.parent = rig.transform;
 
-		EventCameraAnimation first = CameraAnimation("camera_anim_1", 30f, 3f, 8f);
+		EventCameraAnimation first = CameraAnimation("camera_anim_1", 75f, 3f, 8f);
 		EventCameraPosition back = new GameObject("camera_anim_1_end").AddComponent<EventCameraPosition>();
 		back.camera_position = new Vector3(0f, 130f, 0f);
 		back.camera_rotation = new Vector3(55f, 0f, 0f);
 		first.on_anim_end = back.gameObject;
 
-		EventCameraAnimation second = CameraAnimation("camera_anim_2", 120f, 6f, -8f);
-		EventCameraAnimationStop stop = LevelTrigger("camera_anim_2_stop", 160f).AddComponent<EventCameraAnimationStop>();
+		EventCameraAnimation second = CameraAnimation("camera_anim_2", 140f, 6f, 8f);
+		EventCameraAnimationStop stop = LevelTrigger("camera_anim_2_stop", 165f).AddComponent<EventCameraAnimationStop>();
 		stop.end_pos_trans = stop.transform;
 		second.on_anim_end = stop.gameObject;
 	}
@@ -116,7 +118,7 @@ public static partial class Levels
 	static void Balloon(ExplosionBase boom)
 	{
 		GameObject go = new GameObject("barrage_balloon");
-		go.transform.position = new Vector3(-28f, 0f, 200f);
+		go.transform.position = new Vector3(-18f, 0f, 200f);
 		destroyable balloon = Destroyable(go, boom);
 		balloon.health = 1f;
 		balloon.take_player_health = 20f;

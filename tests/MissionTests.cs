@@ -197,6 +197,62 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void BerlinTwoFlownStraightOnPlaysItsCameraAnimationsAndIsWonThroughItsWaveWithNoLifeLost()
+	{
+		string dir = Fresh.World();
+		CloudPrefsWrapper.ClearAllItems();
+		try
+		{
+			WinBerlin1();
+			Boot(dir, true);
+			foreach (string path in new[] { "MainMenu/MainPage/Campaign", "MainMenu/MapPage/Berlin_2", "MainMenu/Next", "MainMenu/Next" })
+				Click(path);
+			int level = globals.s_first_mission_level_ix + 1 + 2 * Missions.GetMissionIx(MissionId.BERLIN_2);
+			FramesUntilLevel(level, 10);
+			float position_blend = GameObject.Find("camera_anim_1_end").GetComponent<EventCameraPosition>().blend_time;
+			int animations = 0, lives = 0;
+			float second_time = 0f, camera_z = 0f, player_z = 0f, flown_back = 0f;
+			string clip = null;
+			bool position_blended = false;
+			for (int i = 0; i < 1200 && Application.loadedLevel == level; i++)
+			{
+				Engine.Frame();
+				if (Application.loadedLevel != level)
+					break;
+				// camera_movement plays each clip on the camera's parent as "anim_1".
+				if (camera_movement.s_instance.IsPlayingAnimation() && clip != camera_movement.s_camera_transform.parent.animation["anim_1"].clip.name)
+				{
+					clip = camera_movement.s_camera_transform.parent.animation["anim_1"].clip.name;
+					animations++;
+				}
+				if (camera_movement.s_instance.IsPlayingAnimation() && clip == "camera_anim_2")
+					second_time += Time.deltaTime;
+				position_blended |= player_controller.s_lerp_len == position_blend;
+				camera_z = camera_movement.s_camera_transform.position.z;
+				flown_back = Mathf.Max(flown_back, player_z - player_controller.s_player_pos.z);
+				player_z = player_controller.s_player_pos.z;
+				lives = player_controller.s_instance.lifes_cnt;
+			}
+			// Both animations played: the first ended in its camera position event's blend, the stop trigger cut the
+			// second (a 6 s clip) short.
+			Assert.Equal(2, animations);
+			Assert.True(position_blended);
+			Assert.InRange(second_time, 0.5f, 3f);
+			// The player's blends after them start where the player is: it never flies back.
+			Assert.Equal(0f, flown_back);
+			// The wave shot down, the mission is won well before the camera reaches the end marker (z 600), no life lost.
+			Assert.Equal(globals.s_mainmenu_level_ix, Application.loadedLevel);
+			Assert.InRange(camera_z, 0f, 300f);
+			Assert.Equal(3, lives);
+			Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_3, 1, 0));
+		}
+		finally
+		{
+			CloudPrefsWrapper.ClearAllItems();
+		}
+	}
+
+	[Fact]
 	public void AGoalRowStartsItsMissionForItsEnergyAsTheMapDoes()
 	{
 		string dir = Fresh.World();

@@ -589,6 +589,9 @@ public class player_controller : MonoBehaviour
 		if (s_lerp_timer <= 0f || s_lerp_len <= 0f)
 		{
 			s_lerp_timer = 0f;
+			// A blend started with no start position given starts from where the player is.
+			s_lerp_start_player_pos = transform.position;
+			s_lerp_start_player_rot = transform.rotation;
 			return;
 		}
 		s_lerp_timer = Mathf.Max(0f, s_lerp_timer - Time.deltaTime);
