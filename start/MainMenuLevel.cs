@@ -40,17 +40,15 @@ public static partial class Levels
 	}
 
 	//---------------------------------------------------------------------
-	// The NGUI menu: root "MainMenu" (GuiMainMenu, GuiShop, GuiEvents) with the player info bar, the shared Next and Back
-	// buttons and the pages (inactive until opened).
+	// The NGUI menu: root "MainMenu" (GuiMainMenu, GuiEvents, and GuiShop with the weapon shop) with the player info bar, the
+	// shared Next and Back buttons and the pages (inactive until opened).
 	static void BuildMenu()
 	{
 		GameObject root = new GameObject("MainMenu");
 		root.AddComponent<UIPanel>();
 		Child(root, "Camera").AddComponent<UICamera>();
 		GuiMainMenu menu = root.AddComponent<GuiMainMenu>();
-		GuiShop shop = root.AddComponent<GuiShop>();
 		root.AddComponent<GuiEvents>();
-		shop.plane_icons = new GuiShopPlaneIconData[0];
 
 		GameObject bar = Child(root, "PlayerInfo");
 		menu.coins_label = MenuLabel(bar, "Coins", "");

@@ -3,7 +3,7 @@
 // "levels_in_GUI/<n>" (a lock, a flag, a mesh and a ground each, leaning to the camera: GuiSoftLookAt) and the paths
 // between them (GuiMainMenuPath: a click selects one), the survival score (GuiScore) and the plane's icon
 // (GuiShopPlaneIcon); on the main page the goals (GuiGoals with its rows and the score multiplier, GuiScoreMp) and the
-// challenges' counter; the weapon's upgrade in the weapon shop (GuiShopWeaponUpgradeInfo); the store's items (ShopItem);
+// challenges' counter; the store's items (ShopItem);
 // the events list's row (EventItemGUI beside GuiEventDetails); the calibration page's Done, which saves the calibration
 // and hands it to the player (gui_settings.SaveState); ParseEx with the social objects. The admin tool gets the score
 // copy (ScoreCopy), which its button starts.
@@ -40,7 +40,6 @@ public static partial class Levels
 		counter.counter_sprite.gameObject.SetActive(false);
 		counter.counter_label.gameObject.SetActive(false);
 
-		WeaponUpgradeInfo(root.transform.Find("WeaponShopPage").gameObject);
 		foreach (GuiShopGenericItem item in root.GetComponentsInChildren<GuiShopGenericItem>(true))
 			item.gameObject.AddComponent<ShopItem>();
 		GuiEventDetails event_row = root.GetComponent<GuiEvents>().event_item_template;

@@ -1,7 +1,8 @@
 // The mission's shop: on the level's path a trigger (EventActivate) lets the shop marker (shop_trigger) in ahead of the camera;
 // the player flying into it opens the weapon shop (GuiShop, "Shop"), whose page fades in (play_tween_fade_in shows "Panel"):
-// the main weapon's slot with its upgrade, the weapon shop's slots, ammo and upgrade buttons and weapons, the upgrade info,
-// and Play, which closes the shop (GuiShop.OnHideShop); the shop's message box says when coins are short.
+// the main weapon's slot with its upgrade, the weapon shop's slots, ammo and upgrade buttons and weapons, the upgrade info
+// (its labels on the page; it and its button beside the page, awake with the level), and Play, which closes the shop
+// (GuiShop.OnHideShop); the shop's message box says when coins are short.
 using UnityEngine;
 
 public static partial class Levels
@@ -49,7 +50,7 @@ public static partial class Levels
 		panel.AddComponent<TweenAlpha>();
 		MainWeaponSlot(panel, shop);
 		WeaponShopSlots(panel, shop);
-		WeaponUpgradeInfo(panel);
+		WeaponUpgradeInfo(root, panel);
 		MenuButton(panel, "Play", shop, "OnHideShop");
 		panel.SetActive(false);
 		shop.message_box = MessageBox(root);

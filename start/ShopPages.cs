@@ -51,6 +51,7 @@ public static partial class Levels
 		GameObject cannon_go = Child(go, "cannon");
 		PlayerSpecialWeaponCannon cannon = cannon_go.AddComponent<PlayerSpecialWeaponCannon>();
 		cannon.weapon_type = cannon_type;
+		cannon.gui_name = "Cannon";
 		cannon.slot_type = eWeaponSlotType.WST_MAIN;
 		cannon.upgrade = 0;
 		// Fires all the time, beside the special weapon that a key or button starts.
@@ -68,6 +69,7 @@ public static partial class Levels
 		GameObject super_go = Child(go, "super_cannon");
 		PlayerSpecialWeaponGeneric super_cannon = super_go.AddComponent<PlayerSpecialWeaponGeneric>();
 		super_cannon.weapon_type = super_type;
+		super_cannon.gui_name = "Super cannon";
 		super_cannon.slot_type = eWeaponSlotType.WST_ACTIVE;
 		super_cannon.ammo = eSpecialWeaponType.SW_SUPER_CANNON;
 		super_cannon.upgrade = 0;
@@ -141,13 +143,17 @@ public static partial class Levels
 		sel.weapon_preview_list = new WeaponPreviewInfo[] { new WeaponPreviewInfo { slot_type = eWeaponSlotType.WST_MAIN }, new WeaponPreviewInfo { weapon_ix = 1 } };
 	}
 
-	// The weapon shop: the main weapon's slot with its buy button (the slot's BuyItem through GuiShop.OnBuyItem).
+	// The weapon shop: the main weapon's slot with its buy button (the slot's BuyItem through GuiShop.OnBuyItem), and the upgrade
+	// info, shown with the page; the menu's GuiShop is added after the info, so that the info starts first.
 	static void BuildWeaponShop(GameObject root)
 	{
 		GameObject page = Page(root, "WeaponShopPage", eGuiMenuPageType.GMP_SHOP_WEAPONS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
-		MainWeaponSlot(page, root.GetComponent<GuiShop>());
+		page.GetComponent<GuiMenuPage>().activate_other = WeaponUpgradeInfo(root, page);
+		GuiShop shop = root.AddComponent<GuiShop>();
+		shop.plane_icons = new GuiShopPlaneIconData[0];
+		MainWeaponSlot(page, shop);
 		// The active slots and the weapons: a weapon's Select picks it (again: equips or unequips it).
-		WeaponShopSlots(page, root.GetComponent<GuiShop>());
+		WeaponShopSlots(page, shop);
 	}
 
 	// The main weapon's slot with its upgrade, and the page's buy button (the slot's BuyItem through GuiShop.OnBuyItem).
@@ -169,13 +175,20 @@ public static partial class Levels
 		return WeaponItem(page, "Shield", eSpecialWeaponType.SW_SHIELD);
 	}
 
-	// The selected slot's weapon and its next upgrade; its Upgrade buys the selected weapon's next upgrade.
-	static void WeaponUpgradeInfo(GameObject page)
+	// The selected slot's weapon and its next upgrade; its Upgrade buys the selected weapon's next upgrade. The info and its
+	// button lie beside the shop's page, awake as the level starts, so that its Start finds the button's label before the
+	// shop's first refresh hides the button; its labels are on the page.
+	static GameObject WeaponUpgradeInfo(GameObject shop, GameObject page)
 	{
-		GuiShopWeaponUpgradeInfo upgrade = Child(page, "UpgradeInfo").AddComponent<GuiShopWeaponUpgradeInfo>();
+		GuiShopWeaponUpgradeInfo upgrade = Child(shop, "UpgradeInfo").AddComponent<GuiShopWeaponUpgradeInfo>();
 		Refs(upgrade, "upgrade_slider", "price_label", "price_text_label", "weapon_name_label", "upgrade_label", "currency_ui_texture");
+		upgrade.price_text_label.text = "Price";
+		Transform labels = Child(page, "UpgradeInfo").transform;
+		while (upgrade.transform.childCount > 0)
+			upgrade.transform.GetChild(0).parent = labels;
 		upgrade.upgrade_button_root = MenuButton(upgrade.gameObject, "Upgrade", upgrade, "OnUpgradeWeapon").gameObject;
 		MenuLabel(upgrade.upgrade_button_root, "Label", "");
+		return upgrade.gameObject;
 	}
 
 	static GuiShopWeapon WeaponItem(GameObject page, string name, eSpecialWeaponType type)

@@ -182,6 +182,7 @@ public static partial class Levels
 	{
 		T weapon = Child(player, name).AddComponent<T>();
 		weapon.weapon_type = type;
+		weapon.gui_name = item;
 		weapon.slot_type = eWeaponSlotType.WST_ACTIVE;
 		weapon.max_upgrade = upgrades - 1;
 		weapon.upgrade_info = new PlayerWeaponUpgradeInfo[upgrades];
@@ -253,6 +254,7 @@ public static partial class Levels
 		left.weapon_1 = guns;
 		left.weapon_2 = Bomb(left.gameObject, "bomb");
 		SidePlane right = Child(go, "side_plane_right").AddComponent<SidePlane>();
+		side_planes.gui_name = "Escort";
 		side_planes.weapon_type = eSpecialWeaponType.SW_Wingman_CORSAIR + ((int)model.plane_type - (int)PlayerPlaneType.PPT_CORSAIR);
 		side_planes.slot_type = eWeaponSlotType.WST_SIDE_PLANES;
 		side_planes.exclusive = false;

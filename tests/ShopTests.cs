@@ -50,7 +50,7 @@ public class ShopTests
 		string dir = FreshPlayer();
 		Boot(dir);
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
-			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/UpgradeInfo/Upgrade");
+			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/UpgradeInfo/Upgrade");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1700\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Name: label \"Shield 1\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/Shield/Price: label \"$ 600\"", screen);
@@ -79,7 +79,7 @@ public class ShopTests
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
 			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select");
 		Assert.Contains("MainMenu/WeaponShopPage/Buy: button (disabled)", screen);
-		screen = Run("click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/UpgradeInfo/Upgrade");
+		screen = Run("click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/UpgradeInfo/Upgrade");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"200\"", screen);
 		Assert.Contains("MainMenu/MessageBox/Box/Message: label \"Not enough coins\"", screen);
 		Assert.DoesNotContain("MainMenu/MessageBox/", Run("click MainMenu/MessageBox/Box/OK"));
@@ -93,10 +93,10 @@ public class ShopTests
 		Boot(FreshPlayer());
 		string page = "click MainMenu/WeaponShopPage/";
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade", page + "MainWeaponSlot/Select", page + "Timewarp/Select",
-			page + "UpgradeInfo/Upgrade", page + "ActiveWeaponSlot2/Select", page + "UpgradeInfo/Upgrade", page + "UpgradeInfo/Upgrade");
+			"click MainMenu/UpgradeInfo/Upgrade", page + "ActiveWeaponSlot2/Select", "click MainMenu/UpgradeInfo/Upgrade", "click MainMenu/UpgradeInfo/Upgrade");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1400\"", screen);
 		Assert.Contains("MainMenu/WeaponShopPage/Timewarp/Price: label \"FULL\"", screen);
-		Assert.DoesNotContain("MainMenu/WeaponShopPage/UpgradeInfo/Upgrade", screen);
+		Assert.DoesNotContain("MainMenu/UpgradeInfo/Upgrade", screen);
 		Assert.DoesNotContain("MainMenu/WeaponShopPage/Timewarp/Buy", screen);
 		screen = Run(page + "BuyAmmo");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"1100\"", screen);
@@ -202,9 +202,9 @@ public class ShopTests
 		Assert.Contains("Shop/Panel/MainWeaponSlot/Name: label \"Cannon 2\"", screen);
 		Assert.Equal(coins - 500, PlayerInventory.GetCoins());
 		// A weapon bought here goes into a free active slot and shows on the HUD; short of coins, the shop's message box says so.
-		Run("click Shop/Panel/Shield/Select", "click Shop/Panel/UpgradeInfo/Upgrade");
+		Run("click Shop/Panel/Shield/Select", "click Shop/UpgradeInfo/Upgrade");
 		PlayerInventory.AddCoins(100 - PlayerInventory.GetCoins());
-		Assert.Contains("Shop/MessageBox/Box/Message: label \"Not enough coins\"", Run("click Shop/Panel/UpgradeInfo/Upgrade"));
+		Assert.Contains("Shop/MessageBox/Box/Message: label \"Not enough coins\"", Run("click Shop/UpgradeInfo/Upgrade"));
 		screen = Run("click Shop/MessageBox/Box/OK", "click Shop/Panel/Play");
 		Assert.DoesNotContain("Shop/Panel/", screen);
 		Assert.Contains("HUD/Hud/Slot2: button", screen);
@@ -236,18 +236,28 @@ public class ShopTests
 		Assert.Equal(PlayerPlaneType.PPT_MUSTANG, player_controller.s_instance.GetActivePlaneModel().plane_type);
 	}
 
+	// The upgrade info shows the selected slot's weapon by name, its level or ammo, and its next upgrade's price, which its
+	// button upgrades or, in the weapon's own active slot, buys ammo for.
 	[Fact]
-	public void TheWeaponShopsUpgradeInfoShowsTheSelectedSlotsNextUpgrade()
+	public void TheWeaponShopsUpgradeInfoShowsTheSelectedSlotsWeaponAndItsNextUpgrade()
 	{
 		string dir = FreshPlayer();
 		Boot(dir);
 		// No slot selected: nothing to show, no upgrade button.
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade");
 		Assert.Contains("MainMenu/WeaponShopPage/UpgradeInfo/price_label: label \" \"", screen);
-		Assert.DoesNotContain("MainMenu/WeaponShopPage/UpgradeInfo/Upgrade", screen);
+		Assert.DoesNotContain("MainMenu/UpgradeInfo/Upgrade", screen);
 		screen = Run("click MainMenu/WeaponShopPage/MainWeaponSlot/Select");
-		Assert.Contains("MainMenu/WeaponShopPage/UpgradeInfo/price_label: label \"500\"", screen);
-		Assert.Contains("MainMenu/WeaponShopPage/UpgradeInfo/Upgrade: button", screen);
+		string info = "MainMenu/WeaponShopPage/UpgradeInfo/";
+		Assert.Contains(info + "price_text_label: label \"Price\"", screen);
+		Assert.Contains(info + "price_label: label \"500\"", screen);
+		Assert.Contains(info + "weapon_name_label: label \"Cannon\"", screen);
+		Assert.Contains(info + "upgrade_label: label \"Level 1\"", screen);
+		Assert.Contains("MainMenu/UpgradeInfo/Upgrade/Label: label \"Upgrade\"", screen);
+		screen = Run("click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/UpgradeInfo/Upgrade", "click MainMenu/WeaponShopPage/ActiveWeaponSlot2/Select");
+		Assert.Contains(info + "weapon_name_label: label \"Shield\"", screen);
+		Assert.Contains(info + "upgrade_label: label \"Ammo 0\"", screen);
+		Assert.Contains("MainMenu/UpgradeInfo/Upgrade/Label: label \"Buy Ammo\"", screen);
 	}
 
 	// The map's Next prepares the plane selection (its next plane can be picked); a mission costing more energy than the

@@ -59,7 +59,7 @@ public class SpecialWeaponsTests : IDisposable
 		BootToMenu();
 		// Bought and equipped in this run (the plane's weapons are set up again for the mission), two shots of ammo.
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade",
-			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/WeaponShopPage/UpgradeInfo/Upgrade",
+			"click MainMenu/WeaponShopPage/MainWeaponSlot/Select", "click MainMenu/WeaponShopPage/Shield/Select", "click MainMenu/UpgradeInfo/Upgrade",
 			"click MainMenu/WeaponShopPage/ActiveWeaponSlot2/Select", "click MainMenu/WeaponShopPage/BuyAmmo", "click MainMenu/WeaponShopPage/BuyAmmo");
 		Assert.Contains("MainMenu/WeaponShopPage/ActiveWeaponSlot2/Upgrade: label \"2\"", screen);
 		screen = Fly();
@@ -82,8 +82,9 @@ public class SpecialWeaponsTests : IDisposable
 	static string Shop(params string[] items)
 	{
 		string screen = Run("click MainMenu/MainPage/Planes", "click MainMenu/PlaneSelectionPage/Upgrade");
+		// The upgrade info lies beside the page.
 		foreach (string item in items)
-			screen = Run("click MainMenu/WeaponShopPage/" + item);
+			screen = Run("click MainMenu/" + (item.StartsWith("UpgradeInfo/") ? "" : "WeaponShopPage/") + item);
 		return screen;
 	}
 

@@ -1,14 +1,18 @@
 // Stand-in for UnityEngine's Resources, TextAsset and ScriptableObject (the engine is not here): the repo holds no Resources art,
-// so a load gives a blank placeholder of the asked type, the same one for the same path.
+// so a load gives a blank placeholder of the asked type, the same one for the same path; a text asset has the text of the
+// app's Resources/<path>.txt where the game ships one (its English texts), else none.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
-	// A blank placeholder: no text.
+	// The text of a file the game ships, or a blank placeholder: no text.
 	public class TextAsset : Object
 	{
-		public string text { get { return string.Empty; } }
+		internal string m_text;
+
+		public string text { get { return m_text ?? string.Empty; } }
 
 		public override string ToString()
 		{
@@ -92,6 +96,11 @@ namespace UnityEngine
 				res = new Material(Shader.Find("Diffuse"));
 			else if (type == typeof(Shader))
 				return Shader.Find(name);
+			else if (type == typeof(TextAsset))
+			{
+				string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+				res = new TextAsset { m_text = File.Exists(file) ? File.ReadAllText(file) : null };
+			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
 				res = ScriptableObject.CreateInstance(type);
 			else if (!type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
