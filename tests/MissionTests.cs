@@ -220,13 +220,15 @@ public class MissionTests
 				if (Application.loadedLevel != level)
 					break;
 				// camera_movement plays each clip on the camera's parent as "anim_1".
-				if (camera_movement.s_instance.IsPlayingAnimation() && clip != camera_movement.s_camera_transform.parent.animation["anim_1"].clip.name)
+				if (camera_movement.s_instance.IsPlayingAnimation())
 				{
-					clip = camera_movement.s_camera_transform.parent.animation["anim_1"].clip.name;
-					animations++;
+					string playing = camera_movement.s_camera_transform.parent.animation["anim_1"].clip.name;
+					if (playing != clip)
+						animations++;
+					clip = playing;
+					if (clip == "camera_anim_2")
+						second_time += Time.deltaTime;
 				}
-				if (camera_movement.s_instance.IsPlayingAnimation() && clip == "camera_anim_2")
-					second_time += Time.deltaTime;
 				position_blended |= player_controller.s_lerp_len == position_blend;
 				camera_z = camera_movement.s_camera_transform.position.z;
 				flown_back = Mathf.Max(flown_back, player_z - player_controller.s_player_pos.z);
