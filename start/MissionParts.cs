@@ -25,7 +25,9 @@ public static partial class Levels
 		decal.AddComponent<AutoDestroy>().time = 5f;
 		decals.decal_list = new DecalInfo[] { new DecalInfo { hit_decal = decal, hit_explosion = boom, layer_mask = 1 << GROUND_LAYER } };
 
-		Building<DestroyableSimple>("house", new Vector3(-30f, 0f, 150f));
+		// The house stands on the left of the way, short of the tank's and boat's road (x -28, whose flames burn the player
+		// on any touch), where the guns of a player steering left from the middle bring it down.
+		Building<DestroyableSimple>("house", new Vector3(-18f, 0f, 75f));
 		DestroyableSimpleEx factory = Building<DestroyableSimpleEx>("factory", new Vector3(30f, 0f, 230f));
 		factory.dynamic_attach_list = new DestroyableSimpleAttachInfo[0];
 		destroyed_counter2 tanks = factory.gameObject.AddComponent<destroyed_counter2>();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using VelvoNia.Wrappers;
 using Xunit;
@@ -75,6 +76,38 @@ public class MissionPartsTests : IDisposable
 		Assert.False(GameObject.Find("house"));
 		Assert.True(fired);
 		Assert.True(tank.IsDestroyed());
+	}
+
+	// Names what a flame's particles touched, other than the player.
+	class FlameTouches : MonoBehaviour
+	{
+		public List<string> scenery;
+
+		void OnParticleCollision(GameObject other)
+		{
+			if (other.transform.root != player_controller.s_instance.transform.root)
+				scenery.Add(other.name);
+		}
+	}
+
+	[Fact]
+	public void FlownStraightOnTheTanksFlameTouchesNoSceneryOnItsRoadSoItNeverBurnsThePlayerFromAfar()
+	{
+		List<string> scenery = new List<string>();
+		bool tank_seen = false;
+		FlyAndSteer(0.5f, () =>
+		{
+			ai_vehicle tank = Array.Find(UnityEngine.Object.FindObjectsOfType<ai_vehicle>(), v => v.GetComponent<destroyable>().GetEnemyType() == eEnemyType.TANK);
+			if (!tank_seen && tank)
+				tank.transform.Find("flame").gameObject.AddComponent<FlameTouches>().scenery = scenery;
+			tank_seen |= tank;
+			if (player_controller.s_paused && GameObject.Find("Shop/Panel"))
+				Host.Command("click Shop/Panel/Play");
+			return globals.IsInsideMissionVictory();
+		}, 900);
+		Assert.True(tank_seen);
+		Assert.True(globals.IsInsideMissionVictory());
+		Assert.Empty(scenery);
 	}
 
 	[Fact]
