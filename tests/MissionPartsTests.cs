@@ -20,7 +20,8 @@ public class MissionPartsTests : IDisposable
 			Engine.Frame();
 	}
 
-	// A returning player flies Berlin 1, steering to a side of the screen (a touch at x, as part of its width) now and then.
+	// A returning player flies Berlin 1, steering to a side of the screen (a touch at x, as part of its width) now and then,
+	// and goes on with Play when the shop on the way opens.
 	static void FlyAndSteer(float x, Func<bool> done, int max)
 	{
 		Missions.s_mission_id = MissionId.BERLIN_1;
@@ -29,9 +30,17 @@ public class MissionPartsTests : IDisposable
 			Host.Command(c);
 		for (int i = 0; i < max && Application.loadedLevel == globals.s_first_mission_level_ix + 1 && !done(); i += 20)
 		{
+			if (player_controller.s_paused && GameObject.Find("Shop/Panel"))
+				Host.Command("click Shop/Panel/Play");
 			Host.Command("tap " + (int)(Screen.width * x) + " " + (int)(Screen.height * 0.7f));
 			Host.RunFrames(17);
 		}
+	}
+
+	// The tank the ground wave has spawned, while it stands.
+	static ai_vehicle Tank()
+	{
+		return Array.Find(UnityEngine.Object.FindObjectsOfType<ai_vehicle>(), v => v.GetComponent<destroyable>().GetEnemyType() == eEnemyType.TANK);
 	}
 
 	static T Find<T>(string name) where T : Component
@@ -67,7 +76,7 @@ public class MissionPartsTests : IDisposable
 			GameObject part = GameObject.Find("house_debris/part_0");
 			house_fell |= part && part.transform.position.y < 0f;
 			fired |= Array.Exists(UnityEngine.Object.FindObjectsOfType<BulletEx>(), r => r.name == "rocket(Clone)");
-			ai_vehicle vehicle = Array.Find(UnityEngine.Object.FindObjectsOfType<ai_vehicle>(), v => v.GetComponent<destroyable>().GetEnemyType() == eEnemyType.TANK);
+			ai_vehicle vehicle = Tank();
 			if (!tank && vehicle)
 				tank = vehicle.GetComponent<destroyable>();
 			return house_fell && tank && tank.IsDestroyed();
@@ -97,12 +106,10 @@ public class MissionPartsTests : IDisposable
 		bool tank_seen = false;
 		FlyAndSteer(0.5f, () =>
 		{
-			ai_vehicle tank = Array.Find(UnityEngine.Object.FindObjectsOfType<ai_vehicle>(), v => v.GetComponent<destroyable>().GetEnemyType() == eEnemyType.TANK);
+			ai_vehicle tank = Tank();
 			if (!tank_seen && tank)
 				tank.transform.Find("flame").gameObject.AddComponent<FlameTouches>().scenery = scenery;
 			tank_seen |= tank;
-			if (player_controller.s_paused && GameObject.Find("Shop/Panel"))
-				Host.Command("click Shop/Panel/Play");
 			return globals.IsInsideMissionVictory();
 		}, 900);
 		Assert.True(tank_seen);
