@@ -137,9 +137,9 @@ namespace VelvoNia.Helpers {
 			get {
 				int res = -1; 
 				string ver = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-				// Reads only the first character after the prefix. TryParse sets res to 0 when
-				// that character is not a digit.
-				int.TryParse(ver.Substring(0, 1) , out res);
+				// Reads the leading digits after the prefix. TryParse sets res to 0 when
+				// there are no leading digits.
+				int.TryParse(new string(ver.TakeWhile(char.IsDigit).ToArray()), out res);
 				return res;
 			}
 		}
@@ -195,7 +195,6 @@ namespace VelvoNia.Helpers {
 					catch (System.Exception ex) {
 						player.Photo = default_photo;
 						Logger.LogException(ex);
-						callback();
 					}
 				}
 				
