@@ -641,8 +641,8 @@ namespace VelvoNia.Objects
                 //if response is null, just return empty items list
                 if (dbObject == null)
                 {
-                    // Downloading stays true on this path, since it is only reset after a
-                    // successful conversion.
+                    // Downloading ends on this path too, before the callback runs.
+                    Downloading = false;
                     callback(items);
                     return;
                 }
