@@ -118,8 +118,8 @@ namespace VelvoNia.Objects {
 		/// </summary>
 		public Texture2D LoadFlag(string cc)
 		{
-            VelvoNia.Helpers.Logger.LogInfo("Plugins/Geolocation/Resources/100percent/flags/" + cc + ".png");
-			return Resources.Load("Plugins/Geolocation/Resources/100percent/flags/"+cc+".png", typeof(Texture2D)) as Texture2D;
+            VelvoNia.Helpers.Logger.LogInfo("100percent/flags/" + cc);
+			return Resources.Load("100percent/flags/"+cc, typeof(Texture2D)) as Texture2D;
 		}
 	}
 }
