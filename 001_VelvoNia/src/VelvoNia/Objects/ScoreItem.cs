@@ -119,7 +119,10 @@ namespace VelvoNia.Objects
 			item.ObjectId = ObscuredPrefs.GetString (prefix+"scoreItem_" + name+"_objectId", string.Empty);
 			item.Value = ObscuredPrefs.GetInt (prefix+"scoreItem_" + name);
 			item.Uploaded = ObscuredPrefs.GetBool (prefix+"scoreItem_" + name+"_uploaded", true);
-			item.CreatedAt = DateTime.Parse(ObscuredPrefs.GetString (prefix+"scoreItem_" + name+"_createdAt", DateTime.MinValue.ToString()));
+			DateTime createdAt;
+			if (!DateTime.TryParse(ObscuredPrefs.GetString (prefix+"scoreItem_" + name+"_createdAt", DateTime.MinValue.ToString()), out createdAt))
+				createdAt = DateTime.MinValue;
+			item.CreatedAt = createdAt;
 
 			try {
 				// DateTime.MinValue means no date was stored. It is replaced by the current
@@ -700,8 +703,10 @@ namespace VelvoNia.Objects
 							
 							else continue;
 
-							if(items.ContainsKey(item.Name) && items[item.Name] != null && items[item.Name].Value > item.Value)
-								item.Value = items[item.Name].Value;
+							if(items.ContainsKey(item.Name) && items[item.Name] != null) {
+								items[item.Name].Value = Math.Max(items[item.Name].Value, item.Value);
+								continue;
+							}
 
 							items[item.Name] = item;
 
