@@ -434,7 +434,7 @@ namespace VelvoNia
             {                
                 try
                 {
-                    StartCoroutine(CheckSocialConflicts(delegate (bool res) { wait = false; }));
+                    StartCoroutine(RunCatching(CheckSocialConflicts(delegate (bool res) { wait = false; }), (Exception ex) => { Logger.LogException(ex); wait = false; }));
                 }
                 catch (Exception e)
                 {
@@ -450,6 +450,25 @@ namespace VelvoNia
             StartCoroutine(CoStart());
 
             ConnectionChecker.InternetReconnected += OnInternetReconnect;
+        }
+
+        private IEnumerator RunCatching(IEnumerator routine, Action<Exception> onError)
+        {
+            while (true)
+            {
+                object current;
+                try
+                {
+                    if (!routine.MoveNext()) yield break;
+                    current = routine.Current;
+                }
+                catch (Exception e)
+                {
+                    onError(e);
+                    yield break;
+                }
+                yield return current;
+            }
         }
 
         IEnumerator CoStart()
@@ -704,7 +723,7 @@ namespace VelvoNia
                 {
                     try
                     {
-                        StartCoroutine(CheckSocialConflicts(delegate (bool res) { wait = false; }));
+                        StartCoroutine(RunCatching(CheckSocialConflicts(delegate (bool res) { wait = false; }), (Exception ex) => { Logger.LogException(ex); ReloadData(); wait = false; }));
                     }
                     catch (Exception e)
                     {
@@ -993,7 +1012,7 @@ namespace VelvoNia
         {
             ScoreList dbScore = new ScoreList(true);
             bool wait = true;
-            dbScore.LoadItemsFromDB(dbScore.PlayerObjectId, (items) =>
+            dbScore.LoadItemsFromDB(scoreList.PlayerObjectId, (items) =>
             {
                 if (items.Count == 0)
                 {
