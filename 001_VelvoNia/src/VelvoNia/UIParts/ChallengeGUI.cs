@@ -215,9 +215,9 @@ namespace VelvoNia.UIParts
                 NGUITools.SetActive(LoseLabel.gameObject, isLose);
             }
 
-            if (NameLabel != null)
+            if (NameLabel != null && GlobalEx.player != null)
             {
-                // Unlike the block above, this reads GlobalEx.player without a null check.
+                // Like the block above, this reads GlobalEx.player only when it is set.
                 NameLabel.EmojiText = challenge.SenderId == GlobalEx.player.ID
                                         ? challenge.RecipPlayerInfo.Name
                                         : challenge.SenderPlayerInfo.Name;
