@@ -31,6 +31,8 @@ namespace VelvoNia.UIParts
 		/// Update.
 		/// </summary>
 		private static bool tableLoaded = false;
+		private static int reloadCount = 0;
+		private int loadedCount = -1;
 		private bool waitingForRepositionTable = false;
 
 		void Awake() {
@@ -60,18 +62,21 @@ namespace VelvoNia.UIParts
                 return;
             }
 			ChallengesPageGUI.tableLoaded = false;
+			ChallengesPageGUI.reloadCount++;
         }
 
         // *) on reconnect to Internet
 		public void OnInternetReconnect()
 		{
 				ChallengesPageGUI.tableLoaded = false;
+				ChallengesPageGUI.reloadCount++;
 		}
 
         // *) on start challenge battle
         public static void ReloadTable()
         {
             ChallengesPageGUI.tableLoaded = false;
+            ChallengesPageGUI.reloadCount++;
         }
 
         public void SetEventId(string eventId)
@@ -87,6 +92,7 @@ namespace VelvoNia.UIParts
         void OnEnable()
         {
             ChallengesPageGUI.tableLoaded = false;
+            ChallengesPageGUI.reloadCount++;
         }
 
         void OnDisable()
@@ -113,7 +119,7 @@ namespace VelvoNia.UIParts
                     NGUITools.SetActive(noChallengesLabel.gameObject, false);
                 }
             }
-            if (!ChallengesPageGUI.tableLoaded && SocialEx.Instance != null)
+            if ((!ChallengesPageGUI.tableLoaded || loadedCount != ChallengesPageGUI.reloadCount) && SocialEx.Instance != null)
             {
 				// collect all to new table
 				var lChallenges = new List<ChallengeGUI>();			
@@ -196,6 +202,7 @@ namespace VelvoNia.UIParts
                 }
 				
                 tableLoaded = true;
+				loadedCount = ChallengesPageGUI.reloadCount;
 				waitingForRepositionTable = true;
             }
         }
