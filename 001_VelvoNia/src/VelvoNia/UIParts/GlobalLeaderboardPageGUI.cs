@@ -207,7 +207,10 @@ namespace VelvoNia.UIParts
         private void OnDisable()
         {
             if (SocialEx.Instance != null && initialized)
+            {
                 SocialEx.Instance.PlayerInfoReloaded -= this.ReloadTable;
+                initialized = false;
+            }
 
             if (noPlayersWidget != null)
             {
@@ -1000,7 +1003,7 @@ namespace VelvoNia.UIParts
                     {
                         NGUITools.SetActive(child.gameObject, false);
                     }
-                    else if (child == emptySeparator.gameObject.transform)
+                    else if (emptySeparator != null && child == emptySeparator.gameObject.transform)
                     {
                         NGUITools.SetActive(child.gameObject, false);
                     }
