@@ -44,8 +44,11 @@ namespace VelvoNia.UIParts
                 {
                     PhotoLoader.DestroyPlayerPhoto(lastLoadedFriendsList[i], true);
                 }
-                lastLoadedFriendsList.Clear();
-                lastLoadedFriendsList.TrimExcess();
+                if (!ReferenceEquals(lastLoadedFriendsList, GlobalEx.Friends))
+                {
+                    lastLoadedFriendsList.Clear();
+                    lastLoadedFriendsList.TrimExcess();
+                }
                 lastLoadedFriendsList = null;
             }
             if (peopleList != null)
@@ -127,6 +130,7 @@ namespace VelvoNia.UIParts
             ClearTable();
 
             peopleList = null;
+            loadingPhotos = false;
 
             SocialEx.DontLoadFriends();
         }
@@ -255,7 +259,7 @@ namespace VelvoNia.UIParts
                 var friendsIds = new List<string>();
                 if (storedFriends != null)
                 {
-                    var storedFriendsIds = GlobalEx.Friends.Select(friend => friend.ID);
+                    var storedFriendsIds = storedFriends.Select(friend => friend.ID);
                     foreach (var id in ids)
                     {
                         if (!storedFriendsIds.Contains(id))
