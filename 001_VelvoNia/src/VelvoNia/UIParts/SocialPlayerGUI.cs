@@ -176,21 +176,20 @@ namespace VelvoNia.UIParts
                 }
             }
 
-            // From here on playerInfo is read without a null check, so a null playerInfo only
-            // blanks the labels above before this line fails.
+            // A null playerInfo also clears the photo, rank and stored ids below.
             if (PhotoSprite != null)
             {
-                PhotoSprite.mainTexture = playerInfo.Photo;
+                PhotoSprite.mainTexture = playerInfo != null ? playerInfo.Photo : null;
             }
          
             if (PlayerRank != null)
             {
-                PlayerRank.mainTexture = PhotoLoader.GetRankPhoto(playerInfo.Rank);
+                PlayerRank.mainTexture = playerInfo != null ? PhotoLoader.GetRankPhoto(playerInfo.Rank) : null;
             }
 
-            player_id = playerInfo.ID;
-            fb_id = playerInfo.FB_id;
-            player_name = playerInfo.Name;
+            player_id = playerInfo != null ? playerInfo.ID : null;
+            fb_id = playerInfo != null ? playerInfo.FB_id : null;
+            player_name = playerInfo != null ? playerInfo.Name : null;
 
             if (ChallengeButton != null)
             {
