@@ -328,6 +328,11 @@ namespace VelvoNia.Wrappers
             {
                 ApiLoadPlayerInfo(FB.UserId, delegate (SocialPlayerInfo result) {
                     Player = result;
+                    if (result == null)
+                    {
+                        callback(null);
+                        return;
+                    }
                     // The photo is fetched before the callback, so callers get a player with a
                     // photo set.
                     LoadPlayerPhoto(delegate {
@@ -402,9 +407,9 @@ namespace VelvoNia.Wrappers
         {
             List<SocialPlayerInfo> list = new List<SocialPlayerInfo>();
             Logger.LogInfo(result.Text);
-            // An empty response yields an empty list. A non-empty one must be a JSON object
-            // holding a "data" array whose entries each have "id" and "name", or the parsing
-            // throws.
+            // An empty response yields an empty list. A non-empty one must be a JSON object; a
+            // missing "data" array also yields an empty list, and its entries must each have "id"
+            // and "name", or the parsing throws.
             if (!string.IsNullOrEmpty(result.Text))
             {
                 Dictionary<string, object> dictionary = Json.Deserialize(result.Text) as Dictionary<string, object>;
@@ -412,7 +417,7 @@ namespace VelvoNia.Wrappers
                 object obj2 = null;
                 dictionary.TryGetValue("data", out obj2);
                 List<object> list2 = obj2 as List<object>;
-                foreach (object obj3 in list2)
+                foreach (object obj3 in list2 ?? new List<object>())
                 {
                     Dictionary<string, object> data = obj3 as Dictionary<string, object>;
                     SocialPlayerInfo item = new SocialPlayerInfo {
@@ -436,7 +441,7 @@ namespace VelvoNia.Wrappers
                 object obj2 = null;
                 dictionary.TryGetValue("data", out obj2);
                 List<object> list2 = obj2 as List<object>;
-                foreach (object obj3 in list2)
+                foreach (object obj3 in list2 ?? new List<object>())
                 {
                     Dictionary<string, object> data = obj3 as Dictionary<string, object>;
                     SocialPlayerInfo item = new SocialPlayerInfo {
