@@ -58,6 +58,7 @@ namespace VelvoNia.Wrappers
                 Unsaved[GlobalEx.player.ID].ClearAllItems();
 
             Unsaved[GlobalEx.player.ID] = new Objects.ScoreList(GlobalEx.player.ID);
+            unsavedList[GlobalEx.player.ID] = string.Empty;
             // Fresh ScoreItem copies, so later edits to Current do not reach the backup.
             foreach (string key in Current.Items.Keys)
                 Unsaved[GlobalEx.player.ID].Items[key] = new Objects.ScoreItem()
