@@ -514,7 +514,7 @@ public class Achievements : MonoBehaviour
 			// be matched again in the new table.
 			var playing_simple_event = !((s_event_playing as UnityEngine.Object) != null) ? string.Empty : s_event_playing.GetIdentifier();
 			s_event_playing = null;
-			for (int i = 0; i < s_events_achievements.Length; i++)
+			for (int i = 0; s_events_achievements != null && i < s_events_achievements.Length; i++)
 			{
 				if (((s_events_achievements[i] as UnityEngine.Object) != null))
 				{
