@@ -613,11 +613,11 @@ public class GuiEventDetails : MonoBehaviour
 			}
 		}
 		
-		if(participate_button)
+		if(participate_button && m_achievement)
 			participate_button.gameObject.SetActive(m_achievement.isActive && !m_achievement.GetParticipating());
-		if(play_button)
+		if(play_button && m_achievement)
 			play_button.gameObject.SetActive(m_achievement.isActive && m_achievement.GetParticipating());
-		if(claim_reward_button)
+		if(claim_reward_button && m_achievement)
 			claim_reward_button.gameObject.SetActive(!m_achievement.isActive);
 	}
 	
