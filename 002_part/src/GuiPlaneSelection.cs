@@ -242,8 +242,10 @@ virtual public void UpdatePlaneModel() /*as void*/ {
     m_weapon_preview_timer = 0;
     m_weapon_preview_ix = 0;
     UpdateGui();
-    GuiShop.GetInstance().UpdateGui();
-    GuiShop.GetInstance().UpdateGui();
+    if (GuiShop.GetInstance()) {
+        GuiShop.GetInstance().UpdateGui();
+        GuiShop.GetInstance().UpdateGui();
+    }
     // Focus is not moved while that named button is selected. Otherwise focus goes to buy/play
     // when the plane is locked or when the selected object is no longer active.
     if (!(UICamera.selectedObjectLanvora != null && UICamera.selectedObjectLanvora.name == "Button_Plus_Coins_#667")) {
