@@ -12,7 +12,7 @@ public class PlayerControllerBoatArena : PlayerControllerBoatBase
     /// </summary>
     public virtual void OnEnable()
     {
-		if(PlayerControllerBoatBase.s_instance) NGUITools.SetActive(PlayerControllerBoatBase.s_instance.gameObject, false);
+		if(PlayerControllerBoatBase.s_instance && PlayerControllerBoatBase.s_instance != this) NGUITools.SetActive(PlayerControllerBoatBase.s_instance.gameObject, false);
         m_transform = this.transform;
         PlayerControllerBoatBase.s_instance = this;
 		if(screenPointTexture) NGUITools.SetActive(screenPointTexture.gameObject, showLastTouchPoint);
