@@ -56,7 +56,7 @@ public class PlayerControllerCameraFromBack : PlayerControllerBoatBase
 
                 // Pushes the target out along the facing rotated by 30 degrees, at the same
                 // distance as the touch.
-                touch_pos += Quaternion.Euler(0, angle, 0) * (m_transform.forward * (touch_pos - m_transform.position).magnitude);
+                touch_pos = m_transform.position + Quaternion.Euler(0, angle, 0) * (m_transform.forward * (touch_pos - m_transform.position).magnitude);
             }
 
 			m_smooth_touch_pos = Vector3.SmoothDamp(new Vector3(m_transform.position.x, position_y, m_transform.position.z), 
