@@ -947,12 +947,16 @@ public class PlayerPlaneModel : MonoBehaviour
 
 	public virtual void Deserialize(VelvoNia.Objects.GameDataItem _game_data_item)
 	{
-		// Fields are read in order and stop at the first missing or bad value. Fields read before
+		// Fields are read in order and stop at the first missing or bad value, except armor_gui,
+		// which is read only when present. Fields read before
 		// that keep their new values, and the rest keep their old ones.
 		try
 		{
 			armor = RuntimeServices.UnboxSingle(_game_data_item.Values["armor"]);
-			armor_gui = RuntimeServices.UnboxSingle(_game_data_item.Values["armor_gui"]);
+			if (_game_data_item.Values.ContainsKey("armor_gui"))
+			{
+				armor_gui = RuntimeServices.UnboxSingle(_game_data_item.Values["armor_gui"]);
+			}
 			attack_power_min = RuntimeServices.UnboxSingle(_game_data_item.Values["attack_power_min"]);
 			attack_power_max = RuntimeServices.UnboxSingle(_game_data_item.Values["attack_power_max"]);
 			attack_power_gui = RuntimeServices.UnboxSingle(_game_data_item.Values["attack_power_gui"]);
