@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 [System.Serializable]
 public class PlayerSpecialWeaponLife : PlayerSpecialWeapon
@@ -40,13 +41,19 @@ public class PlayerSpecialWeaponRockets : PlayerSpecialWeapon
         s_special_weapons_flags |= m_weapon_flag; 
 
         special_weapon_rockets.gameObject.active = true;
-        StartCoroutine(special_weapon_rockets.SpreadCannonFire());
+        StartCoroutine(FireSalvo());
+
+        player_controller.s_instance.UpdateSpecialWeaponTextures();
+    }
+
+    private IEnumerator FireSalvo()
+    {
+        yield return StartCoroutine(special_weapon_rockets.SpreadCannonFire());
         special_weapon_rockets.gameObject.active = false;
 
-        // The flag is set only while the salvo is being started, so other code sees it only during
-        // that span.
+        // The flag stays set until the salvo has finished, so other code sees it while the rockets
+        // fire.
         s_special_weapons_flags &= ~m_weapon_flag; 
-
         player_controller.s_instance.UpdateSpecialWeaponTextures();
     }
 }
