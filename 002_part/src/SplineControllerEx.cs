@@ -63,8 +63,7 @@ public class SplineControllerEx : MonoBehaviour
 		m_transform = this.transform;
 		
 		m_pos_offset = Vector3.zero;
-		// EnemyInfo is looked up on the root and may be null. Every use is null-checked except the
-		// pinned reparenting.
+		// EnemyInfo is looked up on the root and may be null. Every use is null-checked.
 		m_enemy_info = (EnemyInfo)m_transform.root.gameObject.GetComponent(typeof(EnemyInfo));
 		
 		// The height is stored 130 lower, and DoFollowCamera adds the 130 back. For example, y =
@@ -276,7 +275,7 @@ public class SplineControllerEx : MonoBehaviour
 			
 			yield return new WaitForSeconds(_anim_start_delay);
 			
-			if (_is_pinned)
+			if (_is_pinned && m_enemy_info)
 			{
 				// A pinned enemy is snapped onto the enemy root with no local offset.
 				m_transform.parent = m_enemy_info.m_root_transform;
