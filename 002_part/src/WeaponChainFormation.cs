@@ -145,7 +145,7 @@ public class WeaponChainFormation : MonoBehaviour
 
 				chain_childs[i].position = pos;
 				// The anchors' local rotation is applied before the link rotation.
-				chain_childs[i].rotation = Quaternion.Slerp(formation_small[i].localRotation, formation_big[i].localRotation, Mathf.SmoothStep(0.0f, 1.0f, m_lerp))*linked_transform.rotation;
+				chain_childs[i].rotation = linked_transform.rotation*Quaternion.Slerp(formation_small[i].localRotation, formation_big[i].localRotation, Mathf.SmoothStep(0.0f, 1.0f, m_lerp));
 			}
 		}
 		
