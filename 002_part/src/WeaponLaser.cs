@@ -148,7 +148,7 @@ public class WeaponLaser : MonoBehaviour
 		
 		if (raycast_res)
 		{
-			if (damage_projection == DamageProjectionType.DPT_DAMAGE)
+			if (damage_projection == DamageProjectionType.DPT_DAMAGE && hit_object == null)
 			{
 				Plane input_plane = new Plane();
 				// The laser's own plane is hit by a ray from the camera through the target, giving
@@ -169,7 +169,7 @@ public class WeaponLaser : MonoBehaviour
 					
 				hit_object = s_damage_proj_info.raycast_hit.collider.gameObject;
 			}
-			else if (damage_projection == DamageProjectionType.DPT_GRAPHICS)
+			else if (damage_projection == DamageProjectionType.DPT_GRAPHICS && hit_object == null)
 			{
 				dist_to_hit = s_damage_proj_info.raycast_hit.distance;
 				hit_object  = s_damage_proj_info.raycast_hit.collider.gameObject;
