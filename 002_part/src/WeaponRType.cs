@@ -97,6 +97,16 @@ public class WeaponRType : MonoBehaviour
     public IEnumerator AttachWeaponCR()
     {
         m_attached = true;
+        if (attached_weapons)
+        {
+            attached_weapons.SetActive(true);
+            attached_weapons.BroadcastMessage("OnEnableShooting", null, SendMessageOptions.DontRequireReceiver);
+        }
+        if (detached_weapons)
+        {
+            detached_weapons.BroadcastMessage("OnDisableShooting", null, SendMessageOptions.DontRequireReceiver);
+            detached_weapons.SetActive(false);
+        }
         float detach_forward_time = 5f;
         float detach_backward_time = 5f;
         // Ends at distance 5 or after 5 s, whichever comes first.
