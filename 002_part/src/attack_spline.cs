@@ -720,7 +720,7 @@ public class attack_spline  : MonoBehaviour
                     // Replacements spawn from SpawnedDestroyed at the current
                     // m_dynamic_attach_anim_time until this loop ends. After that, dynamic_attach
                     // is cleared for good and later waves take the plain path.
-                    float dynamic_anim_start_t = ((anim_stop_time == 0 ? anim_clip.length : anim_stop_time) - anim_start_time) / anim_speed;
+                    float dynamic_anim_start_t = (anim_stop_time == 0 ? anim_clip.length : anim_stop_time) - anim_start_time;
                     while (m_dynamic_attach_anim_time < dynamic_anim_start_t)
                     {
                         m_dynamic_attach_anim_time += Time.deltaTime * anim_speed;
@@ -773,7 +773,9 @@ public class attack_spline  : MonoBehaviour
                 {
                     // The clip time and formation time are read before the slot is cleared, so the
                     // Respawn below can continue from them.
-                    m_destroyed_anim_time = m_spawned_attacker_list[ix].animation["anim_1"].time;
+                    Animation destroyed_anim = m_spawned_attacker_list[ix].animation;
+                    if (destroyed_anim && destroyed_anim["anim_1"] != null)
+                        m_destroyed_anim_time = destroyed_anim["anim_1"].time;
                     if (_ai_ctrl)
                         if (m_follow_camera || dynamic_attach)
                             m_destroyed_formation_time = _ai_ctrl.GetFormationTime();
