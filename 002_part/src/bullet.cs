@@ -360,6 +360,7 @@ public class bullet : MonoBehaviour {
 	private TrailRenderer m_trail_renderer;
 	private float m_trail_orig_time;
 	private LayerMask m_layer_mask = -1;
+	private bool m_hit_from_raycast = false;
 
 	public LightingBoltSimple lighting_bolt;
 	public destroyable destroyable_obj;
@@ -374,6 +375,9 @@ public class bullet : MonoBehaviour {
 	public float direction_noise = 0.0f;
 
 	public virtual IEnumerator BulletHit (GameObject receiver){
+		var hit_point = m_hit_from_raycast ? s_raycast_hit.point : m_animated_transform.position;
+		m_hit_from_raycast = false;
+
 		if(receiver){
 			if(on_hit_activate)
 				on_hit_activate.SetActive(true);
@@ -434,7 +438,7 @@ public class bullet : MonoBehaviour {
 
 				m_delayed_deactivation = true;
 				// Movement is frozen while the volumetric explosion runs.
-				yield return StartCoroutine( m_explosion_volumetric.DoExplosionVolumetric(s_raycast_hit.point, receiver) );
+				yield return StartCoroutine( m_explosion_volumetric.DoExplosionVolumetric(hit_point, receiver) );
 			}
 		}
 
@@ -597,6 +601,7 @@ public class bullet : MonoBehaviour {
 				}
 			}
 		}else if(!Mathf.Approximately(Time.deltaTime, 0) && !Mathf.Approximately(m_speed, 0) && Physics.Raycast(m_animated_transform.position, m_bullet_dir, out s_raycast_hit, m_speed * Time.deltaTime, m_layer_mask)){
+			m_hit_from_raycast = true;
 			StartCoroutine( BulletHit(s_raycast_hit.collider.gameObject) );
 
 			DecalSet.DecalCast(s_raycast_hit, damage);
