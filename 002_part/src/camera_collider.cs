@@ -19,6 +19,7 @@ public class camera_collider : MonoBehaviour
 		m_transform					= transform;
 		m_parent_transform			= m_transform.parent;
 		m_parent_destroyable		= (destroyable)m_parent_transform.GetComponent(typeof(destroyable));
+		m_sphere_collider			= (SphereCollider)GetComponent(typeof(SphereCollider));
 		if(m_sphere_collider)
 			m_sphere_collider_orig_radius	= m_sphere_collider.radius;
 	}
