@@ -1092,7 +1092,7 @@ public class camera_movement : MonoBehaviour
 				if (current_trigger_obj.name.IndexOf("level_part_") != -1)
 				{
 					// Marker triggers of other level parts are disabled.
-					if (current_trigger_obj.name.IndexOf(level_part_name) == -1)
+					if (!NameHasLevelPart(current_trigger_obj.name, level_part_name))
 						current_trigger_obj.SetActive(false);
 				}
 				// Before the chosen part's start marker, everything not named for the part is
@@ -1105,7 +1105,7 @@ public class camera_movement : MonoBehaviour
 						is_level_part_not_first = false;
 					}
 					else
-					if (current_trigger_obj.name.IndexOf(level_part_name) == -1)
+					if (!NameHasLevelPart(current_trigger_obj.name, level_part_name))
 						current_trigger_obj.SetActive(false);
 				}
 				else
@@ -1113,7 +1113,7 @@ public class camera_movement : MonoBehaviour
 				{
 					// After the part's end marker, everything except the part's own triggers and
 					// the marker's children is disabled.
-					if (current_trigger_obj.name.IndexOf(level_part_name) == -1 && current_trigger_trans.parent != level_part_boss_trans)
+					if (!NameHasLevelPart(current_trigger_obj.name, level_part_name) && current_trigger_trans.parent != level_part_boss_trans)
 						current_trigger_obj.SetActive(false);
 				}
 				else
@@ -1158,6 +1158,21 @@ public class camera_movement : MonoBehaviour
 					m_trigger_ix = 0;
 			}
 		}
+	}
+	
+	//-----------------------------------------------------------------------------
+	// True when the name holds the part name not followed by a further digit.
+	private static bool NameHasLevelPart(string _name, string _part_name)
+	{
+		int ix = _name.IndexOf(_part_name);
+		while (ix != -1)
+		{
+			int end = ix + _part_name.Length;
+			if (end >= _name.Length || !char.IsDigit(_name[end]))
+				return true;
+			ix = _name.IndexOf(_part_name, ix + 1);
+		}
+		return false;
 	}
 	
 	//-----------------------------------------------------------------------------
