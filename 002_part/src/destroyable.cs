@@ -240,7 +240,7 @@ public class destroyable : MonoBehaviour
         if( explosion_damage && !m_inside_material_change )
             explosion_damage.OnExplosion( (explode_on_player_pos) ? player_controller.s_player_pos : m_transform.position );
         
-        if( !m_inside_material_change && m_falling_part_roots && m_falling_part_roots.HasSmallParts() )
+        if( !m_inside_material_change && m_falling_part_roots && m_spline_controller_ex && m_falling_part_roots.HasSmallParts() )
             if( m_health < m_start_health * 0.9f )
                 m_falling_part_roots.OnDamageFallingParts(  m_spline_controller_ex.GetSpeedVector(),  FallingDamageType.FDT_DAMAGE );
         
@@ -936,6 +936,7 @@ public class destroyable : MonoBehaviour
             // WaitUndestroyableTimeCR uses the string form.
             StopCoroutine( "WaitUndestroyableTimeCR" );
             m_inside_undestroyable_coroutine = false;
+            m_destroyable = true;
         }
         
         // Zero or negative attack time falls back to undestroyable_time; if that is zero too, no
@@ -1049,7 +1050,7 @@ public class destroyable : MonoBehaviour
     
     virtual public void OnGroundExplosion()
     {
-        if( m_falling_part_roots && m_destroyed )
+        if( m_falling_part_roots && m_spline_controller_ex && m_destroyed )
             m_falling_part_roots.OnDamageFallingParts(  m_spline_controller_ex.GetSpeedVector(),  FallingDamageType.FDT_GROUND_EXPLOSION );
     }
     
