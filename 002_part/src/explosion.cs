@@ -242,9 +242,9 @@ public class explosion : ExplosionBase
 		GameObject instance = null;
 		ParticleExplosionInfo part_exp_info;
 		
-		for (ParticleIndex = 0; ParticleIndex < m_particle_info_list.Length; ++ParticleIndex) {
+		for (int particle_index = 0; particle_index < m_particle_info_list.Length; ++particle_index) {
 			
-			part_exp_info = m_particle_info_list[ParticleIndex];
+			part_exp_info = m_particle_info_list[particle_index];
 			if (part_exp_info.particle_go) {
 			
 				// Delays run one after another, so they add up: delays 0.5 and 0.3 start the
@@ -286,7 +286,7 @@ public class explosion : ExplosionBase
 						part_exp_info.particle_shuriken.Emit((int)Mathf.Max(1.0f, part_exp_info.particle_shuriken.emissionRate));
 					}
 				}
-				else if (ParticleIndex == 0) {
+				else if (particle_index == 0) {
 					if (part_exp_info.particle_emitter) {
 						part_exp_info.particle_emitter.Emit();
 					} else if (part_exp_info.particle_shuriken) {
@@ -303,7 +303,7 @@ public class explosion : ExplosionBase
 			
 			// This sits outside the particle_go check, so the light flashes even when particle_1
 			// is unset, but only after particle_1's delay.
-			if (ParticleIndex == 0 && explosion_light) {
+			if (particle_index == 0 && explosion_light) {
 				m_explosion_light_current = m_explosion_light_instances[m_explosion_light_ix];
 				
 				if (freeze_light) {
