@@ -26,7 +26,7 @@ public class test : UnityEngine.MonoBehaviour
         float distance = 10f;
         // Avoids an up vector nearly parallel to the normal, where the cross product would
         // collapse to near zero.
-        UnityEngine.Vector3 up = UnityEngine.Vector3.Dot(_raycast_hit.normal, UnityEngine.Vector3.up) <= 0.9f ? UnityEngine.Vector3.up : -UnityEngine.Vector3.right;
+        UnityEngine.Vector3 up = UnityEngine.Mathf.Abs(UnityEngine.Vector3.Dot(_raycast_hit.normal, UnityEngine.Vector3.up)) <= 0.9f ? UnityEngine.Vector3.up : -UnityEngine.Vector3.right;
         // Tangent and bitangent span the surface plane at the hit.
         UnityEngine.Vector3 tangent = UnityEngine.Vector3.Cross(up, -_raycast_hit.normal);
         tangent.Normalize();
