@@ -99,6 +99,7 @@ public class uv_clouds : MonoBehaviour
     {
         Shader.DisableKeyword("LANVORA_CLOUDS_ON");
         Shader.DisableKeyword("LANVORA_SPECULAR_ON");
+        Shader.DisableKeyword("LANVORA_STREET_REFRACTION_ON");
         Shader.DisableKeyword("LANVORA_STREET_REFLECTION_ON");
         Shader.DisableKeyword("LANVORA_LIGHTNING_ON");
         Shader.DisableKeyword("LANVORA_DOODLE_ON");
