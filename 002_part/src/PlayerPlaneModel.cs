@@ -948,8 +948,8 @@ public class PlayerPlaneModel : MonoBehaviour
 	public virtual void Deserialize(VelvoNia.Objects.GameDataItem _game_data_item)
 	{
 		// Fields are read in order and stop at the first missing or bad value, except armor_gui,
-		// which is read only when present. Fields read before
-		// that keep their new values, and the rest keep their old ones.
+		// which is read only when present. Fields read before that keep their new values, and the
+		// rest keep their old ones.
 		try
 		{
 			armor = RuntimeServices.UnboxSingle(_game_data_item.Values["armor"]);
