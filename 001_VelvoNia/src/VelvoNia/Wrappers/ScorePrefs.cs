@@ -569,9 +569,9 @@ namespace VelvoNia.Wrappers
                 query,
                 (dbObjects) =>
                 {
-                    // Records come newest first, so later (older) records overwrite earlier ones.
-                    // For each name the result has the highest value of all its records, but the
-                    // ObjectId, league and creation time of the oldest one.
+                    // Records come newest first, so the first record of a name is kept. For each
+                    // name the result has the highest value of all its records, with the ObjectId,
+                    // league and creation time of the newest one.
                     foreach (var dbo in dbObjects.OrderByDescending(dbo => dbo.ContainsKey("createdAt") ? dbo["createdAt"] : DateTime.MinValue))
                     {
                         try
@@ -598,10 +598,12 @@ namespace VelvoNia.Wrappers
                             else
                                 continue;
 
-                            // Keeps the highest value seen so far for this name when an older
-                            // record is lower.
-                            if (items.ContainsKey(item.Name) && items[item.Name] != null && items[item.Name].Value > item.Value)
-                                item.Value = items[item.Name].Value;
+                            // An older record only raises the kept one's value.
+                            if (items.ContainsKey(item.Name) && items[item.Name] != null)
+                            {
+                                items[item.Name].Value = Math.Max(items[item.Name].Value, item.Value);
+                                continue;
+                            }
 
                             items[item.Name] = item;
                         }
