@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -466,6 +467,19 @@ public class SocialTests : IDisposable
 		screen = Do("click MainMenu/MainPage/Challenges");
 		Has("challengeLineActive(Clone)/NameLabel: label \"a\"", screen);
 		Has("challengeLineActive(Clone)/ScoreLabel: label \"700\"", screen);
+
+		// Alice's next run, offline, after the device's language changed (Arabic: another calendar) still has the score.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+		try
+		{
+			Run(dir, "alice", false);
+			Assert.Equal(700, ScorePrefs.GetInt(ScoreTypes.Survival));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
