@@ -208,9 +208,9 @@ public class GuiHud : MonoBehaviour
 		if (!plane_selection || !player_controller.s_instance)
 			return;
 		if (!player_controller.s_instance.GetActivePlaneModel().IsPurchased() && plane_selection.buy_button_root && plane_selection.buy_button_root.activeInHierarchy)
-			UICamera.selectedObjectLanvora = plane_selection.buy_button_root;
+			UICamera.selectedObject = plane_selection.buy_button_root;
 		else if (GuiMainMenu.s_instance && GuiMainMenu.s_instance.next_button)
-			UICamera.selectedObjectLanvora = GuiMainMenu.s_instance.next_button.gameObject;
+			UICamera.selectedObject = GuiMainMenu.s_instance.next_button.gameObject;
 	}
 
 	public static void PlaneSelectionActivateMainWeapon()

@@ -248,8 +248,8 @@ virtual public void UpdatePlaneModel() /*as void*/ {
     }
     // Focus is not moved while that named button is selected. Otherwise focus goes to buy/play
     // when the plane is locked or when the selected object is no longer active.
-    if (!(UICamera.selectedObjectLanvora != null && UICamera.selectedObjectLanvora.name == "Button_Plus_Coins_#667")) {
-        if (!player_controller.s_instance.GetActivePlaneModel().IsPurchased() || (UICamera.selectedObjectLanvora != null && ! UICamera.selectedObjectLanvora.activeInHierarchy)) //  can be destroyed
+    if (!(UICamera.selectedObject != null && UICamera.selectedObject.name == "Button_Plus_Coins_#667")) {
+        if (!player_controller.s_instance.GetActivePlaneModel().IsPurchased() || (UICamera.selectedObject != null && ! UICamera.selectedObject.activeInHierarchy)) //  can be destroyed
             GuiHud.PlaneSelectionSelectBuyPlayButton();
     }
 }

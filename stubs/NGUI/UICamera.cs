@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UICamera (NGUI is not here): the UI's event state, and the device's part of a click or of typing:
 // Click(go) does what a tap on an NGUI object does (OnClick sent to its scripts: UIButton runs onClick, UIToggle toggles...),
-// Type(go, text) fills a UIInput and submits it. selectedObjectLanvora and UnBlinkSelectedButton are this project's
-// additions to its NGUI: the selected object, and ending the blink that marks the selected button.
+// Type(go, text) fills a UIInput and submits it. UnBlinkSelectedButton is this project's addition to its NGUI: ending the
+// blink that marks the selected button.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -19,12 +19,6 @@ public class UICamera : MonoBehaviour
 		{
 			s_selected = value;
 		}
-	}
-
-	public static GameObject selectedObjectLanvora
-	{
-		get { return selectedObject; }
-		set { selectedObject = value; }
 	}
 
 	public static void UnBlinkSelectedButton()
