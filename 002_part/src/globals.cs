@@ -207,10 +207,9 @@ public class globals : MonoBehaviour
     [NonSerialized]
     public static GameModeSaveData s_game_mode_save_data = new GameModeSaveData();
 	/// <summary>
-	/// One counter per eActiveEnemyType, including the aggregate types; AET_COUNT must not exceed
-	/// 9.
+	/// One counter per eActiveEnemyType, including the aggregate types.
 	/// </summary>
-	private int[] m_enemies_count = new int[9];
+	private int[] m_enemies_count = new int[(int)eActiveEnemyType.AET_COUNT];
     [NonSerialized]
     public static bool s_inside_loading_level = false;
     [NonSerialized]
@@ -296,7 +295,7 @@ public class globals : MonoBehaviour
         // Mission scenes start at build index 4 and come in pairs: 4 and 5 map to mission 0, 6 and
         // 7 to mission 1. Integer division truncates toward zero and the clamp keeps menu scenes
         // at 0.
-        s_mission_ix = Mathf.Clamp((Application.loadedLevel - 4) / 2, 0, s_last_missions_ix);
+        s_mission_ix = Mathf.Clamp((Application.loadedLevel - s_first_mission_level_ix) / 2, 0, s_last_missions_ix);
 
         LoadSurvivalScore();
         LoadSurvivalDistance();
@@ -502,7 +501,7 @@ public class globals : MonoBehaviour
                 m_enemies[i].m_enemy_go = enemy;
                 m_enemies[i].m_enemy_type = _enemy_type;
                 
-                // Each add bumps three counters: the type, its side aggregate, and AET_ALL_ALL.
+                // Each add bumps three counters: the type, its side aggregate, and AET_ALL.
                 // RemoveEnemy undoes the same three.
                 m_enemies_count[(int)_enemy_type]++;
                 if (m_enemies[i].IsPlayerSide())

@@ -305,14 +305,14 @@ public class gui_main_menu : MonoBehaviour
 				s_mission_unlocked_ix++;
 				PlayerPrefs.SetInt("MissionUnlockedIx", s_mission_unlocked_ix);
 			}
-			int @int = PlayerPrefs.GetInt("difficulty", 0);
+			int saved_difficulty = PlayerPrefs.GetInt("difficulty", 0);
 			// Applies only to a saved difficulty of 3 to 5 with an arcade checkpoint below 6 and
 			// no "camera_pos_z" key. The checkpoint moves to level 16 + s_first_mission_level_ix
 			// and the difficulty folds into 0..2 by % 3, e.g. 4 becomes 1.
-			if (globals.LoadCheckpointLevelIndex(eGameMode.GM_ARCADE) < 6 && @int >= 3 && @int <= 5 && !PlayerPrefs.HasKey("camera_pos_z"))
+			if (globals.LoadCheckpointLevelIndex(eGameMode.GM_ARCADE) < 6 && saved_difficulty >= 3 && saved_difficulty <= 5 && !PlayerPrefs.HasKey("camera_pos_z"))
 			{
 				PlayerPrefs.SetInt("level_ix", 16 + globals.s_first_mission_level_ix);
-				PlayerPrefs.SetInt("difficulty", @int % 3);
+				PlayerPrefs.SetInt("difficulty", saved_difficulty % 3);
 			}
 		}
 		int i;
@@ -500,10 +500,10 @@ public class gui_main_menu : MonoBehaviour
 			}
 			else
 			{
-				GameObject gameObject = GameObject.Find("Music");
-				if (gameObject != null && gameObject.audio != null)
+				GameObject music_go = GameObject.Find("Music");
+				if (music_go != null && music_go.audio != null)
 				{
-					gameObject.audio.Stop();
+					music_go.audio.Stop();
 				}
 				globals.LoadLevelMy(m_load_level_ix, true);
 			}
@@ -697,8 +697,8 @@ public class gui_main_menu : MonoBehaviour
 			m_last_played_game_mode = globals.s_game_mode;
 			m_arcade_level_ix = globals.LoadCheckpointLevelIndex(eGameMode.GM_ARCADE);
 			m_survival_level_ix = globals.LoadCheckpointLevelIndex(eGameMode.GM_SURVIVE);
-			// Mission index of the current mode's checkpoint: with s_first_mission_level_ix of 5,
-			// level 11 gives (11 − 5) / 2 = 3. Without a checkpoint the index stays 0.
+			// Mission index of the current mode's checkpoint: with s_first_mission_level_ix of 4,
+			// level 11 gives (11 − 4) / 2 = 3. Without a checkpoint the index stays 0.
 			int num7 = 0;
 			if (globals.s_game_mode == 0 && m_arcade_level_ix != -1)
 			{
@@ -1877,13 +1877,13 @@ public class gui_main_menu : MonoBehaviour
 	{
 		// The tutorial shows only on the first Start ever, beginning at page 1, since page 0 is
 		// the help page opened from the menu. The counter is saved at once.
-		int @int = PlayerPrefs.GetInt("tutorial_views_cnt", 0);
-		if (@int < 1 && help_screen_textures.Length > 1)
+		int tutorial_views_cnt = PlayerPrefs.GetInt("tutorial_views_cnt", 0);
+		if (tutorial_views_cnt < 1 && help_screen_textures.Length > 1)
 		{
 			m_menu_type = eMenuType.MENU_TUTORIAL;
 			m_help_screen_ix = 1;
 			m_help_screen_delay_frames_cnt = 5;
-			PlayerPrefs.SetInt("tutorial_views_cnt", @int + 1);
+			PlayerPrefs.SetInt("tutorial_views_cnt", tutorial_views_cnt + 1);
 		}
 	}
 

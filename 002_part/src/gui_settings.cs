@@ -367,15 +367,15 @@ public class gui_settings : MonoBehaviour
 			m_prev_sound_volume = s_sound_volume;
 		}
 		
-		float prev_music_volume = s_music_volume;
+		float prev_volume = s_music_volume;
 		s_music_volume = GUI.HorizontalSlider( PlatformUtils.GuiRect( 185, 325, 120, 22 ), s_music_volume, 0, 1 );
-		if( prev_music_volume != s_music_volume && m_music )
+		if( prev_volume != s_music_volume && m_music )
 			SetMusicVolume( s_music_volume );
 		
 		globals.ShadowTextSmall( PlatformUtils.GuiRect( 5, 361, 170, 50 ), "Effects volume", new Color( 2, 2, 2, 1 ), eTextAlign.TA_CENTER );
-		prev_music_volume = s_sound_volume;
+		prev_volume = s_sound_volume;
 		s_sound_volume = GUI.HorizontalSlider( PlatformUtils.GuiRect( 185, 375, 120, 22 ), s_sound_volume, 0, 1 );
-		if( prev_music_volume != s_sound_volume )
+		if( prev_volume != s_sound_volume )
 			ApplySoundVolume();
 		
 		if( Input.GetMouseButtonUp( 0 ) ){
@@ -589,7 +589,7 @@ public class gui_settings : MonoBehaviour
 			m_prev_sound_volume = s_sound_volume;
 		}
 		
-		float prev_music_volume = s_music_volume;
+		float prev_volume = s_music_volume;
 		
 		if( globals.s_sony_xperia && m_button_ix == 6 ){
 			if( m_gui_my.GetKeyDown( KeyCode.LeftArrow ) ) s_music_volume = Mathf.Clamp( s_music_volume - 0.1f, 0, 1 );
@@ -605,11 +605,11 @@ public class gui_settings : MonoBehaviour
 		}
 		
 		s_music_volume = GUI.HorizontalSlider( PlatformUtils.GuiRect( 185, 325, 120, 22 ), s_music_volume, 0, 1 );
-		if( prev_music_volume != s_music_volume && m_music )
+		if( prev_volume != s_music_volume && m_music )
 			SetMusicVolume( s_music_volume );
 		
 		globals.ShadowTextSmall( PlatformUtils.GuiRect( 5, 361, 170, 50 ), "Effects volume", new Color( 2, 2, 2, 1 ), eTextAlign.TA_CENTER );
-		prev_music_volume = s_sound_volume;
+		prev_volume = s_sound_volume;
 		
 		if( globals.s_sony_xperia && m_button_ix == 7 ){
 			if( m_gui_my.GetKeyDown( KeyCode.LeftArrow ) ) s_sound_volume = Mathf.Clamp( s_sound_volume - 0.1f, 0, 1 );
@@ -624,7 +624,7 @@ public class gui_settings : MonoBehaviour
 		}
 		
 		s_sound_volume = GUI.HorizontalSlider( PlatformUtils.GuiRect( 185, 375, 120, 22 ), s_sound_volume, 0, 1 );
-		if( prev_music_volume != s_sound_volume )
+		if( prev_volume != s_sound_volume )
 			ApplySoundVolume();
 		
 		if( Input.GetMouseButtonUp( 0 ) ){

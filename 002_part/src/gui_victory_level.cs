@@ -26,21 +26,21 @@ public class gui_victory_level : UnityEngine.MonoBehaviour
 	[System.NonSerialized]
 	public static bool s_show_full_version_info = false;
 	[System.NonSerialized]
-	public static int s_last_highest_total_score = (int)0;
+	public static int s_last_highest_total_score = 0;
 	[System.NonSerialized]
-	public static int s_last_highest_mission_score = (int)0;
+	public static int s_last_highest_mission_score = 0;
 	[System.NonSerialized]
-	public static int s_last_highest_kill_percentage = (int)0;
+	public static int s_last_highest_kill_percentage = 0;
 	/// <summary>
 	/// Selects the enemy texture set in Awake; any value other than the four matched names falls
 	/// back to enemy_textures.
 	/// </summary>
 	[System.NonSerialized]
-	public static string s_stast_type_name = "normandia";
+	public static string s_stats_type_name = "normandia";
 	bool m_load_next_level = false;
 	UnityEngine.Texture[] m_enemy_textures;
 	GUIMy m_gui_my;
-	int m_total_score = (int)0;
+	int m_total_score = 0;
 	[System.NonSerialized]
 	public static int m_score_1_col_x;
 	[System.NonSerialized]
@@ -53,24 +53,15 @@ public class gui_victory_level : UnityEngine.MonoBehaviour
 	/// </summary>
 	static gui_victory_level()
 	{
-		float preDefine_score_1_col_x;
-		
-		preDefine_score_1_col_x = (float)155;
-		float preDefine_score_1_col_w;
-		
-		preDefine_score_1_col_w = (float)70;
-		float preDefine_score_2_col_x;
-		
-		preDefine_score_2_col_x = (float)255;
-		m_score_1_col_x = (int)preDefine_score_1_col_x;
-		m_score_1_col_w = (int)preDefine_score_1_col_w;
-		m_score_2_col_x = (int)preDefine_score_2_col_x;
+		m_score_1_col_x = 155;
+		m_score_1_col_w = 70;
+		m_score_2_col_x = 255;
 	}
 	
 	public virtual void Awake()
 	{
 		globals.LevelLoaded();
-		m_gui_my = (GUIMy)(gameObject.AddComponent(typeof(GUIMy)) as GUIMy);
+		m_gui_my = gameObject.AddComponent(typeof(GUIMy)) as GUIMy;
 		float new_volume = 1f;
 		if (UnityEngine.PlayerPrefs.HasKey("music_volume"))
 		{
@@ -87,19 +78,19 @@ public class gui_victory_level : UnityEngine.MonoBehaviour
 			music.minDistance = (float)20000;
 			music.maxDistance = (float)20000;
 		}
-		if (s_stast_type_name == "siberia")
+		if (s_stats_type_name == "siberia")
 		{
 			m_enemy_textures = enemy_textures_siberia;
 		}
-		else if (s_stast_type_name == "sea")
+		else if (s_stats_type_name == "sea")
 		{
 			m_enemy_textures = enemy_textures_sea;
 		}
-		else if (s_stast_type_name == "egypt")
+		else if (s_stats_type_name == "egypt")
 		{
 			m_enemy_textures = enemy_textures_egypt;
 		}
-		else if (s_stast_type_name == "normandia")
+		else if (s_stats_type_name == "normandia")
 		{
 			m_enemy_textures = enemy_textures_normandy;
 		}
@@ -187,11 +178,11 @@ public class gui_victory_level : UnityEngine.MonoBehaviour
 		GUIMy.BoxColored(PlatformUtils.GuiRect((float)0, (float)135, (float)320, (float)20), color_kill_percentage);
 		globals.EmbosedText(PlatformUtils.GuiRect((float)0, (float)5, (float)320, (float)40), "Mission Completed", new UnityEngine.Color(0.2f, 0.1f, 0.05f, 1f), true);
 		globals.EmbosedTextSmall(PlatformUtils.GuiRect((float)0, (float)30, (float)320, (float)30), globals.GetMissionName(), new UnityEngine.Color((float)0, (float)0, (float)0, 1f), false);
-		globals.EmbosedTextSmall(PlatformUtils.GuiRect((float)0, (float)50, (float)320, (float)30), System.Convert.ToString(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition((globals.s_game_mode == 0) ? "Arcade" : "Survival", " - "), globals.GetDifficultyText())), new UnityEngine.Color(0.2f, 0.1f, 0.05f, 1f), false);
-		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)0, (float)90, (float)m_score_1_col_x, (float)30), System.Convert.ToString(globals.s_endless_score_visible ? "Score:" : "Total Score:"), new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, true, 1f);
+		globals.EmbosedTextSmall(PlatformUtils.GuiRect((float)0, (float)50, (float)320, (float)30), Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition((globals.s_game_mode == 0) ? "Arcade" : "Survival", " - "), globals.GetDifficultyText()), new UnityEngine.Color(0.2f, 0.1f, 0.05f, 1f), false);
+		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)0, (float)90, (float)m_score_1_col_x, (float)30), globals.s_endless_score_visible ? "Score:" : "Total Score:", new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, true, 1f);
 		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)0, (float)110, (float)m_score_1_col_x, (float)30), "Mission Score:", new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, true, 1f);
 		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)-10, (float)130, (float)m_score_1_col_x + (float)10, (float)30), "Kill Percentage:", new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, true, 1f);
-		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)0, (float)150, (float)m_score_1_col_x, (float)30), System.Convert.ToString(globals.s_chinese_version ? "$ :" : "$:"), new UnityEngine.Color(1f, 0.8f, (float)0, 1f), eTextAlign.TA_RIGHT, false, 1f);
+		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)0, (float)150, (float)m_score_1_col_x, (float)30), globals.s_chinese_version ? "$ :" : "$:", new UnityEngine.Color(1f, 0.8f, (float)0, 1f), eTextAlign.TA_RIGHT, false, 1f);
 		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)m_score_1_col_x, (float)90, (float)m_score_1_col_w, (float)30), globals.s_endless_score_visible ? System.Convert.ToString(globals.s_player_score) : m_total_score.ToString(), new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, false, 1f);
 		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)m_score_1_col_x, (float)110, (float)m_score_1_col_w, (float)30), System.Convert.ToString(globals.s_mission_score), new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, false, 1f);
 		globals.ShadowTextSmall(PlatformUtils.GuiRect((float)m_score_1_col_x, (float)130, (float)70, (float)30), Boo.Lang.Runtime.RuntimeServices.op_Addition(System.Convert.ToString(kill_percentage), " %"), new UnityEngine.Color((float)2, (float)2, (float)2, 1f), eTextAlign.TA_RIGHT, false, 1f);

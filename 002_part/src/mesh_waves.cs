@@ -22,7 +22,7 @@ public class mesh_waves : UnityEngine.MonoBehaviour
 	
 	public virtual void Update()
 	{
-		UnityEngine.MeshFilter filter = (UnityEngine.MeshFilter)(((UnityEngine.Component)this).GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter);
+		UnityEngine.MeshFilter filter = ((UnityEngine.Component)this).GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter;
 		UnityEngine.Mesh mesh = filter.sharedMesh;
 		UnityEngine.Vector3[] vertices = mesh.vertices;
 		UnityEngine.Vector3[] normals = mesh.normals;

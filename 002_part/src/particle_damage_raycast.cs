@@ -10,7 +10,7 @@ public class particle_damage_raycast : UnityEngine.MonoBehaviour
 	public ExplosionVolumetric explosion_volumetric;
 	UnityEngine.ParticleEmitter m_particle_emitter;
 	int m_collision_mask = 335544833;
-	UnityEngine.Transform m_explosion_voluemtric_trans;
+	UnityEngine.Transform m_explosion_volumetric_trans;
 	[System.NonSerialized]
 	public static ExplosionVolumetric s_explosion_volumetric;
 	[System.NonSerialized]
@@ -20,12 +20,12 @@ public class particle_damage_raycast : UnityEngine.MonoBehaviour
 	{
 		explosion_hit = ExplosionBase.CreatePrefabInstance(explosion_hit);
 		// The inspector mask replaces the default mask.
-		m_collision_mask = (int)collides_with.value;
+		m_collision_mask = collides_with.value;
 		m_particle_emitter = ((UnityEngine.Component)this).particleEmitter;
 		UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)this).gameObject.GetComponent("WorldParticleCollider"));
 		if ((bool)(UnityEngine.Object)explosion_volumetric)
 		{
-			m_explosion_voluemtric_trans = ((UnityEngine.Component)explosion_volumetric).transform;
+			m_explosion_volumetric_trans = ((UnityEngine.Component)explosion_volumetric).transform;
 			// The static keeps the most recently awakened volumetric explosion.
 			s_explosion_volumetric = explosion_volumetric;
 		}
@@ -64,9 +64,9 @@ public class particle_damage_raycast : UnityEngine.MonoBehaviour
 					}
 					DecalSet.DecalCast(hit, damage);
 					s_last_raycast_hit.point = hit.point;
-					if ((bool)(UnityEngine.Object)m_explosion_voluemtric_trans)
+					if ((bool)(UnityEngine.Object)m_explosion_volumetric_trans)
 					{
-						m_explosion_voluemtric_trans.position = hit.point;
+						m_explosion_volumetric_trans.position = hit.point;
 					}
 					// The weapon type is set only for the duration of the OnDamage call, then
 					// reset to SW_NONE so other damage is not attributed to it.

@@ -1305,7 +1305,7 @@ public class player_controller : MonoBehaviour
 	/// </summary>
 	public static Vector3 GetPlayerOrTailGunnerPos()
 	{
-		if ((int)globals.s_gameplay_type == (int)eGameplayType.GT_TAIL_GUNNER && TailGunnerController.s_instance && TailGunnerController.s_instance.gameObject.activeInHierarchy)
+		if (globals.s_gameplay_type == (int)eGameplayType.GT_TAIL_GUNNER && TailGunnerController.s_instance && TailGunnerController.s_instance.gameObject.activeInHierarchy)
 			return TailGunnerController.s_last_cam_pos;
 		return s_player_pos;
 	}

@@ -98,12 +98,8 @@ public class test : UnityEngine.MonoBehaviour
             // hit.
             if (collider.Raycast(ray, out hit, 1000f))
             {
-                string prefix = "u: ";
                 // Reports the second UV set at the cursor hit.
-                UnityEngine.Vector2 uv = hit.textureCoord2;
-                string text = prefix + uv.x.ToString() + " v: ";
-                UnityEngine.Vector2 uv2 = hit.textureCoord2;
-                UnityEngine.Debug.Log(text + uv2.y.ToString());
+                UnityEngine.Debug.Log("u: " + hit.textureCoord2.x.ToString() + " v: " + hit.textureCoord2.y.ToString());
             }
         }
     }

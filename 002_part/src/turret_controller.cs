@@ -27,7 +27,7 @@ public class turret_controller : MonoBehaviour
 		if (!turret_transform)
 			turret_transform = transform;
 		if (weapons_list == null || weapons_list.Length == 0)
-			weapons_list = (weapons[])GetComponentsInChildren<weapons>(true);
+			weapons_list = GetComponentsInChildren<weapons>(true);
 	}
 
 	public virtual void OnEnable()

@@ -78,7 +78,7 @@ public class uv_clouds_test : MonoBehaviour
             DestroyImmediate(m_shadow_texture);
             m_shadow_texture = null;
             // Detaches the destroyed texture so the camera does not keep a stale target.
-            camera.targetTexture = (RenderTexture)null;
+            camera.targetTexture = null;
         }
     }
 
