@@ -100,7 +100,7 @@ public static partial class Levels
 		if (!data || !data.safe_weapons || data.safe_weapons.GetComponent<BulletSet>())
 			return;
 		BulletSet set = data.safe_weapons.AddComponent<BulletSet>();
-		set.bullet_rocket = Bullets(Child(data.safe_weapons, "player_bullets"), "player_bullet", PLAYER_LAYER, (1 << ENEMY_LAYER) | (1 << 12), 250f, 1f);
+		set.bullet_rocket = Bullets(Child(data.safe_weapons, "player_bullets"), "player_bullet", PLAYER_LAYER, ENEMY_MASK, 250f, 1f);
 		ExplosionSetList explosions = data.safe_weapons.AddComponent<ExplosionSetList>();
 		explosions.hit_sounds = new AudioSource[0];
 		ExplosionSets(explosions);

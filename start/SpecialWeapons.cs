@@ -16,7 +16,7 @@ public static partial class Levels
 	const int ACTIVE_SLOTS = 5;
 	const int PASIVE_SLOTS = 4;
 	// The layers the player's weapons hit: the enemy planes (9) and the ground targets (12).
-	const int ENEMY_MASK = (1 << 9) | (1 << 12);
+	const int ENEMY_MASK = (1 << ENEMY_LAYER) | (1 << GROUND_LAYER);
 
 	// The player's special weapons (GuiShopWeapon finds each by its type in PlayerInventory, which collects them at its Awake).
 	static void SpecialWeapons(player_controller controller)

@@ -14,7 +14,7 @@ public class MissionTests
 	{
 		Missions.s_mission_id = MissionId.BERLIN_1;
 		Missions.s_mission_part = 1;
-		globals.s_difficulty = 0;
+		globals.s_difficulty = (int)eDifficulty.EASY;
 		Missions.SaveMissionPartScore(100);
 	}
 

@@ -178,7 +178,7 @@ public class SettingsTests
 		Assert.Equal(11, Application.loadedLevel);
 		Assert.Equal(MissionId.BERLIN_4, Missions.s_mission_id);
 		Assert.True(globals.s_load_check_point);
-		Assert.Equal(2, globals.s_difficulty);
+		Assert.Equal((int)eDifficulty.HARD, globals.s_difficulty);
 	}
 
 	[Fact]

@@ -171,7 +171,7 @@ public class ShopTests
 		Assert.Contains("MainMenu/WeaponShopPage/MainWeaponSlot/Name: label \"Cannon 2\"", screen);
 		Assert.DoesNotContain("MainMenu/ShopTutorial/", screen);
 
-		screen = Boot(dir);
+		Boot(dir);
 		screen = Run("click MainMenu/MainPage/Planes", "frames 60");
 		Assert.Contains("MainMenu/PlayerInfo/Coins: label \"" + coins + "\"", screen);
 		Assert.DoesNotContain("MainMenu/ShopTutorial/", screen);
@@ -230,7 +230,7 @@ public class ShopTests
 		Run("frames 130");
 		Assert.True(plane.weapons_active[1].IsWeaponActive());
 
-		screen = Boot(dir);
+		Boot(dir);
 		screen = Run("click MainMenu/MainPage/Planes");
 		Assert.Contains("MainMenu/PlaneSelectionPage/NextPlane: button (disabled)", screen);
 		Assert.Equal(PlayerPlaneType.PPT_MUSTANG, player_controller.s_instance.GetActivePlaneModel().plane_type);

@@ -29,7 +29,7 @@ public class SocialTests : IDisposable
 		GlobalEx.player = null;
 		Host.GoOnline();
 		Levels.Register();
-		Engine.LoadLevelNow(1);
+		Engine.LoadLevelNow(globals.s_mainmenu_level_ix);
 		IList<ParseObject> rows = new List<ParseObject>();
 		for (int i = 0; i < 600 && rows.Count == 0; i++)
 		{
@@ -84,9 +84,8 @@ public class SocialTests : IDisposable
 
 	static string Do(params string[] commands)
 	{
-		string screen = null;
 		foreach (string c in commands)
-			screen = Host.Command(c);
+			Host.Command(c);
 		return Host.Command("frames 30");
 	}
 
@@ -157,7 +156,7 @@ public class SocialTests : IDisposable
 	{
 		Missions.s_mission_id = MissionId.BERLIN_1;
 		Missions.s_mission_part = 1;
-		globals.s_difficulty = 0;
+		globals.s_difficulty = (int)eDifficulty.EASY;
 		Missions.SaveMissionPartScore(score);
 		Achievements.ReportScoresCached();
 		Host.RunFrames(60);

@@ -51,8 +51,7 @@ namespace UnityEngine
 		static object CloneAsset(object original)
 		{
 			MethodInfo mwc = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-			Object copy = (Object)mwc.Invoke(original, null);
-			return copy;
+			return (Object)mwc.Invoke(original, null);
 		}
 
 		static GameObject CloneObjects(GameObject src, Dictionary<object, object> map)

@@ -239,7 +239,7 @@ namespace UnityEngine
 				}
 				else if (m_own != GetInstanceID())
 				{
-					Mesh c = (Mesh)Instantiate(m_mesh);
+					Mesh c = Instantiate(m_mesh);
 					c.name = m_mesh.name + " Instance";
 					m_mesh = c;
 					m_own = GetInstanceID();

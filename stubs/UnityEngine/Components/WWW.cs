@@ -49,8 +49,7 @@ namespace UnityEngine
 							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				using (HttpResponseMessage resp = await s_client.SendAsync(req).ConfigureAwait(false))
 				{
-					byte[] body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					m_bytes = body;
+					m_bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					if ((int)resp.StatusCode >= 400)
 						m_error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
