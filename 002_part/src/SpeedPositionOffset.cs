@@ -56,23 +56,23 @@ public class SpeedPositionOffset : MonoBehaviour
 			m_movement_speed = m_movement_speed * 0.2f + 0.8f * (m_parent_transform.position - m_prev_pos) / Time.deltaTime;
 		}
 		m_prev_pos = m_parent_transform.position;
-		Vector3 zero = Vector3.zero;
+		Vector3 axis_speed = Vector3.zero;
 		if (axis_weight.z != 0f)
 		{
-			zero.z = Vector3.Dot(m_parent_transform.forward, m_movement_speed);
+			axis_speed.z = Vector3.Dot(m_parent_transform.forward, m_movement_speed);
 			// Only forward speed counts. Backward movement, and NaN, give 0.
-			if (!(zero.z >= 0f))
+			if (!(axis_speed.z >= 0f))
 			{
-				zero.z = 0f;
+				axis_speed.z = 0f;
 			}
 		}
 		if (axis_weight.x != 0f)
 		{
-			zero.x = Vector3.Dot(m_parent_transform.right, m_movement_speed);
+			axis_speed.x = Vector3.Dot(m_parent_transform.right, m_movement_speed);
 		}
 		// y never gets a speed term, so only its clamp applies.
-		zero.Scale(axis_weight);
-		m_offset += zero * Time.deltaTime;
+		axis_speed.Scale(axis_weight);
+		m_offset += axis_speed * Time.deltaTime;
 		// Decays the offset toward zero at offset_dumping per second. With 1 and a 0.02 s frame,
 		// the offset loses 2% each frame.
 		m_offset -= offset_dumping * m_offset * Time.deltaTime;

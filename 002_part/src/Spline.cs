@@ -79,20 +79,20 @@ public class Spline : MonoBehaviour
 		SetupSplineInterpolator();
 		Array transforms = GetTransforms();
 		Vector3 vector = (transforms[0] as Transform).position + _pos_offset;
-		for (int result = 1; result <= 100; result++)
+		for (int i = 1; i <= 100; i++)
 		{
 			// 100 line segments. With Duration 10, the curve is sampled every 0.1 s.
-			float timeParam = (float)result * Duration / 100f;
+			float timeParam = (float)i * Duration / 100f;
 			Vector3 hermiteAtTime = GetHermiteAtTime(timeParam);
 			hermiteAtTime += _pos_offset;
 			float num = (hermiteAtTime - vector).magnitude * 2f;
 			if (selected)
 			{
-				Gizmos.color = new Color(1f - (float)result / 100f, 1f, 0.5f, 1f);
+				Gizmos.color = new Color(1f - (float)i / 100f, 1f, 0.5f, 1f);
 			}
 			else
 			{
-				Gizmos.color = new Color(1f, 1f - (float)result / 100f, 0f, 1f);
+				Gizmos.color = new Color(1f, 1f - (float)i / 100f, 0f, 1f);
 			}
 			Gizmos.DrawLine(vector, hermiteAtTime);
 			vector = hermiteAtTime;
@@ -132,36 +132,36 @@ public class Spline : MonoBehaviour
 		// spline_point_pos.y.
 		plane.distance = spline_point_pos.y;
 		plane.normal = -Vector3.up;
-		Vector3 zero = default(Vector3);
-		Vector3 zero2 = default(Vector3);
-		Vector3 zero3 = default(Vector3);
-		Vector3 zero4 = default(Vector3);
+		Vector3 corner_00 = default(Vector3);
+		Vector3 corner_10 = default(Vector3);
+		Vector3 corner_11 = default(Vector3);
+		Vector3 corner_01 = default(Vector3);
 		float enter = default(float);
 		Ray ray = Camera.main.ViewportPointToRay(new Vector3(0f, 0f, 0f));
 		// A corner ray that misses the plane leaves that corner at the origin.
 		if (plane.Raycast(ray, out enter))
 		{
-			zero = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
+			corner_00 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
 		}
 		ray = Camera.main.ViewportPointToRay(new Vector3(1f, 0f, 0f));
 		if (plane.Raycast(ray, out enter))
 		{
-			zero2 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
+			corner_10 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
 		}
 		ray = Camera.main.ViewportPointToRay(new Vector3(1f, 1f, 0f));
 		if (plane.Raycast(ray, out enter))
 		{
-			zero3 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
+			corner_11 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
 		}
 		ray = Camera.main.ViewportPointToRay(new Vector3(0f, 1f, 0f));
 		if (plane.Raycast(ray, out enter))
 		{
-			zero4 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
+			corner_01 = ray.GetPoint(enter) + new Vector3(0f, 0f, position.z);
 		}
-		Gizmos.DrawLine(zero, zero2);
-		Gizmos.DrawLine(zero2, zero3);
-		Gizmos.DrawLine(zero3, zero4);
-		Gizmos.DrawLine(zero4, zero);
+		Gizmos.DrawLine(corner_00, corner_10);
+		Gizmos.DrawLine(corner_10, corner_11);
+		Gizmos.DrawLine(corner_11, corner_01);
+		Gizmos.DrawLine(corner_01, corner_00);
 		Camera.main.ResetAspect();
 	}
 

@@ -234,35 +234,35 @@ public class TailGunnerController : MonoBehaviour {
 			this.m_camera_rotation_speed_2 = -(this.m_camera_rotation_speed_2);
 		}
 		camera_movement.s_camera_pos = camera_movement.s_camera_transform.position;
-		bool b_1 = camera_movement.s_instance.IsPlayingAnimation();
+		bool cam_anim_playing = camera_movement.s_instance.IsPlayingAnimation();
 		// Adds 0 to 2 degrees of yaw gain as the death-zone value goes from 0 to its maximum.
-		float f_1 = 2f * player_controller.s_camera_out_death_zone / player_controller.s_camera_out_death_zone_max;
-		if (!(b_1)) {
+		float yaw_gain_add = 2f * player_controller.s_camera_out_death_zone / player_controller.s_camera_out_death_zone_max;
+		if (!(cam_anim_playing)) {
 			// Pitch grows with the sweep angle, for example 90 degrees of yaw gives 27 degrees of
 			// downward tilt. Angles above 180 are mapped into the negative range first.
-			float f_2 = 0.3f * Mathf.Abs(m_cam_rotation.y <= 180f ? m_cam_rotation.y : (m_cam_rotation.y - 360f));
+			float sweep_pitch = 0.3f * Mathf.Abs(m_cam_rotation.y <= 180f ? m_cam_rotation.y : (m_cam_rotation.y - 360f));
 			// Pivot 300 units ahead. After the yaw and pitch, the camera is moved back 300 units
 			// along its new forward so it orbits that point. It is then pulled back horizontally
-			// by f_2 * 3.33333, so 27 degrees gives about 90 units.
-			Vector3 vector_1 = camera_movement.s_camera_transform.position + 300f * camera_movement.s_camera_transform.forward;
+			// by sweep_pitch * 3.33333, so 27 degrees gives about 90 units.
+			Vector3 pivot_pos = camera_movement.s_camera_transform.position + 300f * camera_movement.s_camera_transform.forward;
 			Vector3 vector_2 = camera_movement.s_camera_transform.forward;
-			Vector3 vector2_1 = new Vector3(vector_2.x, 0f, vector_2.z);
+			Vector3 flat_forward = new Vector3(vector_2.x, 0f, vector_2.z);
 			Vector3 vector_12 = camera_movement.s_camera_transform.rotation.eulerAngles;
 			vector_12.y += m_cam_rotation.y;
 			camera_movement.s_camera_transform.rotation = Quaternion.Euler(vector_12);
 			Vector3 vector_13 = camera_movement.s_camera_transform.rotation.eulerAngles;
-			vector_13.x += f_2;
+			vector_13.x += sweep_pitch;
 			camera_movement.s_camera_transform.rotation = Quaternion.Euler(vector_13);
-			camera_movement.s_camera_transform.position = vector_1 - 300f * camera_movement.s_camera_transform.forward - vector2_1.normalized * (f_2 * 3.33333f);
+			camera_movement.s_camera_transform.position = pivot_pos - 300f * camera_movement.s_camera_transform.forward - flat_forward.normalized * (sweep_pitch * 3.33333f);
 			camera_movement.s_camera_transform.Rotate(Vector3.right, m_euler_rot.x * camera_rot.x);
-			camera_movement.s_camera_transform.Rotate(Vector3.up, m_euler_rot.y * (camera_rot.y + f_1));
+			camera_movement.s_camera_transform.Rotate(Vector3.up, m_euler_rot.y * (camera_rot.y + yaw_gain_add));
 		} else {
 			camera_movement.s_camera_transform.Rotate(Vector3.right, m_euler_rot.x * camera_rot.x);
-			camera_movement.s_camera_transform.Rotate(Vector3.up, m_euler_rot.y * (camera_rot.y + f_1));
+			camera_movement.s_camera_transform.Rotate(Vector3.up, m_euler_rot.y * (camera_rot.y + yaw_gain_add));
 		}
-		Quaternion quaternion_1 = camera_movement.s_camera_transform.rotation;
+		Quaternion cam_rot = camera_movement.s_camera_transform.rotation;
 		this.m_transform.position = camera_movement.s_camera_transform.position;
-		this.m_transform.rotation = quaternion_1;
+		this.m_transform.rotation = cam_rot;
 		
 		// With the gun camera unrotated, the pointer ray direction can be used directly as a local
 		// direction for the cockpit models.
@@ -270,27 +270,27 @@ public class TailGunnerController : MonoBehaviour {
 		Ray ray_1 = m_camera.ScreenPointToRay(this.m_screen_pos);
 		this.m_prev_model_dir = Vector3.Slerp(this.m_prev_model_dir, ray_1.direction, Time.deltaTime * 5f);
 		Quaternion quaternion_2 = Quaternion.LookRotation(this.m_prev_model_dir);
-		Vector3 vector3_1 = quaternion_2.eulerAngles;
+		Vector3 aim_euler = quaternion_2.eulerAngles;
 		Quaternion quaternion_3 = this.cabine_model_root.localRotation;
 		Vector3 vector_3 = quaternion_3.eulerAngles;
 		// The cockpit takes only yaw from the aim, while the cannons and crosshair take only
 		// pitch.
-		vector_3.y = vector3_1.y;
+		vector_3.y = aim_euler.y;
 		quaternion_3.eulerAngles = vector_3;
 		this.cabine_model_root.localRotation = quaternion_3;
 		Quaternion quaternion_5 = this.cannons_1_models_root.localRotation;
 		Vector3 vector_5 = quaternion_5.eulerAngles;
-		vector_5.x = vector3_1.x;
+		vector_5.x = aim_euler.x;
 		quaternion_5.eulerAngles = vector_5;
 		this.cannons_1_models_root.localRotation = quaternion_5;
 		Quaternion quaternion_7 = this.cannons_2_models_root.localRotation;
 		Vector3 vector_7 = quaternion_7.eulerAngles;
-		vector_7.x = vector3_1.x;
+		vector_7.x = aim_euler.x;
 		quaternion_7.eulerAngles = vector_7;
 		this.cannons_2_models_root.localRotation = quaternion_7;
 		Quaternion quaternion_9 = this.cross_hair_model_root.localRotation;
 		Vector3 vector_9 = quaternion_9.eulerAngles;
-		vector_9.x = vector3_1.x;
+		vector_9.x = aim_euler.x;
 		quaternion_9.eulerAngles = vector_9;
 		this.cross_hair_model_root.localRotation = quaternion_9;
 		this.camera_trans.localRotation = Quaternion.identity;
@@ -302,7 +302,7 @@ public class TailGunnerController : MonoBehaviour {
 			ray_1 = camera_movement.s_camera_transform.camera.ScreenPointToRay(this.m_screen_pos);
 			this.canon_trans.position = camera_movement.s_camera_transform.position;
 			this.m_prev_cannon_dir = Vector3.Slerp(this.m_prev_cannon_dir, ray_1.direction, Time.deltaTime * 5f);
-			this.canon_trans.rotation = quaternion_1 * Quaternion.LookRotation(this.m_prev_cannon_dir);
+			this.canon_trans.rotation = cam_rot * Quaternion.LookRotation(this.m_prev_cannon_dir);
 			this.canon2_trans.position = this.canon_trans.position;
 			this.canon2_trans.rotation = this.canon_trans.rotation;
 			TailGunnerController.s_last_cannon_pos = this.canon_trans.position;
@@ -310,33 +310,33 @@ public class TailGunnerController : MonoBehaviour {
 			// Cannon pitch is wrapped to [-180, 180], scaled by 1.8 in landscape, then blended
 			// halfway with the model pitch. For example, 10 in landscape becomes 18, and blended
 			// with 4 gives 11.
-			float f_3 = this.canon_trans.localRotation.eulerAngles.x;
-			if (f_3 > 180f) {
-				f_3 -= 360f;
-			} else if (f_3 < -180f) {
-				f_3 += 360f;
+			float cannon_pitch = this.canon_trans.localRotation.eulerAngles.x;
+			if (cannon_pitch > 180f) {
+				cannon_pitch -= 360f;
+			} else if (cannon_pitch < -180f) {
+				cannon_pitch += 360f;
 			}
 			if (PlatformUtils.IsLandscape()) {
-				f_3 *= 1.8f;
+				cannon_pitch *= 1.8f;
 			}
-			float f_5 = vector3_1.x;
-			if (f_5 > 180f) {
-				f_5 -= 360f;
-			} else if (f_5 < -180f) {
-				f_5 += 360f;
+			float model_pitch = aim_euler.x;
+			if (model_pitch > 180f) {
+				model_pitch -= 360f;
+			} else if (model_pitch < -180f) {
+				model_pitch += 360f;
 			}
-			f_3 = Mathf.LerpAngle(f_5, f_3, 0.5f);
+			cannon_pitch = Mathf.LerpAngle(model_pitch, cannon_pitch, 0.5f);
 			Quaternion quaternion_10 = this.cannons_1_models_root.localRotation;
 			Vector3 vector_10 = quaternion_10.eulerAngles;
-			vector_10.x = f_3;
+			vector_10.x = cannon_pitch;
 			quaternion_10.eulerAngles = vector_10;
 			this.cannons_1_models_root.localRotation = quaternion_10;
 			Quaternion quaternion_11 = this.cannons_2_models_root.localRotation;
 			Vector3 vector_11 = quaternion_11.eulerAngles;
-			vector_11.x = f_3;
+			vector_11.x = cannon_pitch;
 			quaternion_11.eulerAngles = vector_11;
 			this.cannons_2_models_root.localRotation = quaternion_11;
-			camera_movement.s_camera_transform.rotation = quaternion_1;
+			camera_movement.s_camera_transform.rotation = cam_rot;
 		}
 		Vector3 vector2_3 = camera_movement.s_camera_transform.right;
 		// Point 30 units ahead, 5 below and 3 to the side, on the side that depends on the current

@@ -231,11 +231,11 @@ public class VehicleGunnerController : MonoBehaviour
 		canon_dir.Normalize();
 		ray.direction = canon_dir;
 		
-		float sample = 0;
+		float distance = 0;
 		
-		if(player_controller.s_player_plane.Raycast(ray, out sample))
+		if(player_controller.s_player_plane.Raycast(ray, out distance))
 		{
-			bullet_particler.position = ray.GetPoint(sample);
+			bullet_particler.position = ray.GetPoint(distance);
 			bullet_particler.rotation = Quaternion.Euler(0,canon_root.transform.eulerAngles.y,0);
 		}
 		

@@ -128,7 +128,7 @@ public class WeaponChain : MonoBehaviour
 		int i=0;
 		int ix=-1;
 		int jx=-1;
-		Vector3 norm_dir = Vector3.zero;
+		Vector3 segment = Vector3.zero;
 		Vector3 last_dir = Vector3.zero;
 		
 		if(lock_formation)
@@ -200,9 +200,9 @@ public class WeaponChain : MonoBehaviour
 				if(line_renderer_mirror!=null)
 					line_renderer_mirror.SetPosition(i, strt_pos-m_positions_list[ix]+strt_pos);
 				
-				norm_dir = m_positions_list[jx]-m_positions_list[ix];
+				segment = m_positions_list[jx]-m_positions_list[ix];
 				
-				d = norm_dir.magnitude;
+				d = segment.magnitude;
 				
 				accumulated_dist+=d;
 				
@@ -211,7 +211,7 @@ public class WeaponChain : MonoBehaviour
 				
 				// Interpolates back along the segment to the exact point at that spacing. The
 				// leftover length carries on to the next child.
-				end_pos = m_positions_list[ix]+norm_dir.normalized*(childs_distance-accumulated_dist+d);
+				end_pos = m_positions_list[ix]+segment.normalized*(childs_distance-accumulated_dist+d);
 				
 				accumulated_dist-=childs_distance;
 				

@@ -47,15 +47,15 @@ public class WeaponDischarge2 : MonoBehaviour
 		if (lightning_template)
 		{
 			// Create lightning scene objects
-			GameObject wprefab = null;
+			GameObject lightning_obj = null;
 			for (int i = 0; i < max_target_cnt; ++i)
 			{
-				wprefab = Instantiate(lightning_template,
+				lightning_obj = Instantiate(lightning_template,
 						m_transform.position, m_transform.rotation) as GameObject;
 				
-				wprefab.transform.parent = m_transform;
+				lightning_obj.transform.parent = m_transform;
 				
-				m_lightnings_list[i] = wprefab.transform;
+				m_lightnings_list[i] = lightning_obj.transform;
 			}
 			// The template is hidden after cloning so only the per-target copies show.
 			lightning_template.gameObject.SetActive(false);

@@ -38,9 +38,9 @@ public class WeaponLaserArc2 : MonoBehaviour
 	public virtual void OnEnable()
 	{
 		InitWeapon();
-		Vector3 zero_v = Vector3.forward * (200.0f / 60.0f); // 200.0 - 60 segments -> sqrt(z^2 + z^2) * 20 = 200 -> z = 200/60 / sqrt(2)
+		Vector3 start_step = Vector3.forward * (200.0f / 60.0f); // 200.0 - 60 segments -> sqrt(z^2 + z^2) * 20 = 200 -> z = 200/60 / sqrt(2)
 		for (int i = 0; i < m_directions_cnt; ++i)
-			m_direction_list[i] = zero_v;
+			m_direction_list[i] = start_step;
 		m_direction_ix = 0;
 		
 		if (!use_player_movement)
@@ -144,13 +144,13 @@ public class WeaponLaserArc2 : MonoBehaviour
 					prev = draw_end;
 				else if (i % 5 == 0)
 				{
-					Vector3 raycast_omega = draw_end - prev;
-					float omega_len = raycast_omega.magnitude;
-					if (omega_len > 0)
+					Vector3 segment_dir = draw_end - prev;
+					float segment_len = segment_dir.magnitude;
+					if (segment_len > 0)
 					{
-						raycast_omega /= omega_len;
+						segment_dir /= segment_len;
 						
-						if (Physics.Raycast(draw_end, raycast_omega, out hit, omega_len, PlayerSpecialWeaponLightning.s_lighting_layer_mask))
+						if (Physics.Raycast(draw_end, segment_dir, out hit, segment_len, PlayerSpecialWeaponLightning.s_lighting_layer_mask))
 						{
 							if (explosion_hit)
 								explosion_hit.OnExplosion(hit.collider.transform.position);

@@ -114,7 +114,7 @@ public class ObjectWindZoneData
 	public virtual void UpdateWindZone()
 	{
 		Vector3 vector = this.m_renderer.bounds.center;
-		Vector3 vector2 = Vector3.zero;
+		Vector3 push_sum = Vector3.zero;
 		bool flag = false;
 		for (int i = 0; i < this.m_zones_data.Length; ++i)
 		{
@@ -124,7 +124,7 @@ public class ObjectWindZoneData
 				// The push is horizontal only, because y is dropped before normalizing.
 				Vector3 value = vector - windZoneData.m_windzone_pos;
 				value.y = 0;
-				Vector3 normalized = value.normalized;
+				Vector3 push = value.normalized;
 				// Falloff is 1 at the zone centre and 0 at or beyond the radius. For example, 2.5
 				// units into radius 10 gives 0.75.
 				float num = 1f - Mathf.Clamp01(value.magnitude / windZoneData.m_windzone_radius);
@@ -170,13 +170,13 @@ public class ObjectWindZoneData
 					// Zones without an attack time blow steadily at their intensity.
 					num2 = windZoneData.m_windzone_intensity;
 				}
-				normalized *= num * num2;
-				vector2 += normalized;
+				push *= num * num2;
+				push_sum += push;
 			}
 		}
 		// The summed push is capped at length 20, then eased toward at rate 10 per second.
-		vector2 = Vector3.ClampMagnitude(vector2, 20f);
-		this.m_windzone_dir = Vector3.Lerp(this.m_windzone_dir, vector2, Time.deltaTime * 10f);
+		push_sum = Vector3.ClampMagnitude(push_sum, 20f);
+		this.m_windzone_dir = Vector3.Lerp(this.m_windzone_dir, push_sum, Time.deltaTime * 10f);
 		if (this.m_transform.childCount > 0)
 		{
 			// The first child is kept at the bounds centre, raised by half the height and shifted
@@ -343,11 +343,11 @@ public class WindZonesManager : MonoBehaviour
 			if (objectWindZoneData.m_transform)
 			{
 				objectWindZoneData.UpdateWindZone();
-				Vector3 m_windzone_dir = objectWindZoneData.m_windzone_dir;
+				Vector3 windzone_dir = objectWindZoneData.m_windzone_dir;
 				// One block is shared by all objects; Clear stops the previous object's values
 				// carrying over.
 				this.m_material_property_block.Clear();
-				this.m_material_property_block.AddVector("_LanvoraWindZoneDir", new Vector4(m_windzone_dir.x, m_windzone_dir.y, m_windzone_dir.z, 1f));
+				this.m_material_property_block.AddVector("_LanvoraWindZoneDir", new Vector4(windzone_dir.x, windzone_dir.y, windzone_dir.z, 1f));
 				if (this.use_texture_cutoff)
 				{
 					this.m_material_property_block.AddFloat(this.texture_cutoff_param, objectWindZoneData.m_tree_damage);

@@ -53,7 +53,7 @@ public class ai_vehicle : MonoBehaviour {
 		}
 	}
 	
-	public virtual void  UpdateHuhu (){
+	public virtual void  UpdatePosFromTouch (){
 		Vector3 pos = (Vector3)PlatformUtils.GetMovingTouchPos();
 		// Clamping keeps the ray inside the player's allowed touch area.
 		pos.x = Mathf.Clamp(pos.x, player_controller.s_min_touch_pos_x, player_controller.s_max_touch_pos_x);

@@ -370,11 +370,11 @@ public class attack_spline  : MonoBehaviour
             if (dog_fight_type != eDogFightType.DFT_NONE)
                 child_info.m_ai_controller_spline.StartDogFight(dog_fight_type, dog_fight_time, anim_start_delay);
 
-            // shoot_count spreads the spawn order over 0..1 so weapons can vary across the wave.
+            // attacks_lerp spreads the spawn order over 0..1 so weapons can vary across the wave.
             // For example, with attacker_count 5 the third spawn has shoot_ix 2, giving 2/4 = 0.5.
             // A single attacker always gets 0.5, which also avoids dividing by zero.
             int shoot_ix = Mathf.Clamp(attacker_count - m_attacker_cnt, 0, attacker_count);
-            float shoot_count = attacker_count <= 1 ? 0.5f : shoot_ix * 1.0f / (attacker_count - 1);
+            float attacks_lerp = attacker_count <= 1 ? 0.5f : shoot_ix * 1.0f / (attacker_count - 1);
             if (m_shoots_cnt > 0 && m_switch_weapon_ix == 0)
             {
                 // In survival, multi-attacker waves with no per-spawn delay step wait at least 1 s
@@ -383,11 +383,11 @@ public class attack_spline  : MonoBehaviour
                 if (globals.s_game_mode == (int)eGameMode.GM_SURVIVE && attacker_count > 1 && shoot_delay_add == 0)
                     s_weapon_attack_params.SetParams(shoot_firerate, shoot_direction, shoot_rotation, shoot_rotation_spread,
                         Mathf.Max(1.0f, shoot_delay) + shoot_ix * 0.5f,
-                        shoot_time, shoot_count);
+                        shoot_time, attacks_lerp);
                 else
                     s_weapon_attack_params.SetParams(shoot_firerate, shoot_direction, shoot_rotation, shoot_rotation_spread,
                         Mathf.Max(0.0f, shoot_delay + shoot_ix * shoot_delay_add),
-                        shoot_time, shoot_count);
+                        shoot_time, attacks_lerp);
 
                 child_info.m_ai_controller_spline.SetWeaponParams(s_weapon_attack_params, weapon_type);
             }
@@ -401,7 +401,7 @@ public class attack_spline  : MonoBehaviour
                 if (m_switch_weapon_ix == 1 || !alternate_weapons)
                 {
                     s_weapon_attack_params.SetParams(shoot2_firerate, shoot2_direction, shoot2_rotation, shoot2_rotation_spread,
-                        Mathf.Max(0.0f, shoot2_delay + shoot_ix * shoot2_delay_add), shoot2_time, shoot_count);
+                        Mathf.Max(0.0f, shoot2_delay + shoot_ix * shoot2_delay_add), shoot2_time, attacks_lerp);
 
                     child_info.m_ai_controller_spline.SetWeapon2ndParams(s_weapon_attack_params, weapon2_type);
                     if (alternate_weapons)
@@ -720,8 +720,8 @@ public class attack_spline  : MonoBehaviour
                     // Replacements spawn from SpawnedDestroyed at the current
                     // m_dynamic_attach_anim_time until this loop ends. After that, dynamic_attach
                     // is cleared for good and later waves take the plain path.
-                    float dynamic_anim_start_t = (anim_stop_time == 0 ? anim_clip.length : anim_stop_time) - anim_start_time;
-                    while (m_dynamic_attach_anim_time < dynamic_anim_start_t)
+                    float dynamic_anim_len = (anim_stop_time == 0 ? anim_clip.length : anim_stop_time) - anim_start_time;
+                    while (m_dynamic_attach_anim_time < dynamic_anim_len)
                     {
                         m_dynamic_attach_anim_time += Time.deltaTime * anim_speed;
                         yield return null;

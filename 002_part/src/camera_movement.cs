@@ -686,15 +686,15 @@ public class camera_movement : MonoBehaviour
 			// The coefficient runs from 1 down to 0 as the timer empties. Lerp(normal, animated,
 			// coef) therefore starts at the animated pose and ends on normal flight, eased by
 			// SmoothStep.
-			float m_anim_lerp_coef = Mathf.SmoothStep(0, 1, m_anim_lerp_timer / m_anim_lerp_len);
+			float anim_lerp_coef = Mathf.SmoothStep(0, 1, m_anim_lerp_timer / m_anim_lerp_len);
 			
 			// OVERRIDES THE ANIMATION!!
 			//---------------------------------------------------------
-			s_camera_transform.position = Vector3.Lerp(player_lerp_cam_pos, s_camera_transform.position, m_anim_lerp_coef);
-			s_camera_transform.rotation = Quaternion.Lerp(player_lerp_cam_rot, s_camera_transform.rotation, m_anim_lerp_coef);
+			s_camera_transform.position = Vector3.Lerp(player_lerp_cam_pos, s_camera_transform.position, anim_lerp_coef);
+			s_camera_transform.rotation = Quaternion.Lerp(player_lerp_cam_rot, s_camera_transform.rotation, anim_lerp_coef);
 			
 			if (m_anim_fov != 0)
-				m_camera.fieldOfView = Mathf.Lerp(m_camera_fov, m_anim_start_fov, m_anim_lerp_coef);
+				m_camera.fieldOfView = Mathf.Lerp(m_camera_fov, m_anim_start_fov, anim_lerp_coef);
 			//---------------------------------------------------------
 			
 			if (Time.deltaTime != 0)
@@ -722,7 +722,7 @@ public class camera_movement : MonoBehaviour
 		if (m_anim_lerp_timer != 0 && m_anim_lerp_len != 0)
 		{
 			m_anim_lerp_timer = Mathf.Max(0, m_anim_lerp_timer - Time.deltaTime);
-			float m_anim_lerp_coef = Mathf.SmoothStep(0, 1, m_anim_lerp_timer / m_anim_lerp_len);
+			float anim_lerp_coef = Mathf.SmoothStep(0, 1, m_anim_lerp_timer / m_anim_lerp_len);
 			
 			m_lerp_start_cam_pos.z += Time.deltaTime * s_speed;
 			m_lerp_end_cam_pos.z += Time.deltaTime * s_speed;
@@ -731,11 +731,11 @@ public class camera_movement : MonoBehaviour
 			// Both ends advance at the scroll speed, so forward travel continues during the blend.
 			// The rotation was set to s_forced_cam_rot just before this in UpdateInternal, so it
 			// blends from the start rotation to the forced one.
-			s_camera_transform.position = Vector3.Lerp(m_lerp_end_cam_pos, m_lerp_start_cam_pos, m_anim_lerp_coef);
-			s_camera_transform.rotation = Quaternion.Lerp(s_camera_transform.rotation, m_lerp_start_cam_rot, m_anim_lerp_coef);
+			s_camera_transform.position = Vector3.Lerp(m_lerp_end_cam_pos, m_lerp_start_cam_pos, anim_lerp_coef);
+			s_camera_transform.rotation = Quaternion.Lerp(s_camera_transform.rotation, m_lerp_start_cam_rot, anim_lerp_coef);
 			
 			if (m_anim_fov != 0)
-				m_camera.fieldOfView = Mathf.Lerp(m_anim_fov, m_anim_start_fov, m_anim_lerp_coef);
+				m_camera.fieldOfView = Mathf.Lerp(m_anim_fov, m_anim_start_fov, anim_lerp_coef);
 		}
 	}
 	
@@ -769,17 +769,17 @@ public class camera_movement : MonoBehaviour
 			if (m_anim_lerp_timer != 0 && m_anim_lerp_len != 0)
 			{
 				m_anim_lerp_timer = Mathf.Max(0, m_anim_lerp_timer - Time.deltaTime);
-				float m_anim_lerp_coef = Mathf.SmoothStep(0, 1, m_anim_lerp_timer / m_anim_lerp_len);
+				float anim_lerp_coef = Mathf.SmoothStep(0, 1, m_anim_lerp_timer / m_anim_lerp_len);
 				
 				m_lerp_start_cam_pos.z += Time.deltaTime * s_speed;
 				
 				// The coefficient starts at 1, so the first frame sits at the pre-animation
 				// position and the camera eases into the sampled pose as the timer runs out.
-				s_camera_transform.position = Vector3.Lerp(s_camera_transform.position, m_lerp_start_cam_pos, m_anim_lerp_coef);
-				s_camera_transform.rotation = Quaternion.Lerp(s_camera_transform.rotation, m_lerp_start_cam_rot, m_anim_lerp_coef);
+				s_camera_transform.position = Vector3.Lerp(s_camera_transform.position, m_lerp_start_cam_pos, anim_lerp_coef);
+				s_camera_transform.rotation = Quaternion.Lerp(s_camera_transform.rotation, m_lerp_start_cam_rot, anim_lerp_coef);
 				
 				if (m_anim_fov != 0)
-					m_camera.fieldOfView = Mathf.Lerp(m_anim_fov, m_anim_start_fov, m_anim_lerp_coef);
+					m_camera.fieldOfView = Mathf.Lerp(m_anim_fov, m_anim_start_fov, anim_lerp_coef);
 			}
 			
 			if (Time.deltaTime != 0)

@@ -40,9 +40,9 @@ public class WeaponLaserArc : MonoBehaviour
 	{
 		InitWeapon();
 		// Each of the 60 segments starts as a straight step of 200 / 60 along z.
-		Vector3 zero_v = Vector3.forward * (200.0f / 60.0f); // 200.0 - 60 segments -> sqrt(z^2 + z^2) * 20 = 200 -> z = 200/60 / sqrt(2)
+		Vector3 start_step = Vector3.forward * (200.0f / 60.0f); // 200.0 - 60 segments -> sqrt(z^2 + z^2) * 20 = 200 -> z = 200/60 / sqrt(2)
 		for (int i = 0; i < m_directions_cnt; ++i)
-			m_direction_list[i] = zero_v;
+			m_direction_list[i] = start_step;
 		m_direction_ix = 0;
 		if (use_player_movement)
 			m_player_prev_rel_pos_x = (player_controller.s_instance.GetScreenPos().x / Screen.width - 0.5f) * 90f;
@@ -145,14 +145,14 @@ public class WeaponLaserArc : MonoBehaviour
 					prev = draw_start;
 				else if (i % 3 == 0)
 				{
-					Vector3 raycast_omega = prev - pos;
+					Vector3 segment_dir = prev - pos;
 					prev = pos;
-					float omega_len = raycast_omega.magnitude;
-					if (omega_len > 0)
+					float segment_len = segment_dir.magnitude;
+					if (segment_len > 0)
 					{
-						raycast_omega /= omega_len;
-						raycast_omega = linked_transform.TransformDirection(raycast_omega);
-						if (Physics.Raycast(draw_end, raycast_omega, out hit, omega_len, PlayerSpecialWeaponLightning.s_lighting_layer_mask))
+						segment_dir /= segment_len;
+						segment_dir = linked_transform.TransformDirection(segment_dir);
+						if (Physics.Raycast(draw_end, segment_dir, out hit, segment_len, PlayerSpecialWeaponLightning.s_lighting_layer_mask))
 						{
 							if (explosion_hit)
 								explosion_hit.OnExplosion(hit.point);
