@@ -42,9 +42,8 @@ public class ScaleToTarget : MonoBehaviour
 			this.m_transform.right = target_vector.normalized;
 			// Points local x at the target and stretches x with distance. Example: distance 100
 			// gives scale 0.54.
-			float scale_x = target_vector.magnitude * this.scale_ratio;
 			Vector3 localScale = this.m_transform.localScale;
-			float new_scale_x = localScale.x = scale_x;
+			localScale.x = target_vector.magnitude * this.scale_ratio;
 			this.m_transform.localScale = localScale;
 		}
 	}

@@ -6,7 +6,7 @@ public class ScreenOrientationHandler : UnityEngine.MonoBehaviour
     public virtual void Awake()
     {
         // Kept across scene loads so the orientation loop started in Start keeps running.
-        UnityEngine.Object.DontDestroyOnLoad(((UnityEngine.Component)(this)).gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
     }
     public virtual void Start()
     {

@@ -47,7 +47,7 @@ public class Shadow : MonoBehaviour
 		this.enabled = false;
 		if (this.shadow)
 		{
-			((GameObject) this.shadow.gameObject).active = false;
+			this.shadow.gameObject.active = false;
 		}
 	}
 	

@@ -81,8 +81,7 @@ public class SidePlane : MonoBehaviour
 					flag = player_controller.s_instance.GetActivePlaneModel().plane_type == PlayerPlaneType.PPT_P40_TIGER_SHARK;
 				}
 			}
-			bool flag2 = flag;
-			if (flag2)
+			if (flag)
 			{
 				// Turns horizontal screen offset into yaw. For example, viewport x 0.75, fov 60
 				// and a 16:9 screen give 0.25 * 60 * 1.78 ≈ 26.7 degrees.
@@ -100,14 +99,13 @@ public class SidePlane : MonoBehaviour
 			if ((bool)plane_model)
 			{
 				plane_model.rotation = player_controller.s_instance.GetPlaneModelTransform().rotation;
-				if (flag2)
+				if (flag)
 				{
 					// Only the yaw is overwritten, so the pitch and roll copied from the player's
 					// model are kept.
-					float num = y;
-					Vector3 vector = plane_model.eulerAngles;
-					float num2 = (vector.y = num);
-					Vector3 vector2 = (plane_model.eulerAngles = vector);
+					Vector3 euler = plane_model.eulerAngles;
+					euler.y = y;
+					plane_model.eulerAngles = euler;
 				}
 			}
 		}
@@ -166,13 +164,12 @@ public class SidePlane : MonoBehaviour
 	{
 		if ((bool)weapon_1)
 		{
-			PlayerSpecialWeapon playerSpecialWeapon = weapon_1;
 			bool activate = _activate;
 			if (_activate)
 			{
 				activate = gameObject.active;
 			}
-			playerSpecialWeapon.ActivateWeapon(activate);
+			weapon_1.ActivateWeapon(activate);
 		}
 	}
 
@@ -180,13 +177,12 @@ public class SidePlane : MonoBehaviour
 	{
 		if ((bool)weapon_2)
 		{
-			PlayerSpecialWeapon playerSpecialWeapon = weapon_2;
 			bool activate = _activate;
 			if (_activate)
 			{
 				activate = gameObject.active;
 			}
-			playerSpecialWeapon.ActivateWeapon(activate);
+			weapon_2.ActivateWeapon(activate);
 		}
 	}
 

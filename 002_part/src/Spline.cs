@@ -85,7 +85,6 @@ public class Spline : MonoBehaviour
 			float timeParam = (float)i * Duration / 100f;
 			Vector3 hermiteAtTime = GetHermiteAtTime(timeParam);
 			hermiteAtTime += _pos_offset;
-			float num = (hermiteAtTime - vector).magnitude * 2f;
 			if (selected)
 			{
 				Gizmos.color = new Color(1f - (float)i / 100f, 1f, 0.5f, 1f);
@@ -438,20 +437,16 @@ public class Spline : MonoBehaviour
 	/// </summary>
 	public virtual Array GetTransforms()
 	{
-		Array result = new Array();
 		ArrayList arrayList = new ArrayList();
-		Component[] componentsInChildren = GetComponentsInChildren(typeof(Transform));
-		Component[] array = componentsInChildren;
-		foreach (Transform item in array)
+		foreach (Transform item in GetComponentsInChildren(typeof(Transform)))
 		{
-			if (item != (Transform)transform)
+			if (item != transform)
 			{
 				arrayList.Add(item);
 			}
 		}
 		arrayList.Sort(new NameComparer2());
-		result = new Array(arrayList);
-		return result;
+		return new Array(arrayList);
 	}
 
 	public virtual void Main()

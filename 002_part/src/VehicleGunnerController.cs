@@ -242,8 +242,8 @@ public class VehicleGunnerController : MonoBehaviour
 		
 		// Normalised offset from screen centre, -1 to 1, smoothed at rate 5 per second. y grows to
 		// the right and x grows downward.
-		m_euler_rot.y = Mathf.Lerp(m_euler_rot.y, (((float)touch_pos.x-((float)Screen.width*0.5f))/((float)Screen.width*0.5f)) , Time.deltaTime*5.0f);
-		m_euler_rot.x = Mathf.Lerp(m_euler_rot.x, ((float)(((float)Screen.height*0.5f)-touch_pos.y)/((float)Screen.height*0.5f)) , Time.deltaTime*5.0f);
+		m_euler_rot.y = Mathf.Lerp(m_euler_rot.y, ((touch_pos.x-((float)Screen.width*0.5f))/((float)Screen.width*0.5f)) , Time.deltaTime*5.0f);
+		m_euler_rot.x = Mathf.Lerp(m_euler_rot.x, ((((float)Screen.height*0.5f)-touch_pos.y)/((float)Screen.height*0.5f)) , Time.deltaTime*5.0f);
 		
 		m_euler_rot.z = 0;
 		

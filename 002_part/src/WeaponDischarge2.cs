@@ -101,7 +101,6 @@ public class WeaponDischarge2 : MonoBehaviour
 		m_damage_timer = Mathf.Max(0, m_damage_timer - Time.deltaTime);
 		m_random_timer = Mathf.Max(0, m_random_timer - Time.deltaTime);
 		
-		float ratio;
 		Vector3 dir;
 		if (gameObject.layer == 10 && PlayerSpecialWeapon.s_main_menu_preview)
 		{
@@ -129,7 +128,6 @@ public class WeaponDischarge2 : MonoBehaviour
 					m_lightnings_list[i].gameObject.SetActive(true);
 						
 					Vector3 dir_to_random = m_random_pos - m_transform.position;
-					float ray_dist = max_range;
 					dir = dir_to_random.normalized;
 					m_lightnings_list[i].right = dir;
 						
@@ -161,7 +159,6 @@ public class WeaponDischarge2 : MonoBehaviour
 					m_lightnings_list[i].gameObject.SetActive(true);
 						
 					Vector3 dir_to_random = m_random_pos - m_transform.position;
-					float ray_dist = max_range;
 					dir = dir_to_random.normalized;
 					m_lightnings_list[i].right = dir;
 						

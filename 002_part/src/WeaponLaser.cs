@@ -183,8 +183,7 @@ public class WeaponLaser : MonoBehaviour
 		// The extra distance is added after damage, so it affects only drawing and the end effect.
 		dist_to_hit += add_hit_distance;
 		
-		float distance_to_hit = dist_to_hit;
-		m_prev_distance_to_hit = distance_to_hit;
+		m_prev_distance_to_hit = dist_to_hit;
 		
 		Vector3 hit_point = Vector3.zero;
 		if (damage_projection == DamageProjectionType.DPT_GRAPHICS)
@@ -192,13 +191,13 @@ public class WeaponLaser : MonoBehaviour
 			// World-space positions here; other modes use local positions along z.
 			m_line_renderer.SetPosition(0, s_damage_proj_info.start_pos);
 			
-			hit_point = s_damage_proj_info.start_pos + distance_to_hit * (s_damage_proj_info.end_pos - s_damage_proj_info.start_pos).normalized;
+			hit_point = s_damage_proj_info.start_pos + dist_to_hit * (s_damage_proj_info.end_pos - s_damage_proj_info.start_pos).normalized;
 			m_line_renderer.SetPosition(1, hit_point);
 		}
 		else
 		{
 			m_line_renderer.SetPosition(0, new Vector3(0.0f, 0.0f, 0.0f));
-			m_line_renderer.SetPosition(1, new Vector3(0.0f, 0.0f, distance_to_hit));
+			m_line_renderer.SetPosition(1, new Vector3(0.0f, 0.0f, dist_to_hit));
 		}
 		
 		if (laser_end_transform)
@@ -206,7 +205,7 @@ public class WeaponLaser : MonoBehaviour
 			if (damage_projection == DamageProjectionType.DPT_GRAPHICS)
 				laser_end_transform.position = hit_point;
 			else
-				laser_end_transform.localPosition = new Vector3(0, 0, distance_to_hit);
+				laser_end_transform.localPosition = new Vector3(0, 0, dist_to_hit);
 			
 			if (raycast_res && explosion_hit)
 				explosion_hit.OnExplosion(laser_end_transform.position);
@@ -217,14 +216,14 @@ public class WeaponLaser : MonoBehaviour
 			{
 				// Texture repeat follows the drawn length, for example 75 of a 150 laser halves
 				// the original U scale.
-				float scaleU = m_orig_uv_scale.x * distance_to_hit * tracer_scale / laser_length;
+				float scaleU = m_orig_uv_scale.x * dist_to_hit * tracer_scale / laser_length;
 				Vector2 vscale = m_material.mainTextureScale;
 				vscale.x = scaleU;
 				m_material.mainTextureScale = vscale;
 			}
 			else
 			{
-				float scaleV = m_orig_uv_scale.y * distance_to_hit * tracer_scale / laser_length;
+				float scaleV = m_orig_uv_scale.y * dist_to_hit * tracer_scale / laser_length;
 				Vector2 vscale = m_material.mainTextureScale;
 				vscale.y = scaleV;
 				m_material.mainTextureScale = vscale;

@@ -116,11 +116,6 @@ public class WeaponLaserArc2 : MonoBehaviour
 				if (from_ix < 0)
 					from_ix += m_directions_cnt;
 				
-				int to_ix = from_ix - 1;
-				if (to_ix < 0)
-					to_ix = m_directions_cnt - 1;
-				
-				
 				pos = m_direction_list[from_ix];
 				// NEW DRAW IMPLEMENTATION
 				

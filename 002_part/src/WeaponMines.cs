@@ -32,10 +32,6 @@ public class WeaponMines : MonoBehaviour
 		
 		Vector3 rel_player_pos = player_controller.s_player_pos;
 		
-		float rel_player_x = 0;
-		
-		Vector3 shift;
-		
 		// Emit when player move some distance
 		if (Vector3.SqrMagnitude(rel_player_pos - m_player_prev_rel_pos) > (emit_distance * emit_distance))
 		{

@@ -107,7 +107,6 @@ public class WeaponRType : MonoBehaviour
             detached_weapons.BroadcastMessage("OnDisableShooting", null, SendMessageOptions.DontRequireReceiver);
             detached_weapons.SetActive(false);
         }
-        float detach_forward_time = 5f;
         float detach_backward_time = 5f;
         // Ends at distance 5 or after 5 s, whichever comes first.
         while (detach_backward_time > 0 && m_detach_dist > 5f)

@@ -17,7 +17,7 @@ public class WeaponSetList : MonoBehaviour
 	
 	static WeaponSetList()
 	{
-		WeaponSetList.s_instance = (WeaponSetList)null;
+		WeaponSetList.s_instance = null;
 	}
 	
 	public static void ClearStaticData()
@@ -46,7 +46,7 @@ public class WeaponSetList : MonoBehaviour
 			GameObject safeWeaponsInstance = GlobalPlayerData.GetSafeWeaponsInstance();
 			if (!safeWeaponsInstance)
 			{
-				return (WeaponSet)null;
+				return null;
 			}
 			WeaponSetList.s_instance = (WeaponSetList)safeWeaponsInstance.GetComponent(typeof(WeaponSetList));
 			WeaponSetList.s_instance.InitWeaponSetList();

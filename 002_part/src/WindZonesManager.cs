@@ -40,7 +40,7 @@ public class ObjectWindZoneData
 	{
 		for (int i = 0; i < this.m_zones_data.Length; ++i)
 		{
-			this.m_zones_data[i] = (WindZoneData)null;
+			this.m_zones_data[i] = null;
 		}
 	}
 	
@@ -105,7 +105,7 @@ public class ObjectWindZoneData
 		{
 			if (this.m_zones_data[i] == _zone_data)
 			{
-				this.m_zones_data[i] = (WindZoneData)null;
+				this.m_zones_data[i] = null;
 				break;
 			}
 		}
@@ -320,8 +320,8 @@ public class WindZonesManager : MonoBehaviour
 			// damaged under texture cutoff.
 			if (objectWindZoneData.m_transform && objectWindZoneData.IsFree())
 			{
-				objectWindZoneData.m_transform = (Transform)null;
-				objectWindZoneData.m_renderer.SetPropertyBlock((MaterialPropertyBlock)null);
+				objectWindZoneData.m_transform = null;
+				objectWindZoneData.m_renderer.SetPropertyBlock(null);
 				bool flag = false;
 				if (this.use_texture_cutoff && objectWindZoneData.m_destroyed)
 				{
@@ -382,7 +382,7 @@ public class WindZonesManager : MonoBehaviour
 	/// </summary>
 	public virtual WindZoneData AddWindZone(int _sender, Vector3 _pos, float _max_radius, float _wind_zone_attack_time)
 	{
-		WindZoneData windZoneData = (WindZoneData)null;
+		WindZoneData windZoneData = null;
 		bool flag = false;
 		for (int i = 0; i < this.m_wind_zone_data.Length; ++i)
 		{
@@ -401,7 +401,7 @@ public class WindZonesManager : MonoBehaviour
 				}
 				for (int j = 0; j < array.Length; ++j)
 				{
-					ObjectWindZoneData objectWindZoneData = (ObjectWindZoneData)null;
+					ObjectWindZoneData objectWindZoneData = null;
 					for (int k = 0; k < this.m_object_wind_zone_data.Length; ++k)
 					{
 						// Reuses an existing entry for the same transform, so a tree never takes
@@ -447,7 +447,7 @@ public class WindZonesManager : MonoBehaviour
 			{
 				windZoneData.m_sender = -1;
 			}
-			windZoneData = (WindZoneData)null;
+			windZoneData = null;
 		}
 		return windZoneData;
 	}

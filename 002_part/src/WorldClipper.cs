@@ -39,7 +39,7 @@ public class WorldClipper : MonoBehaviour
 
 	static WorldClipper()
 	{
-		WorldClipper.s_instance = (WorldClipper)null;
+		WorldClipper.s_instance = null;
 	}
 	
 	public virtual void Awake()

@@ -58,15 +58,11 @@ public class ai_vehicle : MonoBehaviour {
 		// Clamping keeps the ray inside the player's allowed touch area.
 		pos.x = Mathf.Clamp(pos.x, player_controller.s_min_touch_pos_x, player_controller.s_max_touch_pos_x);
 		pos.y = Mathf.Clamp(pos.y, 0.0f, player_controller.s_max_touch_pos_y);
-		float angle = Input.GetAxis("Horizontal");
 		RaycastHit hit = new RaycastHit();
 		Ray ray = camera_movement.s_camera_transform.camera.ScreenPointToRay(pos);
 		// A hit puts the vehicle 2 units above the ground point. A miss leaves it where it is.
 		if(Physics.Raycast(ray, out hit, 1000.0f, s_ground_layer_mask + 1))
 		transform.position = hit.point + new Vector3(0, 2, 0);
-		
-		ray = camera_movement.s_camera_transform.camera.ScreenPointToRay(pos);
-		
 	}
 	
 	public virtual void  Main (){

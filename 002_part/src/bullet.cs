@@ -525,7 +525,6 @@ public class bullet : MonoBehaviour {
 			if(!locked_rotation)
 				m_transform.forward = m_bullet_dir;
 		}else if(follow_player_height){
-			var bullet_dir_xz_tmp = m_bullet_dir_xz;
 			// Each frame the direction is reset to the flat launch direction, so any gravity bend
 			// never accumulates.
 			m_bullet_dir = m_bullet_dir_xz;

@@ -306,7 +306,7 @@ public class destroyable : MonoBehaviour
         mesh_renderer.sharedMaterial = material_hit;
         if( mesh_renderer_list.Length != 0 )
         {
-            for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+            for(int i = 0; i < mesh_renderer_list.Length; i++)
                 mesh_renderer_list[i].sharedMaterial = material_hit;
         }
         
@@ -332,7 +332,7 @@ public class destroyable : MonoBehaviour
         mesh_renderer.sharedMaterial = m_shared_material;
         if( mesh_renderer_list.Length != 0 )
         {
-            for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+            for(int i = 0; i < mesh_renderer_list.Length; i++)
                 mesh_renderer_list[i].sharedMaterial = m_shared_material;
         }
         
@@ -626,7 +626,7 @@ public class destroyable : MonoBehaviour
                 mesh_renderer.sharedMaterial = material_destroyed;
                 if( mesh_renderer_list.Length != 0 )
                 {
-                    for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+                    for(int i = 0; i < mesh_renderer_list.Length; i++)
                         mesh_renderer_list[i].sharedMaterial = material_destroyed;
                 }
             }
@@ -767,7 +767,7 @@ public class destroyable : MonoBehaviour
             
             if( mesh_renderer_list.Length != 0 )
             {
-                for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+                for(int i = 0; i < mesh_renderer_list.Length; i++)
                     mesh_renderer_list[i].sharedMaterial = mesh_renderer.material;
             }
             
@@ -779,7 +779,7 @@ public class destroyable : MonoBehaviour
             mesh_renderer.sharedMaterial = material_burned;
             if( mesh_renderer_list.Length != 0 )
             {
-                for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+                for(int i = 0; i < mesh_renderer_list.Length; i++)
                     mesh_renderer_list[i].sharedMaterial = material_burned;
             }
         }
@@ -801,7 +801,7 @@ public class destroyable : MonoBehaviour
             mesh_renderer.sharedMaterial = material_spawn;
             if( mesh_renderer_list.Length != 0 )
             {
-                for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+                for(int i = 0; i < mesh_renderer_list.Length; i++)
                     mesh_renderer_list[i].sharedMaterial = material_spawn;
             }
             
@@ -919,7 +919,7 @@ public class destroyable : MonoBehaviour
             mesh_renderer.sharedMaterial = m_shared_material;
             if( mesh_renderer_list.Length != 0 )
             {
-                for(int i = 0; i < (int)mesh_renderer_list.Length; i++)
+                for(int i = 0; i < mesh_renderer_list.Length; i++)
                     if( mesh_renderer_list[i] != null )
                         mesh_renderer_list[i].sharedMaterial = m_shared_material;
             }
