@@ -112,7 +112,7 @@ public class VehicleGunnerController : MonoBehaviour
 	{
 		if(_activate)
 		{
-			globals.s_gameplay_type = 1;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(false);
 			
@@ -121,7 +121,7 @@ public class VehicleGunnerController : MonoBehaviour
 		}
 		else
 		{
-			globals.s_gameplay_type = 0;
+			globals.s_gameplay_type = (int)eGameplayType.GT_AIRPLANE;
 			
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(true);
 			
@@ -139,7 +139,7 @@ public class VehicleGunnerController : MonoBehaviour
 		// whole object.
 		if(player_controller.s_plane_model_ix==s_tail_gunner_plane_ix)
 		{
-			globals.s_gameplay_type = 1;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			s_plane_visible = plane_visible;
 		}
 		else

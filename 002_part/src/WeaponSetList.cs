@@ -29,10 +29,10 @@ public class WeaponSetList : MonoBehaviour
 		WeaponSetList.s_instance = this;
 		// Slot order must match the eWeaponSetType values, because GetWeaponSet uses the enum's
 		// integer value as the index.
-		this.m_weapon_set_list = new WeaponSet[3];
-		this.m_weapon_set_list[0] = this.weapon_set_default;
-		this.m_weapon_set_list[1] = this.weapon_set_big_plane;
-		this.m_weapon_set_list[2] = this.weapon_set_tank;
+		this.m_weapon_set_list = new WeaponSet[(int)eWeaponSetType.WST_COUNT];
+		this.m_weapon_set_list[(int)eWeaponSetType.WST_DEFAULT] = this.weapon_set_default;
+		this.m_weapon_set_list[(int)eWeaponSetType.WST_BIG_PLANE] = this.weapon_set_big_plane;
+		this.m_weapon_set_list[(int)eWeaponSetType.WST_TANK] = this.weapon_set_tank;
 	}
 	
 	/// <summary>

@@ -40,9 +40,9 @@ public class BonusParticler : MonoBehaviour
 		m_bonus_cnt = 0;
 		m_check_distance_ix = 0;
 		
-		// Indexed by bonus_type, so every type must be below 27. Entries that are never assigned
-		// stay at zero offset.
-		m_texture_offset = new Vector2[27];
+		// Indexed by bonus_type, so every type must be below BONUS_COUNT. Entries that are never
+		// assigned stay at zero offset.
+		m_texture_offset = new Vector2[(int)eBonusType.BONUS_COUNT];
 		m_texture_offset[0] = Vector2.zero;
 		m_texture_offset[1] = Vector2.zero;
 		m_texture_offset[2] = new Vector2(0.5f, 0.0f);
@@ -163,22 +163,23 @@ public class BonusParticler : MonoBehaviour
 			player_controller.s_instance.OnBonusPickUp( ( eBonusType )bonus_type );
 			
 			int particle_type = bonus_type;
-			// With half coins, types 7 to 10 use pickup effects 23 to 26.
+			// With half coins, BONUS_COIN_10 to BONUS_COIN_200 use the pickup effects of
+			// BONUS_COIN_5_HALF to BONUS_COIN_100_HALF.
 			if ( globals.HasHalfCoins() )
 			{
 				switch ( bonus_type )
 				{
-				case 7:
-					particle_type = 23;
+				case (int)eBonusType.BONUS_COIN_10:
+					particle_type = (int)eBonusType.BONUS_COIN_5_HALF;
 					break;
-				case 8:
-					particle_type = 24;
+				case (int)eBonusType.BONUS_COIN_50:
+					particle_type = (int)eBonusType.BONUS_COIN_25_HALF;
 					break;
-				case 9:
-					particle_type = 25;
+				case (int)eBonusType.BONUS_COIN_100:
+					particle_type = (int)eBonusType.BONUS_COIN_50_HALF;
 					break;
-				case 10:
-					particle_type = 26;
+				case (int)eBonusType.BONUS_COIN_200:
+					particle_type = (int)eBonusType.BONUS_COIN_100_HALF;
 					break;
 				}
 			}

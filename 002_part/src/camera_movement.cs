@@ -215,7 +215,7 @@ public class camera_movement : MonoBehaviour
 		else
 		if (m_anim_lerp_timer != 0)
 		{
-			if(globals.s_gameplay_type == 1)
+			if(globals.s_gameplay_type == (int)eGameplayType.GT_TAIL_GUNNER)
 			{
 				float new_pos_z = s_camera_pos_without_player_offset.z + Time.deltaTime * s_speed;
 				Vector3 new_pos = s_camera_transform.position;
@@ -265,7 +265,7 @@ public class camera_movement : MonoBehaviour
 				s_camera_transform.position = new Vector3(s_camera_pos_without_player_offset.x + move_dir.x, s_forced_cam_pos.y, s_camera_pos_without_player_offset.z + move_dir.z);
 			}
 			else
-			if (globals.s_gameplay_type == 1)
+			if (globals.s_gameplay_type == (int)eGameplayType.GT_TAIL_GUNNER)
 				s_camera_transform.position = new Vector3(s_forced_cam_pos.x, s_forced_cam_pos.y, s_camera_pos_without_player_offset.z + Time.deltaTime * s_speed);
 			else
 				s_camera_transform.position = new Vector3(s_forced_cam_pos.x, s_forced_cam_pos.y, s_camera_pos_without_player_offset.z + Time.deltaTime * s_speed);
@@ -1046,7 +1046,7 @@ public class camera_movement : MonoBehaviour
 		
 		if (_in_pause_menu)
 		{
-			if (globals.s_gameplay_type != 1)
+			if (globals.s_gameplay_type != (int)eGameplayType.GT_TAIL_GUNNER)
 			{
 				bool hard_seek = false;
 				// A jump of more than 5 forward or more than 0.5 back makes the index rescan.

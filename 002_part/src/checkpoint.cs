@@ -17,12 +17,12 @@ public class checkpoint : MonoBehaviour {
 			return;
 		
 		
-		// Mode 1 is skipped when survival is off and mode 0 when arcade is off; any other mode
-		// always triggers.
-		if (globals.s_game_mode == 1 && !survival)
+		// GM_SURVIVE is skipped when survival is off and GM_ARCADE when arcade is off; any other
+		// mode always triggers.
+		if (globals.s_game_mode == (int)eGameMode.GM_SURVIVE && !survival)
 			return;
 		
-		if (globals.s_game_mode == 0 && !arcade)
+		if (globals.s_game_mode == (int)eGameMode.GM_ARCADE && !arcade)
 			return;
 		
 		// Set once and never cleared here, so later entries return early at the top.
