@@ -112,7 +112,7 @@ public class VehicleGunnerController : MonoBehaviour
 	{
 		if(_activate)
 		{
-			globals.s_gameplay_type = 1;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(false);
 			
@@ -121,7 +121,7 @@ public class VehicleGunnerController : MonoBehaviour
 		}
 		else
 		{
-			globals.s_gameplay_type = 0;
+			globals.s_gameplay_type = (int)eGameplayType.GT_AIRPLANE;
 			
 			player_controller.s_instance.ActivatePlaneModelForTailGunner(true);
 			
@@ -139,7 +139,7 @@ public class VehicleGunnerController : MonoBehaviour
 		// whole object.
 		if(player_controller.s_plane_model_ix==s_tail_gunner_plane_ix)
 		{
-			globals.s_gameplay_type = 1;
+			globals.s_gameplay_type = (int)eGameplayType.GT_TAIL_GUNNER;
 			s_plane_visible = plane_visible;
 		}
 		else
@@ -231,19 +231,19 @@ public class VehicleGunnerController : MonoBehaviour
 		canon_dir.Normalize();
 		ray.direction = canon_dir;
 		
-		float sample = 0;
+		float distance = 0;
 		
-		if(player_controller.s_player_plane.Raycast(ray, out sample))
+		if(player_controller.s_player_plane.Raycast(ray, out distance))
 		{
-			bullet_particler.position = ray.GetPoint(sample);
+			bullet_particler.position = ray.GetPoint(distance);
 			bullet_particler.rotation = Quaternion.Euler(0,canon_root.transform.eulerAngles.y,0);
 		}
 		
 		
 		// Normalised offset from screen centre, -1 to 1, smoothed at rate 5 per second. y grows to
 		// the right and x grows downward.
-		m_euler_rot.y = Mathf.Lerp(m_euler_rot.y, (((float)touch_pos.x-((float)Screen.width*0.5f))/((float)Screen.width*0.5f)) , Time.deltaTime*5.0f);
-		m_euler_rot.x = Mathf.Lerp(m_euler_rot.x, ((float)(((float)Screen.height*0.5f)-touch_pos.y)/((float)Screen.height*0.5f)) , Time.deltaTime*5.0f);
+		m_euler_rot.y = Mathf.Lerp(m_euler_rot.y, ((touch_pos.x-((float)Screen.width*0.5f))/((float)Screen.width*0.5f)) , Time.deltaTime*5.0f);
+		m_euler_rot.x = Mathf.Lerp(m_euler_rot.x, ((((float)Screen.height*0.5f)-touch_pos.y)/((float)Screen.height*0.5f)) , Time.deltaTime*5.0f);
 		
 		m_euler_rot.z = 0;
 		
