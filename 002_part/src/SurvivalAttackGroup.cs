@@ -70,8 +70,8 @@ public class SurvivalAttackGroup : MonoBehaviour
             int ix = attack_template.gameObject.name.IndexOf("_#");
             if (ix != -1 && i != 0)
             {
-                int stage_player_mt_total = int.Parse(attack_template.gameObject.name.Substring(ix + 2));
-                if (stage_player_mt_total > 1)
+                int chain_cnt = int.Parse(attack_template.gameObject.name.Substring(ix + 2));
+                if (chain_cnt > 1)
                 {
                     this.m_attack_templates[i - 1].use_next_attack = true;
                     // The delay is the z gap over camera speed. A gap of 30 at speed 10 gives 3 s,
@@ -79,7 +79,7 @@ public class SurvivalAttackGroup : MonoBehaviour
                     if (this.m_attack_templates[i - 1].attack_template)
                         this.m_attack_templates[i - 1].next_attack_delay = Mathf.Max(0, ((attack_template.transform.position.z - this.m_attack_templates[i - 1].attack_template.transform.position.z) / camera_movement.s_speed));
                     // At i = 5 with N = 3, the chain starts at index 3.
-                    this.m_attack_templates[i].chain_attack_start_ix = i - stage_player_mt_total + 1;
+                    this.m_attack_templates[i].chain_attack_start_ix = i - chain_cnt + 1;
                 }
             }
         }
