@@ -518,7 +518,7 @@ namespace VelvoNia.UIParts
                     // would run on every frame once the table is loaded.
                     if (notified)
                     {
-                        SetChallengesCR();
+                        NotifyChallengesUpdated();
                     }
                 }
             }
@@ -546,7 +546,7 @@ namespace VelvoNia.UIParts
         /// <summary>
         /// Nastav challenge na notified episode
         /// </summary>
-        private void SetChallengesCR()
+        private void NotifyChallengesUpdated()
         {
             SocialEx.Instance.OnUpdateChallengeNotify();
         }

@@ -205,26 +205,26 @@ namespace VelvoNia.UIParts
                     // The new rows are instantiated before ClearTable runs, so the table is
                     // emptied and refilled in the same frame. ClearTable skips chatPlayerLine, so
                     // the template survives as a child.
-                    List<SocialPlayerGUI> leaderboardOld = new List<SocialPlayerGUI>();
+                    List<SocialPlayerGUI> newRows = new List<SocialPlayerGUI>();
                     Logger.LogInfo("Getting leaderboard from SocialEx");
                     foreach (var info in peopleList)
                     {
                         var row = Instantiate(chatPlayerLine) as SocialPlayerGUI;
                         row.FillChatPlayerInfo(info);
-                        leaderboardOld.Add(row);
+                        newRows.Add(row);
                     }
 
                     this.ClearTable();
 
-                    for (int i = 0; i < leaderboardOld.Count; i++)
+                    for (int i = 0; i < newRows.Count; i++)
                     {
-                        leaderboardOld[i].transform.parent = leaderboardTable.transform;
-                        leaderboardOld[i].transform.localScale = new Vector3(1f, 1f, 1f);
+                        newRows[i].transform.parent = leaderboardTable.transform;
+                        newRows[i].transform.localScale = new Vector3(1f, 1f, 1f);
                         // Rows are placed 105 units apart (row 3 sits at y = -315). LateUpdate
                         // then calls Reposition, which sets the final layout once tableJustLoaded
                         // is set.
-                        leaderboardOld[i].transform.localPosition = new Vector3(0, -105 * i, 0);
-                        NGUITools.SetActive(leaderboardOld[i].gameObject, true);
+                        newRows[i].transform.localPosition = new Vector3(0, -105 * i, 0);
+                        NGUITools.SetActive(newRows[i].gameObject, true);
                     }
                     tableLoaded = true;
                     tableJustLoaded = true;
@@ -278,9 +278,8 @@ namespace VelvoNia.UIParts
                     // The list is built in ids order first. A stored friend serves as the fallback
                     // when the lookup returned no record for that id, and ids that resolve to
                     // nobody are dropped.
-                    foreach (var idsId in ids)
+                    foreach (var id in ids)
                     {
-                        var id = idsId;
                         var player = playerInfos.FirstOrDefault(pl => pl.ID == id);
                         
                         if (player == null && storedFriends != null)

@@ -218,13 +218,13 @@ namespace VelvoNia.Wrappers
             }
         }
 
-        public static void SendInvitation(string DRTo)
+        public static void SendInvitation(string recipientFbIds)
         {
             string title = "Invitation";
             string message = "Install Air Attack 2.. it's awesome";
-            // DRTo is a comma-separated list of Facebook ids. For example, "1,2" sends the request
-            // to two users.
-            FB.AppRequest(message, DRTo.Split(new char[] { ',' }), null, null, null, string.Empty, title, null);
+            // recipientFbIds is a comma-separated list of Facebook ids. For example, "1,2" sends the
+            // request to two users.
+            FB.AppRequest(message, recipientFbIds.Split(new char[] { ',' }), null, null, null, string.Empty, title, null);
         }
 
         public static void SendFeedToFriend(FBFeedObject feed)

@@ -144,7 +144,7 @@ namespace VelvoNia.Wrappers
             }
         }
 
-        public void SendInvitation(string DRTo)
+        public void SendInvitation(string recipientFbIds)
         {
         }
 

@@ -157,7 +157,7 @@ namespace VelvoNia.Wrappers
             }
         }
 
-        public void SendInvitation(string DRTo)
+        public void SendInvitation(string recipientFbIds)
         {
         }
 
