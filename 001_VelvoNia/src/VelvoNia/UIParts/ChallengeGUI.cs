@@ -73,7 +73,7 @@ namespace VelvoNia.UIParts
 
 			// check is it a new challege or arleady accepted
 			if (!challenge.IsNew) {
-				var tween = ((GameObject)EventNameLabel.gameObject).GetComponent(typeof(TweenAlpha)) as TweenAlpha;
+				var tween = EventNameLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
 				if (tween != null) {
 					tween.enabled = false;
 				}
@@ -116,7 +116,7 @@ namespace VelvoNia.UIParts
 				PlayerRank.mainTexture = PhotoLoader.GetRankPhoto(challenge.Rank);
             }
 
-			var tween = ((GameObject)EventNameLabel.gameObject).GetComponent(typeof(TweenAlpha)) as TweenAlpha;
+			var tween = EventNameLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
 			if (tween != null) {
 				tween.enabled = false;
 			}
@@ -255,7 +255,7 @@ namespace VelvoNia.UIParts
                     TweenAlpha winTween = null;
                     if (WinLabel != null)
                     {
-                        winTween = ((GameObject)WinLabel.gameObject).GetComponent(typeof(TweenAlpha)) as TweenAlpha;
+                        winTween = WinLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
                         if (winTween != null)
                         {
                             winTween.enabled = false;
@@ -263,7 +263,7 @@ namespace VelvoNia.UIParts
                     }
                     if (DrawLabel != null)
                     {
-                        winTween = ((GameObject)DrawLabel.gameObject).GetComponent(typeof(TweenAlpha)) as TweenAlpha;
+                        winTween = DrawLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
                         if (winTween != null)
                         {
                             winTween.enabled = false;
@@ -271,7 +271,7 @@ namespace VelvoNia.UIParts
                     }
                     if (LoseLabel != null)
                     {
-                        winTween = ((GameObject)LoseLabel.gameObject).GetComponent(typeof(TweenAlpha)) as TweenAlpha;
+                        winTween = LoseLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
                         if (winTween != null)
                         {
                             winTween.enabled = false;

@@ -323,8 +323,7 @@ namespace VelvoNia.UIParts
                                         var challenge = grgroup.FirstOrDefault();
                                         if (challenge != null)
                                         {
-                                            var ch = CreateActiveChallengeRow(challenge, MainTable.transform);
-                                            allAddedTransforms.Add(ch.transform);
+                                            allAddedTransforms.Add(CreateActiveChallengeRow(challenge, MainTable.transform).transform);
                                         }
                                     }
                                 }
@@ -384,8 +383,7 @@ namespace VelvoNia.UIParts
                                         var challenge = grgroup.FirstOrDefault();
                                         if (challenge != null)
                                         {
-                                            var ch = CreateSentChallengeRow(challenge, MainTable.transform);
-                                            allAddedTransforms.Add(ch.transform);
+                                            allAddedTransforms.Add(CreateSentChallengeRow(challenge, MainTable.transform).transform);
                                         }
                                     }
                                 }
@@ -438,8 +436,7 @@ namespace VelvoNia.UIParts
                                 // Newest finished first, by the Finished value set just above.
                                 foreach (var ch in SocialEx.Instance.notActiveChallenges.OrderByDescending(ch => ch.Finished))
                                 {
-                                    var challenge = ch;
-                                    allAddedTransforms.Add(CreateChallengeResultRow(challenge, MainTable.transform).transform);
+                                    allAddedTransforms.Add(CreateChallengeResultRow(ch, MainTable.transform).transform);
                                 }
 
                                 noPlayers = false;

@@ -458,7 +458,6 @@ namespace VelvoNia.Wrappers
                             Dictionary<string, object> dictionary3 = data[str] as Dictionary<string, object>;
                             foreach (string str2 in dictionary3.Keys)
                             {
-                                string str3;
                                 Logger.LogInfo("picture... key: " + str2 + " value: " + dictionary3[str2]);
                                 if (dictionary3[str2] is Dictionary<string, object>)
                                 {
@@ -467,8 +466,7 @@ namespace VelvoNia.Wrappers
                                     {
                                         if (str4 == "url")
                                         {
-                                            str3 = dictionary4[str4].ToString();
-                                            item.PhotoUrl = str3;
+                                            item.PhotoUrl = dictionary4[str4].ToString();
                                             Logger.LogInfo("picture... kk: " + str4 + " value: " + dictionary4[str4]);
                                         }
                                     }
@@ -492,11 +490,10 @@ namespace VelvoNia.Wrappers
             {
                 Dictionary<string, object> dictionary = Json.Deserialize(result.Text) as Dictionary<string, object>;
                 Logger.LogInfo(result.Text);
-                SocialPlayerInfo obj2 = new SocialPlayerInfo {
+                callback(new SocialPlayerInfo {
                     FB_id = dictionary["id"].ToString(),
                     Name = dictionary["first_name"].ToString() + " " + dictionary["last_name"].ToString()
-                };
-                callback(obj2);
+                });
             }
             catch (Exception exception)
             {

@@ -225,9 +225,8 @@ namespace VelvoNia.Wrappers
             List<string> stillLoading = new List<string>();
             if ((Friends != null) && (Friends.Count > 0))
             {
-                foreach (SocialPlayerInfo entry in Friends)
+                foreach (SocialPlayerInfo friend in Friends)
                 {
-                    SocialPlayerInfo friend = entry;
                     stillLoading.Add(friend.GC_id);
                     Social.LoadScores(this.leaderboardID, delegate (IScore[] scores) {
                         try

@@ -33,8 +33,7 @@ namespace VelvoNia.Wrappers
             // return null.
             if (Items != null)
             {
-                GameDataItem result = Items.FirstOrDefault(it => it.Key == item_key);
-                return result;
+                return Items.FirstOrDefault(it => it.Key == item_key);
             }
             else
                 return null;
@@ -262,7 +261,7 @@ namespace VelvoNia.Wrappers
             foreach (string key in list.Keys)
             {
                 GameDataItem item = new GameDataItem();
-                item.Key = key.ToString();
+                item.Key = key;
                 item.Values = (Dictionary<string, object>)list[key];
                 result.Add(item);
             }
