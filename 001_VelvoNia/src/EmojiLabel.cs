@@ -284,14 +284,14 @@ public class EmojiLabel : MonoBehaviour {
 	void ReplaceEmojiCharacters ()
 	{
 		// Decodes as UTF-32 so each 4 bytes is one code point regardless of surrogate pairs.
-		byte[] utf8s = Encoding.UTF32.GetBytes (label.text);
+		byte[] utf32Bytes = Encoding.UTF32.GetBytes (label.text);
 		surogatesIndexes = new Dictionary<int, string> ();
 		int offset = 0;
 		StringBuilder sb = new StringBuilder();
-		int strlen = utf8s.Length / 4;
+		int strlen = utf32Bytes.Length / 4;
 		for(int i = 0; i < strlen; i++)
 		{
-			uint codepoint0 = BitConverter.ToUInt32(utf8s, i * 4);
+			uint codepoint0 = BitConverter.ToUInt32(utf32Bytes, i * 4);
 			// Variation selectors, skin-tone modifiers and joiners are dropped; offset keeps
 			// surogatesIndexes keyed by position in the output text.
 			if((0xfe00 <= codepoint0 && codepoint0 <= 0xfe0f)
@@ -304,7 +304,7 @@ public class EmojiLabel : MonoBehaviour {
 			
 			else if(i + 1 < strlen)
 			{
-				uint codepoint1 = BitConverter.ToUInt32(utf8s, (i + 1) * 4);
+				uint codepoint1 = BitConverter.ToUInt32(utf32Bytes, (i + 1) * 4);
 				// Two-code-point sequences are tried before single ones, so a listed pair wins and
 				// both code points become one placeholder.
 				if (IsCompositeEmojiCharacter(codepoint0, codepoint1))
@@ -326,7 +326,7 @@ public class EmojiLabel : MonoBehaviour {
 					offset += 1;
 				}else
 				{
-					sb.Append(Encoding.UTF32.GetString(utf8s, i * 4, 4));
+					sb.Append(Encoding.UTF32.GetString(utf32Bytes, i * 4, 4));
 				}
 			}
 			else if (IsEmojiCharacter(codepoint0))
@@ -340,7 +340,7 @@ public class EmojiLabel : MonoBehaviour {
 				offset += 1;
 			}else
 			{
-				sb.Append(Encoding.UTF32.GetString(utf8s, i * 4, 4));
+				sb.Append(Encoding.UTF32.GetString(utf32Bytes, i * 4, 4));
 			}
 		}
 		string res = sb.ToString ();

@@ -2085,12 +2085,12 @@ namespace VelvoNia
             if (challenges != null && challenges.Count > 0)
             {     
                 challenges.RemoveAll(chall => chall == null);
-                var sent_challenges = challenges.Where(chall => chall.RecipientId == GlobalEx.player.ID).ToList();
+                var challenges_as_recip = challenges.Where(chall => chall.RecipientId == GlobalEx.player.ID).ToList();
                 var players_ids = new List<string>();
-                var players_id = sent_challenges.Select(chall => chall.SenderId);
+                var players_id = challenges_as_recip.Select(chall => chall.SenderId);
                 players_ids.AddRange(players_id);                
-                var received_challenges = challenges.Where(chall => chall.SenderId == GlobalEx.player.ID).ToList();
-                players_id = received_challenges.Select(chall => chall.RecipientId);
+                var challenges_as_sender = challenges.Where(chall => chall.SenderId == GlobalEx.player.ID).ToList();
+                players_id = challenges_as_sender.Select(chall => chall.RecipientId);
                 players_ids.AddRange(players_id);
                 if (players_ids.Count > 0)
                 {                   
@@ -2102,7 +2102,7 @@ namespace VelvoNia
                     StartCoroutine(PhotoLoader.LoadPlayersPhotos(playersList.Cast<IPlayerInfo>(), () => wait = false));
                     while (wait) yield return null;
 
-                    foreach (var chall in sent_challenges)
+                    foreach (var chall in challenges_as_recip)
                     {
                         SocialPlayerInfo player = playersList.FirstOrDefault(pl => pl.ID == chall.SenderId);
                         if (player != null)
@@ -2113,7 +2113,7 @@ namespace VelvoNia
                         }
                     }
 
-                    foreach (var chall in received_challenges)
+                    foreach (var chall in challenges_as_sender)
                     {
                         SocialPlayerInfo player = playersList.FirstOrDefault(pl => pl.ID == chall.RecipientId);
                         if (player != null)
@@ -2688,11 +2688,11 @@ namespace VelvoNia
                     if (key == ScoreTypes.Events)
                         continue;
 
-                    string str_key = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(key.ToString());
-                    if (!string.IsNullOrEmpty(str_key))
+                    string stored_score = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(key.ToString());
+                    if (!string.IsNullOrEmpty(stored_score))
                     {
                         long value = 0;
-                        if (long.TryParse(str_key, out value))
+                        if (long.TryParse(stored_score, out value))
                         {
                             score.SetScore(key, value);
                             anyScore = true;

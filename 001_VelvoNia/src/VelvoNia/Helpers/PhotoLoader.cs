@@ -111,9 +111,9 @@ namespace VelvoNia.Helpers {
 
 			for (int i = 0; i < to_delete.Count; i++) {
 				if (photo_files.ContainsKey(to_delete[i])) {
-					FileInfo dbfile = photo_files[to_delete[i]];
+					FileInfo cachedFile = photo_files[to_delete[i]];
 					try {
-						dbfile.Delete();
+						cachedFile.Delete();
 					} catch (System.Exception ex) {
 						Logger.LogException(ex);
 					}

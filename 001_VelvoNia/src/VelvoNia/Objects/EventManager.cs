@@ -971,10 +971,10 @@ namespace VelvoNia.Objects
             ev.Airplane         = ObscuredPrefs.GetString("event_" + event_id + "_Airplane");
             try
             {
-                string validFromDate = ObscuredPrefs.GetString("event_" + event_id + "_ValidFrom");
-                ev.ValidFrom = DateTime.Parse(validFromDate);
-                validFromDate = ObscuredPrefs.GetString("event_" + event_id + "_ValidTo");
-                ev.ValidTo = DateTime.Parse(validFromDate);
+                string storedDate = ObscuredPrefs.GetString("event_" + event_id + "_ValidFrom");
+                ev.ValidFrom = DateTime.Parse(storedDate);
+                storedDate = ObscuredPrefs.GetString("event_" + event_id + "_ValidTo");
+                ev.ValidTo = DateTime.Parse(storedDate);
 
                 // Active is derived from the stored window at the current internet time. On a
                 // parse failure the dates and Active keep the values new EventDBO() gave them.

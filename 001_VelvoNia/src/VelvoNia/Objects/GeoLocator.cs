@@ -70,23 +70,23 @@ namespace VelvoNia.Objects {
 					countryCode = www.text.Substring(www.text.IndexOf("countryCode") + 11 + 3, 2);
 					Debug.Log("CountryCode from IP: " + countryCode);
 
-					int lpos = www.text.IndexOf("longitude") + 9 + 3;
+					int valueStart = www.text.IndexOf("longitude") + 9 + 3;
 					// The -1 drops the closing quote before the comma, so the substring holds only
 					// the number.
-					int llen = www.text.IndexOf(',', lpos) - 1;
+					int valueEnd = www.text.IndexOf(',', valueStart) - 1;
 
 					// Invariant culture keeps the decimal point from being read as a group
 					// separator on devices with other locales. A failed parse leaves the value at
 					// 0.
-					if (!float.TryParse(www.text.Substring(lpos, llen - lpos), NumberStyles.Any, CultureInfo.InvariantCulture, out lng))
+					if (!float.TryParse(www.text.Substring(valueStart, valueEnd - valueStart), NumberStyles.Any, CultureInfo.InvariantCulture, out lng))
 					{
 						lng = 0;
 					}
 
 
-					lpos = www.text.IndexOf("latitude") + 8 + 3;
-					llen = www.text.IndexOf(',', lpos) - 1;
-					string latTxt = www.text.Substring(lpos, llen - lpos);
+					valueStart = www.text.IndexOf("latitude") + 8 + 3;
+					valueEnd = www.text.IndexOf(',', valueStart) - 1;
+					string latTxt = www.text.Substring(valueStart, valueEnd - valueStart);
 
 					if (!float.TryParse(latTxt, NumberStyles.Any, CultureInfo.InvariantCulture, out lat))
 					{
