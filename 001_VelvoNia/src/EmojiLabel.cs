@@ -343,8 +343,7 @@ public class EmojiLabel : MonoBehaviour {
 				sb.Append(Encoding.UTF32.GetString(utf32Bytes, i * 4, 4));
 			}
 		}
-		string res = sb.ToString ();
-		label.text = res;
+		label.text = sb.ToString ();
 	}
 	
 	bool IsCompositeEmojiCharacter (uint codepoint, uint secondCodepoint) {

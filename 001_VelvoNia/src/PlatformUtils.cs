@@ -118,19 +118,19 @@ public partial class PlatformUtils : MonoBehaviour
 		}
 		s_gui_max_size_x = GetScreenWidth();
 		if (IsLandscape()) {
-			s_gui_max_size_x = (int)(GetScreenHeight() * 320 / 480);
+			s_gui_max_size_x = GetScreenHeight() * 320 / 480;
 		} else if (IsAndroid()) {
 			// Screen.width > 512 
 			if (GetScreenWidth() > 512) {
-				s_gui_max_size_x = (int)Mathf.Max(512, 
+				s_gui_max_size_x = Mathf.Max(512, 
 				                              GetScreenWidth() * 512 / 768);
 			} else {
-				s_gui_max_size_x = (int)Mathf.Min(
+				s_gui_max_size_x = Mathf.Min(
 					GetScreenHeight() * 320 / 480,
 					GetScreenWidth());
 			}
 		} else if (IsiPad()) {
-			s_gui_max_size_x = (int)Mathf.Max(512, 
+			s_gui_max_size_x = Mathf.Max(512, 
 			                              GetScreenWidth() * 512 / 768);
 		}
 		s_gui_max_size_x_resolved = true;
@@ -139,7 +139,7 @@ public partial class PlatformUtils : MonoBehaviour
 
 	public static void SetWideGui(bool _wide) {
 		if (_wide) {
-			s_gui_max_size_x = (int)Mathf.Min(
+			s_gui_max_size_x = Mathf.Min(
 				GetScreenHeight() * 320 / 480,
 				GetScreenWidth() * 320 / 480 * 9 / 16);
 			s_gui_max_size_x_resolved = true;

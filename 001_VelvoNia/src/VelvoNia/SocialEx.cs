@@ -606,8 +606,7 @@ namespace VelvoNia
                 {
                     downloaded = false;
                     playerOnly = new List<IPlayerInfo>() { GlobalEx.player };
-                    List<IPlayerInfo> playerOnlyList = new List<IPlayerInfo>() { GlobalEx.player };
-                    StartCoroutine(PhotoLoader.LoadPlayersPhotos(playerOnlyList, () => downloaded = true));
+                    StartCoroutine(PhotoLoader.LoadPlayersPhotos(playerOnly, () => downloaded = true));
                     while (!downloaded) yield return null;
                 }
 
@@ -1854,7 +1853,6 @@ namespace VelvoNia
                                         {
                                             
                                             GlobalEx.player.FB_id = GlobalEx.facebook.Player.FB_id;
-                                            SocialPlayerInfo original = new SocialPlayerInfo(GlobalEx.player);
                                             SetSocialNameAndPhoto(ref GlobalEx.player, GlobalEx.facebook.Player, SocialTypes.Facebook);                                                                                
                                         }
 

@@ -217,9 +217,7 @@ namespace VelvoNia.Helpers {
 			if (ranks_icons == null) {
 				ranks_icons = Resources.LoadAll(rank_photo_prefix, typeof(Texture2D)).Cast<Texture2D>().ToList();
 			}
-			Texture2D res = ranks_icons.FirstOrDefault(tex => tex.name.StartsWith(rank_prefix));
-
-			return res;
+			return ranks_icons.FirstOrDefault(tex => tex.name.StartsWith(rank_prefix));
 		} 
 		
 		public static string GetRankName(int rank) {
@@ -253,8 +251,7 @@ namespace VelvoNia.Helpers {
 			var test1 = Convert.ToBase64String(texture1.EncodeToJPG());
 			var test2 = Convert.ToBase64String(texture2.EncodeToJPG());
 
-			bool resilt = test1 == test2;
-			return resilt;
+			return test1 == test2;
 		}
 
 		public static void DestroyPhotoTexture(Texture2D photo) {

@@ -844,8 +844,7 @@ namespace VelvoNia.Objects
             // serialize
             if (objList.Count > 0)
             {
-                string json = LanvoraJSON.jsonEncode(objList);
-                eventsString = json;
+                eventsString = LanvoraJSON.jsonEncode(objList);
             }
 
             ObscuredPrefs.SetString(_prefs_name, eventsString);
@@ -867,8 +866,7 @@ namespace VelvoNia.Objects
                 }
 
                 // serialize
-                string json = LanvoraJSON.jsonEncode(objList);
-                return json;
+                return LanvoraJSON.jsonEncode(objList);
             }
 			
 			return string.Empty;
