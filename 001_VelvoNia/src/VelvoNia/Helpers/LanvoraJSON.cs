@@ -5,7 +5,7 @@ using System.Text.Json;
 namespace VelvoNia.Helpers
 {
 	/// <summary>
-	/// The project's JSON helper (once also called MinoZo), handing on to System.Text.Json.
+	/// The project's JSON helper, handing on to System.Text.Json.
 	/// Objects decode as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt; and every
 	/// number as double.
 	/// </summary>
