@@ -129,14 +129,14 @@ public class Achievement : MonoBehaviour
 	/// when progress passes condition_count, and a condition_count of 0 or less gives 0.
 	/// </summary>
 	public virtual float GetMissionProgressBarValue() {
-		float flzero = 1f;
+		float bar_value = 1f;
 		if(!done) {
 			if(calc_type == eAchievementCalcType.AC_MAX) {
-				flzero = Stats.GetLevelStats().GetAchievementProgress(this) <= condition_count && (enemy_type != eEnemyType.PLAYER_HIT || !PlayerSpecialWeapon.s_player_invulnerable_weapon_used) ? 1f : 0;
+				bar_value = Stats.GetLevelStats().GetAchievementProgress(this) <= condition_count && (enemy_type != eEnemyType.PLAYER_HIT || !PlayerSpecialWeapon.s_player_invulnerable_weapon_used) ? 1f : 0;
 			} else
-				flzero = condition_count <= 0 ? 0 : 1f * Stats.GetLevelStats().GetAchievementProgress(this) / condition_count;
+				bar_value = condition_count <= 0 ? 0 : 1f * Stats.GetLevelStats().GetAchievementProgress(this) / condition_count;
 		}
-		return flzero;
+		return bar_value;
 	}
 	
 	public virtual RewardsPackage GetRewardsPackage() => null;

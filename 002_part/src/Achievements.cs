@@ -497,22 +497,22 @@ public class Achievements : MonoBehaviour
 		{
 			return;
 		}
-		var s_events_ach_list = new List<Achievement>();
+		var events_ach_list = new List<Achievement>();
 		var num = 0;
 		for (; num < events_dbo_list.Count;)
 		{
-			var astrochase_achievements = AchievementEx.CreateEventFromDBO(events_dbo_list[num]);
-			if (((astrochase_achievements as UnityEngine.Object) != null))
+			var event_achievement = AchievementEx.CreateEventFromDBO(events_dbo_list[num]);
+			if (((event_achievement as UnityEngine.Object) != null))
 			{
-				s_events_ach_list.Add(astrochase_achievements);
+				events_ach_list.Add(event_achievement);
 			}
 			num++;
 		}
-		if (s_events_ach_list.Count != 0)
+		if (events_ach_list.Count != 0)
 		{
 			// The playing event's identifier is captured before its object is destroyed, so it can
 			// be matched again in the new table.
-			var playing_simple_event = !((s_event_playing as UnityEngine.Object) != null) ? string.Empty : s_event_playing.GetIdentifier();
+			var playing_event_id = !((s_event_playing as UnityEngine.Object) != null) ? string.Empty : s_event_playing.GetIdentifier();
 			s_event_playing = null;
 			for (int i = 0; s_events_achievements != null && i < s_events_achievements.Length; i++)
 			{
@@ -521,11 +521,11 @@ public class Achievements : MonoBehaviour
 					UnityEngine.Object.Destroy(s_events_achievements[i].gameObject);
 				}
 			}
-			s_events_achievements = s_events_ach_list.ToArray();
+			s_events_achievements = events_ach_list.ToArray();
 			for (int i = 0; i < s_events_achievements.Length; i++)
 			{
 				s_events_achievements[i].LoadState();
-				if (s_events_achievements[i].GetIdentifier() == playing_simple_event)
+				if (s_events_achievements[i].GetIdentifier() == playing_event_id)
 				{
 					s_event_playing = s_events_achievements[i] as AchievementEx;
 				}

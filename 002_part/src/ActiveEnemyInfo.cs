@@ -11,10 +11,10 @@ public class ActiveEnemyInfo {
 	/// True for player air or ground units; every other type returns false.
 	/// </summary>
 	public virtual bool IsPlayerSide() {
-		bool is_player_air = (m_enemy_type == eActiveEnemyType.AET_PLAYER_AIR);
-		if (!is_player_air)
-			is_player_air = (m_enemy_type == eActiveEnemyType.AET_PLAYER_GROUND);
+		bool is_player_side = (m_enemy_type == eActiveEnemyType.AET_PLAYER_AIR);
+		if (!is_player_side)
+			is_player_side = (m_enemy_type == eActiveEnemyType.AET_PLAYER_GROUND);
 
-		return is_player_air;
+		return is_player_side;
 	}
 }

@@ -12,8 +12,8 @@ public class AnimationEventTest : MonoBehaviour
     {
         var clip = new AnimationClip();
         // Local x eases from 0 to 10 over 3 seconds, so the one-second event fires mid-move.
-        var your = AnimationCurve.EaseInOut(0f, 0f, 3f, 10f);
-        clip.SetCurve(string.Empty, typeof(Transform), "m_LocalPosition.x", your);
+        var curve = AnimationCurve.EaseInOut(0f, 0f, 3f, 10f);
+        clip.SetCurve(string.Empty, typeof(Transform), "m_LocalPosition.x", curve);
 
         var e = new AnimationEvent();
         e.time = 1;

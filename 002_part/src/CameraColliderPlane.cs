@@ -39,10 +39,10 @@ public class CameraColliderPlane : MonoBehaviour
 			s_cc_dir.Normalize();
 			s_cc_ray.origin = camera_movement.s_camera_pos;
 			s_cc_ray.direction = s_cc_dir;
-			float dummy;
+			float hit_dist;
 			// If the ray misses the plane, the colliders stay where they were.
-			if ( player_controller.s_player_plane.Raycast(s_cc_ray, out dummy) )
-				collider_root.position = s_cc_ray.GetPoint(dummy);
+			if ( player_controller.s_player_plane.Raycast(s_cc_ray, out hit_dist) )
+				collider_root.position = s_cc_ray.GetPoint(hit_dist);
 		}
 	}
 	

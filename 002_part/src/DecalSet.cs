@@ -35,10 +35,10 @@ public class DecalSet : MonoBehaviour {
 
 	public virtual DecalInfo GetDecalInfo(int _layer, eDecalType _decal_type) {
 		// Masking keeps the shift within 0 to 31. For example, layer 16 becomes bit 0x10000.
-		int legal_layer = 1 << (_layer & 31);
+		int layer_bit = 1 << (_layer & 31);
 		
 		// search for decal set info
-		for (int i = 0; i < decal_list.Length; ++i) if ((decal_list[i].layer_mask.value & legal_layer) != 0) if (decal_list[i].decal_type == _decal_type)
+		for (int i = 0; i < decal_list.Length; ++i) if ((decal_list[i].layer_mask.value & layer_bit) != 0) if (decal_list[i].decal_type == _decal_type)
 				return decal_list[i];
 		
 		return null;

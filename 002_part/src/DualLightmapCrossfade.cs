@@ -36,11 +36,11 @@ public class DualLightmapCrossfade : MonoBehaviour {
 	/// </summary>
 	public virtual void PrepareMaterials() {
 		for (int i = 0; i < materials_list.Length; ++i) {
-			Color crc = materials_list[i].GetColor("_Color");
-			float alpha = crc.a;
-			crc*=2;
-			crc.a = alpha;
-			materials_list[i].SetVector("_ColorDouble", crc);
+			Color color = materials_list[i].GetColor("_Color");
+			float alpha = color.a;
+			color*=2;
+			color.a = alpha;
+			materials_list[i].SetVector("_ColorDouble", color);
 		}
 	}
 	public virtual void Update () {

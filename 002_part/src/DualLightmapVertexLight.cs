@@ -121,10 +121,10 @@ public class DualLightmapVertexLight : MonoBehaviour
                         {
                             if ((UnityEngine.Object)this.renderers_list[i])
                             {
-                                Material dual_mat = DualLightmapMaterials.s_instance.FindNormalMaterial(this.renderers_list[i].sharedMaterial);
+                                Material normal_mat = DualLightmapMaterials.s_instance.FindNormalMaterial(this.renderers_list[i].sharedMaterial);
                                 // Renderers whose shared material is listed as a dual material get
                                 // no block here.
-                                if (!(bool)((UnityEngine.Object)dual_mat))
+                                if (!(bool)((UnityEngine.Object)normal_mat))
                                 {
                                     this.renderers_list[i].SetPropertyBlock(this.material_property_block);
                                 }
@@ -283,13 +283,13 @@ public class DualLightmapVertexLight : MonoBehaviour
                             {
                                 if ((UnityEngine.Object)this.renderers_list[i])
                                 {
-                                    Material dual_mat = DualLightmapMaterials.s_instance.FindNormalMaterial(this.renderers_list[i].sharedMaterial);
+                                    Material normal_mat = DualLightmapMaterials.s_instance.FindNormalMaterial(this.renderers_list[i].sharedMaterial);
                                     // Unlike Update, a renderer on a listed dual material is
                                     // switched to its paired normal material here rather than
                                     // skipped.
-                                    if ((bool)((UnityEngine.Object)dual_mat))
+                                    if ((bool)((UnityEngine.Object)normal_mat))
                                     {
-                                        this.renderers_list[i].sharedMaterial = dual_mat;
+                                        this.renderers_list[i].sharedMaterial = normal_mat;
                                     }
                                     else
                                     {

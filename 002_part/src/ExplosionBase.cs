@@ -71,7 +71,7 @@ public class 	ExplosionBase	: MonoBehaviour
 			
 			_ret = (ExplosionBase)_root_obj.GetComponent(typeof(ExplosionBase));
 		
-			bool	_ret_asd	= false;
+			bool	found_free_spot	= false;
 		
 			// Slots freed by OnDestroy are filled first, so the count only grows once no gap is
 			// left.
@@ -82,13 +82,13 @@ public class 	ExplosionBase	: MonoBehaviour
 					s_explosion_instance_list[i] = _ret;
 					s_explosion_prefab_list[i] = _explosion_instance;
 						
-					_ret_asd = true;
+					found_free_spot = true;
 					break;
 				}					
 			}
 			
 			// When the 100 slots are full the copy is returned uncached.
-			if(!_ret_asd && s_explosion_instances_cnt < 100) {
+			if(!found_free_spot && s_explosion_instances_cnt < 100) {
 				
 				s_explosion_instance_list[s_explosion_instances_cnt] = _ret;
 				s_explosion_prefab_list[s_explosion_instances_cnt] = _explosion_instance;

@@ -105,8 +105,8 @@ public class GameplaySurvivalArena : GameplaySurvival
 	        {
 	            // Offsets use screen size in pixels as world distance: on a 1080-pixel-high screen
 	            // the attack starts 540 units away in z.
-	            float y = m_attack.transform.position.z - Screen.height / 2;
-	            m_attack.transform.position = new Vector3( m_attack.transform.position.x, m_attack.transform.position.y, y );
+	            float new_z = m_attack.transform.position.z - Screen.height / 2;
+	            m_attack.transform.position = new Vector3( m_attack.transform.position.x, m_attack.transform.position.y, new_z );
 	            Vector3 new_angles = new Vector3( 0, 0, 0 );
 	            Quaternion rotation = m_attack.transform.rotation;
 	            rotation.eulerAngles = new_angles;
@@ -116,8 +116,8 @@ public class GameplaySurvivalArena : GameplaySurvival
 	        {
 	            // Sideways offset is a third of the screen width, e.g. 640 units on a
 	            // 1920-pixel-wide screen.
-	            float y = m_attack.transform.position.x - Screen.width / 3;
-	            m_attack.transform.position = new Vector3( y, m_attack.transform.position.y, m_attack.transform.position.z );
+	            float new_x = m_attack.transform.position.x - Screen.width / 3;
+	            m_attack.transform.position = new Vector3( new_x, m_attack.transform.position.y, m_attack.transform.position.z );
 	            // Yaw is set so the attack faces the player: 0 from behind, 90 from the left, 180
 	            // from ahead, -90 from the right.
 	            Vector3 new_angles = new Vector3( 0, 90, 0 );
@@ -127,8 +127,8 @@ public class GameplaySurvivalArena : GameplaySurvival
 	        }
 	        else if ( rand == 2 )
 	        {
-	            float y = m_attack.transform.position.z + Screen.height / 2;
-	            m_attack.transform.position = new Vector3( m_attack.transform.position.x, m_attack.transform.position.y, y );
+	            float new_z = m_attack.transform.position.z + Screen.height / 2;
+	            m_attack.transform.position = new Vector3( m_attack.transform.position.x, m_attack.transform.position.y, new_z );
 	            Vector3 new_angles = new Vector3( 0, 180, 0 );
 	            Quaternion rotation = m_attack.transform.rotation;
 	            rotation.eulerAngles = new_angles;
@@ -136,8 +136,8 @@ public class GameplaySurvivalArena : GameplaySurvival
 	        }
 	        else if ( rand == 3 )
 	        {
-	            float y = m_attack.transform.position.x + Screen.width / 3;
-	            m_attack.transform.position = new Vector3( y, m_attack.transform.position.y, m_attack.transform.position.z );
+	            float new_x = m_attack.transform.position.x + Screen.width / 3;
+	            m_attack.transform.position = new Vector3( new_x, m_attack.transform.position.y, m_attack.transform.position.z );
 	            Vector3 new_angles = new Vector3( 0, -90, 0 );
 	            Quaternion rotation = m_attack.transform.rotation;
 	            rotation.eulerAngles = new_angles;

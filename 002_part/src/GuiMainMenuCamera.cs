@@ -48,7 +48,7 @@ public class GuiMainMenuCamera : MonoBehaviour
 		private	float startTime2;
 		private float y_camera_pos = 1.4f;
 
-		private float tre = 1f;
+		private float drag_z_scale = 1f;
 	public virtual void  Start ()
 	{
 		// The base pitch is stored as 360 minus the tilt, so 25 gives 335, matching how Unity
@@ -159,7 +159,7 @@ public class GuiMainMenuCamera : MonoBehaviour
                                         , Camera_position_Clamp * -1, Camera_position_Clamp),
                         Mathf.Clamp ((transform.position).y + delta.y
                                         , Camera_position_Clamp * -1, Camera_position_Clamp), 
-					                                 y_camera_pos*tre)
+					                                 y_camera_pos*drag_z_scale)
 				                                        , ref velocity, smoothTime);
 							
 				////////move camera & rotation camera angle
@@ -286,9 +286,9 @@ public class GuiMainMenuCamera : MonoBehaviour
 			Continue_level_Anim = true;
 		}
 		//take number with level and apply it to all variables
-	public virtual void set_path_name(object var3)
+	public virtual void set_path_name(object _path_ix)
 		{
-			path_name = (int)var3;
+			path_name = (int)_path_ix;
 			selection_effects();
 		}
 	// save the position for camera when use achi
@@ -298,32 +298,32 @@ public class GuiMainMenuCamera : MonoBehaviour
 
 	}
 	// play animation between levels, when there is no achi page, and check if level was select again - nothing to do
-	public virtual void play_anim_btw_levels(object var1)
+	public virtual void play_anim_btw_levels(object _level_ix)
 		{
-            if (NextLevel == (int)var1)
+            if (NextLevel == (int)_level_ix)
                 Camera_Anim_btw_Lev = false;
-            else if (NextLevel != (int)var1)
+            else if (NextLevel != (int)_level_ix)
              {
 			Camera_Anim_btw_Lev = true;
-            NextLevel = (int)var1;
+            NextLevel = (int)_level_ix;
             first_level_anim = false;
 		}
 		}
 	// here mean unlocked_level_Count = selected_level + 1
-	public virtual void unlocked_levels(int var2)
+	public virtual void unlocked_levels(int _unlocked_cnt)
 		{
-			// var2 = Unlocked level for new achi call pos
-			Unlocked_level_Count = var2;
+			// _unlocked_cnt = Unlocked level for new achi call pos
+			Unlocked_level_Count = _unlocked_cnt;
 		////////////////////////////////
 		//////ground and mesh active////
 		//////////////////////////////
-		GameObject g2 = Levels[path_name].transform.Find("ground").gameObject;
+		GameObject selected_ground = Levels[path_name].transform.Find("ground").gameObject;
 		// The selection tween on the current ground is removed before recoloring, so it does not
 		// overwrite the lock colors.
-		Destroy(g2.gameObject.GetComponent(typeof(TweenColor)) as TweenColor);
+		Destroy(selected_ground.gameObject.GetComponent(typeof(TweenColor)) as TweenColor);
 
 		// activate levels
-		for ( int i = 0; i <= var2; i++ )
+		for ( int i = 0; i <= _unlocked_cnt; i++ )
 		{
 				GameObject lock_icon = GameObject.Find(Levels[i].name.ToString()+"/lock_icon");
 				GameObject current_flag = GameObject.Find(Levels[i].name.ToString()+"/flag_Germany");
@@ -349,7 +349,7 @@ public class GuiMainMenuCamera : MonoBehaviour
 		}
 
 		// block levels
-		for ( int i = var2; i < Levels.Length; i++ )
+		for ( int i = _unlocked_cnt; i < Levels.Length; i++ )
 		{
 							
 			// get scripts
@@ -362,9 +362,9 @@ public class GuiMainMenuCamera : MonoBehaviour
 			(lock_icon.gameObject.GetComponent(typeof(UIWidget)) as UIWidget).alpha = 1;
 			// block mesh
 			Transform met = Levels [i].transform.Find ("mesh_icon");
-			UIWidget lockk = Levels [i].transform.Find ("ground").gameObject.GetComponent (typeof(UIWidget)) as UIWidget;
+			UIWidget ground_widget = Levels [i].transform.Find ("ground").gameObject.GetComponent (typeof(UIWidget)) as UIWidget;
 			(met.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material = lock_material_mesh;
-			lockk.color = new Color (0.3f, 0.3f, 0.3f, 0.8f);
+			ground_widget.color = new Color (0.3f, 0.3f, 0.3f, 0.8f);
 				
 			/////ground
             // paths
@@ -405,8 +405,8 @@ public class GuiMainMenuCamera : MonoBehaviour
 	// activate ground when enter in level		
 		public virtual void ground_paths_active()
 		{		
-		BoxCollider actual_ground = null;
-		BoxCollider Current_level_box = null;
+		BoxCollider level_collider = null;
+		BoxCollider path_collider = null;
 
 		// Enables paths and levels in order and stops at the last unlocked level, so its outgoing
 		// path stays off.
@@ -414,16 +414,16 @@ public class GuiMainMenuCamera : MonoBehaviour
 		{
 				if(i == Unlocked_level_Count-1)
 				{
-					actual_ground = (Levels[i].gameObject.GetComponent (typeof(BoxCollider)) as BoxCollider);
-					actual_ground.collider.enabled = true;
+					level_collider = (Levels[i].gameObject.GetComponent (typeof(BoxCollider)) as BoxCollider);
+					level_collider.collider.enabled = true;
 					break;
 				}
 
-				Current_level_box = (Paths[i].gameObject.GetComponent (typeof(BoxCollider)) as BoxCollider);
-					Current_level_box.collider.enabled = true;
+				path_collider = (Paths[i].gameObject.GetComponent (typeof(BoxCollider)) as BoxCollider);
+					path_collider.collider.enabled = true;
 
-					actual_ground = (Levels[i].gameObject.GetComponent (typeof(BoxCollider)) as BoxCollider);
-					actual_ground.collider.enabled = true;
+					level_collider = (Levels[i].gameObject.GetComponent (typeof(BoxCollider)) as BoxCollider);
+					level_collider.collider.enabled = true;
 				}
 		}
 
@@ -454,44 +454,44 @@ public class GuiMainMenuCamera : MonoBehaviour
 			//// unselect levels and remove component - 
 			for (int  i = 0; i < int.Parse(Levels[path_name].transform.name); i++ )
 			{
-					Transform first_level = Levels[i].transform.Find ("ground");
+					Transform level_ground = Levels[i].transform.Find ("ground");
 
-					if ((first_level.gameObject.GetComponent (typeof(TweenColor)) as TweenColor) != null)
+					if ((level_ground.gameObject.GetComponent (typeof(TweenColor)) as TweenColor) != null)
 					{
-						Destroy (first_level.gameObject.GetComponent (typeof(TweenColor)) as TweenColor);
+						Destroy (level_ground.gameObject.GetComponent (typeof(TweenColor)) as TweenColor);
 	
 						// set ground color 
-						(first_level.gameObject.GetComponent (typeof(UIWidget)) as UIWidget).color = Color.white;
+						(level_ground.gameObject.GetComponent (typeof(UIWidget)) as UIWidget).color = Color.white;
 
 						// mesh
-						Transform lock_icon = Levels [i].transform.Find ("mesh_icon");
-						Material materialf = (lock_icon.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material;
+						Transform mesh_icon = Levels [i].transform.Find ("mesh_icon");
+						Material materialf = (mesh_icon.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material;
 						materialf.color = new Color (0.6f, 0.6f, 0.6f, 1); 
 					}
 			}	
 			//// unselect levels and remove component - SecondPart
 			for (int  i = path_name + 1; i < Levels.Length; i++ )
 			{
-					Transform first_level = Levels[i].transform.Find ("ground");
+					Transform level_ground = Levels[i].transform.Find ("ground");
 
-					if ((first_level.gameObject.GetComponent (typeof(TweenColor)) as TweenColor) != null)
+					if ((level_ground.gameObject.GetComponent (typeof(TweenColor)) as TweenColor) != null)
 					{
-						Destroy (first_level.gameObject.GetComponent (typeof(TweenColor)) as TweenColor);
+						Destroy (level_ground.gameObject.GetComponent (typeof(TweenColor)) as TweenColor);
 
 						// set ground color 
-						(first_level.gameObject.GetComponent (typeof(UIWidget)) as UIWidget).color = Color.white;
+						(level_ground.gameObject.GetComponent (typeof(UIWidget)) as UIWidget).color = Color.white;
 
 						// mesh
-						Transform lock_icon = Levels [i].transform.Find ("mesh_icon");
-						Material materialf = (lock_icon.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material;
+						Transform mesh_icon = Levels [i].transform.Find ("mesh_icon");
+						Material materialf = (mesh_icon.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material;
 						materialf.color = new Color (0.6f, 0.6f, 0.6f, 1); 
 					}
 		}	
 			// set mesh color
-			Transform lock_icone = Levels [path_name].transform.Find ("mesh_icon");
+			Transform selected_mesh_icon = Levels [path_name].transform.Find ("mesh_icon");
 			// The selected mesh copies the ground's current color once, when this runs, not every
 			// frame.
-			Material material = (lock_icone.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material;
+			Material material = (selected_mesh_icon.gameObject.GetComponent (typeof(MeshRenderer)) as MeshRenderer).material;
 		
 			(material.color) = 
 				       (ground.gameObject.GetComponent (typeof(UIWidget)) as UIWidget).color;
