@@ -338,7 +338,7 @@ public class BonusManager : MonoBehaviour
 					// drops once the remaining distance is below spacing × remaining count.
 					if (ground_coins_cnt > 10 && (cur_dist >= (m_ground_coins_spawn_dist * ground_coins_cnt)) == false)
 					{
-						spawn_coins = (int)Mathf.Min(201, ground_coins_cnt);
+						spawn_coins = Mathf.Min(201, ground_coins_cnt);
 						int k = 2;
 						if (spawn_coins >= 200)
 							k = 5;
@@ -405,7 +405,7 @@ public class BonusManager : MonoBehaviour
 						// Capping at 201 sets the roll range. At 200 or more the roll is 0..7: 7
 						// gives a 200 coin, 5-6 a 100, 3-4 a 50, 0-2 a 10. With 150 left the roll
 						// is 0..6, so a 100 has 2 chances in 7, a 50 has 2 and a 10 has 3.
-						spawn_coins = (int)Mathf.Min(201, coins_cnt);
+						spawn_coins = Mathf.Min(201, coins_cnt);
 						int k = 2;
 						if (spawn_coins >= 200)
 							k = 7;

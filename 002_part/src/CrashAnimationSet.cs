@@ -37,7 +37,7 @@ public class CrashAnimationSet : MonoBehaviour {
 	/// is used. The u-turn entry is never chosen here.
 	/// </summary>
 	public virtual CrashAnimationInfo GetCrashAnimationInfoRandom() {		
-		if (crash_left_anim != null && crash_left_anim.crash_animation && UnityEngine.Random.Range((int)0, (int)2) == 0) return crash_left_anim;
+		if (crash_left_anim != null && crash_left_anim.crash_animation && UnityEngine.Random.Range(0, 2) == 0) return crash_left_anim;
 		if (crash_right_anim != null && crash_right_anim.crash_animation) return crash_right_anim;
 		
 		// something went completely wrong

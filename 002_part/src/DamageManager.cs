@@ -53,7 +53,7 @@ public class DamageManager : MonoBehaviour {
 			// Armor below 1 counts as 1, so it can only reduce enemy attack.
 			s_enemy_attack_power_mp = mission_part_data.enemy_attack_power_mp / Mathf.Max(plane_model.armor, 1f);
 
-			global::VelvoNia.Helpers.Logger.LogInfo("### s_enemy_health_offset:" + ((object)s_enemy_health_offset) + "  s_enemy_health_mp:" + ((object)s_enemy_health_mp) + " s_enemy_attack_power_mp:" + ((object)s_enemy_attack_power_mp));
+			global::VelvoNia.Helpers.Logger.LogInfo("### s_enemy_health_offset:" + s_enemy_health_offset + "  s_enemy_health_mp:" + s_enemy_health_mp + " s_enemy_attack_power_mp:" + s_enemy_attack_power_mp);
 		} else {
 			s_enemy_health_offset = 0f;
 			s_enemy_health_mp = 1f;

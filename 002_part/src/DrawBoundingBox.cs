@@ -9,7 +9,6 @@ public class DrawBoundingBox : MonoBehaviour {
 	/// </summary>
 	public virtual void OnDrawGizmosSelected() {
 		Vector3 pos = renderer.bounds.center;
-		float r = renderer.bounds.extents.magnitude;
 		
 		Gizmos.color = Color.white;
         Gizmos.DrawWireCube(pos, renderer.bounds.size);

@@ -45,9 +45,8 @@ public class DynamicAmbientOcclusion : MonoBehaviour
         this.renderer.material.SetTexture("_LightMap2", this.lightmap_textures[(lm_index >= 14) ? lm_index : (lm_index + 1)]);
         float alpha = Mathf.Clamp((-z_angle % 10) * 0.1f, 0, 1.0f);
         MonoBehaviour.print("alpha: "+ alpha.ToString());
-        float val_2 = 1f - alpha;
         Color material_color = this.renderer.material.color;
-        material_color.a = val_2;
+        material_color.a = 1f - alpha;
         this.renderer.material.color = material_color;
     }
 }

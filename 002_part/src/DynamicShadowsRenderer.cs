@@ -123,9 +123,8 @@ public class DynamicShadowsRenderer : MonoBehaviour
         this.texMatrix[0,3] = 0.5f;
         this.texMatrix[1,3] = 0.5f;
         this.texMatrix[2,3] = 0.5f;
-		Matrix4x4 tex_matrix = this.texMatrix;
 		// Applied right to left: world to camera, camera to clip, then clip to texture.
-		Matrix4x4 _cam_matrix = tex_matrix*this.m_shadow_camera.projectionMatrix*this.m_shadow_camera.worldToCameraMatrix;
+		Matrix4x4 _cam_matrix = this.texMatrix*this.m_shadow_camera.projectionMatrix*this.m_shadow_camera.worldToCameraMatrix;
 		
 		// Set every frame so the projection follows the camera as it moves.
 		Shader.SetGlobalColor("_ShadowColorGlobalLANVORA", this.clouds_shadow_color);

@@ -112,7 +112,7 @@ public class EnemyInfo : MonoBehaviour
   public virtual EnemyInfo SpawnEnemy()
   {
     EnemyInfo retval = null;
-    retval = (EnemyInfo) m_enemy_array.SpawnEnemy(Vector3.zero, Quaternion.identity);
+    retval = m_enemy_array.SpawnEnemy(Vector3.zero, Quaternion.identity);
     // Reused instances are inactive and need activating here; new instances are already active.
     if ( retval )
       retval.gameObject.SetActive ( true );

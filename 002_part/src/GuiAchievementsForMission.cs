@@ -99,11 +99,6 @@ public class GuiAchievementsForMission : MonoBehaviour
             recommended_plane_label.gameObject.SetActive(false);   
          }
       }
-
-      if( mission_ui_texture )
-      {
-         GuiMissionItem scrn_mission_item = GuiMainMenu.s_instance.GetGuiMissionItem(mission_id,mission_part,eDifficulty.EASY);
-      }
    }
    //--------------------------------------
    public virtual void SetMissionInfo( MissionId _mission_id,int _mission_part,eDifficulty _difficulty )

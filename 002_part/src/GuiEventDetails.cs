@@ -96,13 +96,12 @@ public class GuiEventDetails : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		bool curent_event = true;
 		if(m_achievement != null)
 		{
 			System.DateTime time_now = InternetTime.UTCNow;
 			m_achievement.isActive = m_achievement.validFrom <= time_now && time_now < m_achievement.validTo;
-			// curent_event is always true, so this branch means "the event is running now".
-			if(m_achievement.isActive == curent_event)
+			// This branch means "the event is running now".
+			if(m_achievement.isActive)
 			{
 				// Labels refresh at most once every 60 s. Start and UpdateGui backdate the
 				// timestamp by 60 s to force a refresh on the next frame.

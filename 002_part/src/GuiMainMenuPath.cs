@@ -13,7 +13,6 @@ public class GuiMainMenuPath : MonoBehaviour
 
 	public virtual void  Update ()
 		{
-		string se = this.transform.name;
 		}
 
 	// sending the selected path to call achievement
