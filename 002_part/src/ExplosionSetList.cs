@@ -34,13 +34,13 @@ public class ExplosionSetList : MonoBehaviour
 	{
 		s_instance = this;
 		
-		// Index 0 stays null; values 1 to 4 map to the four sets.
-		m_explosion_set_list 			= new ExplosionSet[5];
+		// Index 0 stays null; each of the four sets sits at its eExplosionSetType value.
+		m_explosion_set_list 			= new ExplosionSet[(int)eExplosionSetType.EXPLOSION_SET_COUNT];
 		m_explosion_set_list[0] 		= null;
-		m_explosion_set_list[1] 		= explosion_set_plane;
-		m_explosion_set_list[2] 		= explosion_set_tank;
-		m_explosion_set_list[3] 		= explosion_set_factory;
-		m_explosion_set_list[4] 		= explosion_set_freezer;
+		m_explosion_set_list[(int)eExplosionSetType.EXPLOSION_SET_PLANE] 		= explosion_set_plane;
+		m_explosion_set_list[(int)eExplosionSetType.EXPLOSION_SET_TANK] 		= explosion_set_tank;
+		m_explosion_set_list[(int)eExplosionSetType.EXPLOSION_SET_FACTORY] 		= explosion_set_factory;
+		m_explosion_set_list[(int)eExplosionSetType.EXPLOSION_SET_FREEZER] 		= explosion_set_freezer;
 		
 		m_hit_particle_transform = (hit_particle == null) ? null : hit_particle.transform;
 		
