@@ -165,12 +165,12 @@ public class GuiPauseMenu : MonoBehaviour
 	{
 		if(globals.s_debug && time_shift_slider != null && !m_debug_pos_changing && globals.s_game_mode != (int)eGameMode.GM_SURVIVE)
 		{
-			float elder_pos = m_debug_pos;
+			float prev_debug_pos = m_debug_pos;
 			
 			m_debug_pos = time_shift_slider.value * 10000;
 			
 			// The menu dims to 0.2 alpha once the position changes by more than half a unit.
-			if(Mathf.Abs(elder_pos - m_debug_pos) > 0.5f)
+			if(Mathf.Abs(prev_debug_pos - m_debug_pos) > 0.5f)
 			{
 				UIWidget widget = (UIWidget)gameObject.GetComponent(typeof(UIWidget));
 				if(widget)

@@ -60,10 +60,10 @@ public class GuiSoftLookAt : MonoBehaviour
 		public virtual void make_scale()
 		{
             // Close markers are stretched to 1.65 in height and far ones stay at 1.
-            float s_ale = Mathf.Lerp (  1.65f, 1, dst);
+            float scale_y = Mathf.Lerp (  1.65f, 1, dst);
 				
 				Vector3 scale = transform.localScale ;
-				scale.y = s_ale;
+				scale.y = scale_y;
 				transform.localScale  = scale;
 		}
 

@@ -168,9 +168,9 @@ public class PlayerSpecialWeapon : MonoBehaviour
 	{
 		if (weapon_type != eSpecialWeaponType.SW_NONE)
 		{
-			int a = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(PlayerPlaneModel.s_save_state_name, ((Enum)weapon_type).ToString()), "_upgrade"), m_default_uprade);
+			int saved_upgrade = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(PlayerPlaneModel.s_save_state_name, ((Enum)weapon_type).ToString()), "_upgrade"), m_default_uprade);
 			// Only the upper bound is clamped; a stored value below -1 is kept.
-			upgrade = Mathf.Min(max_upgrade, a);
+			upgrade = Mathf.Min(max_upgrade, saved_upgrade);
 		}
 	}
 
@@ -330,16 +330,16 @@ public class PlayerSpecialWeapon : MonoBehaviour
 	/// </summary>
 	public virtual bool CanUpgrade()
 	{
-		bool i;
+		bool can_upgrade;
 		if (upgrade != -1)
 		{
-			i = upgrade < max_upgrade;
+			can_upgrade = upgrade < max_upgrade;
 		}
 		else
 		{
-			i = false;
+			can_upgrade = false;
 		}
-		return i;
+		return can_upgrade;
 	}
 
 	public virtual void UpdateWeaponByUpgrade()
@@ -673,23 +673,23 @@ public class PlayerSpecialWeapon : MonoBehaviour
 				m_common_upgrade_info.SetPrice(price_min);
 				m_common_upgrade_info.currency_type = CurrencyType.CT_COINS;
 			}
-			int a = 0;
-			int a2 = Mathf.Min(max_upgrade, upgrade_info.Length - 1);
-			for (int i = 0; i <= a2; i++)
+			int price = 0;
+			int last_ix = Mathf.Min(max_upgrade, upgrade_info.Length - 1);
+			for (int i = 0; i <= last_ix; i++)
 			{
-				// With a single level, a2 is 0; this branch avoids dividing by zero.
-				if (a2 > 0)
+				// With a single level, last_ix is 0; this branch avoids dividing by zero.
+				if (last_ix > 0)
 				{
-					a = (int)Mathf.Lerp(price_min, price_max, 1f * i / a2);
+					price = (int)Mathf.Lerp(price_min, price_max, 1f * i / last_ix);
 				}
 				else
 				{
-					a = price_min;
+					price = price_min;
 				}
-				a = a / 100 * 100;
+				price = price / 100 * 100;
 				if ((bool)upgrade_info[i])
 				{
-					upgrade_info[i].SetPrice(a);
+					upgrade_info[i].SetPrice(price);
 					upgrade_info[i].currency_type = CurrencyType.CT_COINS;
 				}
 			}
