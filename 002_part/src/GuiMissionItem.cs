@@ -338,12 +338,11 @@ public class GuiMissionItem : MonoBehaviour
 				{
 					if(ach[i].done)
 					{
-						int _i = i;
-						if(_i==0)
+						if(i==0)
 							ach_star_1.color = Color.white;
-						else if(_i==1)
+						else if(i==1)
 							ach_star_2.color = Color.white;
-						else if(_i==2)
+						else if(i==2)
 							ach_star_3.color = Color.white;
 					}
 				}

@@ -17,9 +17,8 @@ virtual public void InitPlaneSelection() /*as void*/ {
     player_controller.s_preview_model_weapon_ix = 1;
     // The preview plane always starts at x = 1000. Scrolling later offsets it from the position
     // stored here.
-    var cur_player_x/*as single*/ = 1000f;
     var cur_player_pos/*as Vector3*/ = player_controller.s_player_transform.position;
-    cur_player_pos.x = cur_player_x;
+    cur_player_pos.x = 1000f;
     player_controller.s_player_transform.position = cur_player_pos;
     m_player_start_pos = player_controller.s_player_transform.position;
     PlayerSpecialWeapon.s_main_menu_preview = true;

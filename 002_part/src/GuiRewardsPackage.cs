@@ -158,9 +158,8 @@ public class GuiRewardsPackage : MonoBehaviour
 				{
 					// The bar fill is hidden only at exactly 0, so a value of 0.01 already shows
 					// it fully opaque.
-					float num = ((!(progressBarValue != 0f)) ? 0 : 1);
 					Color color = progress_slider.foregroundWidget.color;
-					color.a = num;
+					color.a = progressBarValue != 0f ? 1 : 0;
 					progress_slider.foregroundWidget.color = color;
 				}
 			}

@@ -133,10 +133,8 @@ public class GuiShopGenericItem : MonoBehaviour
 	public virtual string GetCurrencyName()
 	{
 		BillingItem item = BillingSystem.GetItem(billing_item_type);
-		BillingItem billingItem = item;
-		BillingItem billingItem2 = billingItem;
 		// Returns "RMB " only when the item exists and is priced in RMB; otherwise " ".
-		if (!RuntimeServices.ToBool(billingItem ? ((object)(billingItem2.currency_type == CurrencyType.CT_RMB)) : ((object)(billingItem2))))
+		if (!RuntimeServices.ToBool(item ? ((object)(item.currency_type == CurrencyType.CT_RMB)) : ((object)(item))))
 		{
 			return " ";
 		}

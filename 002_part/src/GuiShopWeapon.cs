@@ -177,7 +177,7 @@ public class GuiShopWeapon : MonoBehaviour
         GuiShopWeaponSlot shop_weapon_slot = GuiShop.GetInstance().FindWeaponSlot(m_special_weapon);
         if (shop_weapon_slot)
         {
-            shop_weapon_slot.EquipItem((GuiShopWeapon)null);
+            shop_weapon_slot.EquipItem(null);
             print("OnUnEquipItem()");
         }
     }

@@ -173,13 +173,12 @@ public class PlayerPlaneModel : MonoBehaviour
 
 	public virtual void ClearSavedState()
 	{
-		PlayerPlaneModel playerPlaneModel = this;
-		playerPlaneModel.ClearSavedStateWeapons(weapons_main, eWeaponSlotType.WST_MAIN);
-		playerPlaneModel.ClearSavedStateWeapons(weapons_active, eWeaponSlotType.WST_ACTIVE);
-		playerPlaneModel.ClearSavedStateWeapons(weapons_pasive, eWeaponSlotType.WST_PASIVE);
+		ClearSavedStateWeapons(weapons_main, eWeaponSlotType.WST_MAIN);
+		ClearSavedStateWeapons(weapons_active, eWeaponSlotType.WST_ACTIVE);
+		ClearSavedStateWeapons(weapons_pasive, eWeaponSlotType.WST_PASIVE);
 		// The escort-plane array is passed as a PlayerSpecialWeapon array, so its slot keys are
 		// deleted the same way as the others.
-		playerPlaneModel.ClearSavedStateWeapons(side_planes, eWeaponSlotType.WST_SIDE_PLANES);
+		ClearSavedStateWeapons(side_planes, eWeaponSlotType.WST_SIDE_PLANES);
 	}
 
 	private void ClearSavedStateWeapons(PlayerSpecialWeapon[] _special_weapons, eWeaponSlotType _slot_type)
@@ -251,7 +250,7 @@ public class PlayerPlaneModel : MonoBehaviour
 			{
 				// Clears the main-weapon icon before ActivateMainWeapon sets it again for
 				// multi-weapon planes.
-				GuiHud.s_instance.SetGuiWeapon(666, (PlayerSpecialWeapon)null);
+				GuiHud.s_instance.SetGuiWeapon(666, null);
 			}
 			ActivateMainWeapon();
 		}
@@ -262,7 +261,7 @@ public class PlayerPlaneModel : MonoBehaviour
 			i = 0;
 			while (i < 5)
 			{
-				GuiHud.s_instance.SetGuiWeapon(i, (PlayerSpecialWeapon)null);
+				GuiHud.s_instance.SetGuiWeapon(i, null);
 				i++;
 			}
 			i = 1;
@@ -871,9 +870,7 @@ public class PlayerPlaneModel : MonoBehaviour
 
 	public virtual PlayerSpecialWeapon[] GetSlotWeapons(eWeaponSlotType _slot_type)
 	{
-		PlayerSpecialWeapon[] result = (_slot_type != eWeaponSlotType.WST_ACTIVE) ? ((_slot_type != eWeaponSlotType.WST_PASIVE) ? ((_slot_type != eWeaponSlotType.WST_MAIN) ? ((_slot_type != eWeaponSlotType.WST_SIDE_PLANES) ? null : side_planes) : weapons_main) : weapons_pasive) : weapons_active;
-
-		return result;
+		return (_slot_type != eWeaponSlotType.WST_ACTIVE) ? ((_slot_type != eWeaponSlotType.WST_PASIVE) ? ((_slot_type != eWeaponSlotType.WST_MAIN) ? ((_slot_type != eWeaponSlotType.WST_SIDE_PLANES) ? null : side_planes) : weapons_main) : weapons_pasive) : weapons_active;
 	}
 
 	public virtual bool IsPurchased()

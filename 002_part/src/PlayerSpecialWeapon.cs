@@ -122,11 +122,10 @@ public class PlayerSpecialWeapon : MonoBehaviour
 	{
 		if (weapon_type != eSpecialWeaponType.SW_NONE)
 		{
-			long a = ((int)weapon_type);
 			// The bit index is the enum value masked to 0..63, so type 3 gives bit 8 and values 64
 			// apart share a bit. SW_NONE leaves the flag 0, and activating or deactivating then
 			// changes no mask.
-			m_weapon_flag = 1L << ((int)a & 63);
+			m_weapon_flag = 1L << ((int)weapon_type & 63);
 			if (exclusive)
 			{
 				PlayerSpecialWeapon.s_exclusive_weapons_flags |= m_weapon_flag;
@@ -618,8 +617,8 @@ public class PlayerSpecialWeapon : MonoBehaviour
 			VelvoNia.Objects.GameDataItem gameDataItem = new VelvoNia.Objects.GameDataItem();
 			gameDataItem.Key = ((Enum)weapon_type).ToString();
 			gameDataItem.Values = new Dictionary<string, object>();
-			((Dictionary<string, object>)gameDataItem.Values)["price_min"] = price_min;
-			((Dictionary<string, object>)gameDataItem.Values)["price_max"] = price_max;
+			gameDataItem.Values["price_min"] = price_min;
+			gameDataItem.Values["price_max"] = price_max;
 			return gameDataItem;
 		}
 		catch (Exception ex)
@@ -635,10 +634,10 @@ public class PlayerSpecialWeapon : MonoBehaviour
 		{
 			// Both keys must be present; one alone is ignored. Upgrade entries are read either
 			// way.
-			if (((Dictionary<string, object>)_game_data_item.Values).ContainsKey("price_min") && ((Dictionary<string, object>)_game_data_item.Values).ContainsKey("price_max"))
+			if (_game_data_item.Values.ContainsKey("price_min") && _game_data_item.Values.ContainsKey("price_max"))
 			{
-				price_min = RuntimeServices.UnboxInt32(((Dictionary<string, object>)_game_data_item.Values)["price_min"]);
-				price_max = RuntimeServices.UnboxInt32(((Dictionary<string, object>)_game_data_item.Values)["price_max"]);
+				price_min = RuntimeServices.UnboxInt32(_game_data_item.Values["price_min"]);
+				price_max = RuntimeServices.UnboxInt32(_game_data_item.Values["price_max"]);
 				RecalcUpgradePricesFromMinMax();
 			}
 			if (upgrade_info != null)
@@ -772,8 +771,7 @@ public class PlayerSpecialWeapon : MonoBehaviour
 		bool result;
 		if (_weapon_type != eSpecialWeaponType.SW_NONE)
 		{
-			long a = ((int)_weapon_type);
-			result = ((PlayerSpecialWeapon.s_special_weapons_flags & (1L << ((int)a & 63))) != 0);
+			result = ((PlayerSpecialWeapon.s_special_weapons_flags & (1L << ((int)_weapon_type & 63))) != 0);
 		}
 		else
 		{

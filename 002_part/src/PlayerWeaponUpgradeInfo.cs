@@ -104,7 +104,7 @@ public class PlayerWeaponUpgradeInfo : MonoBehaviour
     {
         try
         {
-            Dictionary<string, object> values = (Dictionary<string, object>)_game_data_item.Values;
+            Dictionary<string, object> values = _game_data_item.Values;
             // With _ix 2 the keys are "price_2" and "currency_2".
             string _key = "price_" + _ix.ToString();
             if (values.ContainsKey(_key))

@@ -15,11 +15,11 @@ public class PositionRotationSet : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		if(set_pos.x != 0) { float  x; Vector3 position = m_transform.position; position.x = x = set_pos.x; m_transform.position = position; }
-		if(set_pos.y != 0) { float  y; Vector3 position = m_transform.position; position.y = y = set_pos.y; m_transform.position = position; }
-		if(set_pos.z != 0) { float  z; Vector3 position = m_transform.position; position.z = z = set_pos.z; m_transform.position = position; }
-		if(set_rot.x != 0) { float  x_euler; Vector3 euler_angles = m_transform.eulerAngles; euler_angles.x = x_euler = set_rot.x; m_transform.eulerAngles = euler_angles; }
-		if(set_rot.y != 0) { float  y_euler; Vector3 euler_angles = m_transform.eulerAngles; euler_angles.y = y_euler = set_rot.y; m_transform.eulerAngles = euler_angles; }
-		if(set_rot.z != 0) { float  z_euler; Vector3 euler_angles = m_transform.eulerAngles; euler_angles.z = z_euler = set_rot.z; m_transform.eulerAngles = euler_angles; }
+		if(set_pos.x != 0) { Vector3 position = m_transform.position; position.x = set_pos.x; m_transform.position = position; }
+		if(set_pos.y != 0) { Vector3 position = m_transform.position; position.y = set_pos.y; m_transform.position = position; }
+		if(set_pos.z != 0) { Vector3 position = m_transform.position; position.z = set_pos.z; m_transform.position = position; }
+		if(set_rot.x != 0) { Vector3 euler_angles = m_transform.eulerAngles; euler_angles.x = set_rot.x; m_transform.eulerAngles = euler_angles; }
+		if(set_rot.y != 0) { Vector3 euler_angles = m_transform.eulerAngles; euler_angles.y = set_rot.y; m_transform.eulerAngles = euler_angles; }
+		if(set_rot.z != 0) { Vector3 euler_angles = m_transform.eulerAngles; euler_angles.z = set_rot.z; m_transform.eulerAngles = euler_angles; }
 	}
 }

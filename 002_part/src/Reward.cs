@@ -225,8 +225,7 @@ public class Reward
                 }
                 if (r.Count > 0)
                 {
-                    var res = r.ToArray();
-                    return res;
+                    return r.ToArray();
                 }
             }
         return null;

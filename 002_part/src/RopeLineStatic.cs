@@ -115,11 +115,11 @@ public class RopeLineStatic : MonoBehaviour
 		}
 		if (this.endRestrained)
 		{
-			((Rigidbody) this.joints[Extensions.get_length(this.joints) - 1].rigidbody).isKinematic = true;
+			this.joints[Extensions.get_length(this.joints) - 1].rigidbody.isKinematic = true;
 		}
 		if (this.startRestrained)
 		{
-			((Rigidbody) this.joints[0].rigidbody).isKinematic = true;
+			this.joints[0].rigidbody.isKinematic = true;
 		}
 		this.rope = true;
 		// Disabling stops LateUpdate from redrawing the line until the rope is released.
@@ -162,14 +162,14 @@ public class RopeLineStatic : MonoBehaviour
 				c.height = dir.magnitude * 0.5F;
 				float height_offset = c.height * 0.5F;
 				Vector3 center = c.center;
-				Vector3 vector = c.center = new Vector3(center.x, center.y, center.z = height_offset);
+				c.center = new Vector3(center.x, center.y, height_offset);
 				c = ((CapsuleCollider) this.joints[0].gameObject.AddComponent("CapsuleCollider"));
 				this.joints[0].forward = -dir.normalized;
 				c.height = dir.magnitude * 0.5F;
 				c.radius = this.ropeWidth;
 				height_offset = c.height * 0.5F;
 				center = c.center;
-				vector = c.center = new Vector3(center.x, center.y, center.z = height_offset);
+				c.center = new Vector3(center.x, center.y, height_offset);
 				c.direction = 2;
 				if (this.physic_material)
 				{
@@ -181,25 +181,22 @@ public class RopeLineStatic : MonoBehaviour
 				c.height = dir.magnitude * 0.8F;
 				float height_offset = c.height * 0.5F;
 				Vector3 center = c.center;
-				Vector3 vector = c.center = new Vector3(center.x, center.y, center.z = height_offset);
+				c.center = new Vector3(center.x, center.y, height_offset);
 			}
 			CharacterJoint joint = ((CharacterJoint) go.AddComponent("CharacterJoint"));
 			joint.swingAxis = this.swingAxis;
-			float val = this.lowTwistLimit;
 			// SoftJointLimit is a struct: copy it, set the limit, then assign it back, or the
 			// change is lost.
 			SoftJointLimit temp_low_tw = joint.lowTwistLimit;
-			float low_twist_set = temp_low_tw.limit = val;
-			SoftJointLimit limit_low_twist = joint.lowTwistLimit = temp_low_tw;
-			float val_0 = this.highTwistLimit;
+			temp_low_tw.limit = this.lowTwistLimit;
+			joint.lowTwistLimit = temp_low_tw;
 			SoftJointLimit temp_high_tw = joint.highTwistLimit;
-			float high_twist_set = temp_high_tw.limit = val_0;
-			SoftJointLimit limit_high_twist = joint.highTwistLimit = temp_high_tw;
-			float val_1 = this.swing1Limit;
+			temp_high_tw.limit = this.highTwistLimit;
+			joint.highTwistLimit = temp_high_tw;
 			SoftJointLimit temp_swing_1 = joint.swing1Limit;
-			float swing_1_set = temp_swing_1.limit = val_1;
-			SoftJointLimit limit_swing_1 = joint.swing1Limit = temp_swing_1;
-			((Joint) joint).connectedBody = ((Rigidbody) this.joints[n - 1].rigidbody);
+			temp_swing_1.limit = this.swing1Limit;
+			joint.swing1Limit = temp_swing_1;
+			joint.connectedBody = this.joints[n - 1].rigidbody;
 		}
 	}
 	
@@ -219,7 +216,7 @@ public class RopeLineStatic : MonoBehaviour
 		{
 			this.joints[i].gameObject.SetActive(true);
 		}
-		((Rigidbody) this.joints[Extensions.get_length(this.joints) - 1].rigidbody).isKinematic = false;
+		this.joints[Extensions.get_length(this.joints) - 1].rigidbody.isKinematic = false;
 	}
 	
 	public virtual void Main()

@@ -19,7 +19,7 @@ public class RotationCurve : MonoBehaviour
 		float val = this.curve.Evaluate(this.anim_time);
 		Vector3 euler = this.animated_object.localEulerAngles;
 		// Only z is replaced; x and y keep their current values.
-		float angle_z = euler.z = val;
+		euler.z = val;
 		this.animated_object.localEulerAngles = euler;
 		print("CURVE " + this.curve.Evaluate(this.anim_time));
 	}

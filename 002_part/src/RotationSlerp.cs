@@ -44,7 +44,7 @@ public class RotationSlerp : MonoBehaviour
 		}
 		else
 		{
-			((GameObject) this.gameObject).active = false;
+			this.gameObject.active = false;
 		}
 	}
 	
