@@ -36,9 +36,9 @@ public class GuiShop : MonoBehaviour {
 
   /// <summary>
   /// Holds one entry per slot type value 0..8. Every lookup indexes this by (int)slot_type, so a
-  /// slot type value of 9 or more would fall outside the array.
+  /// slot type value of WST_COUNT or more would fall outside the array.
   /// </summary>
-  private GuiWeaponSlotData[] m_slots_data = new GuiWeaponSlotData[9];
+  private GuiWeaponSlotData[] m_slots_data = new GuiWeaponSlotData[(int)eWeaponSlotType.WST_COUNT];
 
   private GuiShopWeaponSlot m_last_selected_slot;
 
@@ -109,7 +109,7 @@ public class GuiShop : MonoBehaviour {
 
     // A GuiWeaponSlotData is created for every type, even one with no widgets. Later indexing by
     // slot type therefore never meets a null bucket.
-    for (int i = 0; i < 9; i++) {
+    for (int i = 0; i < (int)eWeaponSlotType.WST_COUNT; i++) {
 
       List<GuiShopWeaponSlot> wslots = new List<GuiShopWeaponSlot>();
       for (int j = 0; j < gui_weapon_slots.Length; j++) {
@@ -216,7 +216,7 @@ public class GuiShop : MonoBehaviour {
       m_gui_weapon_upgrade_infos[i].UpdateGui();
     }
 
-    for (int i = 0; i < 9; i++) {
+    for (int i = 0; i < (int)eWeaponSlotType.WST_COUNT; i++) {
       m_slots_data[i].UpdateGui();
     }
 

@@ -14,9 +14,9 @@ public class GuiShopDailyRewards : GuiShopGeneric {
     if(m_items != null && m_items.Length > 0) {
       for (int i = 0; i < m_items.Length; i++) {
 
-        // The calendar day is the billing type value minus 27. For example, a value of 30 gives
-        // day 3. The item for today becomes the one bought on Next.
-        int calendar_day = (int)m_items[i].billing_item_type - 27;
+        // The calendar day is the billing type value minus BIT_DAILY_REWARD_1. For example,
+        // BIT_DAILY_REWARD_4 gives day 3. The item for today becomes the one bought on Next.
+        int calendar_day = (int)m_items[i].billing_item_type - (int)BillingItemType.BIT_DAILY_REWARD_1;
 
         if (calendar_day == PlayerInventory.s_daily_reward_day) {
           m_selected_item = m_items[i];

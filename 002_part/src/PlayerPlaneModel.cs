@@ -250,7 +250,7 @@ public class PlayerPlaneModel : MonoBehaviour
 			{
 				// Clears the main-weapon icon before ActivateMainWeapon sets it again for
 				// multi-weapon planes.
-				GuiHud.s_instance.SetGuiWeapon(666, null);
+				GuiHud.s_instance.SetGuiWeapon(GuiHud.MAIN_WEAPON_SLOT, null);
 			}
 			ActivateMainWeapon();
 		}
@@ -595,9 +595,9 @@ public class PlayerPlaneModel : MonoBehaviour
 				if (count > 1)
 				{
 					// Each non-null main weapon is switched on only if its rank equals
-					// m_active_main_weapon_ix. The HUD's 666 slot shows the weapon that comes next
-					// in the cycle, not the current one. With three weapons and index 2, weapon 0
-					// is shown.
+					// m_active_main_weapon_ix. The HUD's MAIN_WEAPON_SLOT shows the weapon that
+					// comes next in the cycle, not the current one. With three weapons and index 2,
+					// weapon 0 is shown.
 					int next_ix = (m_active_main_weapon_ix + 1) % count;
 					count = 0;
 					i = 0;
@@ -608,7 +608,7 @@ public class PlayerPlaneModel : MonoBehaviour
 							weapons_main[i].ActivateWeapon(count == m_active_main_weapon_ix);
 							if ((bool)GuiHud.s_instance && count == next_ix)
 							{
-								GuiHud.s_instance.SetGuiWeapon(666, weapons_main[i]);
+								GuiHud.s_instance.SetGuiWeapon(GuiHud.MAIN_WEAPON_SLOT, weapons_main[i]);
 							}
 							count++;
 						}

@@ -380,10 +380,10 @@ public class PlayerSpecialWeapon : MonoBehaviour
 					SetUpgradeEventHack(-1);
 					return null;
 				}
-				// EventFlag values 11..31 force upgrade index 0..20, and the lowest set flag wins.
-				// Flag 13 gives index 2. A flag past the array is skipped.
-				int first_flag = 11;
-				int last_flag = 31;
+				// EventFlag values EF_UPGRADE_1..EF_UPGRADE_21 force upgrade index 0..20, and the lowest
+				// set flag wins. EF_UPGRADE_3 gives index 2. A flag past the array is skipped.
+				int first_flag = (int)EventFlag.EF_UPGRADE_1;
+				int last_flag = (int)EventFlag.EF_UPGRADE_21;
 				for (int flag = first_flag; flag <= last_flag; flag++)
 				{
 					int upgrade_ix = flag - first_flag;
@@ -401,9 +401,9 @@ public class PlayerSpecialWeapon : MonoBehaviour
 					SetUpgradeEventHack(-1);
 					return null;
 				}
-				// Flags 33..37 map to indices 0..4 in the same way.
-				int first_flag = 33;
-				int last_flag = 37;
+				// Flags EF_SIDE_PLANES_1..EF_SIDE_PLANES_5 map to indices 0..4 in the same way.
+				int first_flag = (int)EventFlag.EF_SIDE_PLANES_1;
+				int last_flag = (int)EventFlag.EF_SIDE_PLANES_5;
 				for (int flag = first_flag; flag <= last_flag; flag++)
 				{
 					int upgrade_ix = flag - first_flag;

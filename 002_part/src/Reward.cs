@@ -22,10 +22,10 @@ public class Reward
     private string m_claimed_save_state_name;
 
     /// <summary>
-    /// Indexed by (int)RewardType, so every RewardType value must stay below 25.
+    /// Indexed by (int)RewardType, so every RewardType value must stay below RT_COUNT.
     /// </summary>
     [NonSerialized]
-	public static ObscuredInt[] s_persistent_rewards = new ObscuredInt[25];
+	public static ObscuredInt[] s_persistent_rewards = new ObscuredInt[(int)RewardType.RT_COUNT];
 
 	public virtual void ClaimReward()
 	{
@@ -269,7 +269,7 @@ public class Reward
 
     public static void LoadPersistentRewardsState()
     {
-        for (int i = 0; i < 25; i++)
+        for (int i = 0; i < (int)RewardType.RT_COUNT; i++)
         {
             RewardType rt = (RewardType) i;
             s_persistent_rewards[i] = CloudPrefsWrapper.GetInt(rt.ToString(), 0) != 273 ? 0 : 1;
@@ -278,7 +278,7 @@ public class Reward
 
 	public static bool HasPersistentReward(RewardType _reward_type)
 	{
-		// A type value of 25 or more throws IndexOutOfRangeException.
+		// A type value of RT_COUNT or more throws IndexOutOfRangeException.
 		return s_persistent_rewards[(int) _reward_type] != 0;
 	}
 
