@@ -122,11 +122,10 @@ public class PlayerSpecialWeapon : MonoBehaviour
 	{
 		if (weapon_type != eSpecialWeaponType.SW_NONE)
 		{
-			long a = ((int)weapon_type);
 			// The bit index is the enum value masked to 0..63, so type 3 gives bit 8 and values 64
 			// apart share a bit. SW_NONE leaves the flag 0, and activating or deactivating then
 			// changes no mask.
-			m_weapon_flag = 1L << ((int)a & 63);
+			m_weapon_flag = 1L << ((int)weapon_type & 63);
 			if (exclusive)
 			{
 				PlayerSpecialWeapon.s_exclusive_weapons_flags |= m_weapon_flag;
@@ -168,9 +167,9 @@ public class PlayerSpecialWeapon : MonoBehaviour
 	{
 		if (weapon_type != eSpecialWeaponType.SW_NONE)
 		{
-			int a = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(PlayerPlaneModel.s_save_state_name, ((Enum)weapon_type).ToString()), "_upgrade"), m_default_uprade);
+			int saved_upgrade = VelvoNia.Wrappers.CloudPrefsWrapper.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(PlayerPlaneModel.s_save_state_name, ((Enum)weapon_type).ToString()), "_upgrade"), m_default_uprade);
 			// Only the upper bound is clamped; a stored value below -1 is kept.
-			upgrade = Mathf.Min(max_upgrade, a);
+			upgrade = Mathf.Min(max_upgrade, saved_upgrade);
 		}
 	}
 
@@ -330,16 +329,16 @@ public class PlayerSpecialWeapon : MonoBehaviour
 	/// </summary>
 	public virtual bool CanUpgrade()
 	{
-		bool i;
+		bool can_upgrade;
 		if (upgrade != -1)
 		{
-			i = upgrade < max_upgrade;
+			can_upgrade = upgrade < max_upgrade;
 		}
 		else
 		{
-			i = false;
+			can_upgrade = false;
 		}
-		return i;
+		return can_upgrade;
 	}
 
 	public virtual void UpdateWeaponByUpgrade()
@@ -381,10 +380,10 @@ public class PlayerSpecialWeapon : MonoBehaviour
 					SetUpgradeEventHack(-1);
 					return null;
 				}
-				// EventFlag values 11..31 force upgrade index 0..20, and the lowest set flag wins.
-				// Flag 13 gives index 2. A flag past the array is skipped.
-				int first_flag = 11;
-				int last_flag = 31;
+				// EventFlag values EF_UPGRADE_1..EF_UPGRADE_21 force upgrade index 0..20, and the lowest
+				// set flag wins. EF_UPGRADE_3 gives index 2. A flag past the array is skipped.
+				int first_flag = (int)EventFlag.EF_UPGRADE_1;
+				int last_flag = (int)EventFlag.EF_UPGRADE_21;
 				for (int flag = first_flag; flag <= last_flag; flag++)
 				{
 					int upgrade_ix = flag - first_flag;
@@ -402,9 +401,9 @@ public class PlayerSpecialWeapon : MonoBehaviour
 					SetUpgradeEventHack(-1);
 					return null;
 				}
-				// Flags 33..37 map to indices 0..4 in the same way.
-				int first_flag = 33;
-				int last_flag = 37;
+				// Flags EF_SIDE_PLANES_1..EF_SIDE_PLANES_5 map to indices 0..4 in the same way.
+				int first_flag = (int)EventFlag.EF_SIDE_PLANES_1;
+				int last_flag = (int)EventFlag.EF_SIDE_PLANES_5;
 				for (int flag = first_flag; flag <= last_flag; flag++)
 				{
 					int upgrade_ix = flag - first_flag;
@@ -618,8 +617,8 @@ public class PlayerSpecialWeapon : MonoBehaviour
 			VelvoNia.Objects.GameDataItem gameDataItem = new VelvoNia.Objects.GameDataItem();
 			gameDataItem.Key = ((Enum)weapon_type).ToString();
 			gameDataItem.Values = new Dictionary<string, object>();
-			((Dictionary<string, object>)gameDataItem.Values)["price_min"] = price_min;
-			((Dictionary<string, object>)gameDataItem.Values)["price_max"] = price_max;
+			gameDataItem.Values["price_min"] = price_min;
+			gameDataItem.Values["price_max"] = price_max;
 			return gameDataItem;
 		}
 		catch (Exception ex)
@@ -635,10 +634,10 @@ public class PlayerSpecialWeapon : MonoBehaviour
 		{
 			// Both keys must be present; one alone is ignored. Upgrade entries are read either
 			// way.
-			if (((Dictionary<string, object>)_game_data_item.Values).ContainsKey("price_min") && ((Dictionary<string, object>)_game_data_item.Values).ContainsKey("price_max"))
+			if (_game_data_item.Values.ContainsKey("price_min") && _game_data_item.Values.ContainsKey("price_max"))
 			{
-				price_min = RuntimeServices.UnboxInt32(((Dictionary<string, object>)_game_data_item.Values)["price_min"]);
-				price_max = RuntimeServices.UnboxInt32(((Dictionary<string, object>)_game_data_item.Values)["price_max"]);
+				price_min = RuntimeServices.UnboxInt32(_game_data_item.Values["price_min"]);
+				price_max = RuntimeServices.UnboxInt32(_game_data_item.Values["price_max"]);
 				RecalcUpgradePricesFromMinMax();
 			}
 			if (upgrade_info != null)
@@ -673,23 +672,23 @@ public class PlayerSpecialWeapon : MonoBehaviour
 				m_common_upgrade_info.SetPrice(price_min);
 				m_common_upgrade_info.currency_type = CurrencyType.CT_COINS;
 			}
-			int a = 0;
-			int a2 = Mathf.Min(max_upgrade, upgrade_info.Length - 1);
-			for (int i = 0; i <= a2; i++)
+			int price = 0;
+			int last_ix = Mathf.Min(max_upgrade, upgrade_info.Length - 1);
+			for (int i = 0; i <= last_ix; i++)
 			{
-				// With a single level, a2 is 0; this branch avoids dividing by zero.
-				if (a2 > 0)
+				// With a single level, last_ix is 0; this branch avoids dividing by zero.
+				if (last_ix > 0)
 				{
-					a = (int)Mathf.Lerp(price_min, price_max, 1f * i / a2);
+					price = (int)Mathf.Lerp(price_min, price_max, 1f * i / last_ix);
 				}
 				else
 				{
-					a = price_min;
+					price = price_min;
 				}
-				a = a / 100 * 100;
+				price = price / 100 * 100;
 				if ((bool)upgrade_info[i])
 				{
-					upgrade_info[i].SetPrice(a);
+					upgrade_info[i].SetPrice(price);
 					upgrade_info[i].currency_type = CurrencyType.CT_COINS;
 				}
 			}
@@ -772,8 +771,7 @@ public class PlayerSpecialWeapon : MonoBehaviour
 		bool result;
 		if (_weapon_type != eSpecialWeaponType.SW_NONE)
 		{
-			long a = ((int)_weapon_type);
-			result = ((PlayerSpecialWeapon.s_special_weapons_flags & (1L << ((int)a & 63))) != 0);
+			result = ((PlayerSpecialWeapon.s_special_weapons_flags & (1L << ((int)_weapon_type & 63))) != 0);
 		}
 		else
 		{
