@@ -31,7 +31,7 @@ namespace VelvoNia.Helpers
 	}
 }
 
-// Imported by 002_part's GuiScore; ScoreTypes lives in VelvoNia.Helpers.
+// Imported by the shooter's GuiScore; ScoreTypes lives in VelvoNia.Helpers.
 namespace VelvoNia.ScoreSystem
 {
 }
