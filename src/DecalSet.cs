@@ -83,8 +83,8 @@ public class DecalSet : MonoBehaviour {
 		// normal decal configuration
 		const float check_dist = 1f;
 		// The reference axis is switched to -right when the normal is within about 26 degrees of
-		// up, so the cross product below does not degenerate.
-		var axis = Vector3.Dot(_raycast_hit.normal, Vector3.up) <= 0.9f ? Vector3.up : -Vector3.right;
+		// up or down, so the cross product below does not degenerate.
+		var axis = Mathf.Abs(Vector3.Dot(_raycast_hit.normal, Vector3.up)) <= 0.9f ? Vector3.up : -Vector3.right;
 		// up and right form a tangent basis on the hit surface, used to probe the four sides of
 		// the decal.
 		var up = Vector3.Cross(axis, -_raycast_hit.normal);

@@ -1135,7 +1135,7 @@ public class camera_movement : MonoBehaviour
 				while (m_trigger_ix < trigger_list.Length)
 				{
 					current_trigger_obj = trigger_list[m_trigger_ix].gameObject;
-					if (current_trigger_obj.name.IndexOf(level_part_name) != -1)
+					if (NameHasLevelPart(current_trigger_obj.name, level_part_name))
 					{
 						if (current_trigger_obj.name.IndexOf(level_part_start) != -1)
 						{
