@@ -11,10 +11,6 @@ public class GuiMainMenuPath : MonoBehaviour
 		}
 
 
-	public virtual void  Update ()
-		{
-		}
-
 	// sending the selected path to call achievement
 	public virtual void send_path_name()
 	{

@@ -68,8 +68,6 @@ public class explosion : ExplosionBase
 	private float m_last_sound_play_time;
 	
 	[System.NonSerialized]
-	public static int ParticleIndex;
-	[System.NonSerialized]
 	public static int s_wind_zone_id;
 
 	

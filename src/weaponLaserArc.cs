@@ -119,11 +119,6 @@ public class WeaponLaserArc : MonoBehaviour
 				if (from_ix < 0)
 					from_ix += m_directions_cnt;
 				
-				int to_ix = from_ix - 1;
-				if (to_ix < 0)
-					to_ix = m_directions_cnt - 1;
-				
-				
 				draw_start = pos;
 				
 				pos += m_direction_list[from_ix];
