@@ -338,12 +338,17 @@ public class Stats : MonoBehaviour
 
     public static void ClearSavedData()
     {
+        // Deletes the keys the global stats save under (SaveStats, with their "g" suffix).
+        string sufix = Stats.GetGlobalStats().m_save_state_sufix;
         for (int i = 1; i < (int)eEnemyType.COUNT - Stats.MAX_NOT_SAVED_ENEMIES; i++)
         {
-            VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("sta" + i.ToString());
+            VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("stats_killed" + sufix + i.ToString());
+            VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("stats_spawned" + sufix + i.ToString());
         }
 
         for (int i = 0; i < (int)eSpecialWeaponType.SW_COUNT - Stats.MAX_NOT_SAVED_WEAPONS; i++)
-            VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("stwa" + i.ToString());
+            VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("stats_weapon" + sufix + i.ToString());
+
+        VelvoNia.Wrappers.CloudPrefsWrapper.DeleteKey("stats_bombs" + sufix);
     }
 }

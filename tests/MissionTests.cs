@@ -166,6 +166,10 @@ public class MissionTests
 			Assert.Equal(2, PlayerInventory.s_instance.GetAmmo(eSpecialWeaponType.SW_SUPER_CANNON));
 			Assert.Equal(2010, PlayerInventory.GetCoins());
 			Assert.Equal(2, Stats.GetGlobalStats().GetValue(eEnemyType.AIRPLANE));
+			// The debug menu's Clear Stats deletes the saved stats: read again, they are gone.
+			Stats.ClearSavedData();
+			Stats.GetGlobalStats().LoadStats();
+			Assert.Equal(0, Stats.GetGlobalStats().GetValue(eEnemyType.AIRPLANE));
 		}
 		finally
 		{
