@@ -69,16 +69,16 @@ public class GuiMessageBox : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback runs before the box is hidden. A callback that calls ShowModal again is
-    /// therefore hidden straight after.
+    /// The box is hidden before the callback runs, so a callback that calls ShowModal again
+    /// shows the next message.
     /// </summary>
     public void OnClickOK()
     {
+        gameObject.SetActive(false);
+
         if (OnClickOKDelegate != null)
         {
             OnClickOKDelegate();
         }
-
-        gameObject.SetActive(false);
     }
 }
