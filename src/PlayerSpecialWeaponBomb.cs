@@ -74,10 +74,10 @@ public class PlayerSpecialWeaponBomb : PlayerSpecialWeapon
 		if ((bool)m_active_weapon)
 		{
 			float firerate_ratio;
-			// Ratios within 0.01 of 1 count as 1. Others are scaled by 10, so 1.5 gives 15.
+			// Ratios within 0.01 of 1 count as 1. Others are passed on as they are.
 			if (Mathf.Abs(_bullets_firerate_ratio - 1f) >= 0.01f)
 			{
-				firerate_ratio = _bullets_firerate_ratio * 10f;
+				firerate_ratio = _bullets_firerate_ratio;
 			}
 			else
 			{
